@@ -1,0 +1,12 @@
+#if UNITY_IOS
+#endif
+
+using UnityEngine;
+
+namespace SmartBeat{
+		/**
+		 * Binding Library for iOS.
+		 */
+	public class SmartBeatIOSBinding{
+}
+}
