@@ -8,7 +8,7 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using VGDownloader;
+using static VGDownloader;
 
 namespace DD
 {

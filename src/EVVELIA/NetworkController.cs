@@ -1766,7 +1766,7 @@ namespace EVVELIA
 			_errorScreen.SetActive( false );
 			// Resends the last request. Its response comes back through OnServerResponse, which
 			// lowers the mask raised by the original call.
-			request_0.retryInvoke();
+			request.retryInvoke();
 		}
 		public void OnNetworkErrorClose(){
 			Debug.Log( "OnNetworkErrorClose" );

@@ -2,7 +2,7 @@ using UnityEngine;
 using staticdata;
 using EVVELIA;
 using System;
-using VGDownloader;
+using static VGDownloader;
 
 namespace EVVELIA{
     // ① クラス宣言

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using VGDownloader;
+using static VGDownloader;
 using EVVELIA;
 
 namespace EVVELIA

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using VGDownloader;
+using static VGDownloader;
 using UnityEngine;
 using MiniJSON;
 

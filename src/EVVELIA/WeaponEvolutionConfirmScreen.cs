@@ -1,6 +1,6 @@
 using LWF;
 using UnityEngine;
-using VGDownloader;
+using static VGDownloader;
 
 namespace EVVELIA
 {

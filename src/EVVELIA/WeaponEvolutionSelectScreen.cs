@@ -2,7 +2,7 @@ using LWF;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using VGDownloader;
+using static VGDownloader;
 
 namespace EVVELIA
 {

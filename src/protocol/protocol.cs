@@ -19,7 +19,7 @@ namespace protocol {
 	/// Base class for server calls. Params are sent in this order: uid, sid, appver, "A"+dataver, a
 	/// counter, and data1 if it is given.
 	/// </summary>
-	public class request_0 {
+	public class request {
 		
 		private static int _userRetryNum = 0;
 	    
@@ -79,7 +79,7 @@ namespace protocol {
 	    }
 	}
 	
-	public class arena : request_0 {
+	public class arena : request {
 		
 
 		
