@@ -235,9 +235,9 @@ namespace DD
 			string fname = "enemy_21";
 
 			staticdata.enemy exists = null;
-			if( staticdata.DATAPOOL.root.sd_enemy == null ) {
+			if( DATAPOOL.root.sd_enemy == null ) {
 				Debug.LogError("Enemies table is null");
-			} else if( !staticdata.DATAPOOL.root.sd_enemy.TryGetValue(id, out exists) ) {
+			} else if( !DATAPOOL.root.sd_enemy.TryGetValue(id, out exists) ) {
 				Debug.LogError("Enemy id= "+id+" not found");
 			} else {
 				_sdEnemy = exists;
@@ -780,9 +780,9 @@ namespace DD
 	public void UpdateSwitchParamHp()
 	{
 		staticdata.enemy exists = null;
-		if( staticdata.DATAPOOL.root.sd_enemy == null ) {
+		if( DATAPOOL.root.sd_enemy == null ) {
 			Debug.LogError("Enemies table is null");
-		} else if( !staticdata.DATAPOOL.root.sd_enemy.TryGetValue(_sdEnemy.switch_enemy_id, out exists) ) {
+		} else if( !DATAPOOL.root.sd_enemy.TryGetValue(_sdEnemy.switch_enemy_id, out exists) ) {
 			Debug.LogError("Enemy id= "+_sdEnemy.switch_enemy_id+" not found");
 		} else {
 			_sdEnemy = exists;

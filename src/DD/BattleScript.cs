@@ -1922,7 +1922,7 @@ public class BattleScript : MonoBehaviour, IBattlePhaseVisualize
             }
 
             BerserkMain._BUTTON_TYPE type = _berserkMain.GetButtonType();
-            if (type != BerserkMain._BUTTON_TYPE.WAIT)
+            if (type != BerserkMain._BUTTON_TYPE.NOT_USE)
             {
 
                 if (EVVELIA.RootController.root.tutorialController.GetPhase() == 500)

@@ -76,7 +76,7 @@ namespace DD
 		/// <param name="maxVal">最大HP</param>
 		/// <param name="little">ダメージ/回復が小さかったらTrue</param>
 		/// <param name="type">HEAL, ADD以外は全部ダメージ処理</param>
-		public void	Setup(int attr, int val, int maxVal, bool little, DDBattle._DAMGAE_TYPE type, int depth, int attackerSlotIndex, float speed = 1.0f)
+		public void	Setup(int attr, int val, int maxVal, bool little, DDBattle._DAMGAE_TYPE type, int depth, int attackerSlotIndex = -1, float speed = 1.0f)
 		{
 			gameObject.SetActive( true );
 

@@ -951,7 +951,7 @@ namespace DD
 			// Breakthrough bonuses show in two dialogs: index 0 here and index 1 after it is
 			// confirmed. A non-empty bonus array is expected to hold two entries.
 			if (DATAPOOL.root.quest_map.portal_bonus.Length != 0) {
-				staticdata.portal_bonus portal_bonus = DATAPOOL.root.quest_map.portal_bonus[0];
+				map_obj portal_bonus = DATAPOOL.root.quest_map.portal_bonus[0];
 				dd_DataCommon.root.rewardData = portal_bonus;
 				RootController.root.dialogController.SetDialog(DIALOG_ID.BREAKTHROUGH_BONUS_DIALOG, OnBreakThroughDialog);
 			} else {
@@ -963,7 +963,7 @@ namespace DD
 		{
 			switch (param) {
 			case "Button_Ok":
-				staticdata.portal_bonus portal_bonus = DATAPOOL.root.quest_map.portal_bonus[1];
+				map_obj portal_bonus = DATAPOOL.root.quest_map.portal_bonus[1];
 				dd_DataCommon.root.rewardData = portal_bonus;
 				RootController.root.dialogController.SetDialog(DIALOG_ID.BREAKTHROUGH_BONUS_DIALOG, OnMugenResultDialog);
 				break;

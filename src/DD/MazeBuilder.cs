@@ -1430,7 +1430,7 @@ namespace DD {
             _numChara.UpdateDepth(10);
             if(DataDungeon.root._saveStartData._floor != -1) // 無限ダンジョン判定
             {
-                _numKnapsack.UpdateNumber(DataKnapsack.root.GetKnapsackItemNum().ToString() ,DataKnapsack.root.CheckItemOver() ? dd_Number.NumberColor.ERROR : dd_Number.NumberColor.TRESURE_ORANGE  ,false);
+                _numKnapsack.UpdateNumber(DataKnapsack.root.GetKnapsackItemNum().ToString() ,DataKnapsack.root.CheckItemOver() ? dd_Number.NumberColor.RED : dd_Number.NumberColor.TRESURE_ORANGE  ,false);
                 _numKnapsack.UpdateDepth(10);
                 _numItem.UpdateNumber("/" + DATAPOOL.root.pc.storage_num_max.ToString() ,dd_Number.NumberColor.PARAM_YELLOW,false);
                 _numItem.UpdateDepth(10);

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using DDBattle;
-using VGL;
-using VGB;
 
 namespace DD {
 /// <summary>

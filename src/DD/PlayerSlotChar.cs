@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using DDBattle;
 using DD;
-using VGL;
-using VGB;
 
 namespace DD {
 

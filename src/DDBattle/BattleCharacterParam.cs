@@ -491,7 +491,7 @@ namespace DDBattle
 		/// <summary>
 		/// スキル発動する
 		/// </summary>
-		public void InvokeActiveSkill(BattleDeckParam enemySide, IBattlePhaseVisualize ibpv, bool forenemy)
+		public void InvokeActiveSkill(BattleDeckParam enemySide, IBattlePhaseVisualize ibpv, bool forenemy = false)
 		{
 			//この時点で発動可能かチェックすること
 			if (this.skills[0].skillInvokeRest != 0)
@@ -837,7 +837,7 @@ namespace DDBattle
 		/// </summary>
 		/// <param name="stateType"></param>
 		/// <param name="overrideTrurn"></param>
-		public void SetBadStatus(int stateType, int overrideTrurn)
+		public void SetBadStatus(int stateType, int overrideTrurn = 0)
 		{
 			staticdata.buff d = DATAPOOL.root.sd_buff[stateType];
 			bool invalid = CheckInvalidBadStatus(stateType);

@@ -104,9 +104,9 @@ public class BattleDebug {
 
 		// Only filled when nothing has set the buff table yet, so real static data already loaded
 		// is never overwritten.
-		if (staticdata.DATAPOOL.root.sd_buff == null) {
+		if (DATAPOOL.root.sd_buff == null) {
 			statickvm.kvm_buff sd_buff = new statickvm.kvm_buff();
-			staticdata.DATAPOOL.root.sd_buff = sd_buff;
+			DATAPOOL.root.sd_buff = sd_buff;
 			sd_buff.SetValue(1, mkbuff(
 				1,       1,     1,       0,          5,
 				0,     0,     0,     0,     0,     0,       1,     0,     0,     1,
@@ -142,8 +142,8 @@ public class BattleDebug {
 		}
 
 		// Same rule as the buff table: the sample map is used only when no quest map exists.
-		if (staticdata.DATAPOOL.root.quest_map == null) {
-			staticdata.DATAPOOL.root.quest_map = sampleQuestMap;
+		if (DATAPOOL.root.quest_map == null) {
+			DATAPOOL.root.quest_map = sampleQuestMap;
 		}
 	}
 

@@ -123,7 +123,7 @@ namespace EVVELIA
                 dd_DataPool.ItemData itemdata = dd_DataPool.root.GetItemData(itemid);
                 int needitem = (int)items[i];
                 Debug.Log("Need Item:" + itemid + " x" + needitem + " GraID:" + itemdata.sd.gra_id);
-                itembox._texture.mainTexture = DownloadManager.GetTextureLoader()(itemdata.sd.gra_id, "icon");
+                itembox._texture.mainTexture = VGDownloader.DownloadManager.GetTextureLoader()(itemdata.sd.gra_id, "icon");
                 itembox.SetNumber(itemdata.num, needitem);
                 itembox.SetButton(true, "Item_" + itemdata.sd.ID.ToString());
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using jsonclient;
 using EVVELIA;
 
 namespace EVVELIA

@@ -26,6 +26,40 @@ namespace EVVELIA
 		public static string TERMS_URL		= "http://203.0.113.20:10081/dd/webview/index.html";
 		public static string LAW_URL		= "http://203.0.113.20:10081/dd/webview/index.html";
 
+		// Town building types (town_building_t.type), valued as CONSTPARAM.DEF_building_type.
+		public const int TOWN_BUILD_TYPE_FIELD		= 1;
+		public const int TOWN_BUILD_TYPE_ARENA		= 3;
+		public const int TOWN_BUILD_TYPE_STOCK		= 5;
+		public const int TOWN_BUILD_TYPE_MEDICINE	= 6;
+		public const int TOWN_BUILD_TYPE_DANCE		= 7;
+		public const int TOWN_BUILD_TYPE_BAR		= 8;
+		public const int TOWN_BUILD_TYPE_ACCESSORY	= 11;
+		public const int TOWN_BUILD_TYPE_FORGE		= 14;
+		public const int TOWN_BUILD_TYPE_REFINEGOLD	= 16;
+		public const int TOWN_BUILD_TYPE_WEAPON		= 17;
+		public const int TOWN_BUILD_TYPE_GACHA		= 19;
+
+		// The tutorial phase that arrives in town and points at the map toggle button
+		// (TutorialController.PHASE_TOWN).
+		public const int PHASE_UNLOCK_MAP_SCREEN_TOGGLE	= 1500;
+
+		// staticdata.building.seal_flg of a building that the story opens.
+		public const int CHANGE_STATE_FLAG_BUILD_OPEN_BY_POINT	= 1;
+
+		// dd_DataCommon.friendlisttype of the friend list tab.
+		public const int FRIEND_LIST_TYPE_COMMON	= 0;
+
+		public class SE
+		{
+			public const int DECIDE_BUTTON	= 1;
+		}
+
+		// Jingle numbers for SoundController.PlayJINGLE.
+		public class JINGLE
+		{
+			public const int TREASURE_GET	= 3;
+		}
+
 		static DefConst()
 		{
 			if( dd_DataCommon._GDC_NOT_USE_FLAG == true ){
@@ -36,8 +70,8 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// Call again after changing URL_BASE or a DLC base, since the derived links are plain
-		/// copies and do not follow later changes.
+		/// Call again after changing URL_BASE, since the derived links are plain copies and do not
+		/// follow later changes.
 		/// </summary>
 		public static void ResetUrlBase()
 		{
@@ -50,7 +84,10 @@ namespace EVVELIA
 			// The law link points at the terms page, so both open the same page.
 			LAW_URL = URL_BASE + "terms.php";
 
-			// With an empty base this yields just "android/".
+			MASTER_JSON_URL = URL_BASE + "staticdata.json";
+			DLC_BATCH_BASE_URL = URL_BASE + "dlc/batch/";
+			DLC_ONDEMAND_BASE_URL = URL_BASE + "dlc/ondemand/";
+
 			DLC_BATCH_URL		= DLC_BATCH_BASE_URL + "android/";
 			DLC_ONDEMAND_URL	= DLC_ONDEMAND_BASE_URL + "android/";
 		}

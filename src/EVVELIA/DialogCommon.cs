@@ -362,7 +362,7 @@ namespace EVVELIA
 			public CDIALOG_ID id;
 			public ReplaceTable[] replacer;
 
-			public IdWithReplacer( CDIALOG_ID msgid, ReplaceTable[] replaceTableArray )
+			public IdWithReplacer( CDIALOG_ID msgid, ReplaceTable[] replaceTableArray = null )
 			{
 				id = msgid;
 				replacer = replaceTableArray;

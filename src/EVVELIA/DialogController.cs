@@ -132,7 +132,7 @@ namespace EVVELIA
 		// 関数
 
 		// ダイアログ設定(オプションなし)
-		public void SetDialog(DIALOG_ID dialogId, DialogAction listener)
+		public void SetDialog(DIALOG_ID dialogId, DialogAction listener = null)
 		{
 			// Counts dialogs requested, not dialogs shown; OnCloseScreen only hides the camera
 			// once this reaches zero again.

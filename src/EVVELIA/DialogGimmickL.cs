@@ -56,7 +56,7 @@ namespace EVVELIA
 				// Looks for a key matching _openItemId: only ITEM entries with a positive count
 				// are counted.
 				for( int i = 0; i < knapsackList.Count; i++ ) {
-					if( knapsackList[i].type != dd_DataPool.KnapsackData._TYPE.ITEM ) continue;
+					if( knapsackList[i].type != dd_DataPool.KnapsackData.TYPE.ITEM ) continue;
 					if( knapsackList[i].num <= 0 ) continue;
 					if( knapsackList[i].sdItem.ID == _openItemId ) {
 						itemData = knapsackList[i];

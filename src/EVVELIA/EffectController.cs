@@ -631,7 +631,7 @@ namespace EVVELIA
 				ta.method = UITweener.Method.EaseOut;
 				if (OnFadeInCallBack == null)
 				{
-					VGEventDelegate.Set(ta.onFinished, OnFinishFadeInFlashScreen);
+					VGEventDelegate.Set(ta.onFinished, () => OnFinishFadeInFlashScreen());
 				}
 				else
 				{

@@ -111,6 +111,9 @@ namespace EVVELIA
 			// The endpoint is set in Start, so any request made before this runs uses whatever URL
 			// the client held before.
 			jsonrpc_client.jsonrpc_url = LocalStore.JsonRpcURL;
+			// The master data and download addresses follow the server the setting points at.
+			DefConst.URL_BASE = jsonrpc_client.jsonrpc_url.Substring( 0, jsonrpc_client.jsonrpc_url.LastIndexOf( '/' ) + 1 );
+			DefConst.ResetUrlBase();
 
 			if( DATAPOOL.root.uid == null ){
 				DATAPOOL.root.uid = "123456789012345678901234567890123456";
@@ -457,7 +460,7 @@ namespace EVVELIA
 			_listener = listener;
 			SetNetworkMask( true );
 
-			staticdata.tutorial( this );
+			protocol.staticdata.tutorial( this );
 		}
 
 
@@ -832,49 +835,49 @@ namespace EVVELIA
 		public void GetArenaInfo( System.Action<string>listener ){
 			SetNetworkMask(true);
 			_listener = listener;
-			arena.getInfo( this );
+			protocol.arena.getInfo( this );
 		}
 
 		public void JoinArena( int arenaID, System.Action<string>listener ){
 			SetNetworkMask(true);
 			_listener = listener;
-			arena.joinArena( arenaID, this );
+			protocol.arena.joinArena( arenaID, this );
 		}
 
 		public void ReJoinArena( System.Action<string>listener ){
 			SetNetworkMask(true);
 			_listener = listener;
-			arena.rejoinArena( this );
+			protocol.arena.rejoinArena( this );
 		}
 
 		public void GetBattleList(System.Action<string>listener){
 			SetNetworkMask(true);
 			_listener = listener;
-			arena.getBattleList( this );
+			protocol.arena.getBattleList( this );
 		}
 
 		public void ArenaBattle( string pcID, System.Action<string>listener){
 			SetNetworkMask(true);
 			_listener = listener;
-			arena.battle( pcID, this );
+			protocol.arena.battle( pcID, this );
 		}
 
 		public void ShuffleBattleList(System.Action<string>listener){
 			SetNetworkMask(true);
 			_listener = listener;
-			arena.shuffleBattleList( this );
+			protocol.arena.shuffleBattleList( this );
 		}
 
 		public void GetArenaRanking(System.Action<string>listener){
 			SetNetworkMask(true);
 			_listener = listener;
-			arena.ranking( this );
+			protocol.arena.ranking( this );
 		}
 
 		public void GetMugenRanking(System.Action<string>listener){
 			SetNetworkMask(true);
 			_listener = listener;
-			arena.mugenRanking( this );
+			protocol.arena.mugenRanking( this );
 		}
 
 		#endregion
@@ -1718,7 +1721,7 @@ namespace EVVELIA
 						// Stored in a field because OnErrorCloseButton reads it later, when the
 						// dialog is closed.
 						_errormovescreenid = dd_DataMoveScreen.GetScreenID( tempResultCode.moveScreen );
-						if( _errormovescreenid != SCREEN_ID.NONE ){
+						if( _errormovescreenid != SCREEN_ID.SCREEN_NULL ){
 							RootController.root.dialogController.SetDialog(DIALOG_ID.DIALOG_COMMON, new DialogAction(OnErrorCloseButton), new DialogCommon.IdWithReplacer( CDIALOG_ID.SERVER_ERROR_CLOSE , replaceTable ) );
 						}else{
 							RootController.root.dialogController.SetDialog(DIALOG_ID.DIALOG_COMMON, null, new DialogCommon.IdWithReplacer( CDIALOG_ID.SERVER_ERROR_CLOSE , replaceTable ) );

@@ -142,7 +142,7 @@ namespace EVVELIA{
                 string itemid = townparam.need_items[i].item_id;
                 dd_DataPool.ItemData data = dd_DataPool.root.GetItemData(itemid);
                 int targetnum = townparam.need_items[i].num;
-                item._texture.mainTexture = DownloadManager.GetTextureLoader()(data.sd.gra_id, "icon");
+                item._texture.mainTexture = VGDownloader.DownloadManager.GetTextureLoader()(data.sd.gra_id, "icon");
                 item.SetNumber(data.num, targetnum);
                 item.SetBackgroundVisible(false);
                 item.SetButton(false, string.Empty);

@@ -5,6 +5,13 @@ namespace EVVELIA
 {
 	public class ResultBase : ScreenBase
 	{
+		// PartsAction arguments: frames slide in from OFFSET_X at full scale from transparent, and
+		// texts zoom in from TEXTDEPTH times their size.
+		protected const float OFFSET_X = 320;
+		protected const float FRAMEDEPTH = 1;
+		protected const float FRAMEALPHA = 0;
+		protected const float TEXTDEPTH = 2;
+
 		/// <summary>
 		/// One timed part of the result animation: the object starts offset, scaled and faded, then
 		/// tweens back to where it was placed.

@@ -1,4 +1,3 @@
-using TEMPLATE;
 using UnityEngine;
 
 namespace EVVELIA

@@ -185,7 +185,7 @@ namespace EVVELIA{
             }
 
             RootController.root.effectController.SetFlashScreen();
-            RootController.root.effectController.FadeInFlashScreen(OnFadeInFlashScreen);
+            RootController.root.effectController.FadeInFlashScreen(() => OnFadeInFlashScreen());
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ namespace EVVELIA
 	using System.Collections;
 	using System.Collections.Generic;
 	using UnityEngine;
-	using EVVELIACommonConst;
 	
 	// チャージ/クリスタル購入画面スクリプト
 	public class ShopChargeListScreen : ScreenBase

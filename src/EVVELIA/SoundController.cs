@@ -17,6 +17,14 @@ public class SoundController : MonoBehaviour
 	/// plays SE id 48.
 	/// </summary>
 	public const int JINGLE_TOP = 48;		// SEXXX
+
+	/// <summary>
+	/// SE ids of the battle.
+	/// </summary>
+	public class SE
+	{
+		public const int BEAT_MONSTER = 33;
+	}
 	
 	const int _MAX_SE_NUM = 20;
 
@@ -160,7 +168,7 @@ public class SoundController : MonoBehaviour
 			if(_listSeData.FindIndex(datase => datase.ID == id) == -1)
 			{
 				string filename = SE_NAME_[id];
-				AudioClip clip = DownloadManager.GetAudioClipLoader()(filename, "BGM");
+				AudioClip clip = VGDownloader.DownloadManager.GetAudioClipLoader()(filename, "BGM");
 				bool protect = false;
 				if(clip != null)
 					_listSeData.Add(new SndData(id, filename, clip, protect));
@@ -235,8 +243,8 @@ public class SoundController : MonoBehaviour
 		}		
 				
 		AudioClip[] bgm_clip = new AudioClip[2];
-		bgm_clip[0] = DownloadManager.GetAudioClipLoader()(BGM_NAME_[bgm*2], "BGM");
-		bgm_clip[1] = DownloadManager.GetAudioClipLoader()(BGM_NAME_[bgm*2+1], "BGM");
+		bgm_clip[0] = VGDownloader.DownloadManager.GetAudioClipLoader()(BGM_NAME_[bgm*2], "BGM");
+		bgm_clip[1] = VGDownloader.DownloadManager.GetAudioClipLoader()(BGM_NAME_[bgm*2+1], "BGM");
 
 		// Both parts must load. Otherwise _lastBgm becomes -1 and nothing plays.
 		if(bgm_clip[0] != null && bgm_clip[1] != null)

@@ -6,7 +6,6 @@ namespace EVVELIA
     using System.IO;
     using UnityEngine;
 
-	using EVVELIACommonConst;
 
     /// <summary>
     /// Store manager.

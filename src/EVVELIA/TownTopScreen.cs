@@ -1,7 +1,4 @@
 using UnityEngine;
-using dd;
-using CommonDialog;
-using NCMB;
 using staticdata;
 
 namespace EVVELIA
@@ -214,8 +211,8 @@ namespace EVVELIA
                 _panelbuildinglevel.SetActive(false);
                 return;
             }
-            _numberLevel.color = dd.dd_Number.NumberColor.WHITE;
-            _numberLevel.UpdateNumber(build.level.ToString(), dd.dd_Number.NumberColor.BASECOLOR);
+            _numberLevel.color = dd_Number.NumberColor.WHITE;
+            _numberLevel.UpdateNumber(build.level.ToString(), dd_Number.NumberColor.BASECOLOR);
             _numberLevel.UpdateDepth(10);
         }
 

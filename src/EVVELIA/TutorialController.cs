@@ -12,6 +12,27 @@ namespace EVVELIA
     public class TutorialController : MonoBehaviour
     {
         public const int OLD_TUTORIAL_PHASE = 30;
+
+        /// <summary>
+        /// Phase names the gacha screens test. GACHA_STEP is the phase in which the gacha screen
+        /// lists only the tutorial gacha (DUMMY_GACHA_ID). The phase list has no step for the
+        /// other two any more, so GetPhase never returns them.
+        /// </summary>
+        public class PHASE
+        {
+            public const int PLAY_TUTORIAL_GACHA_STEP = PHASE_GACHA_01;
+            public const int PLAY_TUTORIAL_GACHA_TOP = -1;
+            public const int PLAY_TUTORIAL_GACHA_TUTORIAL_TEXT = -1;
+        }
+
+        /// <summary>
+        /// EVOLUTION_WAIT is the phase in which the tutorial points at a button of the town top
+        /// list (Button_Organization), so that list must not scroll.
+        /// </summary>
+        public class TUTORIAL_PHASE
+        {
+            public const int EVOLUTION_WAIT = PHASE_EDIT_PARTY_00;
+        }
         /// <summary>
         /// Values follow tutorial order. In-between values such as 410 and 420 are checkpoints
         /// saved inside a larger phase, and 9999 marks a finished tutorial.
@@ -353,7 +374,7 @@ namespace EVVELIA
                                 // Sets download step 2 and reinitializes unconditionally, unlike
                                 // DoDownloadAssetBundle.
                                 DD.DataTop.root.downloadstep = 2;
-                                DownloadManager.InitDictionaries();
+                                VGDownloader.DownloadManager.InitDictionaries();
                                 _mazeBuilder.SetInAction(true, false);
                                 GetTutorialScenarioData(200051);
                               },
@@ -795,14 +816,14 @@ namespace EVVELIA
                                 // entry screen. That screen is armed here, so its report runs
                                 // entry 2. BUTTON_NG blocks taps until entry 3 clears it.
                                 RootController.root.effectController.SetFlashScreen();
-                                RootController.root.effectController.FadeInFlashScreen(NextTutorial);
+                                RootController.root.effectController.FadeInFlashScreen(() => NextTutorial());
                               },
                             _ => {
                                 dd_DataCommon.root._lockmapscroll = false;
                                 RootController.root.screenController.SetScreen(SCREEN_ID.NAME_ENTRY_SCREEN);
                               },
                             _ => {
-                                RootController.root.effectController.OnFinishFadeInFlashScreen(NextTutorial);
+                                RootController.root.effectController.OnFinishFadeInFlashScreen(() => NextTutorial());
                               },
                             _ => {
                                 _button = string.Empty;
@@ -960,7 +981,7 @@ namespace EVVELIA
             // repeated calls with the same step do nothing.
             if( DD.DataTop.root.downloadstep != step ) {
                 DD.DataTop.root.downloadstep = step;
-                DownloadManager.InitDictionaries();
+                VGDownloader.DownloadManager.InitDictionaries();
             }
         }
 
@@ -2180,11 +2201,11 @@ namespace EVVELIA
                                 // The fade-in callback and the map screen report each advance
                                 // once. The empty entry after this one takes up the first of the
                                 // two.
-                                RootController.root.effectController.FadeInFlashScreen(NextSpotTutorial);
+                                RootController.root.effectController.FadeInFlashScreen(() => NextSpotTutorial());
                             },
                             _ => { },
                             _ => {
-                                RootController.root.effectController.OnFinishFadeInFlashScreen(NextSpotTutorial);
+                                RootController.root.effectController.OnFinishFadeInFlashScreen(() => NextSpotTutorial());
                             },
                             _ => {
                                 RootController.root.effectController.OnFinishFadeOutFlashScreen();

@@ -97,7 +97,7 @@ public class WeaponEvolutionConfirmScreen : ScreenBase
 			NGUITools.SetLayer( go4, _gomaterialpos.layer );
 			ItemMixingItem script = go4.GetComponent<ItemMixingItem>();
 			// The material texture is loaded by its graphic id from the "icon" group.
-			script._texture.mainTexture = DownloadManager.GetTextureLoader()( itemdata.sd.gra_id, "icon" );
+			script._texture.mainTexture = VGDownloader.DownloadManager.GetTextureLoader()( itemdata.sd.gra_id, "icon" );
 			script.SetNumber( itemdata.num, reqnum );
 			script.SetButton( true, "Button_Material_" + itemid );
 

@@ -10,6 +10,29 @@ namespace EVVELIA
     public class dd_DataCommon
     {
         public const int _SCROLL_BAR_SIZE_L = 560;
+
+        /// <summary>
+        /// Gacha effect variants for _selectedgachatype.
+        /// </summary>
+        public class GACHA_TYPE
+        {
+            public const int _FRIEND = 0;
+            public const int _MAGIC = 1;
+            public const int _SW2 = 2;
+            public const int _SW3 = 3;
+            public const int _SW4 = 4;
+            public const int _SW5 = 5;
+        }
+
+        /// <summary>
+        /// Town indexes opened by the main menu: the adventure guild (barracks) and the sub menu
+        /// behind it, valued as CONSTPARAM.DEF_building_type.
+        /// </summary>
+        public enum SelectTownType
+        {
+            ADVENTURE_GUILD = 7,
+            BEHIND_OF_ADVENTURE_GUILD = 21,
+        }
         public const int _SCROLL_BAR_SIZE_S = 350;
         public const float _SCROLL_BAR_SIZE_L_BOTTOM = 100;
         public const float _SCROLL_BAR_SIZE_S_BOTTOM = 250;

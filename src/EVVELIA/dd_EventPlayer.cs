@@ -197,7 +197,7 @@ public class dd_EventPlayer
 		_lwfMc.GotoAndPlay( label );
 	}
 	
-	public void ReplaceTexture( string target_tex, string new_tex, string new_tex_path, bool loadFromOnDemandAssetBundle, Action<string> listener = null )
+	public void ReplaceTexture( string target_tex, string new_tex, string new_tex_path = "icon", bool loadFromOnDemandAssetBundle = false, Action<string> listener = null )
 	{
 		// Cache keys include the LWF file name as a folder, for example "scene/tex.png" for target
 		// "tex.png".

@@ -12,6 +12,24 @@ namespace EVVELIA
 		public const int _FRIEND_POS = 5;
 		public const int _FRAME_MAX = 99;
 	#endregion
+
+		/// <summary>
+		/// Town building types, valued as CONSTPARAM.DEF_building_type.
+		/// </summary>
+		public enum TOWN_BUILD_TYPE
+		{
+			dungeon		= 1,
+			arena		= 3,
+			stock		= 5,
+			medicine	= 6,
+			dormitory	= 7,
+			bar			= 8,
+			accessory	= 11,
+			forge		= 14,
+			refinegold	= 16,
+			weapon		= 17,
+			gacha		= 19,
+		}
 		
 	#region Singleton
 		/// <summary>

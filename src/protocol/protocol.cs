@@ -12,7 +12,6 @@ namespace protocol {
 	using stuint64 = System.UInt64;
 	using stint64 = System.Int64;
 	using stbytes = System.Byte[];
-	using stwii = WebPlayerImage;
 	using stdic = System.Collections.IDictionary;
 	
 	/// <summary>

@@ -7,6 +7,41 @@ namespace staticdata
 	/// </summary>
 	public class skill : IDataPool 
 	{
+		/// <summary>
+		/// Codes of target. 4 and 5 are the numbers BattleCharacterParam's log gives for
+		/// SELF_FOR_ATTACK and SELF_FOR_CURE; the other numbers were chosen.
+		/// </summary>
+		public enum _TARGET_
+		{
+			SELF = 0,
+			SELECTED = 1,
+			SELECTED_SIDE = 2,
+			RANDOM = 3,
+			SELF_FOR_ATTACK = 4,
+			SELF_FOR_CURE = 5,
+			ALL = 6,
+			HIGHEST_ATTACK = 7,
+			FIELD = 8,
+		}
+		/// <summary>
+		/// Codes of victim_type (chosen): PLAYER aims a selected-target skill at one character.
+		/// </summary>
+		public enum _VICTIMTYPE_
+		{
+			SIDE = 0,
+			PLAYER = 1,
+		}
+		/// <summary>
+		/// job[] holds DEF_chara_type codes and attribute[] DEF_attribution codes; 0 is no condition.
+		/// </summary>
+		public enum _CATE_
+		{
+			NONE = 0,
+		}
+		public enum _ATT_
+		{
+			NONE = 0,
+		}
 		public int ID;
 		public int 		apply_for;//!< 他の効果のかかり方を制御する
 		public int []		attribute;

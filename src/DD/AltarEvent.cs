@@ -1,0 +1,7 @@
+namespace DD {
+	public enum AltarEvent {
+		CLOSE,
+		USED,
+		ENCOUNT_MONSTER,
+	}
+}

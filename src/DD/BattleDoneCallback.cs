@@ -1,0 +1,4 @@
+namespace DD
+{
+	public delegate void BattleDoneCallback(bool requestEnemyRemove, bool usePortal, bool isWon);
+}

@@ -1,0 +1,7 @@
+namespace DD {
+	/// <summary>
+	/// Marks a node that AStarPathFinder can search over.
+	/// </summary>
+	public interface IAStarNode {
+	}
+}

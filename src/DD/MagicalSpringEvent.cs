@@ -1,0 +1,6 @@
+namespace DD {
+	public enum MagicalSpringEvent {
+		CLOSE,
+		USED,
+	}
+}

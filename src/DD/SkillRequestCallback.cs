@@ -1,0 +1,3 @@
+namespace DD {
+	public delegate void SkillRequestCallback( bool isUse );
+}

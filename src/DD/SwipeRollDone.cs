@@ -1,0 +1,4 @@
+namespace DD
+{
+	public delegate void SwipeRollDone(float power);
+}

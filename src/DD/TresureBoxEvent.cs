@@ -1,0 +1,7 @@
+namespace DD {
+	public enum TresureBoxEvent {
+		CLOSE,
+		GET_ITEM,
+		ENCOUNT_MONSTER,
+	}
+}

@@ -1,0 +1,3 @@
+namespace DD {
+	public delegate void UseItemCallback( bool isUse, int itemId );
+}

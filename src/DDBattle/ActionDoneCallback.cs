@@ -1,0 +1,4 @@
+namespace DDBattle
+{
+	public delegate void ActionDoneCallback();
+}

@@ -1,0 +1,12 @@
+namespace EVVELIA
+{
+	/// <summary>
+	/// The mission tutorial phases: the mission screen is opened in TutorialController
+	/// .PHASE_MISSION_00 and shown again after the reward in PHASE_MISSION_01.
+	/// </summary>
+	public class TUTORIALPHASE
+	{
+		public const int MISSION		= 2500;
+		public const int MISSIONCOMP	= 2600;
+	}
+}

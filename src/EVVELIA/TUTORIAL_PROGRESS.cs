@@ -1,0 +1,10 @@
+namespace EVVELIA
+{
+	/// <summary>
+	/// Values of pc.progress.
+	/// </summary>
+	public enum TUTORIAL_PROGRESS
+	{
+		FREAST,
+	}
+}

@@ -1,0 +1,13 @@
+namespace EVVELIA
+{
+	/// <summary>
+	/// Town building types, valued as CONSTPARAM.DEF_building_type.
+	/// </summary>
+	public class TownType
+	{
+		public const int TOWN_TYPE_GOLDSMITH	= 11;
+		public const int TOWN_TYPE_BLACKSMITH	= 14;
+		public const int TOWN_TYPE_ALCHEMIST	= 16;
+		public const int TOWN_TYPE_OPTION		= 21;
+	}
+}

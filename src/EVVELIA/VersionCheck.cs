@@ -1,0 +1,6 @@
+namespace EVVELIA
+{
+	public class VersionCheck
+	{
+	}
+}

@@ -1,0 +1,476 @@
+// The stand-in for the game server and asset CDN: JSON-RPC at {base}jsonrpc.php, the master data and the
+// asset list, with one player's state kept in memory (seeded from a JSON file) and changed by each call.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServerStandIn
+{
+	public partial class GameServer
+	{
+		// Paths under the same base as jsonrpc.php, as DefConst.ResetUrlBase derives them: MASTER_JSON_URL and
+		// {DLC_BATCH_URL}create_list_json_crc.php. Bundles ({DLC_*_URL}name...unity3d) are not served: the list is empty.
+		public const string MasterPath = "staticdata.json";
+		public const string AssetListPath = "dlc/batch/android/create_list_json_crc.php";
+
+		delegate string Handler(JsonArray data, JsonObject reply);
+
+		// Calls that come before a session exists, so they are not checked against uid/sid.
+		static readonly HashSet<string> _noSession = new HashSet<string> {
+			"Login/checkMaintenance", "Login/createSession", "Login/create", "Login/transfer", "Transfer/loadFromGoogle", "Transfer/loadFromApple",
+		};
+		// Calls that hand out the master data version, so they are not refused for an old one.
+		static readonly HashSet<string> _anyDataVer = new HashSet<string> {
+			"Top/index", "Login/login", "Login/createSession", "Login/create", "Login/checkMaintenance", "Login/transfer", "Top/saveTutorial",
+		};
+
+		HttpListener _http;
+		Thread _thread;
+		readonly object _lock = new object();
+		readonly Dictionary<string, Handler> _handlers = new Dictionary<string, Handler>();
+		readonly Random _rnd = new Random(7);
+		string _masterText;
+		JsonObject _master;
+		JsonObject _state;
+
+		public string BaseUrl { get; private set; }
+		public string RpcUrl { get { return BaseUrl + "jsonrpc.php"; } }
+		/// <summary>The player's state as the server holds it now.</summary>
+		public JsonObject State { get { return _state; } }
+
+		public static GameServer Start(int port, string seedPath)
+		{
+			GameServer s = new GameServer();
+			string dir = Path.GetDirectoryName(Path.GetFullPath(seedPath));
+			s._state = JsonNode.Parse(File.ReadAllText(seedPath)).AsObject();
+			string masterFile = Path.Combine(dir, "master.json");
+			if (!File.Exists(masterFile)) masterFile = Path.Combine(AppContext.BaseDirectory, "master.json");
+			s._masterText = File.ReadAllText(masterFile);
+			s._master = JsonNode.Parse(s._masterText)["result"].AsObject();
+			s.Register();
+			s.BaseUrl = "http://127.0.0.1:" + port + "/";
+			s._http = new HttpListener();
+			s._http.Prefixes.Add(s.BaseUrl);
+			s._http.Start();
+			s._thread = new Thread(s.Loop) { IsBackground = true, Name = "GameServer" };
+			s._thread.Start();
+			return s;
+		}
+
+		public void Stop()
+		{
+			try { _http.Stop(); _http.Close(); } catch (ObjectDisposedException) { }
+			_thread.Join(2000);
+		}
+
+		void Loop()
+		{
+			while (_http.IsListening)
+			{
+				HttpListenerContext ctx;
+				try { ctx = _http.GetContext(); }
+				catch (HttpListenerException) { return; }
+				catch (ObjectDisposedException) { return; }
+				catch (InvalidOperationException) { return; }
+				try { Serve(ctx); }
+				catch (Exception e) { Console.Error.WriteLine("GameServer: " + e); try { ctx.Response.Abort(); } catch (Exception) { } }
+			}
+		}
+
+		void Serve(HttpListenerContext ctx)
+		{
+			string path = ctx.Request.Url.AbsolutePath;
+			int status = 200;
+			string body;
+			if (ctx.Request.HttpMethod == "POST" && path.EndsWith("/jsonrpc.php"))
+			{
+				string req;
+				using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) req = r.ReadToEnd();
+				body = Call(req);
+			}
+			else if (path.EndsWith("/" + AssetListPath))
+				body = "{\"release_version\":\"1\",\"contents\":[]}";
+			else if (path.EndsWith("/" + MasterPath))
+				body = _masterText;
+			else
+			{
+				status = 404;
+				body = "not found";
+			}
+			byte[] bytes = Encoding.UTF8.GetBytes(body);
+			ctx.Response.StatusCode = status;
+			ctx.Response.ContentType = "application/json; charset=utf-8";
+			ctx.Response.ContentLength64 = bytes.Length;
+			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			ctx.Response.OutputStream.Close();
+		}
+
+		/// <summary>Answers one JSON-RPC body: {"id","method","params":[uid, sid, appver, "A"+dataver, counter, data?]}.</summary>
+		public string Call(string requestBody)
+		{
+			JsonObject req = JsonNode.Parse(requestBody).AsObject();
+			string method = (string)req["method"];
+			JsonArray ps = req["params"] as JsonArray ?? new JsonArray();
+			JsonArray data;
+			JsonNode d = ps.Count > 5 ? ps[5] : null;
+			if (d is JsonArray) data = (JsonArray)d;
+			else { data = new JsonArray(); if (d != null) data.Add(d.DeepClone()); }
+
+			JsonObject reply = new JsonObject();
+			string code;
+			lock (_lock)
+			{
+				Handler h;
+				if (method == null || !_handlers.TryGetValue(method, out h))
+					code = "rc_default_network_error";
+				else if (!_noSession.Contains(method) && (S(At(ps, 0)) != S(_state["uid"]) || S(At(ps, 1)) != S(_state["sid"])))
+					code = "rc_session_broken";
+				else if (!_anyDataVer.Contains(method) && S(At(ps, 3)) != "A" + S(_master["dataver"]))
+					code = "rc_data_ver_up";
+				else
+				{
+					try { code = h(data, reply) ?? "rc_normal"; }
+					catch (Exception e) { Console.Error.WriteLine("GameServer: " + method + ": " + e.Message); code = "rc_default_network_error"; }
+					if (code != "rc_normal") reply = new JsonObject();
+				}
+				reply["result_code"] = code;
+				reply["current_time"] = Now();
+			}
+			JsonObject res = new JsonObject { ["id"] = req["id"]?.DeepClone(), ["result"] = reply, ["error"] = null };
+			return res.ToJsonString();
+		}
+
+		// ---------- small helpers ----------
+
+		static JsonNode At(JsonArray a, int i) { return a != null && i < a.Count ? a[i] : null; }
+
+		static int I(JsonNode n)
+		{
+			if (n == null) return 0;
+			JsonValue v = n.AsValue();
+			string s;
+			if (v.TryGetValue(out s)) { int r; return int.TryParse(s, out r) ? r : 0; }
+			bool b;
+			if (v.TryGetValue(out b)) return b ? 1 : 0;
+			double dv;
+			if (v.TryGetValue(out dv)) return (int)dv;
+			return v.GetValue<int>();
+		}
+
+		static string S(JsonNode n)
+		{
+			if (n == null) return null;
+			string s;
+			if (n.AsValue().TryGetValue(out s)) return s;
+			return n.ToJsonString();
+		}
+
+		static int Now() { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+
+		static JsonArray Arr(IEnumerable<JsonNode> nodes) { return new JsonArray(nodes.Select(n => n?.DeepClone()).ToArray()); }
+
+		static JsonArray Ints(IEnumerable<int> v) { return new JsonArray(v.Select(x => (JsonNode)x).ToArray()); }
+
+		static JsonArray Strs(IEnumerable<string> v) { return new JsonArray(v.Select(x => (JsonNode)x).ToArray()); }
+
+		JsonObject Pc { get { return _state["pc"].AsObject(); } }
+
+		JsonArray List(string key)
+		{
+			if (!(_state[key] is JsonArray)) _state[key] = new JsonArray();
+			return _state[key].AsArray();
+		}
+
+		int NextId(string kind)
+		{
+			JsonObject ids = _state["next_id"] as JsonObject;
+			if (ids == null) { ids = new JsonObject(); _state["next_id"] = ids; }
+			int n = ids[kind] == null ? 1 : I(ids[kind]);
+			ids[kind] = n + 1;
+			return n;
+		}
+
+		/// <summary>The master row of a table by ID (int or string).</summary>
+		JsonObject Row(string table, object id)
+		{
+			JsonArray rows = _master[table] as JsonArray;
+			if (rows == null) return null;
+			string key = id.ToString();
+			foreach (JsonNode r in rows)
+				if (S(r["ID"]) == key) return r.AsObject();
+			return null;
+		}
+
+		IEnumerable<JsonObject> Rows(string table)
+		{
+			JsonArray rows = _master[table] as JsonArray;
+			return rows == null ? Enumerable.Empty<JsonObject>() : rows.Select(r => r.AsObject());
+		}
+
+		static JsonObject Find(JsonArray list, string key, int value)
+		{
+			foreach (JsonNode n in list)
+				if (n != null && I(n[key]) == value) return n.AsObject();
+			return null;
+		}
+
+		static JsonObject FindS(JsonArray list, string key, string value)
+		{
+			foreach (JsonNode n in list)
+				if (n != null && S(n[key]) == value) return n.AsObject();
+			return null;
+		}
+
+		// ---------- goods: "itN" items (crystals, coins, orbs, friend points are items too), "wpN" weapons, "chN" breakers ----------
+
+		static int IdOf(string goods) { int r; return goods != null && goods.Length > 2 && int.TryParse(goods.Substring(2), out r) ? r : 0; }
+
+		int ItemType(int id) { JsonObject r = Row("sd_item", id); return r == null ? 0 : I(r["type"]); }
+
+		int ItemCount(int id)
+		{
+			switch (ItemType(id))
+			{
+			case 1: return I(Pc["real_money_point_cost"]);
+			case 2: return I(Pc["real_money_point_free"]);
+			case 3: return I(Pc["coin"]);
+			case 4: return I(Pc["shop_point"]);
+			case 14: return I(Pc["friendship_point"]);
+			}
+			JsonObject items = _state["item"].AsObject();
+			return items[id.ToString()] == null ? 0 : I(items[id.ToString()]);
+		}
+
+		int Crystals { get { return I(Pc["real_money_point_free"]) + I(Pc["real_money_point_cost"]); } }
+
+		void AddPc(string field, int n) { Pc[field] = I(Pc[field]) + n; }
+
+		void AddItem(int id, int n)
+		{
+			switch (ItemType(id))
+			{
+			case 1: AddPc("real_money_point_cost", n); AddPc("real_money_point", n); return;
+			case 2: AddPc("real_money_point_free", n); AddPc("real_money_point", n); return;
+			case 3: AddPc("coin", n); return;
+			case 4: AddPc("shop_point", n); return;
+			case 14: AddPc("friendship_point", n); return;
+			}
+			JsonObject items = _state["item"].AsObject();
+			int now = ItemCount(id) + n;
+			items[id.ToString()] = now;
+			if (n > 0) Book("material", id);
+		}
+
+		/// <summary>Takes crystals, free ones first.</summary>
+		bool TakeCrystals(int n)
+		{
+			if (Crystals < n) return false;
+			int free = Math.Min(n, I(Pc["real_money_point_free"]));
+			AddPc("real_money_point_free", -free);
+			AddPc("real_money_point_cost", -(n - free));
+			AddPc("real_money_point", -n);
+			return true;
+		}
+
+		bool Has(string goods, int n)
+		{
+			if (goods.StartsWith("it")) return ItemCount(IdOf(goods)) >= n;
+			return false;
+		}
+
+		/// <summary>Takes an item, or returns false and takes nothing.</summary>
+		bool Take(string goods, int n)
+		{
+			if (!Has(goods, n)) return false;
+			int id = IdOf(goods);
+			int t = ItemType(id);
+			if (t == 1 || t == 2) return TakeCrystals(n);
+			AddItem(id, -n);
+			return true;
+		}
+
+		/// <summary>Gives goods to the player; new weapons and breakers get fresh instance ids.</summary>
+		void Give(string goods, int n, JsonObject reply)
+		{
+			int id = IdOf(goods);
+			if (goods.StartsWith("it")) AddItem(id, n);
+			else if (goods.StartsWith("wp")) for (int i = 0; i < n; i++) NewWeapon(id);
+			else if (goods.StartsWith("ch")) for (int i = 0; i < n; i++) NewChara(id, 1);
+		}
+
+		JsonObject NewWeapon(int weaponId)
+		{
+			JsonObject w = new JsonObject { ["id"] = NextId("weapon"), ["weapon_id"] = weaponId, ["fav"] = 0, ["broken"] = 0 };
+			List("weapon").Add(w);
+			Book("weapon", weaponId);
+			return w;
+		}
+
+		JsonObject NewChara(int charaId, int level)
+		{
+			JsonObject c = new JsonObject { ["id"] = NextId("chara"), ["chara_id"] = charaId, ["level"] = level, ["exp"] = 0, ["awake"] = 0, ["equip"] = new JsonArray(),
+				["fav"] = 0, ["type"] = 1, ["immutable"] = 0, ["m_hp"] = 0, ["m_atk"] = 0, ["m_def"] = 0, ["m_spd"] = 0 };
+			CharaStats(c);
+			List("chara").Add(c);
+			Book("chara", charaId);
+			return c;
+		}
+
+		/// <summary>Stats grow from the master's def_ values at level 1 to its max_ values at max_lvlimit.</summary>
+		void CharaStats(JsonObject c)
+		{
+			JsonObject sd = Row("sd_chara", I(c["chara_id"]));
+			if (sd == null) return;
+			int lv = I(c["level"]);
+			int top = Math.Max(2, I(sd["max_lvlimit"]));
+			foreach (string st in new[] { "hp", "atk", "def", "mag", "res", "spd" })
+			{
+				int a = I(sd["def_" + st]), b = I(sd["max_" + st]);
+				c[st] = a + (b - a) * (lv - 1) / (top - 1);
+			}
+		}
+
+		int LevelFor(string table, int exp, int cap)
+		{
+			int lv = 1;
+			foreach (JsonObject r in Rows(table))
+				if (I(r["exp"]) <= exp) lv = Math.Max(lv, I(r["ID"]) + 1);
+			return Math.Min(lv, cap);
+		}
+
+		void GiveCharaExp(JsonObject c, int exp)
+		{
+			JsonObject sd = Row("sd_chara", I(c["chara_id"]));
+			int cap = sd == null ? 99 : I(sd["def_lvlimit"]) + I(c["awake"]) * I(sd["up_lvlimit"]);
+			c["exp"] = I(c["exp"]) + exp;
+			c["level"] = LevelFor("sd_expchara", I(c["exp"]), cap);
+			CharaStats(c);
+		}
+
+		void GivePlayerExp(int exp)
+		{
+			AddPc("exp", exp);
+			int lv = LevelFor("sd_expplayer", I(Pc["exp"]), 99);
+			int old = I(Pc["level"]);
+			if (lv > old)
+			{
+				Pc["level"] = lv;
+				// A level up fills AP.
+				Pc["ap_time"] = Now() - 300 * I(Pc["ap_max"]);
+				Progress(3, 0, lv - old);
+			}
+		}
+
+		/// <summary>The ids (zukan numbers) the player has ever owned, for card_flag, weapon_flag and material_flag.</summary>
+		void Book(string kind, int id)
+		{
+			JsonObject book = _state["book"] as JsonObject;
+			if (book == null) { book = new JsonObject(); _state["book"] = book; }
+			JsonArray l = book[kind] as JsonArray;
+			if (l == null) { l = new JsonArray(); book[kind] = l; }
+			if (!l.Any(n => I(n) == id)) l.Add(id);
+		}
+
+		string Flags(string kind, string table)
+		{
+			JsonArray l = (_state["book"] as JsonObject)?[kind] as JsonArray;
+			List<int> nums = new List<int>();
+			if (l != null)
+				foreach (JsonNode n in l) { JsonObject r = Row(table, I(n)); if (r != null && I(r["zukan"]) > 0) nums.Add(I(r["zukan"])); }
+			int len = (nums.Count == 0 ? 0 : nums.Max() / 4 + 1) + 1;
+			int[] digits = new int[len];
+			foreach (int z in nums) digits[z / 4] |= 1 << (z % 4);
+			return string.Concat(digits.Select(x => x.ToString("x")));
+		}
+
+		// ---------- AP and BP: AP counts (now - ap_time) / 300 up to ap_max, BP likewise by the hour ----------
+
+		int Ap() { return Math.Min(I(Pc["ap_max"]), Math.Max(0, (Now() - I(Pc["ap_time"])) / 300)); }
+
+		bool TakeAp(int n)
+		{
+			int ap = Ap();
+			if (ap < n) return false;
+			Pc["ap_time"] = Now() - 300 * (ap - n);
+			return true;
+		}
+
+		int Bp() { return Math.Min(3, Math.Max(0, (Now() - I(Pc["bp_time"])) / 3600)); }
+
+		bool TakeBp(int n)
+		{
+			int bp = Bp();
+			if (bp < n) return false;
+			Pc["bp_time"] = Now() - 3600 * (bp - n);
+			return true;
+		}
+
+		// ---------- replies ----------
+
+		void PutPc(JsonObject reply)
+		{
+			Pc["friend_request_num"] = List("friend_request").Count;
+			reply["pc"] = Pc.DeepClone();
+		}
+
+		void PutItems(JsonObject reply)
+		{
+			int max = Rows("sd_item").Max(r => I(r["ID"]));
+			int[] a = new int[max + 1];
+			foreach (var kv in _state["item"].AsObject())
+			{
+				int id = int.Parse(kv.Key);
+				if (id <= max && ItemType(id) > 4 && ItemType(id) != 14) a[id] = I(kv.Value);
+			}
+			reply["item"] = Ints(a);
+		}
+
+		void PutCharas(JsonObject reply) { reply["chara"] = List("chara").DeepClone(); }
+
+		void PutWeapons(JsonObject reply) { reply["weapon"] = List("weapon").DeepClone(); }
+
+		void PutDecks(JsonObject reply)
+		{
+			reply["deck"] = List("deck").DeepClone();
+			reply["arenadeck"] = List("arenadeck").DeepClone();
+		}
+
+		void PutMypage(JsonObject reply)
+		{
+			reply["mypage"] = new JsonObject {
+				["friend_request"] = List("friend_request").Count,
+				["present_received"] = List("present").Count,
+				["mission_available"] = MissionList().Count(m => I(m["achieved"]) == 1),
+				["login_bonus_available"] = S(_state["login_bonus_day"]) == Today() ? 0 : 1,
+			};
+		}
+
+		static string Today() { return DateTime.UtcNow.ToString("yyyy-MM-dd"); }
+
+		/// <summary>Removes breakers by instance id: from the list, the decks and their weapons; reply gets chara_deleted.</summary>
+		void DeleteCharas(IEnumerable<int> ids, JsonObject reply)
+		{
+			List<int> gone = new List<int>();
+			foreach (int id in ids)
+			{
+				JsonObject c = Find(List("chara"), "id", id);
+				if (c == null) continue;
+				List("chara").Remove(c);
+				gone.Add(id);
+			}
+			foreach (string dk in new[] { "deck", "arenadeck" })
+				foreach (JsonNode deck in List(dk))
+				{
+					JsonArray slots = deck["deck"].AsArray();
+					for (int i = 0; i < slots.Count; i++)
+						if (gone.Contains(I(slots[i]))) slots[i] = 0;
+				}
+			reply["chara_deleted"] = Ints(gone);
+		}
+	}
+}

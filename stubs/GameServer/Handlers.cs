@@ -1,0 +1,1368 @@
+// The stand-in game server's calls, one handler per JSON-RPC method: each checks the request against the
+// player's state, changes the state and puts the DATAPOOL fields the calling job reads into the reply.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServerStandIn
+{
+	public partial class GameServer
+	{
+		void Register()
+		{
+			// ---- Login / Top / SD ----
+			_handlers["Login/checkMaintenance"] = (d, r) => {
+				if (I(_state["maintenance"]) != 0) { return "rc_maintenance"; }
+				return null;
+			};
+			_handlers["Login/createSession"] = (d, r) => {
+				if (S(At(d, 0)) != S(_state["uuid"])) return "rc_session_broken";
+				r["uid"] = _state["uid"].DeepClone();
+				r["sid"] = _state["sid"].DeepClone();
+				r["dataver"] = _master["dataver"].DeepClone();
+				return null;
+			};
+			_handlers["Login/create"] = (d, r) => {
+				string name = S(At(d, 1));
+				if (string.IsNullOrEmpty(name)) return "rc_not_playername";
+				_state["uuid"] = S(At(d, 0));
+				Pc["name"] = name;
+				_state["name"] = name;
+				if (List("chara").Count == 0 && Row("sd_chara", I(At(d, 3))) != null) NewChara(I(At(d, 3)), 1);
+				r["uid"] = _state["uid"].DeepClone();
+				r["sid"] = _state["sid"].DeepClone();
+				UserData(r);
+				return null;
+			};
+			_handlers["Login/login"] = (d, r) => { UserData(r); return null; };
+			_handlers["Top/index"] = (d, r) => { UserData(r); return null; };
+			_handlers["Login/changeName"] = (d, r) => {
+				string name = S(At(d, 0));
+				if (string.IsNullOrEmpty(name)) return "rc_not_playername";
+				Pc["name"] = name;
+				_state["name"] = name;
+				r["name"] = name;
+				PutPc(r);
+				return null;
+			};
+			_handlers["Login/setLeader"] = (d, r) => {
+				if (Find(List("chara"), "id", I(At(d, 0))) == null) return "rc_party_breaker_update";
+				_state["leader"] = I(At(d, 0));
+				PutPc(r);
+				return null;
+			};
+			_handlers["Login/transfer"] = (d, r) => {
+				JsonObject t = _state["transfer"] as JsonObject;
+				if (t == null || S(t["code"]) != S(At(d, 0)) || S(t["password"]) != S(At(d, 1))) return "rc_transfer_ng";
+				r["uuid"] = _state["uuid"].DeepClone();
+				r["transfer_info"] = TransferInfo();
+				return null;
+			};
+			_handlers["Top/bonus"] = (d, r) => {
+				JsonArray sheet = _state["login_bonus_sheet"] as JsonArray ?? new JsonArray();
+				JsonArray bonus = new JsonArray();
+				if (S(_state["login_bonus_day"]) != Today() && sheet.Count > 0)
+				{
+					int index = I(_state["login_bonus_index"]) % sheet.Count;
+					JsonObject today = sheet[index].AsObject();
+					JsonObject tomorrow = sheet[(index + 1) % sheet.Count].AsObject();
+					AddPresent(S(today["item_id"]), I(today["num"]), "Login bonus");
+					_state["login_bonus_day"] = Today();
+					_state["login_bonus_index"] = index + 1;
+					bonus.Add(new JsonObject {
+						["today"] = S(today["item_id"]), ["tomorrow"] = S(tomorrow["item_id"]), ["item"] = today.DeepClone(),
+						["sheet"] = sheet.DeepClone(), ["item_index"] = index, ["type"] = 1, ["chara_id"] = I(_state["login_bonus_chara"]),
+					});
+				}
+				r["login_bonus"] = bonus;
+				r["present"] = List("present").DeepClone();
+				PutMypage(r);
+				return null;
+			};
+			_handlers["Top/saveTutorial"] = (d, r) => {
+				Pc["tutorial"] = I(At(d, 0));
+				PutPc(r);
+				return null;
+			};
+			_handlers["Top/loadTutorial"] = (d, r) => { PutPc(r); return null; };
+			_handlers["Top/registerPushAndroid"] = (d, r) => { _state["push_id"] = S(At(d, 0)); return null; };
+			_handlers["Top/registerPushIOS"] = (d, r) => { _state["push_id"] = S(At(d, 0)); return null; };
+			_handlers["Top/step"] = (d, r) => {
+				List("sns").Add(S(At(d, 0)));
+				PutPc(r);
+				return null;
+			};
+			_handlers["SD/tutorial"] = (d, r) => {
+				HashSet<int> ids = new HashSet<int>(d.Select(I));
+				if (ids.Count == 0) r["sd_tutorialcharaselect"] = _master["sd_tutorialcharaselect"].DeepClone();
+				r["sd_chara"] = Arr(Rows("sd_chara").Where(c => ids.Count == 0 || ids.Contains(I(c["ID"]))));
+				return null;
+			};
+			_handlers["SD/enumerate"] = (d, r) => {
+				foreach (JsonNode t in d) if (_master[S(t)] != null) r[S(t)] = _master[S(t)].DeepClone();
+				return null;
+			};
+			_handlers["SD/getScenario"] = (d, r) => {
+				r["tutorial_scenario_id"] = I(At(d, 0));
+				r["tutorial_scenario"] = "";
+				return null;
+			};
+
+			// ---- Quest ----
+			_handlers["Quest/getList"] = (d, r) => {
+				PutQuestList(r);
+				return null;
+			};
+			_handlers["Quest/startQuest"] = (d, r) => StartQuest(d, r, 1);
+			_handlers["Quest/startMulti"] = (d, r) => StartQuest(d, r, Math.Max(1, I(At(d, 6))));
+			_handlers["Quest/endQuest"] = (d, r) => EndQuest(d, r, false);
+			_handlers["Quest/nextFloor"] = (d, r) => EndQuest(d, r, true);
+			_handlers["Quest/execContinue"] = (d, r) => {
+				JsonObject q = Ongoing(I(At(d, 0)));
+				if (q == null) return "rc_dungeon_select_not_find";
+				if (!TakeCrystals(5)) return "rc_item_not_enough";
+				q["continues"] = I(q["continues"]) + 1;
+				r["quest_continue_id"] = I(At(d, 0));
+				PutPc(r);
+				return null;
+			};
+			_handlers["Quest/discardOngoing"] = (d, r) => {
+				_state["ongoing"] = null;
+				r["quest_ongoing"] = 0;
+				PutQuestList(r);
+				return null;
+			};
+			_handlers["Quest/loadOngoing"] = (d, r) => {
+				JsonObject q = Ongoing(I(At(d, 0)));
+				if (q == null) return "rc_dungeon_select_not_find";
+				r["quest_map"] = q["map"].DeepClone();
+				r["quest_ongoing"] = I(q["battle_result_id"]);
+				return null;
+			};
+			_handlers["Quest/openObject"] = (d, r) => {
+				JsonObject q = Ongoing(I(At(d, 0)));
+				if (q == null) return "rc_dungeon_select_not_find";
+				if (I(At(d, 2)) != 0 && !Take("it9", 1)) return "rc_item_not_enough";
+				if (I(At(d, 3)) != 0 && !TakeCrystals(I(At(d, 3)))) return "rc_item_not_enough";
+				JsonObject dungeon = Row("sd_dungeon", I(q["quest_id"]));
+				string goods = dungeon == null ? "it10" : S(dungeon["item_id"]);
+				Give(goods, 1, r);
+				r["result_items"] = new JsonObject { ["ids"] = Strs(new[] { goods }), ["values"] = Ints(new[] { 1 }) };
+				PutPc(r);
+				PutItems(r);
+				return null;
+			};
+			_handlers["Quest/mugenLobby"] = (d, r) => {
+				JsonObject best = Endless();
+				int floor = Math.Max(1, I(best["floor"]));
+				JsonArray floors = new JsonArray();
+				for (int f = 1; f <= floor; f += 5) floors.Add(new JsonObject { ["floor"] = f, ["item"] = new JsonArray() });
+				r["mugen_lobby"] = new JsonObject { ["available_floors"] = floors, ["floor"] = I(best["floor"]), ["score"] = I(best["score"]) };
+				r["mugen_friend"] = Arr(Friends().Select(p => MugenPlayer(p)));
+				r["mugen_recent"] = new JsonArray();
+				return null;
+			};
+			_handlers["Quest/endlessRanking"] = (d, r) => {
+				JsonArray me = new JsonArray { RankEntry(null, I(Endless()["score"])) };
+				r["endless_rank"] = new JsonObject { ["score_rank"] = me.DeepClone(), ["floor_rank"] = me.DeepClone(), ["treasure_rank"] = me };
+				return null;
+			};
+
+			// ---- Card (breakers) ----
+			_handlers["Card/setDeck"] = (d, r) => SetDeck(d, r, "deck", true);
+			_handlers["Card/setArenaDeck"] = (d, r) => SetDeck(d, r, "arenadeck", false);
+			_handlers["Card/mixCard"] = (d, r) => {
+				JsonObject b = Find(List("chara"), "id", I(At(d, 0)));
+				List<JsonObject> mats = d.Skip(1).Select(n => Find(List("chara"), "id", I(n))).ToList();
+				if (b == null || mats.Count == 0 || mats.Any(m => m == null || m == b)) return "rc_enhance_breaker_update";
+				int cost = 30 * I(b["level"]) * mats.Count;
+				if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
+				AddPc("coin", -cost);
+				int exp = mats.Sum(m => { JsonObject sd = Row("sd_chara", I(m["chara_id"])); return (sd == null ? 0 : I(sd["card_exp"])) * I(m["level"]); });
+				GiveCharaExp(b, exp);
+				DeleteCharas(mats.Select(m => I(m["id"])).ToList(), r);
+				Progress(6, 0, 1);
+				PutCharas(r);
+				PutDecks(r);
+				PutPc(r);
+				return null;
+			};
+			_handlers["Card/useItem"] = (d, r) => {
+				JsonObject c = Find(List("chara"), "id", I(At(d, 0)));
+				string goods = S(At(d, 1));
+				int num = I(At(d, 2));
+				if (c == null) return "rc_runes_breaker_update";
+				int id = IdOf(goods), type = ItemType(id);
+				if (type < 5 || type > 8 || num <= 0) return "rc_item_not_consume";
+				if (!Take(goods, num)) return "rc_runes_item_update";
+				string stat = new[] { "m_hp", "m_atk", "m_def", "m_spd" }[type - 5];
+				c[stat] = I(c[stat]) + I(Row("sd_item", id)["point"]) * num;
+				Progress(22, 0, num);
+				PutCharas(r);
+				PutItems(r);
+				return null;
+			};
+			_handlers["Card/setFavorite"] = (d, r) => {
+				JsonObject c = Find(List("chara"), "id", I(At(d, 0)));
+				if (c == null) return "rc_party_breaker_update";
+				c["fav"] = I(At(d, 1));
+				PutCharas(r);
+				return null;
+			};
+			_handlers["Card/evolution"] = (d, r) => {
+				JsonObject c = Find(List("chara"), "id", I(At(d, 0)));
+				if (c == null) return "rc_evolution_breaker_update";
+				JsonObject sd = Row("sd_chara", I(c["chara_id"]));
+				int to = I(sd["evolution_chara_id"]);
+				if (to == 0 || Row("sd_chara", to) == null) return "rc_evolution_breaker_update";
+				JsonArray ids = sd["evolution_item_id"].AsArray(), nums = sd["evolution_item_num"].AsArray();
+				for (int i = 0; i < ids.Count; i++) if (!Has(S(ids[i]), I(nums[i]))) return "rc_evolution_item_update";
+				for (int i = 0; i < ids.Count; i++) Take(S(ids[i]), I(nums[i]));
+				c["chara_id"] = to;
+				c["level"] = 1;
+				c["exp"] = 0;
+				CharaStats(c);
+				Book("chara", to);
+				Progress(7, 0, 1);
+				PutCharas(r);
+				PutItems(r);
+				r["card_flag"] = Flags("chara", "sd_chara");
+				return null;
+			};
+			_handlers["Card/sell"] = (d, r) => {
+				List<JsonObject> sold = d.Select(n => Find(List("chara"), "id", I(n))).ToList();
+				if (sold.Count == 0 || sold.Any(c => c == null)) return "rc_remove_breaker_update";
+				foreach (JsonObject c in sold) AddPc("coin", I(Row("sd_chara", I(c["chara_id"]))?["sell_money"]));
+				DeleteCharas(sold.Select(c => I(c["id"])).ToList(), r);
+				PutCharas(r);
+				PutDecks(r);
+				PutPc(r);
+				return null;
+			};
+
+			// ---- Weapon / Material ----
+			_handlers["Weapon/equip"] = (d, r) => {
+				JsonObject c = Find(List("chara"), "id", I(At(d, 0)));
+				List<int> ids = d.Skip(1).Select(I).Where(x => x != 0).ToList();
+				if (c == null || ids.Any(w => Find(List("weapon"), "id", w) == null)) return "rc_armory_weapons_update";
+				foreach (JsonNode other in List("chara"))
+					other["equip"] = Ints(((other["equip"] as JsonArray) ?? new JsonArray()).Select(I).Where(w => !ids.Contains(w)));
+				c["equip"] = Ints(ids);
+				Progress(23, 0, 1);
+				PutCharas(r);
+				return null;
+			};
+			_handlers["Weapon/sell"] = (d, r) => {
+				List<JsonObject> sold = d.Select(n => Find(List("weapon"), "id", I(n))).ToList();
+				if (sold.Count == 0 || sold.Any(w => w == null)) return "rc_armory_weapons_update";
+				List<int> ids = sold.Select(w => I(w["id"])).ToList();
+				foreach (JsonObject w in sold)
+				{
+					AddPc("coin", I(Row("sd_weapon", I(w["weapon_id"]))?["sell_money"]));
+					List("weapon").Remove(w);
+				}
+				Unequip(ids);
+				PutWeapons(r);
+				PutCharas(r);
+				PutPc(r);
+				return null;
+			};
+			_handlers["Weapon/evolution"] = (d, r) => {
+				JsonObject w = Find(List("weapon"), "id", I(At(d, 0)));
+				if (w == null) return "rc_armory_weapons_update";
+				JsonArray evo = Row("sd_weapon", I(w["weapon_id"]))?["evolution"] as JsonArray;
+				int n = I(At(d, 1));
+				if (evo == null || evo.Count == 0) return "rc_armory_weapons_update";
+				JsonObject e = evo[Math.Min(Math.Max(n, 0), evo.Count - 1)].AsObject();
+				JsonArray mat = e["material"].AsArray(), num = e["num"].AsArray();
+				for (int i = 0; i < mat.Count; i++) if (ItemCount(I(mat[i])) < I(num[i])) return "rc_item_not_enough";
+				if (I(Pc["coin"]) < I(e["money"])) return "rc_enhance_gold_required";
+				for (int i = 0; i < mat.Count; i++) AddItem(I(mat[i]), -I(num[i]));
+				AddPc("coin", -I(e["money"]));
+				w["weapon_id"] = I(e["weapon_id"]);
+				Book("weapon", I(e["weapon_id"]));
+				Progress(13, 0, 1);
+				PutWeapons(r);
+				PutItems(r);
+				PutPc(r);
+				r["weapon_flag"] = Flags("weapon", "sd_weapon");
+				return null;
+			};
+			_handlers["Weapon/setFavorite"] = (d, r) => {
+				JsonObject w = Find(List("weapon"), "id", I(At(d, 0)));
+				if (w == null) return "rc_armory_weapons_update";
+				w["fav"] = I(At(d, 1));
+				PutWeapons(r);
+				return null;
+			};
+			_handlers["Weapon/repair"] = (d, r) => {
+				List<JsonObject> ws = d.Select(n => Find(List("weapon"), "id", I(n))).ToList();
+				if (ws.Any(w => w == null)) return "rc_armory_weapons_update";
+				int cost = ws.Where(w => I(w["broken"]) != 0).Sum(w => I(Row("sd_weapon", I(w["weapon_id"]))?["repair_money"]));
+				if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
+				AddPc("coin", -cost);
+				foreach (JsonObject w in ws) w["broken"] = 0;
+				PutWeapons(r);
+				PutPc(r);
+				return null;
+			};
+			_handlers["Weapon/unequipAll"] = (d, r) => {
+				foreach (JsonNode c in List("chara")) c["equip"] = new JsonArray();
+				PutCharas(r);
+				return null;
+			};
+			_handlers["Material/sell"] = (d, r) => {
+				int id = I(At(d, 0)), num = I(At(d, 1));
+				JsonObject sd = Row("sd_item", id);
+				if (sd == null || num <= 0 || !Take("it" + id, num)) return "rc_item_not_enough";
+				AddPc("coin", I(sd["sell_money"]) * num);
+				PutItems(r);
+				PutPc(r);
+				return null;
+			};
+
+			// ---- Gacha ----
+			_handlers["Gacha/index"] = (d, r) => { PutGachaInfo(r); PutPc(r); return null; };
+			_handlers["Gacha/exec"] = (d, r) => {
+				JsonObject g = Row("sd_gacha", I(At(d, 0)));
+				if (g == null || I(g["enable_flag"]) == 0) return "rc_summon_closed";
+				int num = Math.Max(1, I(At(d, 1)));
+				int price = num >= 10 ? I(g["price2"]) : I(g["price1"]) * num;
+				int count = num >= 10 ? 10 : num;
+				List<JsonObject> pool = Rows("sd_chara").Where(c => (c["gacha_group"] as JsonArray)?.Any(x => I(x) == I(g["group"])) == true).ToList();
+				if (pool.Count == 0) return "rc_summon_closed";
+				if (List("chara").Count + count > I(Pc["chara_num_max"])) return "rc_summon_breaker_over";
+				if (!Take(S(g["use_item"]), price)) return S(g["use_item"]) == "it1" ? "rc_summon_crystal_update" : "rc_item_not_enough";
+				JsonArray items = new JsonArray(), ids = new JsonArray(), isNew = new JsonArray();
+				for (int i = 0; i < count; i++)
+				{
+					JsonObject pick = Draw(pool);
+					int cid = I(pick["ID"]);
+					bool fresh = !Owned("chara", cid);
+					JsonObject c = NewChara(cid, 1);
+					items.Add("ch" + cid);
+					ids.Add(I(c["id"]));
+					isNew.Add(fresh ? 1 : 0);
+				}
+				if (I(g["type"]) == 2) Progress(2, 0, 1);
+				Progress(15, 0, count);
+				r["gacha_result"] = new JsonObject {
+					["ID"] = I(g["ID"]), ["type"] = S(g["type"]), ["items"] = items, ["chara_id"] = ids, ["new_items"] = isNew,
+					["use_item"] = S(g["use_item"]), ["use_num"] = price, ["bonus"] = new JsonObject { ["ids"] = new JsonArray(), ["values"] = new JsonArray() },
+				};
+				PutCharas(r);
+				PutPc(r);
+				PutItems(r);
+				r["card_flag"] = Flags("chara", "sd_chara");
+				return null;
+			};
+			_handlers["Gacha/lineup"] = (d, r) => {
+				JsonObject g = Row("sd_gacha", I(At(d, 0)));
+				if (g == null) return "rc_summon_closed";
+				List<JsonObject> pool = Rows("sd_chara").Where(c => (c["gacha_group"] as JsonArray)?.Any(x => I(x) == I(g["group"])) == true).ToList();
+				int total = pool.Sum(Weight);
+				JsonArray list = new JsonArray();
+				foreach (var byRarity in pool.GroupBy(c => I(c["rarity"])).OrderByDescending(x => x.Key))
+					list.Add(new JsonObject {
+						["rarity"] = byRarity.Key, ["items"] = Strs(byRarity.Select(c => "ch" + I(c["ID"]))),
+						["rate"] = (100.0 * byRarity.Sum(Weight) / total).ToString("0.0") + "%",
+					});
+				r["gacha_lineup"] = new JsonObject { ["ID"] = I(g["ID"]), ["list"] = list };
+				return null;
+			};
+			_handlers["Gacha/resetBox"] = (d, r) => {
+				if (Row("sd_gacha", I(At(d, 0))) == null) return "rc_summon_closed";
+				JsonObject boxes = _state["box"] as JsonObject ?? new JsonObject();
+				boxes.Remove(S(At(d, 0)));
+				_state["box"] = boxes;
+				PutGachaInfo(r);
+				return null;
+			};
+
+			// ---- Arena ----
+			_handlers["Arena/getInfo"] = (d, r) => { PutArena(r); return null; };
+			_handlers["Arena/join"] = (d, r) => { Pc["arena_id"] = I(At(d, 0)); PutArena(r); return null; };
+			_handlers["Arena/rejoin"] = (d, r) => { PutArena(r); return null; };
+			_handlers["Arena/getBattleList"] = (d, r) => { r["arena_battle_list"] = Arr(Rivals()); return null; };
+			_handlers["Arena/ranking"] = (d, r) => { PutArena(r); return null; };
+			_handlers["Arena/shuffleBattleList"] = (d, r) => {
+				if (I(Pc["shuffle_ticket_num"]) <= 0) return "rc_shuffleticket_required";
+				AddPc("shuffle_ticket_num", -1);
+				JsonArray rivals = Rivals();
+				List<JsonNode> shuffled = rivals.Select(x => x.DeepClone()).OrderBy(x => _rnd.Next()).ToList();
+				foreach (JsonNode x in shuffled) { x["is_battled"] = 0; x["is_win"] = 0; }
+				_state["rivals"] = new JsonArray(shuffled.ToArray());
+				Progress(12, 0, 1);
+				r["arena_battle_list"] = Arr(Rivals());
+				PutPc(r);
+				return null;
+			};
+			_handlers["Arena/battle"] = (d, r) => ArenaBattle(S(At(d, 0)), r);
+
+			// ---- Friend ----
+			_handlers["Friend/listFriend"] = (d, r) => { r["friend"] = Arr(Friends().Select(Helper)); PutPc(r); return null; };
+			_handlers["Friend/listRequest"] = (d, r) => { r["friend_request"] = Arr(Requests().Select(Helper)); PutPc(r); return null; };
+			_handlers["Friend/sendRequest"] = (d, r) => {
+				string id = S(At(d, 0));
+				if (Player(id) == null) return "rc_friend_not_entry";
+				if (List("friend").Count >= I(Pc["friend_num_max"])) return "rc_friend_max";
+				if (List("friend_sent").Count >= 30) return "rc_friend_request_max";
+				if (!List("friend_sent").Any(x => S(x) == id) && !List("friend").Any(x => S(x) == id)) List("friend_sent").Add(id);
+				PutPc(r);
+				return null;
+			};
+			_handlers["Friend/removeRequest"] = (d, r) => {
+				JsonNode x = List("friend_request").FirstOrDefault(n => S(n) == S(At(d, 0)));
+				if (x == null) return "rc_friend_request_not_find";
+				List("friend_request").Remove(x);
+				r["friend_request"] = Arr(Requests().Select(Helper));
+				PutPc(r);
+				return null;
+			};
+			_handlers["Friend/acceptRequest"] = (d, r) => {
+				JsonNode x = List("friend_request").FirstOrDefault(n => S(n) == S(At(d, 0)));
+				if (x == null) return "rc_friend_request_not_find";
+				if (List("friend").Count >= I(Pc["friend_num_max"])) return "rc_friend_max";
+				List("friend_request").Remove(x);
+				List("friend").Add(S(x));
+				Progress(8, 0, 1);
+				r["friend"] = Arr(Friends().Select(Helper));
+				r["friend_request"] = Arr(Requests().Select(Helper));
+				PutPc(r);
+				return null;
+			};
+			_handlers["Friend/removeFriend"] = (d, r) => {
+				JsonNode x = List("friend").FirstOrDefault(n => S(n) == S(At(d, 0)));
+				if (x == null) return "rc_friend_delete_not_find";
+				List("friend").Remove(x);
+				r["friend"] = Arr(Friends().Select(Helper));
+				return null;
+			};
+			_handlers["Friend/inviteCode"] = (d, r) => {
+				string code = S(At(d, 0));
+				JsonObject p = List("players").Select(n => n.AsObject()).FirstOrDefault(n => S(n["invite_code"]) == code);
+				if (p == null || I(_state["invited"]) != 0) return "rc_friend_not_entry";
+				_state["invited"] = 1;
+				if (!List("friend").Any(x => S(x) == S(p["id"]))) List("friend").Add(S(p["id"]));
+				AddPresent("it4", 100, "Invitation bonus");
+				r["friend"] = Arr(Friends().Select(Helper));
+				r["present"] = List("present").DeepClone();
+				PutPc(r);
+				return null;
+			};
+			_handlers["Friend/find"] = (d, r) => {
+				string q = S(At(d, 0)) ?? "";
+				List<JsonObject> found = List("players").Select(n => n.AsObject())
+					.Where(p => S(p["id"]) == q || (q.Length > 0 && S(p["name"]).IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
+				if (found.Count == 0) return "rc_friend_search_not_found";
+				r["friend_find"] = Arr(found.Select(Helper));
+				return null;
+			};
+
+			// ---- Present / Mission / Serial / Exchange ----
+			_handlers["Present/index"] = (d, r) => {
+				r["present"] = List("present").DeepClone();
+				r["present_log"] = List("present_log").DeepClone();
+				return null;
+			};
+			_handlers["Present/accept"] = (d, r) => {
+				JsonObject p = Find(List("present"), "id", I(At(d, 0)));
+				if (p == null) return "rc_present_deleted";
+				AcceptPresent(p, r);
+				PutPresents(r);
+				return null;
+			};
+			_handlers["Present/acceptAll"] = (d, r) => {
+				foreach (JsonObject p in List("present").Select(n => n.AsObject()).ToList()) AcceptPresent(p, r);
+				PutPresents(r);
+				return null;
+			};
+			_handlers["Mission/index"] = (d, r) => {
+				r["mission"] = Arr(MissionList());
+				r["achievement"] = List("achievement").DeepClone();
+				PutPc(r);
+				return null;
+			};
+			_handlers["Mission/accept"] = (d, r) => {
+				JsonObject m = List("mission").Select(n => n.AsObject()).FirstOrDefault(n => I(n["type"]) == I(At(d, 0)) && I(n["done"]) == 0);
+				JsonObject row = m == null ? null : Row("sd_mission", I(m["mission"]));
+				if (row == null || I(m["progress"]) < I(row["progress"])) return "rc_item_not_consume";
+				JsonArray ids = row["item_id"].AsArray(), nums = row["item_num"].AsArray();
+				for (int i = 0; i < ids.Count; i++) Give(S(ids[i]), i < nums.Count ? I(nums[i]) : 1, r);
+				if (I(row["next"]) != 0) m["mission"] = I(row["next"]);
+				else m["done"] = 1;
+				if (!string.IsNullOrEmpty(S(row["achievement_a"]))) List("achievement").Add(new JsonObject { ["a"] = S(row["achievement_a"]), ["i"] = S(row["achievement_i"]) });
+				Pc["mission_reward"] = 0;
+				r["mission"] = Arr(MissionList());
+				r["achievement"] = List("achievement").DeepClone();
+				PutPc(r);
+				PutItems(r);
+				PutCharas(r);
+				PutWeapons(r);
+				return null;
+			};
+			_handlers["Serial/index"] = (d, r) => {
+				r["serial_available"] = Arr(List("serial").Where(s => I(s["used"]) == 0).Select(s => { JsonObject o = s.DeepClone().AsObject(); o.Remove("code"); o.Remove("used"); return o; }));
+				return null;
+			};
+			_handlers["Serial/accept"] = (d, r) => {
+				JsonObject s = Find(List("serial"), "ID", I(At(d, 0)));
+				if (s == null || !string.Equals(S(s["code"]), S(At(d, 1)), StringComparison.OrdinalIgnoreCase)) return "rc_serial_not_find";
+				if (I(s["used"]) != 0) return "rc_serial_already";
+				s["used"] = 1;
+				JsonArray ids = s["item_id"].AsArray(), nums = s["item_num"].AsArray();
+				for (int i = 0; i < ids.Count; i++) AddPresent(S(ids[i]), I(nums[i]), S(s["name"]));
+				r["serial_accepted"] = I(s["ID"]);
+				r["present"] = List("present").DeepClone();
+				PutMypage(r);
+				return null;
+			};
+			_handlers["Exchange/index"] = (d, r) => { r["exchange"] = Arr(ExchangeList()); PutPc(r); return null; };
+			_handlers["Exchange/buy"] = (d, r) => {
+				JsonObject row = Row("sd_exchange", I(At(d, 0)));
+				if (row == null) return "rc_shop_end";
+				JsonObject bought = _state["exchange_bought"] as JsonObject ?? new JsonObject();
+				_state["exchange_bought"] = bought;
+				int done = I(bought[S(row["ID"])]);
+				if (I(row["limit_num"]) > 0 && done >= I(row["limit_num"])) return "rc_shop_end";
+				if (I(Pc["shop_point"]) < I(row["orb_num"])) return "rc_orb_required";
+				AddPc("shop_point", -I(row["orb_num"]));
+				bought[S(row["ID"])] = done + 1;
+				Give(S(row["item_id"]), I(row["num"]), r);
+				Progress(9, 0, 1);
+				r["exchange"] = Arr(ExchangeList());
+				PutPc(r);
+				PutItems(r);
+				PutWeapons(r);
+				return null;
+			};
+
+			// ---- Shop / Charge ----
+			_handlers["Shop/buy"] = (d, r) => {
+				JsonObject row = Row("sd_shop", 1);
+				if (Ap() >= I(Pc["ap_max"])) return "rc_item_max_ap";
+				if (!TakeCrystals(I(row["price"]))) return "rc_item_not_enough";
+				Pc["ap_time"] = Now() - 300 * I(Pc["ap_max"]);
+				PutPc(r);
+				return null;
+			};
+			_handlers["Shop/buyBP"] = (d, r) => {
+				JsonObject row = Row("sd_shop", 2);
+				if (Bp() >= 3) return "rc_item_max_ap";
+				if (!TakeCrystals(I(row["price"]))) return "rc_item_not_enough";
+				Pc["bp_time"] = Now() - 3 * 3600;
+				PutPc(r);
+				return null;
+			};
+			_handlers["Charge/getProductListAndroid"] = (d, r) => {
+				int age = I(At(d, 0));
+				int cap = age == 1 ? 5000 : age == 2 ? 20000 : int.MaxValue;
+				int spent = S(_state["charge_month"]) == DateTime.UtcNow.ToString("yyyy-MM") ? I(_state["charge_spent"]) : 0;
+				r["charge"] = Arr(Rows("sd_crystal").Where(c => S(c["platform"]) == "a").Select(c => (JsonNode)new JsonObject {
+					["data"] = c.DeepClone(), ["available"] = (long)spent + I(c["realprice"]) <= cap ? 1 : 0 }));
+				return null;
+			};
+			_handlers["Charge/saveReceiptAndroid"] = (d, r) => {
+				JsonObject purchase;
+				try { purchase = JsonNode.Parse(S(At(d, 0)) ?? "").AsObject(); } catch (Exception) { return "rc_crystal_buy_cancel"; }
+				string product = S(purchase["productId"]);
+				if (Rows("sd_crystal").All(c => S(c["product_id"]) != product) || string.IsNullOrEmpty(S(At(d, 1)))) return "rc_crystal_buy_cancel";
+				string tid = S(purchase["orderId"]) ?? ("order" + NextId("order"));
+				if (List("receipts").Any(x => S(x["transaction_id"]) == tid)) return "rc_crystal_buy_cancel";
+				JsonObject receipt = new JsonObject { ["transaction_id"] = tid, ["product_id"] = product, ["end_status"] = 0 };
+				List("receipts").Add(receipt);
+				r["receipt"] = receipt.DeepClone();
+				return null;
+			};
+			_handlers["Charge/reflectReceiptAndroid"] = (d, r) => {
+				JsonObject last = null;
+				foreach (JsonObject rc in List("receipts").Select(n => n.AsObject()).Where(n => I(n["end_status"]) == 0))
+				{
+					JsonObject c = Rows("sd_crystal").First(x => S(x["product_id"]) == S(rc["product_id"]));
+					AddPc("real_money_point_cost", I(c["rate_cost"]));
+					AddPc("real_money_point_free", I(c["rate_free"]));
+					AddPc("real_money_point", I(c["rate_cost"]) + I(c["rate_free"]));
+					string month = DateTime.UtcNow.ToString("yyyy-MM");
+					if (S(_state["charge_month"]) != month) { _state["charge_month"] = month; _state["charge_spent"] = 0; }
+					_state["charge_spent"] = I(_state["charge_spent"]) + I(c["realprice"]);
+					rc["end_status"] = 1;
+					last = rc;
+				}
+				if (last != null) r["receipt"] = last.DeepClone();
+				PutPc(r);
+				return null;
+			};
+
+			// ---- Town ----
+			_handlers["Town/index"] = (d, r) => { PutTown(r); PutPc(r); PutItems(r); return null; };
+			_handlers["Town/buyMaterial"] = (d, r) => {
+				List<int[]> buys = new List<int[]>();
+				for (int i = 0; i + 1 < d.Count; i += 2) buys.Add(new[] { I(d[i]), I(d[i + 1]) });
+				if (buys.Any(b => Row("sd_item", b[0]) == null || b[1] <= 0)) return "rc_item_not_enough";
+				int cost = buys.Sum(b => I(Row("sd_item", b[0])["sell_money"]) * 5 * b[1]);
+				if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
+				AddPc("coin", -cost);
+				foreach (int[] b in buys) AddItem(b[0], b[1]);
+				Progress(17, 0, buys.Sum(b => b[1]));
+				PutItems(r);
+				PutPc(r);
+				return null;
+			};
+			_handlers["Town/buildStart"] = (d, r) => {
+				Settle();
+				JsonObject b = Building(I(At(d, 0)));
+				if (b == null || I(b["open_time"]) > Now()) return "rc_building_buildings_update";
+				JsonObject next = Rows("sd_building").FirstOrDefault(x => I(x["type"]) == I(b["type"]) && I(x["lv"]) == I(b["level"]) + 1);
+				if (next == null || I(Pc["level"]) < I(next["player_lv"])) return "rc_building_buildings_update";
+				JsonArray mat = next["material"].AsArray();
+				if (mat.Any(m => ItemCount(I(m["id"])) < I(m["num"]))) return "rc_building_item_update";
+				if (I(Pc["coin"]) < I(next["release_money"])) return "rc_enhance_gold_required";
+				foreach (JsonNode m in mat) AddItem(I(m["id"]), -I(m["num"]));
+				AddPc("coin", -I(next["release_money"]));
+				b["next_id"] = I(next["ID"]);
+				b["open_time"] = Now() + I(next["finish_time"]);
+				Settle();
+				Progress(25, 0, 1);
+				PutTown(r);
+				PutPc(r);
+				PutItems(r);
+				return null;
+			};
+			_handlers["Town/buildInstant"] = (d, r) => {
+				JsonObject b = Building(I(At(d, 0)));
+				if (b == null || I(b["open_time"]) <= Now()) return "rc_building_buildings_update";
+				int need = (I(b["open_time"]) - Now() + 99) / 100;
+				if (I(At(d, 1)) < need || !TakeCrystals(need)) return "rc_building_crystal_update";
+				b["open_time"] = Now();
+				Settle();
+				PutTown(r);
+				PutPc(r);
+				return null;
+			};
+			_handlers["Town/mixStart"] = (d, r) => MixStart(I(At(d, 0)), 1, r);
+			_handlers["Town/mixStartNum"] = (d, r) => MixStart(I(At(d, 0)), Math.Max(1, I(At(d, 1))), r);
+			_handlers["Town/buyAndMixStart"] = (d, r) => {
+				for (int i = 1; i + 1 < d.Count; i += 2)
+				{
+					int cost = I(Row("sd_item", I(d[i]))?["sell_money"]) * 5 * I(d[i + 1]);
+					if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
+					AddPc("coin", -cost);
+					AddItem(I(d[i]), I(d[i + 1]));
+				}
+				return MixStart(I(At(d, 0)), 1, r);
+			};
+			_handlers["Town/mixInstant"] = (d, r) => {
+				JsonObject b = Building(I(At(d, 0)));
+				if (b == null || MixList(b).Count == 0) return "rc_building_buildings_update";
+				int left = MixEnd(b) - Now();
+				if (left > 0)
+				{
+					if (!TakeCrystals((left + 99) / 100)) return "rc_building_crystal_update";
+					b["mix_begin"] = I(b["mix_begin"]) - left;
+				}
+				PutTown(r);
+				PutPc(r);
+				return null;
+			};
+			_handlers["Town/mixAccept"] = (d, r) => {
+				JsonObject b = Building(I(At(d, 0)));
+				if (b == null || MixList(b).Count == 0 || MixEnd(b) > Now()) return "rc_building_buildings_update";
+				JsonArray got = new JsonArray();
+				foreach (JsonNode m in MixList(b))
+				{
+					JsonObject row = Row("sd_itemmix", I(m["id"]));
+					Give(S(row["item_id"]), I(m["num"]), r);
+					got.Add(new JsonObject { ["item_id"] = S(row["item_id"]), ["num"] = I(m["num"]) });
+				}
+				b["mix"] = new JsonArray();
+				b["mix_begin"] = 0;
+				r["mix_accept"] = got;
+				PutTown(r);
+				PutItems(r);
+				PutWeapons(r);
+				return null;
+			};
+			_handlers["Town/orderAccept"] = (d, r) => {
+				JsonObject o = Find(List("town_order"), "id", I(At(d, 0)));
+				if (o == null) return "rc_shop_end";
+				JsonArray need = o["need_items"].AsArray();
+				if (need.Any(n => !Has(S(n["item_id"]), I(n["num"])))) return "rc_item_not_enough";
+				foreach (JsonNode n in need) Take(S(n["item_id"]), I(n["num"]));
+				AddPc("coin", I(o["reward_money"]));
+				AddPc("friendship_point", I(o["reward_fp"]));
+				GivePlayerExp(I(o["reward_exp"]));
+				ReplaceOrder(o);
+				PutTown(r);
+				PutPc(r);
+				PutItems(r);
+				return null;
+			};
+			_handlers["Town/orderDelete"] = (d, r) => {
+				JsonObject o = Find(List("town_order"), "id", I(At(d, 0)));
+				if (o == null) return "rc_shop_end";
+				ReplaceOrder(o);
+				PutTown(r);
+				return null;
+			};
+			_handlers["Town/orderReload"] = (d, r) => {
+				JsonObject o = Find(List("town_order"), "id", I(At(d, 0)));
+				if (o == null) return "rc_shop_end";
+				if (!TakeCrystals(3)) return "rc_item_not_enough";
+				ReplaceOrder(o);
+				PutTown(r);
+				PutPc(r);
+				return null;
+			};
+			_handlers["Town/storePurchase"] = (d, r) => StorePurchase(I(At(d, 0)), "store_lineup", I(At(d, 2)), I(At(d, 1)), r);
+			_handlers["Town/storePurchaseInfinity"] = (d, r) => StorePurchase(I(At(d, 0)), "infinity_lineup", I(At(d, 1)), -1, r);
+			_handlers["Town/getAds"] = (d, r) => { PutAds(r); return null; };
+			_handlers["Town/skipAds"] = (d, r) => { PutAds(r); return null; };
+			_handlers["Town/acceptAds"] = (d, r) => {
+				foreach (JsonNode o in List("town_object").Where(o => I(o["ad_flag"]) == 0 && I(o["used_flag"]) == 0))
+				{
+					Give(S(o["item_id"]), I(o["item_num"]), r);
+					o["used_flag"] = 1;
+				}
+				PutAds(r);
+				PutPc(r);
+				PutItems(r);
+				return null;
+			};
+			_handlers["Town/movieCallback"] = (d, r) => {
+				JsonObject o = Find(List("town_object"), "id", I(At(d, 0)));
+				if (o == null || I(o["used_flag"]) != 0) return "rc_shop_end";
+				Give(S(o["item_id"]), I(o["item_num"]), r);
+				o["used_flag"] = 1;
+				PutAds(r);
+				PutPc(r);
+				PutItems(r);
+				return null;
+			};
+
+			// ---- Transfer ----
+			_handlers["Transfer/index"] = (d, r) => {
+				JsonObject t = _state["transfer"] as JsonObject;
+				if (t == null) { t = new JsonObject { ["code"] = "C" + S(_state["uid"]).Substring(0, 8).ToUpperInvariant(), ["password"] = NewPassword() }; _state["transfer"] = t; }
+				r["transfer"] = t.DeepClone();
+				r["transfer_info"] = TransferInfo();
+				return null;
+			};
+			_handlers["Transfer/update"] = (d, r) => {
+				JsonObject t = _state["transfer"] as JsonObject ?? new JsonObject { ["code"] = "C" + S(_state["uid"]).Substring(0, 8).ToUpperInvariant() };
+				t["password"] = NewPassword();
+				_state["transfer"] = t;
+				r["transfer"] = t.DeepClone();
+				return null;
+			};
+			_handlers["Transfer/saveGoogle"] = (d, r) => { _state["google_id"] = S(At(d, 0)); return null; };
+			_handlers["Transfer/saveApple"] = (d, r) => { _state["apple_id"] = S(At(d, 0)); return null; };
+			_handlers["Transfer/loadFromGoogle"] = (d, r) => LoadFrom("google_id", S(At(d, 0)), r);
+			_handlers["Transfer/loadFromApple"] = (d, r) => LoadFrom("apple_id", S(At(d, 0)), r);
+		}
+
+		// ---------- user data ----------
+
+		void UserData(JsonObject r)
+		{
+			Settle();
+			r["dataver"] = _master["dataver"].DeepClone();
+			r["uid"] = _state["uid"].DeepClone();
+			r["name"] = S(Pc["name"]);
+			PutPc(r);
+			PutDecks(r);
+			PutCharas(r);
+			PutItems(r);
+			PutWeapons(r);
+			PutMypage(r);
+			r["quest_ongoing"] = _state["ongoing"] is JsonObject ? I(_state["ongoing"]["battle_result_id"]) : 0;
+			r["login_bonus"] = new JsonArray();
+			r["mission"] = Arr(MissionList());
+			r["present"] = List("present").DeepClone();
+			r["town_ads"] = (_state["town_ads"] ?? new JsonObject()).DeepClone();
+			r["smartbeat_active"] = 0;
+			r["ticker"] = List("ticker").DeepClone();
+			r["banner"] = List("banner").DeepClone();
+			r["card_flag"] = Flags("chara", "sd_chara");
+			r["weapon_flag"] = Flags("weapon", "sd_weapon");
+			r["material_flag"] = Flags("material", "sd_item");
+			r["google_play_store_url"] = "market://details?id=stand.in";
+			r["chara_deleted"] = new JsonArray();
+		}
+
+		JsonObject TransferInfo()
+		{
+			return new JsonObject { ["id"] = S(_state["uid"]), ["name"] = S(Pc["name"]), ["level"] = I(Pc["level"]), ["last_login_time"] = Now(), ["uuid"] = S(_state["uuid"]) };
+		}
+
+		string NewPassword() { return _rnd.Next(10000000, 99999999).ToString(); }
+
+		string LoadFrom(string key, string id, JsonObject r)
+		{
+			if (string.IsNullOrEmpty(id) || S(_state[key]) != id) return "rc_transfer_ng";
+			r["uuid"] = _state["uuid"].DeepClone();
+			r["transfer_info"] = TransferInfo();
+			return null;
+		}
+
+		// ---------- quests ----------
+
+		void PutQuestList(JsonObject r)
+		{
+			JsonObject cleared = _state["cleared"] as JsonObject ?? new JsonObject();
+			HashSet<int> clearedSeq = new HashSet<int>(Rows("sd_dungeon").Where(x => I(cleared[S(x["ID"])]) > 0).Select(x => I(x["seq"])));
+			JsonArray list = new JsonArray();
+			foreach (JsonObject row in Rows("sd_dungeon"))
+			{
+				if (I(row["seq_need"]) != 0 && !clearedSeq.Contains(I(row["seq_need"]))) continue;
+				if (I(Pc["level"]) < I(row["player_lv"])) continue;
+				list.Add(new JsonObject { ["id"] = I(row["ID"]), ["status"] = I(cleared[S(row["ID"])]), ["begin"] = 0, ["end"] = 0, ["event_type"] = 1, ["event_end"] = 0, ["portal"] = 0 });
+			}
+			r["quest_available"] = list;
+			JsonArray helpers = new JsonArray();
+			foreach (JsonObject p in Friends()) { JsonObject h = Helper(p); h["point"] = 10; helpers.Add(h); }
+			foreach (JsonObject p in List("players").Select(n => n.AsObject()).Where(p => !List("friend").Any(f => S(f) == S(p["id"])))) { JsonObject h = Helper(p); h["point"] = 5; helpers.Add(h); }
+			r["quest_helper"] = helpers;
+			r["quest_ongoing"] = _state["ongoing"] is JsonObject ? I(_state["ongoing"]["battle_result_id"]) : 0;
+			PutPc(r);
+		}
+
+		JsonObject Ongoing(int battleResultId)
+		{
+			JsonObject q = _state["ongoing"] as JsonObject;
+			return q != null && I(q["battle_result_id"]) == battleResultId ? q : null;
+		}
+
+		/// <summary>[questID, helperID, deckID, helperLeaderID, ["itN","n",...], [weapon ids], floor?]: takes AP and hands out the map.</summary>
+		string StartQuest(JsonArray d, JsonObject r, int floor)
+		{
+			JsonObject row = Row("sd_dungeon", I(At(d, 0)));
+			if (row == null) return "rc_dungeon_select_not_find";
+			JsonObject tmp = new JsonObject();
+			PutQuestList(tmp);
+			if (!tmp["quest_available"].AsArray().Any(q => I(q["id"]) == I(row["ID"]))) return "rc_dungeon_select_closed";
+			JsonObject deck = Find(List("deck"), "deck_id", I(At(d, 2)));
+			if (deck == null) return "rc_party_breaker_update";
+			JsonArray bag = At(d, 4) as JsonArray ?? new JsonArray();
+			for (int i = 0; i + 1 < bag.Count; i += 2) if (!Has(S(bag[i]), I(bag[i + 1]))) return "rc_dungeon_select_item_update";
+			if (!TakeAp(I(row["consumeap"]))) return "rc_item_not_enough";
+			int id = NextId("battle_result");
+			JsonObject map = QuestMap(row, deck, Player(S(At(d, 1))), id, floor);
+			_state["ongoing"] = new JsonObject {
+				["battle_result_id"] = id, ["quest_id"] = I(row["ID"]), ["deck_id"] = I(At(d, 2)), ["helper"] = S(At(d, 1)), ["floor"] = floor, ["score"] = 0,
+				["knapsack"] = bag.DeepClone(), ["weapons"] = (At(d, 5) ?? new JsonArray()).DeepClone(), ["map"] = map.DeepClone(),
+			};
+			r["quest_map"] = map;
+			r["quest_ongoing"] = id;
+			r["quest_open_object"] = null;
+			PutPc(r);
+			PutItems(r);
+			return null;
+		}
+
+		JsonObject BtlChar(int id, int attr, int job, int level, int hp, int atk, int def, int mag, int res, int spd, int skill, int awake)
+		{
+			return new JsonObject { ["char_id"] = id, ["attribute"] = attr, ["type"] = job, ["hp"] = hp, ["maxhp"] = hp, ["atk"] = atk, ["def"] = def, ["mag"] = mag,
+				["res"] = res, ["spd"] = spd, ["skill"] = new JsonArray(skill), ["awake"] = awake, ["level"] = level };
+		}
+
+		JsonObject CharaBtl(JsonObject c)
+		{
+			JsonObject sd = Row("sd_chara", I(c["chara_id"]));
+			return BtlChar(I(c["chara_id"]), I(sd?["attribute"]), I(sd?["job"]), I(c["level"]), I(c["hp"]) + I(c["m_hp"]), I(c["atk"]) + I(c["m_atk"]), I(c["def"]) + I(c["m_def"]),
+				I(c["mag"]), I(c["res"]), I(c["spd"]) + I(c["m_spd"]), I(sd?["a_skill"]), I(c["awake"]));
+		}
+
+		JsonObject EnemyBtl(int enemyId, int level)
+		{
+			JsonObject e = Row("sd_enemy", enemyId);
+			int k = 100 + 10 * (level - 1);
+			return BtlChar(enemyId, I(e["attribute"]), I(e["job"]), level, I(e["hp"]) * k / 100, I(e["atk"]) * k / 100, I(e["def"]) * k / 100, I(e["mag"]) * k / 100,
+				I(e["res"]) * k / 100, I(e["spd"]), I(e["a_skill"]), 0);
+		}
+
+		JsonArray Seeds()
+		{
+			return Ints(Enumerable.Range(0, 4).Select(i => _rnd.Next(1, int.MaxValue)));
+		}
+
+		/// <summary>The maze of one floor: its size grows with the stage, its formations (type_t 1, slots index enemies)
+		/// come from the quest's enemy_table and enemy_num, and the last formation is the boss (bosstblid).</summary>
+		JsonObject QuestMap(JsonObject row, JsonObject deck, JsonObject helper, int battleResultId, int floor)
+		{
+			int level = Math.Max(1, I(row["enemylevel"])) + (floor - 1);
+			JsonArray table = row["enemy_table"].AsArray(), counts = row["enemy_num"].AsArray();
+			JsonArray enemies = new JsonArray(), forms = new JsonArray();
+			for (int f = 0; f < counts.Count; f++)
+			{
+				JsonArray slot = new JsonArray();
+				for (int k = 0; k < I(counts[f]); k++)
+				{
+					slot.Add(enemies.Count);
+					enemies.Add(EnemyBtl(I(table[(f + k) % table.Count]), level));
+				}
+				forms.Add(new JsonObject { ["type_t"] = 1, ["slot"] = slot, ["opt_item_id"] = Strs(new[] { S(row["item_id"]) }), ["opt_item_num"] = Ints(new[] { 1 }), ["opt_item_seq"] = Ints(new[] { 0 }) });
+			}
+			forms.Add(new JsonObject { ["type_t"] = 1, ["slot"] = new JsonArray(enemies.Count), ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() });
+			enemies.Add(EnemyBtl(I(row["bosstblid"]), level + 2));
+
+			JsonArray players = new JsonArray(), pslot = new JsonArray();
+			foreach (JsonNode cid in deck["deck"].AsArray())
+			{
+				JsonObject c = Find(List("chara"), "id", I(cid));
+				if (c == null) continue;
+				pslot.Add(players.Count);
+				players.Add(CharaBtl(c));
+			}
+			if (helper != null && helper["chara"] is JsonObject)
+			{
+				pslot.Add(players.Count);
+				players.Add(CharaBtl(helper["chara"].AsObject()));
+			}
+			int size = 3 + I(row["stage"]) + floor / 5;
+			return new JsonObject {
+				["rnd_seed"] = new JsonObject { ["seeds"] = Seeds() }, ["width"] = size, ["height"] = size, ["texture"] = S(row["floor_texture"]), ["portal_offset"] = 0,
+				["map_attr"] = new JsonArray(), ["portal_bonus"] = new JsonArray(), ["players"] = players,
+				["player_form"] = new JsonObject { ["type_t"] = 0, ["slot"] = pslot, ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() },
+				["enemies"] = enemies, ["enemy_form"] = forms, ["battle_result_id"] = battleResultId, ["event_type"] = 1,
+				["storage_items"] = new JsonArray(), ["storage_weapons"] = new JsonArray(), ["storage_charas"] = new JsonArray(), ["floor"] = floor,
+				["scenario_start"] = "", ["scenario_boss_before"] = "", ["scenario_boss_after"] = "", ["boss_effect"] = I(row["boss_effect"]),
+				["ceiling_prefab"] = S(row["ceiling_prefab"]), ["ceiling_texture"] = S(row["ceiling_texture"]), ["ceiling_normal"] = S(row["ceiling_normal"]),
+				["floor_prefab"] = S(row["floor_prefab"]), ["floor_texture"] = S(row["floor_texture"]), ["floor_normal"] = S(row["floor_normal"]),
+				["wall_prefab"] = S(row["wall_prefab"]), ["wall_texture"] = S(row["wall_texture"]), ["wall_normal"] = S(row["wall_normal"]),
+				["pillar_prefab"] = S(row["pillar_prefab"]), ["pillar_texture"] = S(row["pillar_texture"]), ["pillar_normal"] = S(row["pillar_normal"]),
+				["floor_type"] = I(row["floor_type"]), ["floor_score"] = 100 * floor, ["enemy_score_correction"] = 100,
+				["next_is_portal"] = 0, ["is_last"] = I(row["dungeon_type"]) == 3 ? 0 : 1, ["bgm"] = I(row["bgm"]), ["boss_bgm"] = I(row["boss_bgm"]), ["is_lucky"] = 0,
+			};
+		}
+
+		/// <summary>endQuest: [id, goal, got "itN","n" pairs, used pairs, got weapon master ids, lost weapon ids, equipped, score, comment, scores, missions, log]
+		/// (or [id, goal, got, log]); nextFloor is the same without the comment and goes on to the next floor.</summary>
+		string EndQuest(JsonArray d, JsonObject r, bool next)
+		{
+			JsonObject q = Ongoing(I(At(d, 0)));
+			if (q == null) return "rc_dungeon_select_not_find";
+			JsonObject row = Row("sd_dungeon", I(q["quest_id"]));
+			bool goal = I(At(d, 1)) != 0;
+			JsonArray got = At(d, 2) as JsonArray ?? new JsonArray();
+			bool full = d.Count > 4;
+			JsonArray used = full ? At(d, 3) as JsonArray ?? new JsonArray() : new JsonArray();
+			JsonArray gotWeapons = full ? At(d, 4) as JsonArray ?? new JsonArray() : new JsonArray();
+			JsonArray lostWeapons = full ? At(d, 5) as JsonArray ?? new JsonArray() : new JsonArray();
+			int score = full ? I(At(d, 7)) : 0;
+
+			for (int i = 0; i + 1 < used.Count; i += 2)
+				if (S(used[i]).StartsWith("it")) AddItem(IdOf(S(used[i])), -Math.Min(I(used[i + 1]), ItemCount(IdOf(S(used[i])))));
+			List<int> lost = lostWeapons.Select(I).ToList();
+			foreach (int w in lost) { JsonObject o = Find(List("weapon"), "id", w); if (o != null) List("weapon").Remove(o); }
+			Unequip(lost);
+
+			List<string> ids = new List<string>();
+			List<int> values = new List<int>();
+			if (goal || next)
+			{
+				for (int i = 0; i + 1 < got.Count; i += 2) { Give(S(got[i]), I(got[i + 1]), r); ids.Add(S(got[i])); values.Add(I(got[i + 1])); }
+				foreach (JsonNode w in gotWeapons) { NewWeapon(I(w)); ids.Add("wp" + I(w)); values.Add(1); }
+				Progress(16, 0, gotWeapons.Count);
+			}
+			if (goal && !next)
+			{
+				JsonObject cleared = _state["cleared"] as JsonObject ?? new JsonObject();
+				_state["cleared"] = cleared;
+				cleared[S(row["ID"])] = I(cleared[S(row["ID"])]) + 1;
+				AddPc("coin", I(row["getmoney"]));
+				ids.Add("it2"); values.Add(I(row["getmoney"]));
+				GivePlayerExp(I(row["getplayerexp"]));
+				JsonObject deck = Find(List("deck"), "deck_id", I(q["deck_id"]));
+				if (deck != null)
+					foreach (JsonNode cid in deck["deck"].AsArray()) { JsonObject c = Find(List("chara"), "id", I(cid)); if (c != null) GiveCharaExp(c, I(row["getcharaexp"])); }
+				if (!string.IsNullOrEmpty(S(q["helper"])) && Friends().All(p => S(p["id"]) != S(q["helper"]))) AddPc("friendship_point", 5);
+				else if (!string.IsNullOrEmpty(S(q["helper"]))) AddPc("friendship_point", 10);
+				Progress(5, 0, 1);
+				Progress(4, I(row["ID"]), 1);
+			}
+			r["result_items"] = new JsonObject { ["ids"] = Strs(ids), ["values"] = Ints(values) };
+
+			if (next)
+			{
+				int floor = I(q["floor"]) + 1;
+				q["floor"] = floor;
+				q["score"] = I(q["score"]) + score;
+				JsonObject best = Endless();
+				bool newFloor = floor - 1 > I(best["floor"]), newScore = I(q["score"]) > I(best["score"]);
+				if (newFloor) best["floor"] = floor - 1;
+				if (newScore) best["score"] = I(q["score"]);
+				r["dungeon_progress"] = new JsonObject { ["friend_ranking"] = 1 + Friends().Count(p => I(p["endless_score"]) > I(q["score"])), ["new_score"] = newScore ? 1 : 0,
+					["new_floor"] = newFloor ? 1 : 0, ["floor"] = floor - 1, ["score"] = score, ["score_sum"] = I(q["score"]) };
+				Progress(18, 0, 1);
+				JsonObject deck = Find(List("deck"), "deck_id", I(q["deck_id"]));
+				JsonObject map = QuestMap(row, deck ?? new JsonObject { ["deck"] = new JsonArray() }, Player(S(q["helper"])), I(q["battle_result_id"]), floor);
+				q["map"] = map.DeepClone();
+				r["quest_map"] = map;
+				r["quest_ongoing"] = I(q["battle_result_id"]);
+			}
+			else
+			{
+				if (full && score > 0)
+				{
+					JsonObject best = Endless();
+					int sum = I(q["score"]) + score;
+					bool newScore = sum > I(best["score"]);
+					if (newScore) best["score"] = sum;
+					r["dungeon_progress"] = new JsonObject { ["friend_ranking"] = 1 + Friends().Count(p => I(p["endless_score"]) > sum), ["new_score"] = newScore ? 1 : 0,
+						["new_floor"] = 0, ["floor"] = I(q["floor"]), ["score"] = score, ["score_sum"] = sum };
+				}
+				_state["ongoing"] = null;
+				r["quest_ongoing"] = 0;
+				PutQuestList(r);
+			}
+			PutPc(r);
+			PutCharas(r);
+			PutItems(r);
+			PutWeapons(r);
+			r["mission"] = Arr(MissionList());
+			return null;
+		}
+
+		JsonObject Endless()
+		{
+			JsonObject e = _state["endless"] as JsonObject;
+			if (e == null) { e = new JsonObject { ["floor"] = 0, ["score"] = 0 }; _state["endless"] = e; }
+			return e;
+		}
+
+		// ---------- decks, weapons ----------
+
+		/// <summary>[deck_id, breaker ids..., leader, friend] (the arena deck sends a fixed 5 last); an empty slot is 0.</summary>
+		string SetDeck(JsonArray d, JsonObject r, string key, bool current)
+		{
+			if (d.Count < 3) return "rc_party_breaker_update";
+			int deckId = I(d[0]);
+			List<int> cards = d.Skip(1).Take(d.Count - 3).Select(I).ToList();
+			if (cards.Any(c => c != 0 && Find(List("chara"), "id", c) == null) || cards.All(c => c == 0)) return "rc_party_breaker_update";
+			JsonObject deck = Find(List(key), "deck_id", deckId);
+			if (deck == null) { deck = new JsonObject { ["deck_id"] = deckId }; List(key).Add(deck); }
+			deck["deck"] = Ints(cards);
+			deck["leader"] = I(d[d.Count - 2]);
+			deck["friend"] = current ? I(d[d.Count - 1]) : 0;
+			if (current) Pc["current_deck"] = deckId;
+			PutDecks(r);
+			PutPc(r);
+			return null;
+		}
+
+		void Unequip(List<int> weaponIds)
+		{
+			foreach (JsonNode c in List("chara"))
+				c["equip"] = Ints(((c["equip"] as JsonArray) ?? new JsonArray()).Select(I).Where(w => !weaponIds.Contains(w)));
+		}
+
+		// ---------- gacha ----------
+
+		static int Weight(JsonObject chara) { return new[] { 0, 6, 3, 1, 1, 1 }[Math.Min(5, Math.Max(0, I(chara["rarity"])))]; }
+
+		JsonObject Draw(List<JsonObject> pool)
+		{
+			int roll = _rnd.Next(pool.Sum(Weight));
+			foreach (JsonObject c in pool) { roll -= Weight(c); if (roll < 0) return c; }
+			return pool[pool.Count - 1];
+		}
+
+		bool Owned(string kind, int id)
+		{
+			JsonArray l = (_state["book"] as JsonObject)?[kind] as JsonArray;
+			return l != null && l.Any(n => I(n) == id);
+		}
+
+		void PutGachaInfo(JsonObject r)
+		{
+			JsonArray groups = new JsonArray();
+			foreach (var g in Rows("sd_gacha").Where(x => I(x["enable_flag"]) != 0).GroupBy(x => I(x["group"])))
+			{
+				JsonObject first = g.First();
+				groups.Add(new JsonObject {
+					["list"] = Arr(g.Select(x => (JsonNode)new JsonObject { ["ID"] = I(x["ID"]), ["group"] = I(x["group"]), ["begin"] = 0, ["end"] = 0, ["name"] = S(x["name"]),
+						["type"] = I(x["type"]), ["price"] = I(x["price1"]), ["use_item"] = S(x["use_item"]), ["gra_id"] = Ints(new[] { I(x["ID"]) }) })),
+					["box"] = null, ["stepup"] = null, ["type"] = I(first["type"]), ["gra_id"] = S(first["gra_id"]?[0]),
+				});
+			}
+			r["gacha_info"] = new JsonObject { ["groups"] = groups };
+		}
+
+		// ---------- arena ----------
+
+		JsonArray Rivals()
+		{
+			if (!(_state["rivals"] is JsonArray))
+				_state["rivals"] = Arr(List("players").Select(p => (JsonNode)RankEntry(p.AsObject(), I(p["arena_point"]))));
+			return _state["rivals"].AsArray();
+		}
+
+		JsonObject RankEntry(JsonObject p, int point)
+		{
+			if (p == null)
+				return new JsonObject { ["id"] = S(_state["uid"]), ["level"] = I(Pc["level"]), ["name"] = S(Pc["name"]), ["chara"] = Leader()?.DeepClone(), ["arena_rank"] = I(Pc["arena_rank"]),
+					["is_win"] = 0, ["is_battled"] = 0, ["point"] = point, ["total_atk"] = 0, ["total_hp"] = 0, ["score"] = point, ["rank_before"] = 0 };
+			JsonObject c = p["chara"] as JsonObject;
+			return new JsonObject { ["id"] = S(p["id"]), ["level"] = I(p["level"]), ["name"] = S(p["name"]), ["chara"] = c?.DeepClone(), ["arena_rank"] = 0, ["is_win"] = 0, ["is_battled"] = 0,
+				["point"] = point, ["total_atk"] = I(c?["atk"]), ["total_hp"] = I(c?["hp"]), ["score"] = point, ["rank_before"] = 0 };
+		}
+
+		JsonObject Leader()
+		{
+			JsonObject c = Find(List("chara"), "id", I(_state["leader"]));
+			return c ?? (List("chara").Count > 0 ? List("chara")[0].AsObject() : null);
+		}
+
+		void PutArena(JsonObject r)
+		{
+			int now = Now();
+			JsonArray top = Arr(List("players").Select(p => (JsonNode)RankEntry(p.AsObject(), I(p["arena_point"]))).Append(RankEntry(null, I(Pc["arena_point"])))
+				.OrderByDescending(x => I(x["point"])));
+			for (int i = 0; i < top.Count; i++) top[i]["arena_rank"] = i + 1;
+			JsonObject self = top.First(x => S(x["id"]) == S(_state["uid"])).AsObject();
+			Pc["arena_rank"] = I(self["arena_rank"]);
+			r["arena"] = new JsonObject {
+				["list"] = new JsonArray(new JsonObject { ["ID"] = 1, ["name"] = "Weekly Arena", ["start_time"] = now - 86400, ["end_time"] = now + 6 * 86400, ["is_joined"] = I(Pc["arena_id"]) == 0 ? 0 : 1,
+					["grade_min_rank"] = Ints(new[] { 1, 10, 100 }), ["reward_disp_list"] = new JsonArray(), ["total_reward_disp_list"] = new JsonArray(),
+					["paramup_job"] = new JsonArray(), ["paramup_attr"] = new JsonArray(), ["paramup_type"] = new JsonArray(), ["paramup_rate"] = 0,
+					["pointup"] = new JsonArray(), ["pointup_rate"] = 0, ["pointup_chara"] = new JsonArray(), ["pointup_chara_rate"] = new JsonArray(), ["gra_id"] = "arena01", ["coin_item_id"] = 3 }),
+				["countdown_mode"] = 0, ["countdown_time"] = 6 * 86400, ["ranking_top"] = top, ["ranking_self"] = new JsonArray(self.DeepClone()),
+			};
+			r["arena_battle_list"] = Arr(Rivals());
+			PutDecks(r);
+			PutPc(r);
+		}
+
+		/// <summary>Takes an arena ticket, hands the battle's seed and both sides, and decides it by total strength.</summary>
+		string ArenaBattle(string rivalId, JsonObject r)
+		{
+			JsonObject rival = Rivals().Select(n => n.AsObject()).FirstOrDefault(x => S(x["id"]) == rivalId);
+			JsonObject p = Player(rivalId);
+			if (rival == null || p == null) return "rc_arena_closed";
+			JsonObject deck = List("arenadeck").Count > 0 ? List("arenadeck")[0].AsObject() : Find(List("deck"), "deck_id", I(Pc["current_deck"]));
+			if (deck == null) return "rc_party_breaker_update";
+			if (I(Pc["arena_ticket_num"]) <= 0) return "rc_bp_required";
+			AddPc("arena_ticket_num", -1);
+			JsonArray chars = new JsonArray(), mine = new JsonArray(), theirs = new JsonArray();
+			int myPower = 0;
+			foreach (JsonNode cid in deck["deck"].AsArray())
+			{
+				JsonObject c = Find(List("chara"), "id", I(cid));
+				if (c == null) continue;
+				mine.Add(chars.Count);
+				chars.Add(CharaBtl(c));
+				myPower += I(c["atk"]) + I(c["hp"]) / 5;
+			}
+			JsonObject pc = p["chara"].AsObject();
+			theirs.Add(chars.Count);
+			chars.Add(CharaBtl(pc));
+			int theirPower = I(pc["atk"]) + I(pc["hp"]) / 5;
+			bool win = myPower >= theirPower;
+			r["btl_request_data"] = new JsonObject {
+				["btl_data"] = new JsonObject { ["req_type"] = 1, ["rnd_seed"] = new JsonObject { ["seeds"] = Seeds() }, ["btl_chars"] = chars,
+					["player_form"] = new JsonObject { ["type_t"] = 0, ["slot"] = mine, ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() },
+					["enemy_form"] = new JsonObject { ["type_t"] = 0, ["slot"] = theirs, ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() } },
+				["skill_list"] = _master["sd_skill"].DeepClone(), ["skillfix_list"] = _master["sd_skillfix"].DeepClone(),
+			};
+			int basePoint = win ? 20 : 5;
+			int streak = win ? I(Pc["arena_streak_win"]) + 1 : 0;
+			int streakBonus = win && streak > 1 ? 5 * (streak - 1) : 0;
+			int total = basePoint + streakBonus;
+			Pc["arena_streak_win"] = streak;
+			AddPc(win ? "arena_win" : "arena_lose", 1);
+			if (win) AddPc("arena_total_win", 1);
+			AddPc("arena_point", total);
+			AddPc("arena_left_battle", -1);
+			rival["is_battled"] = 1;
+			rival["is_win"] = win ? 1 : 0;
+			if (win) Progress(27, 0, 1);
+			r["arena_result"] = new JsonObject { ["base_point"] = Ints(new[] { basePoint }), ["base_pointup"] = Ints(new[] { 0 }), ["streak_win_bonus"] = streakBonus,
+				["total_win_bonus"] = 0, ["win_bonus"] = win ? basePoint : 0, ["combo_bonus_rate"] = 100, ["total_point"] = total,
+				["reward_item_id"] = Strs(win ? new[] { "it2" } : new string[0]), ["reward_item_num"] = Ints(win ? new[] { 100 } : new int[0]),
+				["point_reward_item_id"] = new JsonArray(), ["point_reward_item_num"] = new JsonArray(), ["point_reward_point"] = new JsonArray() };
+			if (win) AddPc("coin", 100);
+			r["arena_battle_list"] = Arr(Rivals());
+			PutPc(r);
+			return null;
+		}
+
+		// ---------- friends ----------
+
+		JsonObject Player(string id)
+		{
+			if (string.IsNullOrEmpty(id)) return null;
+			return List("players").Select(n => n.AsObject()).FirstOrDefault(p => S(p["id"]) == id);
+		}
+
+		List<JsonObject> Friends() { return List("friend").Select(f => Player(S(f))).Where(p => p != null).ToList(); }
+
+		List<JsonObject> Requests() { return List("friend_request").Select(f => Player(S(f))).Where(p => p != null).ToList(); }
+
+		JsonObject Helper(JsonObject p)
+		{
+			return new JsonObject { ["id"] = S(p["id"]), ["level"] = I(p["level"]), ["name"] = S(p["name"]), ["time"] = I(p["time"]), ["chara"] = p["chara"]?.DeepClone(),
+				["equip"] = (p["equip"] ?? new JsonArray()).DeepClone(), ["state"] = 0, ["point"] = 0 };
+		}
+
+		JsonObject MugenPlayer(JsonObject p)
+		{
+			return new JsonObject { ["id"] = S(p["id"]), ["leader_chara"] = p["chara"]?.DeepClone(), ["name"] = S(p["name"]), ["floor"] = I(p["endless_floor"]),
+				["score"] = I(p["endless_score"]), ["level"] = I(p["level"]), ["message"] = "" };
+		}
+
+		// ---------- presents, missions, exchange ----------
+
+		void AddPresent(string goods, int num, string message)
+		{
+			List("present").Add(new JsonObject { ["id"] = NextId("present"), ["create_time"] = Now(), ["expire_time"] = Now() + 30 * 86400, ["item_id"] = goods,
+				["item_num"] = num, ["chara_type"] = 0, ["message"] = message });
+		}
+
+		void AcceptPresent(JsonObject p, JsonObject r)
+		{
+			Give(S(p["item_id"]), I(p["item_num"]), r);
+			List("present").Remove(p);
+			List("present_log").Insert(0, new JsonObject { ["create_time"] = Now(), ["item_id"] = S(p["item_id"]), ["item_num"] = I(p["item_num"]), ["message"] = S(p["message"]) });
+		}
+
+		void PutPresents(JsonObject r)
+		{
+			r["present"] = List("present").DeepClone();
+			r["present_log"] = List("present_log").DeepClone();
+			PutPc(r);
+			PutItems(r);
+			PutCharas(r);
+			PutWeapons(r);
+			PutMypage(r);
+		}
+
+		/// <summary>Counts progress for every running mission of a type (and target, when the mission has one).</summary>
+		void Progress(int type, int target, int n)
+		{
+			foreach (JsonNode m in List("mission"))
+			{
+				JsonObject row = Row("sd_mission", I(m["mission"]));
+				if (row == null || I(m["done"]) != 0 || S(row["type"]) != type.ToString()) continue;
+				if (I(row["target"]) != 0 && I(row["target"]) != target) continue;
+				m["progress"] = I(m["progress"]) + n;
+				if (I(m["progress"]) >= I(row["progress"])) Pc["mission_reward"] = 1;
+			}
+		}
+
+		List<JsonObject> MissionList()
+		{
+			List<JsonObject> l = new List<JsonObject>();
+			foreach (JsonNode m in List("mission"))
+			{
+				JsonObject row = Row("sd_mission", I(m["mission"]));
+				if (row == null) continue;
+				bool done = I(m["done"]) != 0;
+				l.Add(new JsonObject { ["type"] = int.Parse(S(row["type"])), ["progress"] = I(m["progress"]),
+					["achieved"] = !done && I(m["progress"]) >= I(row["progress"]) ? 1 : 0, ["data"] = row.DeepClone(), ["hidden"] = done ? 1 : 0 });
+			}
+			return l;
+		}
+
+		List<JsonObject> ExchangeList()
+		{
+			JsonObject bought = _state["exchange_bought"] as JsonObject ?? new JsonObject();
+			return Rows("sd_exchange").Select(x => {
+				JsonObject o = x.DeepClone().AsObject();
+				if (I(x["limit_num"]) > 0) o["limit_num"] = I(x["limit_num"]) - I(bought[S(x["ID"])]);
+				return o;
+			}).ToList();
+		}
+
+		// ---------- town ----------
+
+		JsonObject Building(int type) { return Find(List("town_building"), "type", type); }
+
+		/// <summary>Finishes building work whose time is up.</summary>
+		void Settle()
+		{
+			foreach (JsonNode b in List("town_building"))
+			{
+				if (I(b["next_id"]) == 0 || I(b["open_time"]) > Now()) continue;
+				JsonObject row = Row("sd_building", I(b["next_id"]));
+				b["id"] = I(row["ID"]);
+				b["level"] = I(row["lv"]);
+				b["next_id"] = 0;
+				Progress(24, 0, 1);
+			}
+		}
+
+		static JsonArray MixList(JsonObject b) { return b["mix"] as JsonArray ?? new JsonArray(); }
+
+		int MixEnd(JsonObject b)
+		{
+			return I(b["mix_begin"]) + MixList(b).Sum(m => I(Row("sd_itemmix", I(m["id"]))?["finish_time"]) * I(m["num"]));
+		}
+
+		string MixStart(int mixId, int num, JsonObject r)
+		{
+			JsonObject row = Row("sd_itemmix", mixId);
+			if (row == null) return "rc_building_buildings_update";
+			JsonObject b = Building(I(row["type"]));
+			if (b == null || I(b["level"]) < I(row["lv"])) return "rc_building_buildings_update";
+			JsonArray mat = row["material"].AsArray();
+			if (mat.Any(m => ItemCount(I(m["id"])) < I(m["num"]) * num)) return "rc_building_item_update";
+			foreach (JsonNode m in mat) AddItem(I(m["id"]), -I(m["num"]) * num);
+			if (MixList(b).Count == 0) b["mix_begin"] = Now();
+			JsonArray mix = MixList(b);
+			mix.Add(new JsonObject { ["id"] = mixId, ["num"] = num });
+			b["mix"] = mix;
+			PutTown(r);
+			PutItems(r);
+			return null;
+		}
+
+		void ReplaceOrder(JsonObject o)
+		{
+			List<JsonObject> mats = Rows("sd_item").Where(x => I(x["type"]) >= 70 && I(x["type"]) <= 80).ToList();
+			JsonObject need = mats[_rnd.Next(mats.Count)];
+			int n = 1 + _rnd.Next(3);
+			o["id"] = NextId("order") + 100;
+			o["need_items"] = new JsonArray(new JsonObject { ["item_id"] = "it" + I(need["ID"]), ["num"] = n });
+			o["reward_money"] = I(need["sell_money"]) * n * 3;
+			o["reward_exp"] = 10 * n;
+			o["reward_fp"] = 5;
+			o["reload"] = Now() + 28800;
+		}
+
+		string StorePurchase(int type, string lineup, int index, int refresh, JsonObject r)
+		{
+			JsonObject b = Building(type);
+			JsonArray list = b?[lineup] as JsonArray;
+			if (list == null || index < 0 || index >= list.Count) return "rc_shop_end";
+			if (refresh >= 0 && refresh != I(b["store_refresh_time"])) return "rc_shop_end";
+			JsonNode it = list[index];
+			if (refresh >= 0 && I(it["num"]) <= 0) return "rc_shop_end";
+			int count = Math.Max(1, I(it["num"]));
+			int cost = I(Row("sd_item", IdOf(S(it["item_id"])))?["sell_money"]) * 5 * count;
+			if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
+			AddPc("coin", -cost);
+			Give(S(it["item_id"]), count, r);
+			if (refresh >= 0) it["num"] = 0;
+			PutTown(r);
+			PutPc(r);
+			PutItems(r);
+			return null;
+		}
+
+		void PutTown(JsonObject r)
+		{
+			Settle();
+			r["town_building"] = List("town_building").DeepClone();
+			r["town_object"] = List("town_object").DeepClone();
+			r["town_order"] = List("town_order").DeepClone();
+			PutAds(r);
+		}
+
+		void PutAds(JsonObject r)
+		{
+			r["town_ad_list"] = Arr(List("town_object").Where(o => I(o["ad_flag"]) != 0 && I(o["used_flag"]) == 0));
+			r["town_ads"] = (_state["town_ads"] ?? new JsonObject()).DeepClone();
+		}
+	}
+}

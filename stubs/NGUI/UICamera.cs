@@ -1,0 +1,156 @@
+// Stand-in for the NGUI widget kit: UICamera, the event system that sends touches and clicks to the objects under a camera.
+using System.Collections.Generic;
+using UnityEngine;
+
+// Nothing is touched on these machines: Click is the one way in. It sends what a tap sends
+// (OnPress true, OnPress false, OnClick) to the scripts of the object it reaches.
+public class UICamera : MonoBehaviour
+{
+	public class MouseOrTouch
+	{
+		public Vector2 pos;
+		public Vector2 lastPos;
+		public Vector2 delta;
+		public Vector2 totalDelta;
+		public GameObject current;
+		public GameObject pressed;
+		public bool dragStarted;
+	}
+
+	static List<UICamera> list = new List<UICamera>();
+
+	// The camera and touch of the event being sent.
+	public static UICamera current;
+	public static MouseOrTouch currentTouch;
+	public static GameObject hoveredObject;
+
+	// Layers whose objects take events from this camera.
+	public LayerMask eventReceiverMask = -1;
+
+	Camera mCam;
+
+	public Camera cachedCamera
+	{
+		get
+		{
+			if (mCam == null) mCam = GetComponent<Camera>();
+			return mCam;
+		}
+	}
+
+	void OnEnable()
+	{
+		if (!list.Contains(this)) list.Add(this);
+	}
+
+	void OnDisable()
+	{
+		list.Remove(this);
+	}
+
+	// Layers this camera both sees and sends events to.
+	int receivingMask
+	{
+		get
+		{
+			int mask = eventReceiverMask;
+			Camera cam = cachedCamera;
+			if (cam != null) mask &= cam.cullingMask;
+			return mask;
+		}
+	}
+
+	// The camera that sends events to this object: of the enabled UICameras whose masks hold the
+	// object's layer, the one drawn last. With no UICamera in the scene at all, a lone widget
+	// still takes the click.
+	static bool FindReceiver(GameObject go, out UICamera cam)
+	{
+		cam = null;
+		bool any = false;
+		for (int i = 0; i < list.Count; ++i)
+		{
+			UICamera c = list[i];
+			if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) continue;
+			any = true;
+			if ((c.receivingMask & (1 << go.layer)) == 0) continue;
+			if (cam == null || Depth(c) > Depth(cam)) cam = c;
+		}
+		return cam != null || !any;
+	}
+
+	static float Depth(UICamera c)
+	{
+		return c.cachedCamera != null ? c.cachedCamera.depth : 0f;
+	}
+
+	// Whether a tap can reach the object: it is shown, its collider (if any) is on, its button
+	// (if any) is enabled, and a camera sends events to its layer.
+	static bool CanReceive(GameObject go, out UICamera cam)
+	{
+		cam = null;
+		if (go == null || !go.activeInHierarchy) return false;
+		Collider col = go.GetComponent<Collider>();
+		if (col != null && !col.enabled) return false;
+		UIButton button = go.GetComponent<UIButton>();
+		if (button != null && !button.isEnabled) return false;
+		return FindReceiver(go, out cam);
+	}
+
+	// Taps the object; false when the tap cannot reach it.
+	public static bool Click(GameObject go)
+	{
+		UICamera cam;
+		if (!CanReceive(go, out cam)) return false;
+
+		MouseOrTouch touch = new MouseOrTouch();
+		touch.current = go;
+		touch.pressed = go;
+		UICamera prevCamera = current;
+		MouseOrTouch prevTouch = currentTouch;
+		current = cam;
+		currentTouch = touch;
+		hoveredObject = go;
+
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		if (go != null) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		if (go != null) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+
+		current = prevCamera;
+		currentTouch = prevTouch;
+		return true;
+	}
+
+	// Taps the object of that name ("a/b" names a path, as GameObject.Find takes it). Of several
+	// objects with the name, the one a tap can reach under the camera drawn last is taken.
+	public static bool Click(string objectName)
+	{
+		if (objectName.IndexOf('/') >= 0) return Click(GameObject.Find(objectName));
+
+		GameObject best = null;
+		float bestDepth = float.MinValue;
+		Transform[] all = Object.FindObjectsOfType<Transform>();
+		for (int i = 0; i < all.Length; ++i)
+		{
+			GameObject go = all[i].gameObject;
+			if (go.name != objectName) continue;
+			UICamera cam;
+			if (!CanReceive(go, out cam)) continue;
+			float depth = cam != null ? Depth(cam) : 0f;
+			if (best == null || depth >= bestDepth)
+			{
+				best = go;
+				bestDepth = depth;
+			}
+		}
+		return best != null && Click(best);
+	}
+
+	// Finds the object under a screen position. Nothing is laid out on a screen here, so no
+	// position hits anything.
+	public static bool Raycast(Vector3 inPos, out RaycastHit hit)
+	{
+		hit = new RaycastHit();
+		hoveredObject = null;
+		return false;
+	}
+}

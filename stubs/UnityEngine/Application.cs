@@ -1,0 +1,39 @@
+// Stand-in for the Unity engine: Application (data paths under EngineLoop.DataPath, an Android player; OpenURL only logs).
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Application
+	{
+		internal static int _loadedLevel;
+
+		public static int targetFrameRate = -1;
+		public static RuntimePlatform platform = RuntimePlatform.Android;
+		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
+
+		public static string persistentDataPath { get { return Folder("persistent"); } }
+		public static string temporaryCachePath { get { return Folder("cache"); } }
+
+		static string Folder(string name)
+		{
+			string path = Path.Combine(EngineLoop.DataPath, name);
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+
+		public static void Quit()
+		{
+			Debug.Log("Application.Quit");
+			EngineLoop.SendToAll("OnApplicationQuit", null);
+			PlayerPrefs.Save();
+		}
+
+		// The level loads at the end of the frame.
+		public static void LoadLevel(int index) { EngineLoop.LoadLevel(index); }
+	}
+}

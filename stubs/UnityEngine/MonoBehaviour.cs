@@ -1,0 +1,64 @@
+// Stand-in for the Unity engine: MonoBehaviour, a script component run by the frame loop (life-cycle methods found by reflection).
+using System;
+using System.Collections;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool _awoken;
+		internal bool _onEnableSent;
+		internal bool _started;
+
+		public bool useGUILayout = true;
+
+		public static void print(object message) { Debug.Log(message); }
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (routine == null) return null;
+			if ((object)_gameObject != null && !_gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			return Coroutines.Start(this, routine, null);
+		}
+
+		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
+
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			MethodInfo m = Messages.FindMethod(GetType(), methodName);
+			if (m == null)
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			if ((object)_gameObject != null && !_gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			object result = Messages.Invoke(this, m, value);
+			IEnumerator routine = result as IEnumerator;
+			if (routine == null) return null;
+			return Coroutines.Start(this, routine, methodName);
+		}
+
+		public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
+		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
+		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
+		public void StopAllCoroutines() { Coroutines.StopAll(this); }
+
+		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
+		public void CancelInvoke() { Invokes.Cancel(this, null); }
+		public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
+		public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
+		public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
+	}
+}

@@ -1,0 +1,127 @@
+// Stand-in for the Unity engine: Object, the base of every engine object, with Unity's null semantics for destroyed objects.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		static int _nextInstanceID = 1;
+
+		internal bool _destroyed;
+		internal bool _dontDestroyOnLoad;
+		internal bool _destroying;
+		int _instanceID;
+		string _name = "";
+
+		public HideFlags hideFlags;
+
+		public Object()
+		{
+			_instanceID = System.Threading.Interlocked.Increment(ref _nextInstanceID);
+		}
+
+		public virtual string name
+		{
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		public int GetInstanceID() { return _instanceID; }
+
+		internal void NewInstanceID() { _instanceID = System.Threading.Interlocked.Increment(ref _nextInstanceID); }
+
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+		public override bool Equals(object other) { return CompareBaseObjects(this, other as Object) && (other == null || other is Object); }
+
+		public override int GetHashCode() { return _instanceID; }
+
+		static bool CompareBaseObjects(Object lhs, Object rhs)
+		{
+			bool lhsNull = (object)lhs == null || lhs._destroyed;
+			bool rhsNull = (object)rhs == null || rhs._destroyed;
+			if (lhsNull && rhsNull) return true;
+			if (lhsNull || rhsNull) return false;
+			return ReferenceEquals(lhs, rhs);
+		}
+
+		public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }
+		public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
+		public static implicit operator bool(Object exists) { return !CompareBaseObjects(exists, null); }
+
+		// Destroy takes effect at the end of the frame (or after t seconds).
+		public static void Destroy(Object obj) { Destroy(obj, 0f); }
+
+		public static void Destroy(Object obj, float t)
+		{
+			if ((object)obj == null || obj._destroyed) return;
+			EngineLoop.CheckMainThread("Destroy");
+			EngineLoop.ScheduleDestroy(obj, t);
+		}
+
+		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
+
+		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
+
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		{
+			if ((object)obj == null || obj._destroyed) return;
+			EngineLoop.CheckMainThread("DestroyImmediate");
+			obj.DestroyNow();
+		}
+
+		internal virtual void DestroyNow() { _destroyed = true; }
+
+		public static void DontDestroyOnLoad(Object target)
+		{
+			if ((object)target == null) return;
+			GameObject go = target as GameObject;
+			if ((object)go == null && target is Component) go = ((Component)target).gameObject;
+			if ((object)go != null) go.transform.root.gameObject._dontDestroyOnLoad = true;
+			else target._dontDestroyOnLoad = true;
+		}
+
+		public static Object Instantiate(Object original) { return ObjectCloner.Clone(original, null, null); }
+
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			return ObjectCloner.Clone(original, position, rotation);
+		}
+
+		public static T Instantiate<T>(T original) where T : Object { return (T)ObjectCloner.Clone(original, null, null); }
+
+		public static Object FindObjectOfType(Type type)
+		{
+			Object[] found = FindObjectsOfType(type);
+			return found.Length > 0 ? found[0] : null;
+		}
+
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+
+		// Scene objects only (active game objects and their components), in creation order.
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> result = new List<Object>();
+			foreach (GameObject go in EngineLoop.AllGameObjects())
+			{
+				if (!go.activeInHierarchy) continue;
+				if (type.IsInstanceOfType(go)) result.Add(go);
+				foreach (Component c in go._components)
+					if (!c._destroyed && type.IsInstanceOfType(c)) result.Add(c);
+			}
+			return result.ToArray();
+		}
+
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			Object[] found = FindObjectsOfType(typeof(T));
+			T[] result = new T[found.Length];
+			for (int i = 0; i < found.Length; i++) result[i] = (T)found[i];
+			return result;
+		}
+
+		public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
+	}
+}

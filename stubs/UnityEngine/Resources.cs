@@ -1,0 +1,156 @@
+// Stand-in for the Unity engine: Resources, reading plain files under EngineLoop.ResourcesPath.
+// "a/b" finds a/b.<any extension> (names matched without case); text and binary files become TextAsset,
+// .png/.jpg Texture2D, .wav/.ogg/.mp3 AudioClip. A missing asset, or one of another type, gives null.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+		internal static void ClearCache() { lock (_cache) _cache.Clear(); }
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			Object asset = LoadAsset(path);
+			if (asset == null || !systemTypeInstance.IsInstanceOfType(asset)) return null;
+			return asset;
+		}
+
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			ResourceRequest request = new ResourceRequest();
+			request._onComplete = () => request._asset = Load(path, type);
+			return AsyncOperation.Start(request);
+		}
+
+		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			Object[] all = LoadAll(path, typeof(T));
+			T[] result = new T[all.Length];
+			for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
+			return result;
+		}
+
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			List<Object> result = new List<Object>();
+			string dir = FindEntry(EngineLoop.ResourcesPath, path, true);
+			if (dir == null) return result.ToArray();
+			List<string> files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
+			files.Sort(StringComparer.Ordinal);
+			foreach (string file in files)
+			{
+				string rel = Path.GetRelativePath(EngineLoop.ResourcesPath, file).Replace('\\', '/');
+				string key = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
+				Object asset = LoadAsset(key);
+				if (asset != null && systemTypeInstance.IsInstanceOfType(asset) && !result.Contains(asset)) result.Add(asset);
+			}
+			return result.ToArray();
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			if ((object)assetToUnload == null) return;
+			lock (_cache)
+			{
+				foreach (KeyValuePair<string, Object> pair in _cache)
+					if (ReferenceEquals(pair.Value, assetToUnload))
+					{
+						_cache.Remove(pair.Key);
+						break;
+					}
+			}
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			return AsyncOperation.Start(new AsyncOperation());
+		}
+
+		static Object LoadAsset(string path)
+		{
+			if (string.IsNullOrEmpty(path)) return null;
+			path = path.Replace('\\', '/').Trim('/');
+			lock (_cache)
+			{
+				Object cached;
+				if (_cache.TryGetValue(path, out cached) && cached != null) return cached;
+			}
+			string file = FindEntry(EngineLoop.ResourcesPath, path, false);
+			if (file == null) return null;
+			Object asset = FromFile(Path.GetFileNameWithoutExtension(file), Path.GetExtension(file), File.ReadAllBytes(file));
+			lock (_cache) _cache[path] = asset;
+			return asset;
+		}
+
+		// Makes an asset of the kind a file's extension names (also used for AssetBundle entries).
+		internal static Object FromFile(string name, string extension, byte[] bytes)
+		{
+			switch (extension.ToLowerInvariant())
+			{
+				case ".png":
+				case ".jpg":
+				case ".jpeg":
+					Texture2D tex = new Texture2D(2, 2);
+					tex.name = name;
+					tex.LoadImage(bytes);
+					return tex;
+				case ".wav":
+				case ".ogg":
+				case ".mp3":
+					AudioClip clip = new AudioClip();
+					clip.name = name;
+					return clip;
+				default:
+					return new TextAsset(name, bytes);
+			}
+		}
+
+		// The file (any extension) or folder at a path, names compared without case.
+		static string FindEntry(string root, string path, bool folder)
+		{
+			if (!Directory.Exists(root)) return null;
+			string dir = root;
+			string[] parts = path.Replace('\\', '/').Trim('/').Split('/');
+			for (int i = 0; i < parts.Length; i++)
+			{
+				bool last = i == parts.Length - 1;
+				string found = null;
+				if (last && !folder)
+				{
+					foreach (string f in Directory.GetFiles(dir))
+						if (string.Equals(Path.GetFileNameWithoutExtension(f), parts[i], StringComparison.OrdinalIgnoreCase) && !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
+						{
+							found = f;
+							break;
+						}
+					return found;
+				}
+				if (parts[i].Length == 0) continue;
+				foreach (string d in Directory.GetDirectories(dir))
+					if (string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase))
+					{
+						found = d;
+						break;
+					}
+				if (found == null) return null;
+				dir = found;
+			}
+			return dir;
+		}
+	}
+}

@@ -1,0 +1,203 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using EVVELIA;
+using UnityEngine;
+using Xunit;
+
+public class ListScreenTests
+{
+	// RootController finds the scene's controllers once per process; a test that builds its own
+	// scene lets it look again.
+	static void ForgetSceneControllers()
+	{
+		typeof(RootController).GetField("root_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static dd_Number Number(GameObject parent, string name)
+	{
+		dd_Number number = Child<dd_Number>(parent, name);
+		GameObject glyph = new GameObject("glyph");
+		glyph.AddComponent<UISprite>();
+		number.numBase = glyph;
+		return number;
+	}
+
+	static string Shown(dd_Number number)
+	{
+		return string.Concat(number.numbers.Select(n => n.GetComponent<UISprite>().spriteName.Substring("fonts_18_".Length))).Replace("slash", "/");
+	}
+
+	// The character cell prefab with the parts dd_Character drives.
+	static GameObject CharaCell()
+	{
+		GameObject cell = new GameObject("chara_cell");
+		dd_Character c = cell.AddComponent<dd_Character>();
+		c._goChara = Child<UITexture>(cell, "Chara").gameObject;
+		c._goLevel = Child(cell, "Level");
+		Number(c._goLevel, "Numbers_Level");
+		Child<UISlider>(c._goLevel, "Progress Bar");
+		c._goCheck = Child<UISprite>(cell, "Check").gameObject;
+		c._goLeader = Child<UISprite>(cell, "Leader").gameObject;
+		c._goRarity = Child<UISprite>(cell, "Rarity").gameObject;
+		c._goNumParam = Number(cell, "NumParam").gameObject;
+		c._goAwakes = new[] { Child<UISprite>(cell, "A0").gameObject, Child<UISprite>(cell, "A1").gameObject, Child<UISprite>(cell, "A2").gameObject };
+		c._goFormation = Child(cell, "Formation");
+		c._goFavorite = Child(cell, "Favorite");
+		c._goNew = Child(cell, "New");
+		c._goNumber = Child(cell, "Number");
+		c._goFriend = Child(cell, "Friend");
+		c._goLevelUp = Child(cell, "LevelUp");
+		c._goBG = Child(cell, "BG");
+		c._goformation = Child(cell, "formation");
+		c._goformationposition = Child(cell, "formationposition");
+		return cell;
+	}
+
+	static void CharacterData(params chara_t[] charas)
+	{
+		DATAPOOL.root.sd_chara = new statickvm.kvm_chara();
+		DATAPOOL.root.chara = new kvm_chara_t();
+		foreach (chara_t chara in charas) {
+			staticdata.chara sd = new staticdata.chara();
+			sd.ID = chara.chara_id;
+			sd.gra_id = chara.chara_id.ToString();
+			sd.rarity = 2;
+			sd.awake_limit = 3;
+			sd.def_lvlimit = 40;
+			sd.name = new[] { "C" + chara.chara_id };
+			DATAPOOL.root.sd_chara[sd.ID] = sd;
+			DATAPOOL.root.chara[chara.id] = chara;
+		}
+		staticdata.expchara lv1 = new staticdata.expchara();
+		lv1.ID = 1;
+		staticdata.expchara lv2 = new staticdata.expchara();
+		lv2.ID = 2;
+		lv2.exp = 100;
+		DATAPOOL.root.sd_expchara = new[] { lv1, lv2 };
+		DATAPOOL.root.sd_skillfix = new staticdata.skillfix[0];
+	}
+
+	static chara_t Chara(int id, int charaId, int hp)
+	{
+		chara_t chara = new chara_t();
+		chara.id = id;
+		chara.chara_id = charaId;
+		chara.hp = hp;
+		chara.equip = new[] { -1, -1 };
+		return chara;
+	}
+
+	[Fact]
+	public void CharacterListFillsOneCellPerCharacterShowsHeldOfMaxAndFollowsTheSort()
+	{
+		EngineLoop.Reset();
+		ForgetSceneControllers();
+		new GameObject("ScreenController").AddComponent<ScreenController>();
+		CharacterData(Chara(1, 101, 300), Chara(2, 102, 900), Chara(3, 103, 500));
+		DATAPOOL.root.pc = new pc();
+		DATAPOOL.root.pc.chara_num_max = 50;
+		dd_DataCommon.root._sortID = MainStatus.SORT.GET;
+
+		GameObject go = new GameObject("power_up_character_select_screen");
+		PowerUpCharacterSelectScreen screen = go.AddComponent<PowerUpCharacterSelectScreen>();
+		screen._sb = Child<dd_ScrollBar>(go, "ScrollBar");
+		screen._sb._background = Child<UISprite>(screen._sb.gameObject, "Background");
+		UIGrid grid = Child<UIGrid>(go, "Grid");
+		grid.cellWidth = 120;
+		grid.maxPerLine = 4;
+		screen._parentList = grid.gameObject;
+		screen._prefabChara = CharaCell();
+		screen._itemNum = Number(go, "Num");
+		screen._itemNumMax = Number(go, "NumMax");
+
+		screen.InitializeScreen();
+		screen.CreateScreen();
+
+		Transform[] cells = Enumerable.Range(0, grid.transform.childCount).Select(i => grid.transform.GetChild(i)).ToArray();
+		Assert.Equal(new[] { "item_000", "item_001", "item_002" }, cells.Select(t => t.name));
+		Assert.Equal(560, screen._sb._background.height);
+		Assert.Equal("3", Shown(screen._itemNum));
+		Assert.Equal("/50", Shown(screen._itemNumMax));
+
+		// Acquisition order puts the newest (highest id) first; the HP sort the strongest.
+		string Order() => string.Join(",", cells.OrderBy(t => t.localPosition.x).Select(t => t.name));
+		Assert.Equal("item_002,item_001,item_000", Order());
+		dd_DataCommon.root._sortID = MainStatus.SORT.HP;
+		screen.OnReleaseSortDialgChara(null, "setscreen");
+		Assert.Equal("item_001,item_002,item_000", Order());
+		// A cell keeps its name, so the tapped index still names the same character.
+		Assert.Equal(2, cells[1].GetComponent<dd_Character>().GetCharaData().id);
+	}
+
+	[Fact]
+	public void PartyPageSelectAndSwapChangeTheDeckSent()
+	{
+		EngineLoop.Reset();
+		ForgetSceneControllers();
+		CharacterData(Chara(11, 101, 300), Chara(12, 102, 900), Chara(13, 103, 500), Chara(14, 104, 100));
+		deck_t deck = new deck_t();
+		deck.deck = new[] { 11, 12, 13, 0, 0, 0, 14, 0, 0, 0 };
+		DATAPOOL.root.deck = new[] { deck };
+		quest_helper_t friend = new quest_helper_t();
+		friend.chara = Chara(99, 104, 700);
+
+		GameObject go = new GameObject("party");
+		QuestFormation party = go.AddComponent<QuestFormation>();
+		party._prefabChara = CharaCell();
+		party.CreateFormationParty(0, friend);
+
+		// ScreenQuestPartySelect in change mode: the first tap selects, the second swaps.
+		party.SelectChara(0);
+		Assert.Equal(0, party.GetSelectedCharaIndex());
+		party.SwapChara(6, party.GetSelectedCharaIndex());
+		party.ResetAllSelectedChara();
+
+		Assert.Equal(new[] { 14, 12, 13, 0, 0, 0, 11, 0, 0, 0 }, party.GetCharaSelect());
+		Assert.Equal(-1, party.GetSelectedCharaIndex());
+		Assert.Equal(14, party.GetCharaData(0).id);
+		// Slot 5 shows the friend, who is not part of the deck that is sent.
+		Assert.Equal(99, party.GetCharaData(5).id);
+		Assert.True(party.CheckEmpty(3));
+		Assert.Equal(new[] { 14, 12, 13, 99, 11 }, party.GetCharacterList().Select(c => c.id));
+		Assert.Equal(new[] { "chara_0", "chara_1" }, Enumerable.Range(0, 2).Select(i => go.transform.GetChild(i).name));
+	}
+
+	[Fact]
+	public void ScenarioParserListsEachSpeakerOnceInOrder()
+	{
+		EngineLoop.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "scenario_" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(dir, "Tutorial", "eng"));
+		File.WriteAllText(Path.Combine(dir, "Tutorial", "eng", "scenario_777001.json"),
+			"{\"scenario\":[{\"chara_id\":102,\"text\":\"Hello.\"},{\"name\":\"???\",\"text\":\"...\"}," +
+			"{\"chara_id\":101,\"text\":\"Hi.\"},{\"chara_id\":102,\"text\":\"Let's go.\"}]}");
+		string resources = EngineLoop.ResourcesPath;
+		EngineLoop.ResourcesPath = dir;
+		try {
+			GameObject go = new GameObject("TutorialController");
+			go.SetActive(false);
+			TutorialController tutorial = go.AddComponent<TutorialController>();
+
+			Assert.Equal(new[] { 102, 101 }, tutorial.GetScenarioCharacterList(777001));
+			Assert.Null(tutorial.GetScenarioCharacterList(777002));
+		} finally {
+			EngineLoop.ResourcesPath = resources;
+			Directory.Delete(dir, true);
+		}
+	}
+}

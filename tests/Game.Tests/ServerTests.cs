@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using EVVELIA;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+// Each test goes NetworkController -> protocol -> jsonrpc_client -> the server stand-in -> DATAPOOL -> the listener,
+// over the engine stand-in's frame loop.
+public class ServerTests : IDisposable
+{
+	static readonly string Seed = Path.Combine(AppContext.BaseDirectory, "player.json");
+	readonly int _port = FreePort();
+	GameServer _server;
+
+	public ServerTests()
+	{
+		_server = GameServer.Start(_port, Seed);
+	}
+
+	public void Dispose()
+	{
+		_server.Stop();
+	}
+
+	[Fact]
+	public void LoginDataFillsTheDataPool()
+	{
+		NetworkController nc = Scene();
+
+		Assert.Equal("rc_normal", Call(nc.GetUserData));
+		Assert.Equal("20", DATAPOOL.root.dataver);
+		Assert.Equal("breakers", DATAPOOL.root.pc.name);
+		Assert.Equal(1000, DATAPOOL.root.pc.coin);
+		Assert.Equal(101, DATAPOOL.root.chara[1].chara_id);
+		Assert.Equal(new[] { 1, 2, 3 }, DATAPOOL.root.deck[0].deck);
+		Assert.Equal(3, DATAPOOL.root.weapon.Length);
+		Assert.Equal(6, DATAPOOL.root.item[10]);
+		Assert.False(nc.CheckNetworking());
+	}
+
+	[Fact]
+	public void MasterDataLoadsAndIsCachedWithLzma()
+	{
+		NetworkController nc = Scene();
+		Call(nc.GetUserData);
+
+		Assert.Equal("rc_normal", Call(nc.GetStaticData));
+		Assert.Equal("Aldo", DATAPOOL.root.sd_chara[101].name[0]);
+		Assert.Equal(4, DATAPOOL.root.sd_dungeon.Length);
+		Assert.Contains(DATAPOOL.root.sd_result_code, r => r.ID == "rc_session_broken");
+		Assert.Contains("\"sd_chara\"", VgFileIO.DecompressFile("20.sdcache"));
+
+		// The next start finds the cache, takes its version and loads it without the server.
+		_server.Stop();
+		DATAPOOL.root.sd_chara = null;
+		nc = Scene(keepCache: true);
+		Assert.Equal("20", DATAPOOL.root.dataver);
+		Assert.Equal("rc_normal", Call(nc.GetStaticData));
+		Assert.Equal("Aldo", DATAPOOL.root.sd_chara[101].name[0]);
+	}
+
+	[Fact]
+	public void QuestListThenQuestStartHandsOutTheMapAndTakesAp()
+	{
+		NetworkController nc = Scene();
+		Call(nc.GetUserData);
+
+		Assert.Equal("rc_normal", Call(nc.GetQuestList));
+		Assert.Contains(DATAPOOL.root.quest_available, q => q.id == 1011 && q.status == 0);
+		Assert.DoesNotContain(DATAPOOL.root.quest_available, q => q.id == 1012);
+		string helper = DATAPOOL.root.quest_helper[0].id;
+
+		Assert.Equal("rc_normal", Call(l => nc.StartQuest(1011, helper, 1, 0, new dd_DataPool.KnapsackData[0], l)));
+		quest_map_t map = DATAPOOL.root.quest_map;
+		Assert.Equal(4, map.rnd_seed.seeds.Length);
+		Assert.True(map.width > 0 && map.height > 0);
+		Assert.Equal(4, map.players.Length);
+		Assert.Equal(map.enemies.Length - 1, map.enemy_form[map.enemy_form.Length - 1].slot[0]);
+		Assert.Equal(map.battle_result_id, DATAPOOL.root.quest_ongoing);
+		Assert.Equal(45, (DATAPOOL.root.current_time - DATAPOOL.root.pc.ap_time) / 300);
+	}
+
+	[Fact]
+	public void QuestStartWithoutEnoughApIsRefused()
+	{
+		NetworkController nc = Scene();
+		Call(nc.GetUserData);
+		int spent = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300 * 2;
+		_server.State["pc"]["ap_time"] = spent;
+
+		Assert.Equal("rc_item_not_enough", Call(l => nc.StartQuest(1011, "", 1, 0, new dd_DataPool.KnapsackData[0], l)));
+		Assert.Equal(spent, (int)_server.State["pc"]["ap_time"]);
+		Assert.True(nc._errorScreen.activeSelf);
+	}
+
+	[Fact]
+	public void WeaponSellRemovesTheWeaponAndPays()
+	{
+		NetworkController nc = Scene();
+		Call(nc.GetUserData);
+
+		Assert.Equal("rc_normal", Call(l => nc.SellWeapon(new[] { 3 }, l)));
+		Assert.Equal(new[] { 1, 2 }, Array.ConvertAll(DATAPOOL.root.weapon, w => w.id));
+		Assert.Equal(1060, DATAPOOL.root.pc.coin);
+
+		// Selling it again finds nothing to sell.
+		Assert.Equal("rc_armory_weapons_update", Call(l => nc.SellWeapon(new[] { 3 }, l)));
+		Assert.Equal(1060, (int)_server.State["pc"]["coin"]);
+	}
+
+	[Fact]
+	public void BadSessionGetsSessionBroken()
+	{
+		NetworkController nc = Scene();
+		DATAPOOL.root.sid = "expired";
+
+		Assert.Equal("rc_session_broken", Call(nc.GetUserData));
+		Assert.True(nc._errorScreen.activeSelf);
+	}
+
+	[Fact]
+	public void UnreachableServerRetriesThenFailsAndRetryResends()
+	{
+		_server.Stop();
+		NetworkController nc = Scene();
+		List<string> got = new List<string>();
+
+		nc.GetUserData(got.Add);
+		Assert.True(Pump(() => got.Count == 3, 40));
+		Assert.Equal(new[] { "SERVER_RETRY_ERROR", "SERVER_RETRY_ERROR", "SERVER_ERROR" }, got);
+		Assert.True(nc._errorScreen.activeSelf && nc._goErrorButtonYes.activeSelf);
+
+		// Yes on the retry screen sends the call again once the server is back.
+		_server = GameServer.Start(_port, Seed);
+		nc.OnNetworkRetry();
+		Assert.True(Pump(() => got.Count == 4, 20));
+		Assert.Equal("rc_normal", got[3]);
+		Assert.False(nc._errorScreen.activeSelf);
+	}
+
+	// A scene with the thread pump, /MainStatus and the /NetworkController object with its screens, pointed at the
+	// stand-in by the JSON_RPC_URL setting.
+	NetworkController Scene(bool keepCache = false)
+	{
+		EngineLoop.Reset();
+		if (!keepCache)
+			foreach (string f in Directory.GetFiles(Application.persistentDataPath, "*" + NetworkController.StaticDataChacheExtensionName)) File.Delete(f);
+		LocalStore.JsonRpcURL = _server.RpcUrl;
+		DATAPOOL.root.uid = null;
+		DATAPOOL.root.sd_result_code = null;
+		VGThreadPumpBehaviour pump = VGThreadPumpBehaviour.Instance;
+		new GameObject("MainStatus").AddComponent<MainStatus>();
+
+		NetworkController nc = new GameObject("NetworkController").AddComponent<NetworkController>();
+		nc._maskScreen = new GameObject("NetworkMask");
+		nc._errorScreen = new GameObject("NetworkError");
+		nc._errorBg = new GameObject("ErrorBg");
+		nc._errorWindow = new GameObject("ErrorWindow");
+		nc._errorTitle = new GameObject("ErrorTitle").AddComponent<UILabel>();
+		nc._errorMessage = new GameObject("ErrorMessage").AddComponent<UILabel>();
+		nc._goErrorButtonYes = new GameObject("Yes");
+		nc._goErrorButtonNo = new GameObject("No");
+		nc._goErrorButtonClose = new GameObject("Close");
+		nc._errorScreen.SetActive(false);
+		EngineLoop.RunFrames(1);
+		return nc;
+	}
+
+	static string Call(Action<Action<string>> request)
+	{
+		List<string> got = new List<string>();
+		request(got.Add);
+		Assert.True(Pump(() => got.Count > 0, 20), "no reply");
+		return got[0];
+	}
+
+	// Runs frames until done, giving the request threads real time.
+	static bool Pump(Func<bool> done, int seconds)
+	{
+		Stopwatch sw = Stopwatch.StartNew();
+		while (!done() && sw.Elapsed.TotalSeconds < seconds)
+		{
+			EngineLoop.RunFrames(1);
+			Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+}
