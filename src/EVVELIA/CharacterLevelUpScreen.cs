@@ -10,8 +10,8 @@ namespace EVVELIA
 	{
 		public static void SetCharaName( UILabel title, UILabel name, staticdata.chara sdChara )
 		{
-			title.text = sdChara.title_eng[0];
-			name.text = sdChara.name_eng[0];
+			title.text = sdChara.title[0];
+			name.text = sdChara.name[0];
 		}
 
 		public static void SetParamNum( dd_Number number, int value, int depth )

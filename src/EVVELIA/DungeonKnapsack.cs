@@ -94,7 +94,6 @@ namespace EVVELIA
 				row.name = _BUTTON_ROW_HEAD + i;
 				if (_type != TYPE.DUNGEON_SKILL_USE) {
 					dd_WeaponIcon icon = row.GetComponent<dd_WeaponIcon>();
-					icon.Initialize();
 					if (this._items[i].type == dd_DataPool.KnapsackData.TYPE.WEAPON) {
 						icon.SetWeaponData(this._items[i]);
 					} else {

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		internal static int _loadedLevel;
-
 		public static int targetFrameRate = -1;
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -29,6 +27,7 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			Debug.Log("Application.Quit");
+			EngineLoop.QuitRequested = true;
 			EngineLoop.SendToAll("OnApplicationQuit", null);
 			PlayerPrefs.Save();
 		}

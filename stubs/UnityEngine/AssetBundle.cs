@@ -17,7 +17,7 @@ namespace UnityEngine
 
 		AssetBundle() { }
 
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary)
+		internal static AssetBundle CreateFromMemoryImmediate(byte[] binary)
 		{
 			if (binary == null || binary.Length == 0) return null;
 			AssetBundle bundle = new AssetBundle();
@@ -82,8 +82,7 @@ namespace UnityEngine
 
 		public Object Load(string name, Type type)
 		{
-			Object asset = Get(IndexOf(name));
-			return asset != null && type.IsInstanceOfType(asset) ? asset : null;
+			return Sprite.AsType(Get(IndexOf(name)), type);
 		}
 
 		public AssetBundleRequest LoadAsync(string name, Type type)

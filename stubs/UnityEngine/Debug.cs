@@ -22,7 +22,11 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write("[Warning] ", message); }
 		public static void LogError(object message) { Write("[Error] ", message); }
 		public static void LogError(object message, Object context) { Write("[Error] ", message); }
-		public static void LogException(Exception exception) { Write("[Exception] ", exception); }
-		public static void LogException(Exception exception, Object context) { Write("[Exception] ", exception); }
+		public static void LogException(Exception exception) { LogException(exception, null); }
+		public static void LogException(Exception exception, Object context)
+		{
+			System.Threading.Interlocked.Increment(ref EngineLoop._exceptionCount);
+			Write("[Exception] ", exception);
+		}
 	}
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
 	{
 		static readonly List<GameObject> _objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
-		static readonly List<KeyValuePair<Object, double>> _destroyQueue = new List<KeyValuePair<Object, double>>();
+		static readonly List<Object> _destroyQueue = new List<Object>();
 		static readonly List<IPendingOperation> _pending = new List<IPendingOperation>();
 		static bool _compact;
 		static string _dataPath;
@@ -22,9 +22,15 @@ namespace UnityEngine
 		static string _resourcesPath;
 
 		internal static int _frameCount;
+		internal static int _exceptionCount;
+
+		// Exceptions the engine caught and logged, as Unity does, since the start or the last Reset.
+		public static int ExceptionCount { get { return _exceptionCount; } }
+
+		// Set by Application.Quit.
+		public static bool QuitRequested { get; internal set; }
 		internal static double _time;
 		internal static double _unscaledTime;
-		internal static double _realtime;
 		internal static double _fixedTime;
 		internal static float _deltaTime = 1f / 30f;
 		internal static float _unscaledDeltaTime = 1f / 30f;
@@ -86,15 +92,15 @@ namespace UnityEngine
 			Coroutines.Clear();
 			Invokes.Clear();
 			_frameCount = 0;
+			_exceptionCount = 0;
+			QuitRequested = false;
 			_time = 0;
 			_unscaledTime = 0;
-			_realtime = 0;
 			_fixedTime = 0;
 			_deltaTime = 1f / 30f;
 			_unscaledDeltaTime = 1f / 30f;
 			Time.timeScale = 1f;
 			Application.targetFrameRate = -1;
-			Application._loadedLevel = 0;
 			_levelToLoad = -1;
 			Random.seed = 0;
 			PlayerPrefs.Unload();
@@ -129,7 +135,6 @@ namespace UnityEngine
 			_deltaTime = _unscaledDeltaTime * Time.timeScale;
 			_time += _deltaTime;
 			_unscaledTime += _unscaledDeltaTime;
-			_realtime += _unscaledDeltaTime;
 
 			for (int i = 0; i < _behaviours.Count; i++)
 			{
@@ -177,17 +182,13 @@ namespace UnityEngine
 		static void RunDestroyQueue()
 		{
 			if (_destroyQueue.Count == 0) return;
-			List<Object> due = new List<Object>();
-			for (int i = 0; i < _destroyQueue.Count; i++)
-			{
-				if (_destroyQueue[i].Value > _time + 1e-5) continue;
-				due.Add(_destroyQueue[i].Key);
-				_destroyQueue.RemoveAt(i);
-				i--;
-			}
+			Object[] due = _destroyQueue.ToArray();
+			_destroyQueue.Clear();
 			foreach (Object obj in due)
 				if (!obj._destroyed) obj.DestroyNow();
 		}
+
+		internal static void ScheduleDestroy(Object obj) { _destroyQueue.Add(obj); }
 
 		// The scene belongs to the thread that last reset or ran the loop; Unity refuses scene calls from other threads.
 		internal static void CheckMainThread(string what)
@@ -195,11 +196,6 @@ namespace UnityEngine
 			System.Threading.Thread main = _mainThread;
 			if (main != null && main != System.Threading.Thread.CurrentThread)
 				throw new UnityException(what + " can only be called from the main thread.");
-		}
-
-		internal static void ScheduleDestroy(Object obj, float t)
-		{
-			_destroyQueue.Add(new KeyValuePair<Object, double>(obj, _time + t));
 		}
 
 		internal static void AddPending(IPendingOperation op) { _pending.Add(op); }
@@ -263,19 +259,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try { types = a.GetTypes(); }
-				catch (ReflectionTypeLoadException e) { types = e.Types; }
-				foreach (Type t in types)
-					if (t != null && (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) return t;
-			}
-			return null;
-		}
-
 		internal static Component AddComponent(GameObject go, Type type)
 		{
 			CheckMainThread("AddComponent");
@@ -326,7 +309,7 @@ namespace UnityEngine
 			Messages.Call(mb, "OnDisable");
 		}
 
-		internal static void OnHierarchyActiveChanged(GameObject go, bool nowActive)
+		internal static void OnHierarchyActiveChanged(GameObject go)
 		{
 			Propagate(go, true);
 		}
@@ -421,20 +404,13 @@ namespace UnityEngine
 
 		internal static void LoadLevel(int level) { _levelToLoad = level; }
 
-		// Application.LoadLevel, at the end of the frame: every root object not kept by DontDestroyOnLoad goes;
-		// the rest hear OnLevelWasLoaded (the new level brings no objects of its own).
+		// Application.LoadLevel, at the end of the frame: every root object not kept by DontDestroyOnLoad goes
+		// (the new level brings no objects of its own).
 		static void RunLevelLoad()
 		{
-			int level = _levelToLoad;
 			_levelToLoad = -1;
-			Application._loadedLevel = level;
 			foreach (GameObject go in AllGameObjects())
 				if (go.transform._parent == null && !go._dontDestroyOnLoad) DestroyGameObject(go);
-			foreach (MonoBehaviour mb in AllBehaviours())
-			{
-				MethodInfo m = Messages.FindMethod(mb.GetType(), "OnLevelWasLoaded");
-				if (m != null && mb._onEnableSent) Messages.Invoke(mb, m, level);
-			}
 		}
 
 		internal static void SendToAll(string method, object value)

@@ -1,16 +1,11 @@
-// Stand-in for the Unity engine: Handheld (device activity indicator and vibration; nothing is shown).
+// Stand-in for the Unity engine: Handheld (the device's activity indicator; nothing is shown).
 namespace UnityEngine
 {
 	public static class Handheld
 	{
-		static int _indicatorStyle = -1;
-		static bool _indicatorShown;
-
-		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { _indicatorStyle = (int)style; }
-		public static int GetActivityIndicatorStyle() { return _indicatorStyle; }
-		public static void StartActivityIndicator() { _indicatorShown = true; }
-		public static void StopActivityIndicator() { _indicatorShown = false; }
-		public static void Vibrate() { }
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
+		public static void StartActivityIndicator() { }
+		public static void StopActivityIndicator() { }
 	}
 
 	public enum AndroidActivityIndicatorStyle

@@ -1,39 +1,32 @@
-// Stand-in for the Unity engine: LayerMask (the built-in layer names; user layers are "Layer N"... unless named here).
+// Stand-in for the Unity engine: LayerMask. Unity's built-in layers keep their numbers; a name the project's
+// layer table would hold gets the next free user layer (8 to 31) the first time it is asked for.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public struct LayerMask
 	{
-		static readonly string[] _names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+		static readonly Dictionary<string, int> _layers = new Dictionary<string, int>
+		{
+			{ "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }
+		};
+		static int _nextUserLayer = 8;
 
 		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
 
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
-		public static string LayerToName(int layer)
-		{
-			if (layer >= 0 && layer < _names.Length) return _names[layer];
-			return "";
-		}
-
 		public static int NameToLayer(string layerName)
 		{
-			for (int i = 0; i < _names.Length; i++)
-				if (_names[i] == layerName && layerName.Length > 0) return i;
-			return -1;
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
+			lock (_layers)
 			{
-				int l = NameToLayer(n);
-				if (l >= 0) mask |= 1 << l;
+				int layer;
+				if (_layers.TryGetValue(layerName, out layer)) return layer;
+				if (string.IsNullOrEmpty(layerName) || _nextUserLayer > 31) return -1;
+				_layers[layerName] = _nextUserLayer;
+				return _nextUserLayer++;
 			}
-			return mask;
 		}
 	}
 }

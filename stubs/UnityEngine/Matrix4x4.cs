@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Matrix4x4 (column vectors, as in Unity).
+// Stand-in for the Unity engine: Matrix4x4 (column vectors, as in Unity), for transform points.
 using System;
 
 namespace UnityEngine
@@ -10,17 +10,11 @@ namespace UnityEngine
 		public float m02, m12, m22, m32;
 		public float m03, m13, m23, m33;
 
-		public float this[int row, int column]
-		{
-			get { return this[row + column * 4]; }
-			set { this[row + column * 4] = value; }
-		}
-
-		public float this[int index]
+		float this[int row, int column]
 		{
 			get
 			{
-				switch (index)
+				switch (row + column * 4)
 				{
 					case 0: return m00;
 					case 1: return m10;
@@ -37,13 +31,12 @@ namespace UnityEngine
 					case 12: return m03;
 					case 13: return m13;
 					case 14: return m23;
-					case 15: return m33;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
+					default: return m33;
 				}
 			}
 			set
 			{
-				switch (index)
+				switch (row + column * 4)
 				{
 					case 0: m00 = value; break;
 					case 1: m10 = value; break;
@@ -60,28 +53,10 @@ namespace UnityEngine
 					case 12: m03 = value; break;
 					case 13: m13 = value; break;
 					case 14: m23 = value; break;
-					case 15: m33 = value; break;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
+					default: m33 = value; break;
 				}
 			}
 		}
-
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = m.m11 = m.m22 = m.m33 = 1f;
-				return m;
-			}
-		}
-
-		public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-		public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-		public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
-		public void SetRow(int i, Vector4 v) { this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w; }
 
 		public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
 		{
@@ -94,15 +69,6 @@ namespace UnityEngine
 					r[row, col] = s;
 				}
 			return r;
-		}
-
-		public static Vector4 operator *(Matrix4x4 lhs, Vector4 v)
-		{
-			return new Vector4(
-				lhs.m00 * v.x + lhs.m01 * v.y + lhs.m02 * v.z + lhs.m03 * v.w,
-				lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w,
-				lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w,
-				lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
 		}
 
 		public Vector3 MultiplyPoint(Vector3 v)
@@ -121,73 +87,44 @@ namespace UnityEngine
 				m20 * v.x + m21 * v.y + m22 * v.z + m23);
 		}
 
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
-		}
-
-		public Matrix4x4 transpose
+		// Gauss-Jordan elimination with partial pivoting; a singular matrix gives zero.
+		public Matrix4x4 inverse
 		{
 			get
 			{
-				Matrix4x4 r = new Matrix4x4();
-				for (int row = 0; row < 4; row++)
-					for (int col = 0; col < 4; col++)
-						r[row, col] = this[col, row];
-				return r;
-			}
-		}
-
-		public Matrix4x4 inverse { get { return Inverse(this); } }
-
-		public bool isIdentity { get { return this == identity; } }
-
-		public static Matrix4x4 Inverse(Matrix4x4 m)
-		{
-			// Gauss-Jordan elimination with partial pivoting.
-			float[,] a = new float[4, 8];
-			for (int r = 0; r < 4; r++)
-			{
-				for (int c = 0; c < 4; c++) a[r, c] = m[r, c];
-				a[r, 4 + r] = 1f;
-			}
-			for (int col = 0; col < 4; col++)
-			{
-				int pivot = col;
-				for (int r = col + 1; r < 4; r++)
-					if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
-				if (a[pivot, col] == 0f) return zero;
-				if (pivot != col)
-					for (int c = 0; c < 8; c++) { float t = a[col, c]; a[col, c] = a[pivot, c]; a[pivot, c] = t; }
-				float d = a[col, col];
-				for (int c = 0; c < 8; c++) a[col, c] /= d;
+				float[,] a = new float[4, 8];
 				for (int r = 0; r < 4; r++)
 				{
-					if (r == col) continue;
-					float f = a[r, col];
-					if (f == 0f) continue;
-					for (int c = 0; c < 8; c++) a[r, c] -= f * a[col, c];
+					for (int c = 0; c < 4; c++) a[r, c] = this[r, c];
+					a[r, 4 + r] = 1f;
 				}
+				for (int col = 0; col < 4; col++)
+				{
+					int pivot = col;
+					for (int r = col + 1; r < 4; r++)
+						if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
+					if (a[pivot, col] == 0f) return new Matrix4x4();
+					if (pivot != col)
+						for (int c = 0; c < 8; c++) { float t = a[col, c]; a[col, c] = a[pivot, c]; a[pivot, c] = t; }
+					float d = a[col, col];
+					for (int c = 0; c < 8; c++) a[col, c] /= d;
+					for (int r = 0; r < 4; r++)
+					{
+						if (r == col || a[r, col] == 0f) continue;
+						float f = a[r, col];
+						for (int c = 0; c < 8; c++) a[r, c] -= f * a[col, c];
+					}
+				}
+				Matrix4x4 res = new Matrix4x4();
+				for (int r = 0; r < 4; r++)
+					for (int c = 0; c < 4; c++) res[r, c] = a[r, 4 + c];
+				return res;
 			}
-			Matrix4x4 res = new Matrix4x4();
-			for (int r = 0; r < 4; r++)
-				for (int c = 0; c < 4; c++) res[r, c] = a[r, 4 + c];
-			return res;
-		}
-
-		public static Matrix4x4 Scale(Vector3 v)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = v.x; m.m11 = v.y; m.m22 = v.z;
-			return m;
 		}
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
-			Matrix4x4 m = identity;
+			Matrix4x4 m = new Matrix4x4();
 			Vector3 cx = q * new Vector3(s.x, 0f, 0f);
 			Vector3 cy = q * new Vector3(0f, s.y, 0f);
 			Vector3 cz = q * new Vector3(0f, 0f, s.z);
@@ -195,49 +132,8 @@ namespace UnityEngine
 			m.m01 = cy.x; m.m11 = cy.y; m.m21 = cy.z;
 			m.m02 = cz.x; m.m12 = cz.y; m.m22 = cz.z;
 			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
+			m.m33 = 1f;
 			return m;
-		}
-
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left);
-			m.m11 = 2f / (top - bottom);
-			m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
-
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float f = 1f / Mathf.Tan(fov * Mathf.Deg2Rad / 2f);
-			Matrix4x4 m = zero;
-			m.m00 = f / aspect;
-			m.m11 = f;
-			m.m22 = -(zFar + zNear) / (zFar - zNear);
-			m.m23 = -2f * zFar * zNear / (zFar - zNear);
-			m.m32 = -1f;
-			return m;
-		}
-
-		public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-		{
-			for (int i = 0; i < 16; i++) if (lhs[i] != rhs[i]) return false;
-			return true;
-		}
-
-		public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !(lhs == rhs); }
-
-		public override bool Equals(object other) { return other is Matrix4x4 m && this == m; }
-		public override int GetHashCode() { return GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1); }
-
-		public override string ToString()
-		{
-			return string.Format("{0}\n{1}\n{2}\n{3}\n", GetRow(0), GetRow(1), GetRow(2), GetRow(3));
 		}
 	}
 }

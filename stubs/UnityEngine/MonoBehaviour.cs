@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: MonoBehaviour, a script component run by the frame loop (life-cycle methods found by reflection).
-using System;
 using System.Collections;
 using System.Reflection;
 
@@ -11,10 +10,7 @@ namespace UnityEngine
 		internal bool _onEnableSent;
 		internal bool _started;
 
-		public bool useGUILayout = true;
-
-		public static void print(object message) { Debug.Log(message); }
-
+		// Runs the routine at once up to its first yield; Unity refuses an inactive object.
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null) return null;
@@ -25,8 +21,6 @@ namespace UnityEngine
 			}
 			return Coroutines.Start(this, routine, null);
 		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
@@ -43,15 +37,14 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			object result = Messages.Invoke(this, m, value);
-			IEnumerator routine = result as IEnumerator;
+			IEnumerator routine = Messages.Invoke(this, m, value) as IEnumerator;
 			if (routine == null) return null;
 			return Coroutines.Start(this, routine, methodName);
 		}
 
+		// By name stops only the routines started by that name.
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
-		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
 		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
 		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
@@ -59,6 +52,5 @@ namespace UnityEngine
 		public void CancelInvoke() { Invokes.Cancel(this, null); }
 		public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
 		public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
 	}
 }

@@ -27,8 +27,6 @@ namespace UnityEngine
 			set { _name = value; }
 		}
 
-		public int GetInstanceID() { return _instanceID; }
-
 		internal void NewInstanceID() { _instanceID = System.Threading.Interlocked.Increment(ref _nextInstanceID); }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -50,22 +48,17 @@ namespace UnityEngine
 		public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
 		public static implicit operator bool(Object exists) { return !CompareBaseObjects(exists, null); }
 
-		// Destroy takes effect at the end of the frame (or after t seconds).
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-		public static void Destroy(Object obj, float t)
+		// Destroy takes effect at the end of the frame.
+		public static void Destroy(Object obj)
 		{
 			if ((object)obj == null || obj._destroyed) return;
 			EngineLoop.CheckMainThread("Destroy");
-			EngineLoop.ScheduleDestroy(obj, t);
+			EngineLoop.ScheduleDestroy(obj);
 		}
 
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
+		public static void DestroyObject(Object obj) { Destroy(obj); }
 
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		public static void DestroyImmediate(Object obj)
 		{
 			if ((object)obj == null || obj._destroyed) return;
 			EngineLoop.CheckMainThread("DestroyImmediate");
@@ -83,14 +76,7 @@ namespace UnityEngine
 			else target._dontDestroyOnLoad = true;
 		}
 
-		public static Object Instantiate(Object original) { return ObjectCloner.Clone(original, null, null); }
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return ObjectCloner.Clone(original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)ObjectCloner.Clone(original, null, null); }
+		public static Object Instantiate(Object original) { return ObjectCloner.Clone(original); }
 
 		public static Object FindObjectOfType(Type type)
 		{
@@ -101,7 +87,7 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		// Scene objects only (active game objects and their components), in creation order.
-		public static Object[] FindObjectsOfType(Type type)
+		static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> result = new List<Object>();
 			foreach (GameObject go in EngineLoop.AllGameObjects())
@@ -121,7 +107,5 @@ namespace UnityEngine
 			for (int i = 0; i < found.Length; i++) result[i] = (T)found[i];
 			return result;
 		}
-
-		public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
 	}
 }

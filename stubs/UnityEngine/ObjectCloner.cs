@@ -12,7 +12,7 @@ namespace UnityEngine
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		public static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+		public static Object Clone(Object original)
 		{
 			if ((object)original == null || original._destroyed)
 			{
@@ -27,22 +27,21 @@ namespace UnityEngine
 			GameObject clone = CloneTree(source, null, map);
 			clone.name = source.name + "(Clone)";
 			Transform t = clone.transform;
-			t._localPosition = position ?? source.transform.position;
-			t._localRotation = rotation ?? source.transform.rotation;
+			t._localPosition = source.transform.position;
+			t._localRotation = source.transform.rotation;
 			t._localScale = source.transform.lossyScale;
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
-			if (clone.activeInHierarchy) EngineLoop.OnHierarchyActiveChanged(clone, true);
+			if (clone.activeInHierarchy) EngineLoop.OnHierarchyActiveChanged(clone);
 			return (object)go != null ? (Object)clone : map[comp];
 		}
 
 		static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
 		{
-			GameObject clone = new GameObject(source.name, true);
+			GameObject clone = new GameObject(source.name);
 			clone._activeSelf = source._activeSelf;
 			clone.layer = source.layer;
 			clone.tag = source.tag;
-			clone.isStatic = source.isStatic;
 			map[source] = clone;
 			Transform st = source.transform, ct = clone.transform;
 			map[st] = ct;

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Resources, reading plain files under EngineLoop.ResourcesPath.
 // "a/b" finds a/b.<any extension> (names matched without case); text and binary files become TextAsset,
-// .png/.jpg Texture2D, .wav/.ogg/.mp3 AudioClip. A missing asset, or one of another type, gives null.
+// .png/.jpg Texture2D (or Sprite when one is asked for), .wav/.ogg/.mp3 AudioClip. A missing asset, or one of another type, gives null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,31 +19,18 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			Object asset = LoadAsset(path);
-			if (asset == null || !systemTypeInstance.IsInstanceOfType(asset)) return null;
-			return asset;
+			return Sprite.AsType(LoadAsset(path), systemTypeInstance);
 		}
 
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-
-		public static ResourceRequest LoadAsync(string path, Type type)
+		// The asset is found at the end of the frame.
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object
 		{
 			ResourceRequest request = new ResourceRequest();
-			request._onComplete = () => request._asset = Load(path, type);
+			request._onComplete = () => request._asset = Load(path, typeof(T));
 			return AsyncOperation.Start(request);
 		}
 
 		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			Object[] all = LoadAll(path, typeof(T));
-			T[] result = new T[all.Length];
-			for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
-			return result;
-		}
 
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
@@ -56,8 +43,8 @@ namespace UnityEngine
 			{
 				string rel = Path.GetRelativePath(EngineLoop.ResourcesPath, file).Replace('\\', '/');
 				string key = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
-				Object asset = LoadAsset(key);
-				if (asset != null && systemTypeInstance.IsInstanceOfType(asset) && !result.Contains(asset)) result.Add(asset);
+				Object asset = Sprite.AsType(LoadAsset(key), systemTypeInstance);
+				if (asset != null && !result.Contains(asset)) result.Add(asset);
 			}
 			return result.ToArray();
 		}

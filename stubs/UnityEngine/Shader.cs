@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Shader, a named shader (Find always answers with one of that name).
+// Stand-in for the Unity engine: Shader, a named shader (Find always answers, with one object per name).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,9 +6,6 @@ namespace UnityEngine
 	public sealed class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> _shaders = new Dictionary<string, Shader>();
-
-		public int renderQueue = 2000;
-		public int maximumLOD = 600;
 
 		public static Shader Find(string name)
 		{
@@ -24,9 +21,5 @@ namespace UnityEngine
 				return s;
 			}
 		}
-
-		public bool isSupported { get { return true; } }
-
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 	}
 }

@@ -1,27 +1,33 @@
-// Stand-in for the Unity engine: Sprite (a texture region; nothing is drawn).
+// Stand-in for the Unity engine: Sprite, a whole texture used as a 2D sprite (Resources and AssetBundle make one when a Sprite is asked for an image).
+using System.Runtime.CompilerServices;
+
 namespace UnityEngine
 {
 	public sealed class Sprite : Object
 	{
+		static readonly ConditionalWeakTable<Texture2D, Sprite> _sprites = new ConditionalWeakTable<Texture2D, Sprite>();
+
 		Texture2D _texture;
-		Rect _rect;
-		Vector2 _pivot;
 
 		public Texture2D texture { get { return _texture; } }
-		public Rect rect { get { return _rect; } }
-		public Rect textureRect { get { return _rect; } }
-		public Vector2 pivot { get { return _pivot; } }
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(_rect.width / 100f, _rect.height / 100f, 0f)); } }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+		internal static Sprite Of(Texture2D texture)
 		{
-			Sprite s = new Sprite();
-			s._texture = texture;
-			s._rect = rect;
-			s._pivot = pivot;
-			return s;
+			return _sprites.GetValue(texture, t =>
+			{
+				Sprite s = new Sprite();
+				s._texture = t;
+				s.name = t.name;
+				return s;
+			});
 		}
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
+		// The asset as the asked type: an image asked for as a Sprite gives the sprite of its texture.
+		internal static Object AsType(Object asset, System.Type type)
+		{
+			if (asset == null) return null;
+			if (type == typeof(Sprite) && asset is Texture2D tex) return Of(tex);
+			return type.IsInstanceOfType(asset) ? asset : null;
+		}
 	}
 }

@@ -9,15 +9,9 @@ namespace UnityEngine
 		public static float deltaTime { get { return EngineLoop._deltaTime; } }
 		public static float unscaledTime { get { return (float)EngineLoop._unscaledTime; } }
 		public static float unscaledDeltaTime { get { return EngineLoop._unscaledDeltaTime; } }
-		public static float smoothDeltaTime { get { return EngineLoop._deltaTime; } }
-		public static float timeSinceLevelLoad { get { return (float)EngineLoop._time; } }
-		public static float fixedTime { get { return (float)EngineLoop._fixedTime; } }
-		public static float realtimeSinceStartup { get { return (float)EngineLoop._realtime; } }
+		public static float realtimeSinceStartup { get { return (float)EngineLoop._unscaledTime; } }
 		public static int frameCount { get { return EngineLoop._frameCount; } }
-		public static int renderedFrameCount { get { return EngineLoop._frameCount; } }
 		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 0.3333333f;
-		public static int captureFramerate;
 
 		public static float timeScale
 		{

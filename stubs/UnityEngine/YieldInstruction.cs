@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: what a coroutine can yield (YieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate).
+// Stand-in for the Unity engine: what a coroutine can yield (YieldInstruction, WaitForSeconds, WaitForEndOfFrame).
 namespace UnityEngine
 {
 	public class YieldInstruction
@@ -13,10 +13,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
 	}
 }

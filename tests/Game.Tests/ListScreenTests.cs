@@ -144,37 +144,146 @@ public class ListScreenTests
 		Assert.Equal(2, cells[1].GetComponent<dd_Character>().GetCharaData().id);
 	}
 
+	// As ScreenQuestPartySelect does it: a party page over deck 0, two taps in change mode, the
+	// deck sent with Card/setDeck, then Quest/startQuest with that deck, against the server stand-in.
 	[Fact]
-	public void PartyPageSelectAndSwapChangeTheDeckSent()
+	public void PartyPageSelectAndSwapChangeTheDeckTheQuestStartSends()
 	{
 		EngineLoop.Reset();
 		ForgetSceneControllers();
-		CharacterData(Chara(11, 101, 300), Chara(12, 102, 900), Chara(13, 103, 500), Chara(14, 104, 100));
-		deck_t deck = new deck_t();
-		deck.deck = new[] { 11, 12, 13, 0, 0, 0, 14, 0, 0, 0 };
-		DATAPOOL.root.deck = new[] { deck };
-		quest_helper_t friend = new quest_helper_t();
-		friend.chara = Chara(99, 104, 700);
+		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(FreePort(), Path.Combine(System.AppContext.BaseDirectory, "player.json"));
+		try {
+			NetworkController nc = NetworkScene(server);
+			Assert.Equal("rc_normal", Call(nc.GetUserData));
+			Assert.Equal("rc_normal", Call(nc.GetStaticData));
+			Assert.Equal("rc_normal", Call(nc.GetQuestList));
+			quest_helper_t friend = DATAPOOL.root.quest_helper[0];
 
-		GameObject go = new GameObject("party");
-		QuestFormation party = go.AddComponent<QuestFormation>();
-		party._prefabChara = CharaCell();
-		party.CreateFormationParty(0, friend);
+			GameObject go = new GameObject("party");
+			QuestFormation party = go.AddComponent<QuestFormation>();
+			party._prefabChara = CharaCell();
+			party.CreateFormationParty(0, friend);
+			Assert.Equal(new[] { 1, 2, 3, 0, 0, 0, 0, 0, 0, 0 }, party.GetCharaSelect());
 
-		// ScreenQuestPartySelect in change mode: the first tap selects, the second swaps.
-		party.SelectChara(0);
-		Assert.Equal(0, party.GetSelectedCharaIndex());
-		party.SwapChara(6, party.GetSelectedCharaIndex());
-		party.ResetAllSelectedChara();
+			party.SelectChara(0);
+			Assert.Equal(0, party.GetSelectedCharaIndex());
+			party.SwapChara(2, party.GetSelectedCharaIndex());
+			party.ResetAllSelectedChara();
 
-		Assert.Equal(new[] { 14, 12, 13, 0, 0, 0, 11, 0, 0, 0 }, party.GetCharaSelect());
-		Assert.Equal(-1, party.GetSelectedCharaIndex());
-		Assert.Equal(14, party.GetCharaData(0).id);
-		// Slot 5 shows the friend, who is not part of the deck that is sent.
-		Assert.Equal(99, party.GetCharaData(5).id);
-		Assert.True(party.CheckEmpty(3));
-		Assert.Equal(new[] { 14, 12, 13, 99, 11 }, party.GetCharacterList().Select(c => c.id));
-		Assert.Equal(new[] { "chara_0", "chara_1" }, Enumerable.Range(0, 2).Select(i => go.transform.GetChild(i).name));
+			int[] sent = party.GetCharaSelect();
+			Assert.Equal(new[] { 3, 2, 1, 0, 0, 0, 0, 0, 0, 0 }, sent);
+			Assert.Equal(-1, party.GetSelectedCharaIndex());
+			// Slot 5 shows the friend, who is not part of the deck.
+			Assert.Same(friend.chara, party.GetCharaData(5));
+			Assert.True(party.CheckEmpty(3));
+
+			Assert.Equal("rc_normal", Call(l => nc.SetDeck(0, sent, 0, 0, 5, l)));
+			Assert.Equal("rc_normal", Call(l => nc.StartQuest(1011, friend.id, 0, -1, new dd_DataPool.KnapsackData[0], l)));
+			Assert.Equal(new[] { 103, 102, 101, friend.chara.chara_id }, DATAPOOL.root.quest_map.players.Select(p => p.char_id));
+		} finally {
+			server.Stop();
+		}
+	}
+
+	static NetworkController NetworkScene(GameServerStandIn.GameServer server)
+	{
+		foreach (string f in Directory.GetFiles(Application.persistentDataPath, "*" + NetworkController.StaticDataChacheExtensionName)) File.Delete(f);
+		LocalStore.JsonRpcURL = server.RpcUrl;
+		DATAPOOL.root.uid = null;
+		DATAPOOL.root.sd_result_code = null;
+		VGThreadPumpBehaviour pump = VGThreadPumpBehaviour.Instance;
+		new GameObject("MainStatus").AddComponent<MainStatus>();
+		NetworkController nc = new GameObject("NetworkController").AddComponent<NetworkController>();
+		nc._maskScreen = new GameObject("NetworkMask");
+		nc._errorScreen = new GameObject("NetworkError");
+		nc._errorBg = new GameObject("ErrorBg");
+		nc._errorWindow = new GameObject("ErrorWindow");
+		nc._errorTitle = new GameObject("ErrorTitle").AddComponent<UILabel>();
+		nc._errorMessage = new GameObject("ErrorMessage").AddComponent<UILabel>();
+		nc._goErrorButtonYes = new GameObject("Yes");
+		nc._goErrorButtonNo = new GameObject("No");
+		nc._goErrorButtonClose = new GameObject("Close");
+		nc._errorScreen.SetActive(false);
+		EngineLoop.RunFrames(1);
+		return nc;
+	}
+
+	static string Call(System.Action<System.Action<string>> request)
+	{
+		System.Collections.Generic.List<string> got = new System.Collections.Generic.List<string>();
+		request(got.Add);
+		System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
+		while (got.Count == 0 && sw.Elapsed.TotalSeconds < 20) {
+			EngineLoop.RunFrames(1);
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(got.Count > 0, "no reply");
+		return got[0];
+	}
+
+	static int FreePort()
+	{
+		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	[Fact]
+	public void StageButtonNeedsEnoughKeysOnlyForAKeyStage()
+	{
+		EngineLoop.Reset();
+		DATAPOOL.root.item = new[] { 0, 0, 0, 0, 0, 0, 0, 2 };
+		GameObject go = new GameObject("STAGE_00");
+		QuestButtonStage stage = go.AddComponent<QuestButtonStage>();
+		stage._labelName = Child<UILabel>(go, "Name");
+		stage._numAp = Number(go, "Ap");
+		stage._goNew = Child(go, "New");
+		stage._goClear = Child(go, "Clear");
+		DungeonDataSet data = new DungeonDataSet();
+		data._sdDungeon = new staticdata.dungeon();
+		data._sdDungeon.stagename = "Cave";
+		data._sdDungeon.use_item = "it7";
+		data._sdDungeon.price = 3;
+		data._available = new quest_available_t();
+		stage.Initialize(100);
+
+		stage.UpdateStage(data);
+
+		Assert.False(stage.CheckStageItem());
+		Assert.True(stage._goNew.activeSelf);
+		DATAPOOL.root.item[7] = 3;
+		Assert.True(stage.CheckStageItem());
+		data._sdDungeon.use_item = "";
+		DATAPOOL.root.item[7] = 0;
+		Assert.True(stage.CheckStageItem());
+	}
+
+	[Fact]
+	public void TalkWindowFinishesTypingBeforeItTurnsThePage()
+	{
+		EngineLoop.Reset();
+		GameObject go = new GameObject("ScenarioPlayerSmall");
+		ScenarioPlayerSmall talk = go.AddComponent<ScenarioPlayerSmall>();
+		talk._labelName = Child<UILabel>(go, "Name");
+		talk._labelText = Child<UILabel>(go, "Text");
+		GameObject done = null;
+		talk.SetDoneCallback(x => done = x);
+		staticdata.chara sd = new staticdata.chara();
+		sd.name = new[] { "Aldo" };
+
+		// The login bonus: an empty first page, then today's line.
+		talk.SetScenario(sd, new[] { "", "Welcome back!" }, Vector3.zero, false);
+		talk.NextButtonPressed();
+		EngineLoop.RunFrames(2);
+		Assert.NotEqual("Welcome back!", talk._labelText.text);
+
+		Assert.False(talk.NextButtonPressedPlusCheck());
+		Assert.Equal("Welcome back!", talk._labelText.text);
+		Assert.Null(done);
+		Assert.True(talk.NextButtonPressedPlusCheck());
+		Assert.Same(go, done);
 	}
 
 	[Fact]

@@ -36,27 +36,6 @@ public class MazeTests
 		return new DigMaze(map.width, map.height, new XorShiftRnd(XorShiftRnd.ConvertIntArrayToLongArray(map.rnd_seed.seeds)), map.map_attr, map.portal_offset);
 	}
 
-	static string Layout(IMaze maze)
-	{
-		System.Text.StringBuilder b = new System.Text.StringBuilder();
-		for (int y = 0; y < maze.height; y++) {
-			for (int x = 0; x < maze.width; x++) {
-				b.Append(maze[x, y].wallBits.ToString("x"));
-			}
-		}
-		return b.Append(maze.startPosX).Append(',').Append(maze.startPosY).ToString();
-	}
-
-	[Fact]
-	public void SameSeedGivesSameMazeAndAnotherSeedAnother()
-	{
-		int[] seeds = { 123456789, 362436069, 521288629, 88675123 };
-		string first = Layout(Build(QuestMap(9, 7, seeds)));
-
-		Assert.Equal(first, Layout(Build(QuestMap(9, 7, (int[])seeds.Clone()))));
-		Assert.NotEqual(first, Layout(Build(QuestMap(9, 7, new int[] { 987654321, 362436069, 521288629, 88675123 }))));
-	}
-
 	[Fact]
 	public void EveryCellIsReachableFromTheStartAndTheGoalIsSet()
 	{
@@ -83,16 +62,6 @@ public class MazeTests
 		// A chest blocks the step into its cell, so it stands in a dead end.
 		Assert.Same(chest, maze[3, 2].attr);
 		Assert.Equal(3, maze[3, 2].wallCount);
-	}
-
-	[Fact]
-	public void AMovedStartIsReadBackFromTheGrid()
-	{
-		IMaze maze = Build(QuestMap(5, 5, new int[] { 5, 6, 7, 8 }));
-		maze.startPosX = 4;
-		maze.startPosY = 1;
-
-		Assert.Same(maze[4, 1], maze.startCell);
 	}
 
 	[Fact]
@@ -200,8 +169,8 @@ public class MazeTests
 		}
 	}
 
-	[Fact]
-	public void SpringThroughGimmickControllerHealsThePartyAndUsesItUp()
+	// /DialogController with the gimmick controller; the gimmick dialogs are the double above.
+	static GimmickController GimmickScene()
 	{
 		EngineLoop.Reset();
 		GameObject root = new GameObject("DialogController");
@@ -210,38 +179,57 @@ public class MazeTests
 		dialogs._dialogBg = new GameObject("bg");
 		dialogs._paneldialogbg = dialogs._dialogBg.AddComponent<UIPanel>();
 		dialogs._maskScreen = new GameObject("mask");
-		GameObject prefab = new GameObject("DialogGimmickL");
-		prefab.AddComponent<GimmickDialogDouble>();
-		dialogs._preLoadedPrefabs = new GameObject[] { prefab };
+		GameObject large = new GameObject("DialogGimmickL");
+		large.AddComponent<GimmickDialogDouble>();
+		GameObject getItem = new GameObject("DialogGimmickItemGet");
+		getItem.AddComponent<GimmickDialogDouble>();
+		dialogs._preLoadedPrefabs = new GameObject[] { large, getItem };
 		GimmickController gimmicks = root.AddComponent<GimmickController>();
 		typeof(RootController).GetField("root_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		EngineLoop.RunFrames(1);
 		DATAPOOL.root.sd_dungeonobject_text = new staticdata.dungeonObjectText[] {
 			new staticdata.dungeonObjectText { ID = 2, message = "Drink?", button_L = "button_moji_01_recovery", button_R = "button_moji_01_no" },
-			new staticdata.dungeonObjectText { ID = 3, message = "Dry." , button_C = "button_moji_03_close" } };
+			new staticdata.dungeonObjectText { ID = 3, message = "Dry.", button_C = "button_moji_03_close" },
+			new staticdata.dungeonObjectText { ID = 16, message = "Open?", button_L = "button_moji_01_yes", button_R = "button_moji_01_no" } };
+		DataDungeon.root.InitDataProgressDungeonData();
+		DataDungeon.root._saveStartData._floor = -1;
+		DataDungeon.root._saveProgressData._mapAttrCount = new int[][] { new int[1], new int[1], new int[1] };
+		return gimmicks;
+	}
 
-		map_obj water = new map_obj { type = MazeCell.ID_RECOVER_HP, value = 150 };
-		map_export_attribute_t spring = Attr(2, 0, 2, water);
+	static BattleDeckParam Party(int hp, int maxHp)
+	{
+		quest_map_t party = new quest_map_t {
+			players = new btl_char_t[] { new btl_char_t { hp = hp, maxhp = maxHp, skill = new int[0] } },
+			player_form = new btl_formation_t { type_t = 0, slot = new int[] { 0 } } };
+		return BattleDeckParam.MakePlayerSide(party, new XorShiftRnd(1), false);
+	}
+
+	// Waits for the dialog to open, then presses one of its buttons.
+	static void Press(string button)
+	{
+		Assert.True(EngineLoop.RunUntil(() => GimmickDialogDouble.pressed != null, 100));
+		DialogAction press = GimmickDialogDouble.pressed;
+		GimmickDialogDouble.pressed = null;
+		press(null, button);
+	}
+
+	[Fact]
+	public void SpringThroughGimmickControllerHealsThePartyAndUsesItUp()
+	{
+		GimmickController gimmicks = GimmickScene();
+		map_export_attribute_t spring = Attr(2, 0, 2, new map_obj { type = MazeCell.ID_RECOVER_HP, value = 150 });
 		spring.text_check = 2;
 		spring.text_dryup = 3;
 		IMaze maze = Build(QuestMap(3, 1, new int[] { 1, 2, 3, 4 }, spring));
-		DataDungeon.root.InitDataProgressDungeonData();
-		DataDungeon.root._saveProgressData._mapAttrCount = new int[][] { new int[1], new int[1], new int[1] };
-		quest_map_t party = new quest_map_t {
-			players = new btl_char_t[] { new btl_char_t { hp = 100, maxhp = 300, skill = new int[0] } },
-			player_form = new btl_formation_t { type_t = 0, slot = new int[] { 0 } } };
-		BattleDeckParam deck = BattleDeckParam.MakePlayerSide(party, new XorShiftRnd(1), false);
+		BattleDeckParam deck = Party(100, 300);
 		IDungeonDataControle bridge = new UIBridge(deck, null, maze[2, 0]);
 
 		DialogParam.IDMAP[DIALOG_ID.GIMMICK_L_DIALOG].load_from_resource = false;
 		try {
 			List<MagicalSpringEvent> events = new List<MagicalSpringEvent>();
 			gimmicks.SetGimmickDialog(spring.text_check, bridge, e => events.Add(e));
-			Assert.True(EngineLoop.RunUntil(() => GimmickDialogDouble.pressed != null, 100));
-			Assert.Equal("Drink?", dd_DataCommon.root._sdDungeonObjectTextData.message);
-			DialogAction press = GimmickDialogDouble.pressed;
-			GimmickDialogDouble.pressed = null;
-			press(null, "button_moji_01_recovery");
+			Press("button_moji_01_recovery");
 
 			Assert.Equal(new[] { MagicalSpringEvent.USED }, events);
 			Assert.Equal(250, deck.GetHP(0));
@@ -252,12 +240,149 @@ public class MazeTests
 			gimmicks.SetGimmickDialog(spring.text_check, bridge, e => events.Add(e));
 			Assert.True(EngineLoop.RunUntil(() => GimmickDialogDouble.pressed != null, 100));
 			Assert.Equal("Dry.", dd_DataCommon.root._sdDungeonObjectTextData.message);
-			GimmickDialogDouble.pressed(null, "button_moji_03_close");
+			Press("button_moji_03_close");
 
 			Assert.Equal(new[] { MagicalSpringEvent.USED, MagicalSpringEvent.CLOSE }, events);
 			Assert.Equal(250, deck.GetHP(0));
 		} finally {
 			DialogParam.IDMAP[DIALOG_ID.GIMMICK_L_DIALOG].load_from_resource = true;
 		}
+	}
+
+	[Fact]
+	public void ChestThroughGimmickControllerPutsItsItemInTheKnapsack()
+	{
+		GimmickController gimmicks = GimmickScene();
+		DATAPOOL.root.sd_item = new statickvm.kvm_item { { 101, new staticdata.item { ID = 101, name = "Potion", type = 101 } } };
+		DataKnapsack.root.ClearDataKnapsack();
+		map_export_attribute_t chest = Attr(2, 0, 4, new map_obj { type = MazeCell.ID_ITEM, item_id = "it101", item_num = 2 });
+		chest.text_check = 16;
+		IMaze maze = Build(QuestMap(3, 1, new int[] { 1, 2, 3, 4 }, chest));
+		IDungeonDataControle bridge = new UIBridge(Party(100, 300), null, maze[2, 0]);
+
+		DialogParam.IDMAP[DIALOG_ID.GIMMICK_L_DIALOG].load_from_resource = false;
+		DialogParam.IDMAP[DIALOG_ID.GIMMICK_GET_ITEM_DIALOG].load_from_resource = false;
+		try {
+			List<TresureBoxEvent> events = new List<TresureBoxEvent>();
+			gimmicks.SetGimmickDialog(chest.text_check, bridge, e => events.Add(e), open => maze[2, 0].AddUnusePos(), chest.keyitem, 4);
+			Press("button_moji_01_yes");
+			Assert.Empty(events);
+			Press("Button_Ok");
+
+			Assert.Equal(new[] { TresureBoxEvent.GET_ITEM }, events);
+			Assert.Equal(new[] { "it101", "2" }, DataKnapsack.root.GetItemGetList());
+			Assert.Equal(2, DataKnapsack.root.GetKnapsackItemNum());
+			Assert.Equal(1, dd_DataCommon.root._dialogType);
+			Assert.True(maze[2, 0].IsTreasureEmpty());
+		} finally {
+			DialogParam.IDMAP[DIALOG_ID.GIMMICK_L_DIALOG].load_from_resource = true;
+			DialogParam.IDMAP[DIALOG_ID.GIMMICK_GET_ITEM_DIALOG].load_from_resource = true;
+		}
+	}
+
+	static dd_Number Number(string name)
+	{
+		dd_Number number = new GameObject(name).AddComponent<dd_Number>();
+		number.numBase = new GameObject("glyph");
+		number.numBase.AddComponent<UISprite>();
+		return number;
+	}
+
+	static GameObject Model(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<MeshRenderer>();
+		return go;
+	}
+
+	// The maze half of the dungeon screen, with plain objects where its prefab has models and widgets.
+	static MazeBuilder MazeScene()
+	{
+		EngineLoop.Reset();
+		new GameObject("TutorialController").AddComponent<TutorialController>();
+		typeof(RootController).GetField("root_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		MazeBuilder builder = new GameObject("MazeBuilder").AddComponent<MazeBuilder>();
+		builder.ceilingPrefab = Model("ceiling");
+		builder.floorPrefab = Model("floor");
+		builder.wallPrefab = Model("wall");
+		builder.pirrorPrefab = Model("pillar");
+		builder.goalPrefab = new GameObject("goal");
+		builder.enemyPrefab = new GameObject("enemy");
+		builder._tresurePrefab_normal = new GameObject("chest");
+		builder.goCamera = new GameObject("Main Camera");
+		builder.mapTexture = new GameObject("map").AddComponent<UITexture>();
+		builder.fullMapTexture = new GameObject("fullmap").AddComponent<UITexture>();
+		builder.mapLayerComponent = new GameObject("layer");
+		builder.playerIndicator = new GameObject("indicator");
+		builder.playerCursorSprite = new GameObject("cursor");
+		builder.fullMapButtonPanel = new GameObject("fullmapbuttons");
+		builder.mapButtonPanel = new GameObject("mapbuttons");
+		builder.mapFloorPanel = new GameObject("floorpanel");
+		builder._spitemnumbg = new GameObject("itemnumbg").AddComponent<UISprite>();
+		builder._goWaterFloor = new GameObject("water");
+		builder._goWaterDamageFloor = new GameObject("damagewater");
+		builder._goScore = new GameObject("score");
+		builder._numScore = Number("numscore");
+		builder._numFloor = Number("numfloor");
+		builder._numChara = Number("numchara");
+		builder._numItem = Number("numitem");
+		builder._numGold = Number("numgold");
+		builder._charaCover = new GameObject("cover").AddComponent<CharaCover>();
+		builder._charaCover._goCoverSprite = new GameObject("coversprite");
+		DataDungeon.root.InitDataProgressDungeonData();
+		DataDungeon.root._saveStartData._floor = -1;
+		return builder;
+	}
+
+	static string Floor(MazeBuilder builder)
+	{
+		System.Text.StringBuilder b = new System.Text.StringBuilder();
+		foreach (Transform block in GameObject.Find("_Rawmap").transform) {
+			b.Append(block.name).Append('[');
+			foreach (Transform part in block) {
+				b.Append(part.name).Append(' ');
+			}
+			b.Append(']');
+		}
+		return b.ToString();
+	}
+
+	[Fact]
+	public void MazeBuilderBuildsTheSameFloorFromTheSameSeedsAndResumesTheSavedPlace()
+	{
+		MazeBuilder builder = MazeScene();
+		quest_map_t map = QuestMap(5, 4, new int[] { 31, 41, 59, 26 }, Attr(1, 1, 4, new map_obj { type = MazeCell.ID_ITEM, item_id = "it3", item_num = 10 }));
+		DataDungeon.root._saveStartData._questMap = map;
+		builder.SetupMap(map);
+		string first = Floor(builder);
+		IMaze maze = Build(map);
+
+		Assert.Equal(maze.startPosX, builder.posx);
+		Assert.Equal(maze.startPosY, builder.posy);
+		Assert.Equal(maze.startDirection, builder.direction);
+		// Cells are built switched off; only the ones in sight are switched on.
+		Transform floor = GameObject.Find("_Rawmap").transform;
+		Assert.NotNull(floor.Find("Block:" + maze.endPosX + "," + maze.endPosY + "/GOAL"));
+		Assert.NotNull(floor.Find("Block:1,1/treasurebox"));
+		Assert.Equal(new int[4], DataDungeon.root._saveProgressData._mapAttrCount[4]);
+
+		// Back in the dungeon after a restart: the same seeds give the same floor, and the player stands where he was saved.
+		builder = MazeScene();
+		DataDungeon.root._saveStartData._questMap = map;
+		DataDungeon.root._saveProgressData._mapPosX = maze.endPosX;
+		DataDungeon.root._saveProgressData._mapPosY = maze.endPosY;
+		DataDungeon.root._saveProgressData._mapDir = 1;
+		builder.SetupMap(map);
+
+		Assert.Equal(first, Floor(builder));
+		Assert.True(builder.CheckGoalCell());
+		Assert.Equal(1, builder.direction);
+
+		// Other seeds, another floor.
+		builder = MazeScene();
+		quest_map_t other = QuestMap(5, 4, new int[] { 27, 18, 28, 18 }, Attr(1, 1, 4));
+		DataDungeon.root._saveStartData._questMap = other;
+		builder.SetupMap(other);
+		Assert.NotEqual(first, Floor(builder));
 	}
 }

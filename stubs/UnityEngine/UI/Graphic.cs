@@ -1,8 +1,7 @@
-// Stand-in for the Unity engine: UnityEngine.UI, Unity's own UI kit (a file imports the namespace; only the base widget is here).
+// Stand-in for the Unity engine: UnityEngine.UI, Unity's own UI kit. One first-commit file imports the namespace and uses none of it; this base widget only gives the namespace a type.
 namespace UnityEngine.UI
 {
 	public abstract class Graphic : MonoBehaviour
 	{
-		public Color color = Color.white;
 	}
 }
