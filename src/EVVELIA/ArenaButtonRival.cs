@@ -3,7 +3,6 @@ using UnityEngine;
 namespace EVVELIA
 {
 	/// <summary>
-	/// 対戦相手ボタン.
 	/// One rival row of the arena: leader character, name, level, rank and battle points. A rival
 	/// already fought is greyed and marked won or lost.
 	/// </summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 namespace EVVELIA
 {
 	/// <summary>
-	/// オーブ交換ボタン.
 	/// One row of the orb exchange: the item or character given, how many, the orb price and how
 	/// many exchanges are left.
 	/// </summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 namespace EVVELIA
 {
 	/// <summary>
-	/// 道具屋の商品ボタン.
 	/// One item-shop row: icon, name, coin price and the stock left (the endless-corridor lineup
 	/// has no stock limit).
 	/// </summary>

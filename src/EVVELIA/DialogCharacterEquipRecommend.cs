@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace EVVELIA
 {
 	/// <summary>
-	/// おすすめ装備ダイアログ.
 	/// Puts the player's weapons in order for auto-equip into DataCharacter._sortWeaponList:
 	/// favourites first, then the chosen stat, strongest first; broken weapons are left out. The
 	/// screen picks the first ones its character can equip and calls OnRecommend once they are on.
@@ -59,9 +58,6 @@ namespace EVVELIA
 			}
 		}
 
-		/// <summary>
-		/// 装備完了.
-		/// </summary>
 		public void OnRecommend()
 		{
 			RootController.root.dialogController.ReleaseDialog( this.gameObject );

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace EVVELIA
 {
 	/// <summary>
-	/// おすすめ編成ダイアログ.
 	/// Puts the player's own characters (no guests) in order of the chosen stat, strongest first,
 	/// into DataCharacter._sortCharaList and tells the screen, which packs them into the deck and
 	/// sends it. The screen calls OnRecommend once the server has taken the deck.
@@ -45,9 +44,6 @@ namespace EVVELIA
 			}
 		}
 
-		/// <summary>
-		/// おすすめ送信完了.
-		/// </summary>
 		public void OnRecommend()
 		{
 			RootController.root.dialogController.ReleaseDialog( this.gameObject );

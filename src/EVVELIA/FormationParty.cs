@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace EVVELIA
 {
 	/// <summary>
-	/// 編成画面のパーティ1ページ.
 	/// One deck on the formation screen, normal or arena: ten slots (two rows of five) named
 	/// "chara_"+slot, holding the deck's character ids. In a normal deck slot 5 is the friend's
 	/// place and stays empty here; an arena deck uses all ten. In change mode a slot is selected
@@ -12,20 +11,19 @@ namespace EVVELIA
 	/// </summary>
 	public class FormationParty : MonoBehaviour
 	{
-		/// <summary> 枠数.</summary>
 		public const int _SLOT_MAX = 10;
 
-		/// <summary> 助っ人枠(通常パーティのみ).</summary>
+		/// <summary> The friend's slot (normal decks only).</summary>
 		public const int _SLOT_FRIEND = 5;
 
 		private const string _SLOT_NAME = "chara_";
 		private const float _SLOT_WIDTH = 120f;
 		private const float _SLOT_HEIGHT = 150f;
 
-		/// <summary> キャラ枠プレハブ(dd_Character).</summary>
+		/// <summary> Slot prefab (dd_Character).</summary>
 		public GameObject _prefabChara;
 
-		/// <summary> キャラ枠の親.</summary>
+		/// <summary> Parent of the slots; the page itself when unset.</summary>
 		public GameObject _parentChara;
 
 		private int _deckIndex;
@@ -37,9 +35,6 @@ namespace EVVELIA
 		private int _selectedIndex = -1;
 		private int _cursorMode;
 
-		/// <summary>
-		/// パーティを生成.
-		/// </summary>
 		public void CreateFormationParty( int deckIndex, int kind )
 		{
 			_deckIndex = deckIndex;
@@ -63,7 +58,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// デッキを読み直して表示を更新.
+		/// Reads the deck again (after the server changed it) and redraws the slots.
 		/// </summary>
 		public void UpdateCharaData()
 		{
@@ -84,7 +79,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 表示パラメータを更新. -1 は保存されている表示項目.
+		/// Shows the chosen value on every slot (MainStatus.VIEW_FORMATION_PARAM); -1 is the saved choice.
 		/// </summary>
 		public void UpdateViewParam( int param )
 		{
@@ -125,7 +120,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// カーソル表示. 0:他のページ 1:表示中のページ 2:編成変更中(入れ替えられる枠にカーソル).
+		/// 0: another page is shown, 1: this page is shown, 2: change mode (cursors on the slots that can be swapped).
 		/// </summary>
 		public void UpdateCursor( int mode )
 		{
@@ -158,7 +153,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 2枠のキャラを入れ替え(空き枠との入れ替えは移動).
+		/// Swaps the characters of two slots.
 		/// </summary>
 		public void SwapChara( int indexA, int indexB )
 		{
@@ -178,7 +173,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 枠のキャラ. 空き枠は null.
+		/// The slot's character, null for an empty slot.
 		/// </summary>
 		public chara_t GetCharaData( int index )
 		{
@@ -190,7 +185,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 枠順のキャラ一覧(空き枠を除く).
+		/// The characters in slot order, empty slots left out.
 		/// </summary>
 		public chara_t[] GetCharacterList()
 		{
@@ -207,7 +202,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// デッキのキャラID(サーバーへ送る10枠).
+		/// The deck's ten character ids, as sent to the server.
 		/// </summary>
 		public int[] GetCharaSelect()
 		{
@@ -215,7 +210,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 合計 HP, 攻撃力, 防御力, 素早さ.
+		/// Total HP, attack, defence and speed of the deck.
 		/// </summary>
 		public int[] GetTotalParamList()
 		{
@@ -236,7 +231,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 選択中のキャラをドラッグ.
+		/// Drags the selected character in change mode.
 		/// </summary>
 		public void UpdateCharaPos( Vector2 delta )
 		{
@@ -249,7 +244,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 指を離したらドラッグしたキャラを枠へ戻す(入れ替えはタップで行う).
+		/// On release the dragged character goes back to its slot; swaps are made by taps.
 		/// </summary>
 		public void OnReleaseButton()
 		{
@@ -290,7 +285,7 @@ namespace EVVELIA
 				return;
 			}
 			slot.SetCharaData( chara, dd_DataPool.root.GetSDCharaData( chara.chara_id ) );
-			// 先頭の枠はリーダー.
+			// The first slot is the leader.
 			if( index == 0 && chara.immutable == 0 )
 			{
 				slot.SetActiveLeader( true );

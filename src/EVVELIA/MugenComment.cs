@@ -3,7 +3,6 @@ using UnityEngine;
 namespace EVVELIA
 {
 	/// <summary>
-	/// 無限回廊の一言コメント.
 	/// A player's comment balloon in the endless dungeon lobby: leader, name, level, best floor
 	/// and message.
 	/// </summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 namespace EVVELIA
 {
 	/// <summary>
-	/// 無限回廊のフロアパネル.
 	/// One floor panel of the endless dungeon lobby: the floor that can be started, the items it
 	/// gives, and the friends who got there since the floor before it.
 	/// </summary>
@@ -11,7 +10,7 @@ namespace EVVELIA
 	{
 		public dd_Number _numFloor;
 		public GameObject _goFriend;
-		/// <summary> 次のフロアへの点線.</summary>
+		/// <summary> Dotted line to the next floor.</summary>
 		public GameObject _goTenTen;
 
 		private mugen_floor_t _floorData;

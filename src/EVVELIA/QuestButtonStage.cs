@@ -3,7 +3,6 @@ using UnityEngine;
 namespace EVVELIA
 {
 	/// <summary>
-	/// ステージボタン.
 	/// One stage (or endless floor) button of the quest list: name, AP cost, NEW and CLEAR marks.
 	/// </summary>
 	public class QuestButtonStage : MonoBehaviour
@@ -17,7 +16,7 @@ namespace EVVELIA
 		private DungeonDataSet _dungeonData;
 
 		/// <summary>
-		/// 初期化. depth is the start of this button's own depth range above the list panel.
+		/// depth is the start of this button's own depth range above the list panel.
 		/// </summary>
 		public void Initialize( int depth )
 		{

@@ -4,27 +4,25 @@ using System.Collections.Generic;
 namespace EVVELIA
 {
 	/// <summary>
-	/// クエスト出発前のパーティ1ページ.
 	/// One deck on the party select screen: ten slots (two rows of five) named "chara_"+slot,
 	/// holding the deck's character ids; slot 5 shows the friend chosen for the quest. In change
 	/// mode a slot is selected and then swapped with another.
 	/// </summary>
 	public class QuestFormation : MonoBehaviour
 	{
-		/// <summary> 枠数.</summary>
 		public const int _SLOT_MAX = 10;
 
-		/// <summary> 助っ人枠.</summary>
+		/// <summary> The friend's slot.</summary>
 		public const int _SLOT_FRIEND = 5;
 
 		private const string _SLOT_NAME = "chara_";
 		private const float _SLOT_WIDTH = 120f;
 		private const float _SLOT_HEIGHT = 150f;
 
-		/// <summary> キャラ枠プレハブ(dd_Character).</summary>
+		/// <summary> Slot prefab (dd_Character).</summary>
 		public GameObject _prefabChara;
 
-		/// <summary> キャラ枠の親.</summary>
+		/// <summary> Parent of the slots; the page itself when unset.</summary>
 		public GameObject _parentChara;
 
 		private int _deckIndex;
@@ -36,9 +34,6 @@ namespace EVVELIA
 		private int _selectedIndex = -1;
 		private int _cursorMode;
 
-		/// <summary>
-		/// パーティを生成.
-		/// </summary>
 		public void CreateFormationParty( int deckIndex, quest_helper_t friend )
 		{
 			_deckIndex = deckIndex;
@@ -62,7 +57,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// デッキを読み直して表示を更新.
+		/// Reads the deck again (after the server changed it) and redraws the slots.
 		/// </summary>
 		public void UpdateCharaData()
 		{
@@ -82,7 +77,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 表示パラメータを更新. -1 は保存されている表示項目.
+		/// Shows the chosen value on every slot (MainStatus.VIEW_FORMATION_PARAM); -1 is the saved choice.
 		/// </summary>
 		public void UpdateViewParam( int param )
 		{
@@ -123,7 +118,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// カーソル表示. 0:他のページ 1:表示中のページ 2:編成変更中(入れ替えられる枠にカーソル).
+		/// 0: another page is shown, 1: this page is shown, 2: change mode (cursors on the slots that can be swapped).
 		/// </summary>
 		public void UpdateCursor( int mode )
 		{
@@ -156,7 +151,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 2枠のキャラを入れ替え(空き枠との入れ替えは移動).
+		/// Swaps the characters of two slots.
 		/// </summary>
 		public void SwapChara( int indexA, int indexB )
 		{
@@ -176,7 +171,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 枠のキャラ. 助っ人枠は助っ人のキャラ, 空き枠は null.
+		/// The slot's character: the friend's in the friend slot, null for an empty slot.
 		/// </summary>
 		public chara_t GetCharaData( int index )
 		{
@@ -192,7 +187,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 枠順のキャラ一覧(空き枠を除く).
+		/// The characters in slot order, empty slots left out.
 		/// </summary>
 		public chara_t[] GetCharacterList()
 		{
@@ -209,7 +204,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// デッキのキャラID(サーバーへ送る10枠).
+		/// The deck's ten character ids, as sent to the server.
 		/// </summary>
 		public int[] GetCharaSelect()
 		{
@@ -217,7 +212,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 選択中のキャラをドラッグ.
+		/// Drags the selected character in change mode.
 		/// </summary>
 		public void UpdateCharaPos( Vector2 delta )
 		{
@@ -230,7 +225,7 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// 指を離したらドラッグしたキャラを枠へ戻す(入れ替えはタップで行う).
+		/// On release the dragged character goes back to its slot; swaps are made by taps.
 		/// </summary>
 		public void OnReleaseButton()
 		{
@@ -276,7 +271,7 @@ namespace EVVELIA
 				return;
 			}
 			slot.SetCharaData( chara, dd_DataPool.root.GetSDCharaData( chara.chara_id ) );
-			// 先頭の枠はリーダー.
+			// The first slot is the leader.
 			if( index == 0 && chara.immutable == 0 )
 			{
 				slot.SetActiveLeader( true );

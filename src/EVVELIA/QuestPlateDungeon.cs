@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace EVVELIA
 {
 	/// <summary>
-	/// ダンジョン情報プレート.
 	/// Info plate of one dungeon page of the quest list: its name, text, attribute and how many of
 	/// its stages are cleared.
 	/// </summary>

@@ -4,35 +4,31 @@ using staticdata;
 namespace EVVELIA
 {
 	/// <summary>
-	/// ボックス召喚プレート.
 	/// Box summon plate: the one and ten draws of the selected group, the crystals held, the term
 	/// and what is left in the box. Tapping a special prize opens its character detail.
 	/// </summary>
 	public class SetSummonPlate : MonoBehaviour {
 		private const string _BUTTON_SPECIAL = "Button_Special_";
 
-		/// <summary> ガチャ背景画像.</summary>
 		public UITexture _texture;
 
-		/// <summary> ガチャ1回ボタン / 10回ボタン.</summary>
 		public GameObject _buttonGachaOne;
 		public GameObject _buttonGachaTen;
 
-		/// <summary> ダイアモンド数.</summary>
+		/// <summary> Crystals held.</summary>
 		public dd_Number _numCrystal;
 
-		/// <summary> 使用量1 / 使用量10.</summary>
+		/// <summary> Price of the one and ten draws.</summary>
 		public dd_Number _numUseOne;
 		public dd_Number _numUseTen;
 
-		/// <summary> 期間.</summary>
 		public dd_Number _numTerm;
 
-		/// <summary> ボックスの残り / 総数.</summary>
+		/// <summary> Prizes left in the box / its size.</summary>
 		public dd_Number _numBoxRest;
 		public dd_Number _numBoxMax;
 
-		/// <summary> 目玉の残り数(special_ids と同じ並び).</summary>
+		/// <summary> Rest of each special prize, in the order of special_ids.</summary>
 		public dd_Number[] _numSpecialRest;
 
 		private gacha_t[] _gachaList;
@@ -40,9 +36,6 @@ namespace EVVELIA
 		private gacha_t _gachaTen;
 		private box_gacha_t _box;
 
-		/// <summary>
-		/// 初期化.
-		/// </summary>
 		public void Initialize() {
 			_gachaList = dd_DataCommon.root._selectGachaList;
 			_box = dd_DataCommon.root._selectGachaBox;
@@ -62,14 +55,12 @@ namespace EVVELIA
 			SetPrice(_gachaOne, _buttonGachaOne, _numUseOne);
 			SetPrice(_gachaTen, _buttonGachaTen, _numUseTen);
 
-			// 所持ダイヤ表示
 			int num = DATAPOOL.root.pc.real_money_point;
 			_numCrystal.UpdateNumber(num.ToString(), dd_Number.NumberColor.BASECOLOR);
 			_numCrystal.UpdateDepth(35);
 
 			UpdateBox();
 
-			// テクスチャ
 			VGAssetBundleOnDemandLoader.GetTextureLoader("banner_" + _gachaList[0].gra_id[0].ToString (), (texture)=>{
 				if(texture == null) {
 					Debug.LogWarning("banner_" + _gachaList[0].gra_id[0].ToString () + " notFound.");
@@ -78,7 +69,6 @@ namespace EVVELIA
 				_texture.mainTexture = texture();
 			});
 
-			// 期限
 			string startDate = dd_TextFunction.GetDate(_gachaList[0].begin);
 			string endDate = dd_TextFunction.GetDate(_gachaList[0].end);
 			_numTerm.UpdateNumber(startDate + " - " + endDate, dd_Number.NumberColor.BASECOLOR);
@@ -107,9 +97,6 @@ namespace EVVELIA
 			RootController.root.screenController.PushScreen(SCREEN_ID.CHARACTER_DETAIL_SCREEN);
 		}
 
-		/// <summary>
-		/// ガチャリストを取得.
-		/// </summary>
 		public gacha_t GetGachaListByIndex(int index) {
 			return _gachaList[index];
 		}

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using EVVELIA;
 using UnityEngine;
 using Xunit;
 
@@ -53,5 +55,39 @@ public class WidgetTests
 		// The glyphs of the first call are gone with the next frame.
 		EngineLoop.RunFrames(1);
 		Assert.Equal(3, number.transform.childCount);
+	}
+
+	[Fact]
+	public void TapOnAScreenButtonReachesTheScreenUnlessItsCameraIsMasked()
+	{
+		EngineLoop.Reset();
+		typeof(RootController).GetField("root_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		LocalStore.useSE = false;
+		new GameObject("DialogController").AddComponent<DialogController>()._dialogBg = new GameObject("bg");
+		new GameObject("SoundController").AddComponent<SoundController>();
+		new GameObject("ScreenController").AddComponent<ScreenController>();
+		ButtonController buttons = new GameObject("ButtonController").AddComponent<ButtonController>();
+		new GameObject("Analytics").AddComponent<CGoogleAnalytics>();
+
+		GameObject screen = new GameObject("gacha_friend_effect_screen(Clone)");
+		screen.AddComponent<GachaFriendEffectScreen>();
+		GameObject button = new GameObject("Button_Next");
+		button.transform.parent = screen.transform;
+		button.layer = 8;
+		button.AddComponent<MessageTransfar>();
+		buttons.SetScreenObject(screen);
+		GameObject camera = new GameObject("Camera");
+		camera.AddComponent<Camera>().cullingMask = 1 << 8;
+		UICamera input = camera.AddComponent<UICamera>();
+
+		// A screen covered by another has its input mask cleared by the screen controller.
+		input.eventReceiverMask = 0;
+		Assert.False(UICamera.Click("Button_Next"));
+		Assert.False(RootController.root.screenController.CheckLockScreen());
+
+		// The tap goes MessageTransfar -> ButtonController -> the screen, whose Next button changes screens.
+		input.eventReceiverMask = 1 << 8;
+		Assert.True(UICamera.Click("Button_Next"));
+		Assert.True(RootController.root.screenController.CheckLockScreen());
 	}
 }
