@@ -44,7 +44,6 @@ namespace DD {
 			// A floor made only of objects is dug as it is.
 			if( passageCount == 0 ) {
 				isStop = new bool[ width, height ];
-				passageCount = width * height;
 			}
 
 			// The dig starts, and the player starts, on a random cell of the largest stretch of passage cells.

@@ -67,6 +67,7 @@ public class UICamera : MonoBehaviour
 	{
 		cam = null;
 		bool any = false;
+		list.RemoveAll(c => c == null);
 		for (int i = 0; i < list.Count; ++i)
 		{
 			UICamera c = list[i];

@@ -70,6 +70,7 @@ public class UIToggle : MonoBehaviour
 
 		if (state && group != 0)
 		{
+			list.RemoveAll(t => t == null);
 			UIToggle[] all = list.ToArray();
 			for (int i = 0; i < all.Length; ++i)
 			{

@@ -90,7 +90,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		// After Update: null, WaitForSeconds, WaitForFixedUpdate, Coroutine, AsyncOperation, WWW.
+		// After Update: null, WaitForSeconds, Coroutine, AsyncOperation, WWW.
 		public static void RunAfterUpdate()
 		{
 			foreach (Coroutine co in _running.ToArray())

@@ -69,9 +69,11 @@ public class WidgetTests
 		ButtonController buttons = new GameObject("ButtonController").AddComponent<ButtonController>();
 		new GameObject("Analytics").AddComponent<CGoogleAnalytics>();
 
-		GameObject screen = new GameObject("gacha_friend_effect_screen(Clone)");
-		screen.AddComponent<GachaFriendEffectScreen>();
-		GameObject button = new GameObject("Button_Next");
+		dd_DataCommon.root._partyKind = 0;
+
+		GameObject screen = new GameObject("arena_select_rival_screen(Clone)");
+		screen.AddComponent<ScreenArenaSelectRival>();
+		GameObject button = new GameObject("Button_ArenaForm");
 		button.transform.parent = screen.transform;
 		button.layer = 8;
 		button.AddComponent<MessageTransfar>();
@@ -82,12 +84,14 @@ public class WidgetTests
 
 		// A screen covered by another has its input mask cleared by the screen controller.
 		input.eventReceiverMask = 0;
-		Assert.False(UICamera.Click("Button_Next"));
-		Assert.False(RootController.root.screenController.CheckLockScreen());
+		Assert.False(UICamera.Click("Button_ArenaForm"));
+		Assert.Equal(0, dd_DataCommon.root._partyKind);
 
-		// The tap goes MessageTransfar -> ButtonController -> the screen, whose Next button changes screens.
+		// The tap goes MessageTransfar -> ButtonController -> the screen, whose formation button
+		// picks the arena party before it changes screens (the change itself stops here, with no
+		// status bar in the scene).
 		input.eventReceiverMask = 1 << 8;
-		Assert.True(UICamera.Click("Button_Next"));
-		Assert.True(RootController.root.screenController.CheckLockScreen());
+		Assert.True(UICamera.Click("Button_ArenaForm"));
+		Assert.Equal(1, dd_DataCommon.root._partyKind);
 	}
 }
