@@ -151,12 +151,12 @@ public class ListScreenTests
 	{
 		EngineLoop.Reset();
 		ForgetSceneControllers();
-		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(FreePort(), Path.Combine(System.AppContext.BaseDirectory, "player.json"));
+		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(ServerTests.FreePort(), ServerTests.Seed);
 		try {
-			NetworkController nc = NetworkScene(server);
-			Assert.Equal("rc_normal", Call(nc.GetUserData));
-			Assert.Equal("rc_normal", Call(nc.GetStaticData));
-			Assert.Equal("rc_normal", Call(nc.GetQuestList));
+			NetworkController nc = ServerTests.Scene(server.RpcUrl);
+			Assert.Equal("rc_normal", ServerTests.Call(nc.GetUserData));
+			Assert.Equal("rc_normal", ServerTests.Call(nc.GetStaticData));
+			Assert.Equal("rc_normal", ServerTests.Call(nc.GetQuestList));
 			quest_helper_t friend = DATAPOOL.root.quest_helper[0];
 
 			GameObject go = new GameObject("party");
@@ -177,57 +177,12 @@ public class ListScreenTests
 			Assert.Same(friend.chara, party.GetCharaData(5));
 			Assert.True(party.CheckEmpty(3));
 
-			Assert.Equal("rc_normal", Call(l => nc.SetDeck(0, sent, 0, 0, 5, l)));
-			Assert.Equal("rc_normal", Call(l => nc.StartQuest(1011, friend.id, 0, -1, new dd_DataPool.KnapsackData[0], l)));
+			Assert.Equal("rc_normal", ServerTests.Call(l => nc.SetDeck(0, sent, 0, 0, 5, l)));
+			Assert.Equal("rc_normal", ServerTests.Call(l => nc.StartQuest(1011, friend.id, 0, -1, new dd_DataPool.KnapsackData[0], l)));
 			Assert.Equal(new[] { 103, 102, 101, friend.chara.chara_id }, DATAPOOL.root.quest_map.players.Select(p => p.char_id));
 		} finally {
 			server.Stop();
 		}
-	}
-
-	static NetworkController NetworkScene(GameServerStandIn.GameServer server)
-	{
-		foreach (string f in Directory.GetFiles(Application.persistentDataPath, "*" + NetworkController.StaticDataChacheExtensionName)) File.Delete(f);
-		LocalStore.JsonRpcURL = server.RpcUrl;
-		DATAPOOL.root.uid = null;
-		DATAPOOL.root.sd_result_code = null;
-		VGThreadPumpBehaviour pump = VGThreadPumpBehaviour.Instance;
-		new GameObject("MainStatus").AddComponent<MainStatus>();
-		NetworkController nc = new GameObject("NetworkController").AddComponent<NetworkController>();
-		nc._maskScreen = new GameObject("NetworkMask");
-		nc._errorScreen = new GameObject("NetworkError");
-		nc._errorBg = new GameObject("ErrorBg");
-		nc._errorWindow = new GameObject("ErrorWindow");
-		nc._errorTitle = new GameObject("ErrorTitle").AddComponent<UILabel>();
-		nc._errorMessage = new GameObject("ErrorMessage").AddComponent<UILabel>();
-		nc._goErrorButtonYes = new GameObject("Yes");
-		nc._goErrorButtonNo = new GameObject("No");
-		nc._goErrorButtonClose = new GameObject("Close");
-		nc._errorScreen.SetActive(false);
-		EngineLoop.RunFrames(1);
-		return nc;
-	}
-
-	static string Call(System.Action<System.Action<string>> request)
-	{
-		System.Collections.Generic.List<string> got = new System.Collections.Generic.List<string>();
-		request(got.Add);
-		System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
-		while (got.Count == 0 && sw.Elapsed.TotalSeconds < 20) {
-			EngineLoop.RunFrames(1);
-			System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(got.Count > 0, "no reply");
-		return got[0];
-	}
-
-	static int FreePort()
-	{
-		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
 	}
 
 	[Fact]

@@ -14,7 +14,7 @@ using Xunit;
 // over the engine stand-in's frame loop.
 public class ServerTests : IDisposable
 {
-	static readonly string Seed = Path.Combine(AppContext.BaseDirectory, "player.json");
+	internal static readonly string Seed = Path.Combine(AppContext.BaseDirectory, "player.json");
 	readonly int _port = FreePort();
 	GameServer _server;
 
@@ -148,10 +148,15 @@ public class ServerTests : IDisposable
 	// stand-in by the JSON_RPC_URL setting.
 	NetworkController Scene(bool keepCache = false)
 	{
+		return Scene(_server.RpcUrl, keepCache);
+	}
+
+	internal static NetworkController Scene(string rpcUrl, bool keepCache = false)
+	{
 		EngineLoop.Reset();
 		if (!keepCache)
 			foreach (string f in Directory.GetFiles(Application.persistentDataPath, "*" + NetworkController.StaticDataChacheExtensionName)) File.Delete(f);
-		LocalStore.JsonRpcURL = _server.RpcUrl;
+		LocalStore.JsonRpcURL = rpcUrl;
 		DATAPOOL.root.uid = null;
 		DATAPOOL.root.sd_result_code = null;
 		VGThreadPumpBehaviour pump = VGThreadPumpBehaviour.Instance;
@@ -172,7 +177,7 @@ public class ServerTests : IDisposable
 		return nc;
 	}
 
-	static string Call(Action<Action<string>> request)
+	internal static string Call(Action<Action<string>> request)
 	{
 		List<string> got = new List<string>();
 		request(got.Add);
@@ -192,7 +197,7 @@ public class ServerTests : IDisposable
 		return done();
 	}
 
-	static int FreePort()
+	internal static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
