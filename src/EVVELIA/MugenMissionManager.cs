@@ -10,7 +10,7 @@ namespace EVVELIA
 	/// </summary>
 	public class MugenMissionManager
 	{
-		// 「フロア到達数系」: reach floor data.target.
+		// The floor missions (dd_DataCommon.floorMission): reach floor data.target.
 		private const int _MISSION_TYPE_FLOOR = 18;
 
 		private List<int> _toldMissionIds = new List<int>();
