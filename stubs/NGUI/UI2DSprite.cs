@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UI2DSprite : UIWidget
 {
-	Sprite mSprite;
+	[SerializeField] Sprite mSprite;
 
 	public Sprite sprite2D
 	{

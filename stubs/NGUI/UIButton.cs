@@ -9,10 +9,10 @@ public class UIButton : UIButtonColor
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
-	string mNormalSprite;
-	string mHoverSprite;
-	string mPressedSprite;
-	string mDisabledSprite;
+	[SerializeField] string mNormalSprite;
+	[SerializeField] string mHoverSprite;
+	[SerializeField] string mPressedSprite;
+	[SerializeField] string mDisabledSprite;
 	UISprite mSprite;
 
 	// A button with a collider is enabled while the collider is; without one, while the component is.

@@ -85,8 +85,8 @@ public class UICamera : MonoBehaviour
 	}
 
 	// Whether a tap can reach the object: it is shown, its collider (if any) is on, its button
-	// (if any) is enabled, and a camera sends events to its layer.
-	static bool CanReceive(GameObject go, out UICamera cam)
+	// (if any) is enabled, and a camera sends events to its layer. The start asks it as a touch screen would.
+	public static bool CanReceive(GameObject go, out UICamera cam)
 	{
 		cam = null;
 		if (go == null || !go.activeInHierarchy) return false;

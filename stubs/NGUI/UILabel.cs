@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-	string mText = "";
-	int mFontSize = 16;
+	[SerializeField] string mText = "";
+	[SerializeField] int mFontSize = 16;
 
 	public string text
 	{

@@ -14,13 +14,13 @@ public class UIDrawCall
 
 public class UIPanel : UIRect
 {
-	float mAlpha = 1f;
-	int mDepth = 0;
-	UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
+	[SerializeField] float mAlpha = 1f;
+	[SerializeField] int mDepth = 0;
+	[SerializeField] UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
 	// Center x, y and size w, h in the panel's space.
-	Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
-	Vector2 mClipOffset = Vector2.zero;
-	Vector2 mClipSoftness = new Vector2(4f, 4f);
+	[SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
+	[SerializeField] Vector2 mClipOffset = Vector2.zero;
+	[SerializeField] Vector2 mClipSoftness = new Vector2(4f, 4f);
 
 	public override float alpha
 	{

@@ -12,7 +12,7 @@ public class UIProgressBar : MonoBehaviour
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public OnDragFinished onDragFinished;
 
-	float mValue = 1f;
+	[SerializeField] float mValue = 1f;
 
 	public float value
 	{

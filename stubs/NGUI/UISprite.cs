@@ -28,9 +28,9 @@ public class UIAtlas : MonoBehaviour
 
 public class UISprite : UIWidget
 {
-	UIAtlas mAtlas;
-	string mSpriteName;
-	float mFillAmount = 1f;
+	[SerializeField] UIAtlas mAtlas;
+	[SerializeField] string mSpriteName;
+	[SerializeField] float mFillAmount = 1f;
 
 	public UIAtlas atlas
 	{

@@ -3,9 +3,9 @@ using UnityEngine;
 
 public class UITexture : UIWidget
 {
-	Texture mTexture;
-	Material mMat;
-	Shader mShader;
+	[SerializeField] Texture mTexture;
+	[SerializeField] Material mMat;
+	[SerializeField] Shader mShader;
 
 	public override Texture mainTexture
 	{

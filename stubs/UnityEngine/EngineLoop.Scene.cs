@@ -79,7 +79,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c._gameObject = go;
 			go._components.Add(c);
-			if (c is MonoBehaviour mb) _behaviours.Add(mb);
+			if (c is MonoBehaviour mb && !go._asset) _behaviours.Add(mb);
 			return c;
 		}
 

@@ -8,6 +8,8 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> _components = new List<Component>();
 		internal bool _activeSelf = true;
+		// Part of a prefab asset: not in the scene, never active, no life-cycle calls.
+		internal bool _asset;
 		readonly Transform _transform;
 
 		public int layer;
@@ -15,13 +17,16 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 
-		public GameObject(string name)
+		public GameObject(string name) : this(name, false) { }
+
+		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
+			_asset = asset;
 			_transform = new Transform();
 			_transform._gameObject = this;
 			_components.Add(_transform);
-			EngineLoop.Register(this);
+			if (!asset) EngineLoop.Register(this);
 		}
 
 		public GameObject(string name, params Type[] components) : this(name)
@@ -39,7 +44,7 @@ namespace UnityEngine
 			get
 			{
 				for (Transform t = _transform; t != null; t = t._parent)
-					if (!t._gameObject._activeSelf) return false;
+					if (!t._gameObject._activeSelf || t._gameObject._asset) return false;
 				return !_destroyed;
 			}
 		}

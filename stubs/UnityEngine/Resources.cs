@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Resources, reading plain files under EngineLoop.ResourcesPath.
 // "a/b" finds a/b.<any extension> (names matched without case); text and binary files become TextAsset,
-// .png/.jpg Texture2D (or Sprite when one is asked for), .wav/.ogg/.mp3 AudioClip. A missing asset, or one of another type, gives null.
+// .png/.jpg Texture2D (or Sprite when one is asked for), .wav/.ogg/.mp3 AudioClip, .prefab a GameObject template (PrefabLoader.cs). A missing asset, or one of another type, gives null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -96,6 +96,8 @@ namespace UnityEngine
 					tex.name = name;
 					tex.LoadImage(bytes);
 					return tex;
+				case ".prefab":
+					return PrefabLoader.Load(name, bytes);
 				case ".wav":
 				case ".ogg":
 				case ".mp3":
