@@ -663,7 +663,7 @@ namespace EVVELIA
 			}
 
 			// 武器を装備する
-			RootController.root.networkController.EquipWeapon(_charaData.chara_id, newEquipList, OnRecommendEquipWeapon);
+			RootController.root.networkController.EquipWeapon(_charaData.id, newEquipList, OnRecommendEquipWeapon);
 		}
 
 		// 指定した武器IDが装備リストに含まれているかどうか

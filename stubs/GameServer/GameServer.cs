@@ -321,17 +321,25 @@ namespace GameServerStandIn
 			return c;
 		}
 
-		/// <summary>Stats grow from the master's def_ values at level 1 to its max_ values at max_lvlimit.</summary>
+		/// <summary>
+		/// The client's stats at the level (DataCharacter.CalcBaseParams: a straight line from the master's def_
+		/// values at level 1 to its max_ values at max_lvlimit, times the type's correction in thousandths), plus
+		/// the def_ values of the equipped weapons.
+		/// </summary>
 		void CharaStats(JsonObject c)
 		{
 			JsonObject sd = Row("sd_chara", I(c["chara_id"]));
 			if (sd == null) return;
-			int lv = I(c["level"]);
-			int top = Math.Max(2, I(sd["max_lvlimit"]));
+			int lv = I(c["level"]), top = I(sd["max_lvlimit"]);
+			JsonObject type = Row("sd_charatype", I(c["type"]));
+			List<JsonObject> weapons = ((c["equip"] as JsonArray) ?? new JsonArray()).Select(w => Find(List("weapon"), "id", I(w)))
+				.Where(w => w != null).Select(w => Row("sd_weapon", I(w["weapon_id"]))).Where(w => w != null).ToList();
 			foreach (string st in new[] { "hp", "atk", "def", "mag", "res", "spd" })
 			{
 				int a = I(sd["def_" + st]), b = I(sd["max_" + st]);
-				c[st] = a + (b - a) * (lv - 1) / (top - 1);
+				int v = top <= 1 ? a : (a * (top - lv) + b * (lv - 1)) / (top - 1);
+				if (type?["correction_" + st] != null) v = v * I(type["correction_" + st]) / 1000;
+				c[st] = v + weapons.Sum(w => I(w["def_" + st]));
 			}
 		}
 
@@ -343,12 +351,23 @@ namespace GameServerStandIn
 			return Math.Min(lv, cap);
 		}
 
+		/// <summary>
+		/// The client's rule (dd_DataPool.GetCharaExpToLevel): the level is the ID of the last row whose exp the
+		/// character has reached (1 below the first row, the cap past the last), at most the cap.
+		/// </summary>
+		int CharaLevel(int exp, int cap)
+		{
+			List<JsonObject> rows = Rows("sd_expchara").ToList();
+			int i = rows.FindIndex(r => I(r["exp"]) > exp);
+			return Math.Min(i < 0 ? cap : i == 0 ? 1 : I(rows[i - 1]["ID"]), cap);
+		}
+
 		void GiveCharaExp(JsonObject c, int exp)
 		{
 			JsonObject sd = Row("sd_chara", I(c["chara_id"]));
-			int cap = sd == null ? 99 : I(sd["def_lvlimit"]) + I(c["awake"]) * I(sd["up_lvlimit"]);
+			int cap = sd == null ? 99 : Math.Min(99, I(sd["def_lvlimit"]) + I(c["awake"]) * I(sd["up_lvlimit"]));
 			c["exp"] = I(c["exp"]) + exp;
-			c["level"] = LevelFor("sd_expchara", I(c["exp"]), cap);
+			c["level"] = CharaLevel(I(c["exp"]), cap);
 			CharaStats(c);
 		}
 

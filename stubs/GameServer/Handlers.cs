@@ -174,12 +174,28 @@ namespace GameServerStandIn
 			_handlers["Card/setArenaDeck"] = (d, r) => SetDeck(d, r, "arenadeck", false);
 			_handlers["Card/mixCard"] = (d, r) => {
 				JsonObject b = Find(List("chara"), "id", I(At(d, 0)));
-				List<JsonObject> mats = d.Skip(1).Select(n => Find(List("chara"), "id", I(n))).ToList();
+				// The client sends its five material slots, 0 for an empty one.
+				List<JsonObject> mats = d.Skip(1).Where(n => I(n) != 0).Select(n => Find(List("chara"), "id", I(n))).ToList();
 				if (b == null || mats.Count == 0 || mats.Any(m => m == null || m == b)) return "rc_enhance_breaker_update";
 				int cost = 30 * I(b["level"]) * mats.Count;
 				if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
 				AddPc("coin", -cost);
-				int exp = mats.Sum(m => { JsonObject sd = Row("sd_chara", I(m["chara_id"])); return (sd == null ? 0 : I(sd["card_exp"])) * I(m["level"]); });
+				// As CharacterMixConfirm previews it: CalcGetExp for each material (in floats, as the client), and an
+				// awakening for a material of the base's zukan or one whose leader skill has effect type 1 and whose
+				// rarity is at least the base's, up to awake_limit.
+				JsonObject bsd = Row("sd_chara", I(b["chara_id"]));
+				int exp = 0, awake = 0;
+				foreach (JsonObject m in mats)
+				{
+					JsonObject msd = Row("sd_chara", I(m["chara_id"]));
+					float job = I(bsd["job"]) == I(msd["job"]) ? 120.0f : 100.0f;
+					float attribute = I(bsd["attribute"]) == I(msd["attribute"]) ? 120.0f : 100.0f;
+					float times = I(m["level"]) * 10.0f + 100.0f;
+					exp += (int)(I(msd["card_exp"]) * job * attribute * times / 1000000.0f);
+					if (I(bsd["zukan"]) != 0 && I(bsd["zukan"]) == I(msd["zukan"])) awake++;
+					else if (I(Row("sd_skill", I(msd["l_skill"]))?["effect_type"]) == 1 && I(bsd["rarity"]) <= I(msd["rarity"])) awake++;
+				}
+				b["awake"] = Math.Min(I(bsd["awake_limit"]), I(b["awake"]) + awake);
 				GiveCharaExp(b, exp);
 				DeleteCharas(mats.Select(m => I(m["id"])).ToList(), r);
 				Progress(6, 0, 1);
@@ -233,7 +249,11 @@ namespace GameServerStandIn
 			_handlers["Card/sell"] = (d, r) => {
 				List<JsonObject> sold = d.Select(n => Find(List("chara"), "id", I(n))).ToList();
 				if (sold.Count == 0 || sold.Any(c => c == null)) return "rc_remove_breaker_update";
-				foreach (JsonObject c in sold) AddPc("coin", I(Row("sd_chara", I(c["chara_id"]))?["sell_money"]));
+				foreach (JsonObject c in sold)
+				{
+					AddPc("coin", I(Row("sd_chara", I(c["chara_id"]))?["sell_money"]));
+					AddPc("shop_point", I(Row("sd_chara", I(c["chara_id"]))?["sell_orb"]));
+				}
 				DeleteCharas(sold.Select(c => I(c["id"])).ToList(), r);
 				PutCharas(r);
 				PutDecks(r);
@@ -244,11 +264,13 @@ namespace GameServerStandIn
 			// ---- Weapon / Material ----
 			_handlers["Weapon/equip"] = (d, r) => {
 				JsonObject c = Find(List("chara"), "id", I(At(d, 0)));
-				List<int> ids = d.Skip(1).Select(I).Where(x => x != 0).ToList();
+				// The weapon of each slot, -1 for an empty one; a weapon moves from whoever held it.
+				List<int> slots = d.Skip(1).Select(I).ToList();
+				List<int> ids = slots.Where(x => x > 0).ToList();
 				if (c == null || ids.Any(w => Find(List("weapon"), "id", w) == null)) return "rc_armory_weapons_update";
-				foreach (JsonNode other in List("chara"))
-					other["equip"] = Ints(((other["equip"] as JsonArray) ?? new JsonArray()).Select(I).Where(w => !ids.Contains(w)));
-				c["equip"] = Ints(ids);
+				Unequip(ids);
+				c["equip"] = Ints(slots);
+				CharaStats(c);
 				Progress(23, 0, 1);
 				PutCharas(r);
 				return null;
@@ -281,9 +303,11 @@ namespace GameServerStandIn
 				for (int i = 0; i < mat.Count; i++) AddItem(I(mat[i]), -I(num[i]));
 				AddPc("coin", -I(e["money"]));
 				w["weapon_id"] = I(e["weapon_id"]);
+				Unequip(new List<int>());
 				Book("weapon", I(e["weapon_id"]));
 				Progress(13, 0, 1);
 				PutWeapons(r);
+				PutCharas(r);
 				PutItems(r);
 				PutPc(r);
 				r["weapon_flag"] = Flags("weapon", "sd_weapon");
@@ -308,7 +332,7 @@ namespace GameServerStandIn
 				return null;
 			};
 			_handlers["Weapon/unequipAll"] = (d, r) => {
-				foreach (JsonNode c in List("chara")) c["equip"] = new JsonArray();
+				foreach (JsonNode c in List("chara")) { c["equip"] = new JsonArray(); CharaStats(c.AsObject()); }
 				PutCharas(r);
 				return null;
 			};
@@ -1051,10 +1075,14 @@ namespace GameServerStandIn
 			return null;
 		}
 
+		/// <summary>Empties the slots that hold these weapons (-1 keeps the other slots in place); the stats follow.</summary>
 		void Unequip(List<int> weaponIds)
 		{
 			foreach (JsonNode c in List("chara"))
-				c["equip"] = Ints(((c["equip"] as JsonArray) ?? new JsonArray()).Select(I).Where(w => !weaponIds.Contains(w)));
+			{
+				c["equip"] = Ints(((c["equip"] as JsonArray) ?? new JsonArray()).Select(I).Select(w => weaponIds.Contains(w) ? -1 : w));
+				CharaStats(c.AsObject());
+			}
 		}
 
 		// ---------- gacha ----------

@@ -76,7 +76,7 @@ public class ServerTests : IDisposable
 		Assert.DoesNotContain(DATAPOOL.root.quest_available, q => q.id == 1012);
 		string helper = DATAPOOL.root.quest_helper[0].id;
 
-		Assert.Equal("rc_normal", Call(l => nc.StartQuest(1011, helper, 1, 0, new dd_DataPool.KnapsackData[0], l)));
+		Assert.Equal("rc_normal", Call(l => nc.StartQuest(1011, helper, 0, 0, new dd_DataPool.KnapsackData[0], l)));
 		quest_map_t map = DATAPOOL.root.quest_map;
 		Assert.Equal(4, map.rnd_seed.seeds.Length);
 		Assert.True(map.width > 0 && map.height > 0);
@@ -112,6 +112,27 @@ public class ServerTests : IDisposable
 		// Selling it again finds nothing to sell.
 		Assert.Equal("rc_armory_weapons_update", Call(l => nc.SellWeapon(new[] { 3 }, l)));
 		Assert.Equal(1060, (int)_server.State["pc"]["coin"]);
+	}
+
+	// The materials' exp as the confirm screen previews it, levels by the client's rule, and an awakening for a
+	// material the screen counts (a leader skill of effect type 1 and the base's rarity).
+	[Fact]
+	public void MixGivesThePreviewedExpAndAwakening()
+	{
+		NetworkController nc = Scene();
+		Call(nc.GetUserData);
+		Call(nc.GetStaticData);
+		chara_t b = DATAPOOL.root.chara[1];
+		int exp = b.exp + CharacterMixConfirm.CalcGetExp(b, DATAPOOL.root.chara[2]);
+
+		Assert.Equal("rc_normal", Call(l => nc.MixChara(l, 1, new[] { 2, 0, 0, 0, 0 })));
+		chara_t after = DATAPOOL.root.chara[1];
+		Assert.Equal(exp, after.exp);
+		Assert.Equal(1, after.awake);
+		Assert.Equal(dd_DataPool.root.GetCharaExpToLevel(exp, 99), after.level);
+		Assert.Equal(DataCharacter.root.CalcBaseParams(after)[2] + 10, after.atk);
+		Assert.False(DATAPOOL.root.chara.ContainsKey(2));
+		Assert.Equal(1000 - 30 * 5, DATAPOOL.root.pc.coin);
 	}
 
 	[Fact]
