@@ -29,6 +29,9 @@ namespace GameServerStandIn
 			"Top/index", "Login/login", "Login/createSession", "Login/create", "Login/checkMaintenance", "Login/transfer", "Top/saveTutorial",
 		};
 
+		// Codes the client takes as a call done with a notice (PresentScreen): their reply still carries the new state.
+		static readonly HashSet<string> _doneWithNotice = new HashSet<string> { "rc_present_item_over_all", "rc_present_item_over_time" };
+
 		HttpListener _http;
 		Thread _thread;
 		readonly object _lock = new object();
@@ -136,7 +139,7 @@ namespace GameServerStandIn
 				{
 					try { code = h(data, reply) ?? "rc_normal"; }
 					catch (Exception e) { Console.Error.WriteLine("GameServer: " + method + ": " + e.Message); code = "rc_default_network_error"; }
-					if (code != "rc_normal") reply = new JsonObject();
+					if (code != "rc_normal" && !_doneWithNotice.Contains(code)) reply = new JsonObject();
 				}
 				reply["result_code"] = code;
 				reply["current_time"] = Now();
@@ -292,6 +295,19 @@ namespace GameServerStandIn
 			if (t == 1 || t == 2) return TakeCrystals(n);
 			AddItem(id, -n);
 			return true;
+		}
+
+		/// <summary>Whether n more of the goods fit the player's box, counted as the client counts it: breakers against
+		/// chara_num_max, weapons against weapon_num_max, the items of its item list (dd_DataPool.GetTotalItemNum) against
+		/// material_num_max.</summary>
+		bool Fits(string goods, int n)
+		{
+			if (goods.StartsWith("ch")) return List("chara").Count + n <= I(Pc["chara_num_max"]);
+			if (goods.StartsWith("wp")) return List("weapon").Count + n <= I(Pc["weapon_num_max"]);
+			int[] counted = { 5, 6, 7, 8, 9, 50, 60, 70, 80, 100, 101, 102, 103, 104, 105 };
+			Func<JsonObject, bool> listed = r => counted.Contains(I(r["type"])) && I(r["knapsack"]) != 0;
+			JsonObject row = Row("sd_item", IdOf(goods));
+			return row == null || !listed(row) || Rows("sd_item").Where(listed).Sum(r => ItemCount(I(r["ID"]))) + n <= I(Pc["material_num_max"]);
 		}
 
 		/// <summary>Gives goods to the player; new weapons and breakers get fresh instance ids.</summary>

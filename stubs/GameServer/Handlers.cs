@@ -493,14 +493,15 @@ namespace GameServerStandIn
 			_handlers["Present/accept"] = (d, r) => {
 				JsonObject p = Find(List("present"), "id", I(At(d, 0)));
 				if (p == null) return "rc_present_deleted";
-				AcceptPresent(p, r);
+				string code = AcceptPresent(p, r);
+				if (code == "rc_present_item_over_all") return "rc_present_item_over_one";
 				PutPresents(r);
-				return null;
+				return code;
 			};
 			_handlers["Present/acceptAll"] = (d, r) => {
-				foreach (JsonObject p in List("present").Select(n => n.AsObject()).ToList()) AcceptPresent(p, r);
+				List<string> codes = List("present").Select(n => n.AsObject()).ToList().Select(p => AcceptPresent(p, r)).ToList();
 				PutPresents(r);
-				return null;
+				return codes.Contains("rc_present_item_over_all") ? "rc_present_item_over_all" : codes.FirstOrDefault(c => c != null);
 			};
 			_handlers["Mission/index"] = (d, r) => {
 				r["mission"] = Arr(MissionList());
@@ -513,6 +514,7 @@ namespace GameServerStandIn
 				JsonObject row = m == null ? null : Row("sd_mission", I(m["mission"]));
 				if (row == null || I(m["progress"]) < I(row["progress"])) return "rc_item_not_consume";
 				JsonArray ids = row["item_id"].AsArray(), nums = row["item_num"].AsArray();
+				for (int i = 0; i < ids.Count; i++) if (!Fits(S(ids[i]), i < nums.Count ? I(nums[i]) : 1)) return "rc_present_item_over_one";
 				for (int i = 0; i < ids.Count; i++) Give(S(ids[i]), i < nums.Count ? I(nums[i]) : 1, r);
 				if (I(row["next"]) != 0) m["mission"] = I(row["next"]);
 				else m["done"] = 1;
@@ -767,7 +769,7 @@ namespace GameServerStandIn
 			// ---- Transfer ----
 			_handlers["Transfer/index"] = (d, r) => {
 				JsonObject t = _state["transfer"] as JsonObject;
-				if (t == null) { t = new JsonObject { ["code"] = "C" + S(_state["uid"]).Substring(0, 8).ToUpperInvariant(), ["password"] = NewPassword() }; _state["transfer"] = t; }
+				if (t == null) { t = new JsonObject { ["code"] = "C" + S(_state["uid"]).Substring(0, 8).ToUpperInvariant() }; _state["transfer"] = t; }
 				r["transfer"] = t.DeepClone();
 				r["transfer_info"] = TransferInfo();
 				return null;
@@ -1247,11 +1249,20 @@ namespace GameServerStandIn
 				["item_num"] = num, ["chara_type"] = 0, ["message"] = message });
 		}
 
-		void AcceptPresent(JsonObject p, JsonObject r)
+		/// <summary>Moves a present to the player and into the log; one past its expiry time only goes
+		/// (rc_present_item_over_time), one with no room in the box stays (rc_present_item_over_all).</summary>
+		string AcceptPresent(JsonObject p, JsonObject r)
 		{
+			if (I(p["expire_time"]) < Now())
+			{
+				List("present").Remove(p);
+				return "rc_present_item_over_time";
+			}
+			if (!Fits(S(p["item_id"]), I(p["item_num"]))) return "rc_present_item_over_all";
 			Give(S(p["item_id"]), I(p["item_num"]), r);
 			List("present").Remove(p);
 			List("present_log").Insert(0, new JsonObject { ["create_time"] = Now(), ["item_id"] = S(p["item_id"]), ["item_num"] = I(p["item_num"]), ["message"] = S(p["message"]) });
+			return null;
 		}
 
 		void PutPresents(JsonObject r)

@@ -32,7 +32,16 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		// The level loads at the end of the frame.
-		public static void LoadLevel(int index) { EngineLoop.LoadLevel(index); }
+		// The build holds one level, the first scene (the start's). It loads again at the end of the frame; any other
+		// index is not in the build, so Unity logs an error and loads nothing.
+		public static void LoadLevel(int index)
+		{
+			if (index != 0)
+			{
+				Debug.LogError("Scene '" + index + "' (-1) couldn't be loaded because it has not been added to the build settings");
+				return;
+			}
+			EngineLoop.LoadLevel(index);
+		}
 	}
 }
