@@ -553,6 +553,7 @@ namespace GameServerStandIn
 				int done = I(bought[S(row["ID"])]);
 				if (I(row["limit_num"]) > 0 && done >= I(row["limit_num"])) return "rc_shop_end";
 				if (I(Pc["shop_point"]) < I(row["orb_num"])) return "rc_orb_required";
+				if (!Fits(S(row["item_id"]), I(row["num"]))) return "rc_shop_item_max";
 				AddPc("shop_point", -I(row["orb_num"]));
 				bought[S(row["ID"])] = done + 1;
 				Give(S(row["item_id"]), I(row["num"]), r);
@@ -626,9 +627,8 @@ namespace GameServerStandIn
 				List<int[]> buys = new List<int[]>();
 				for (int i = 0; i + 1 < d.Count; i += 2) buys.Add(new[] { I(d[i]), I(d[i + 1]) });
 				if (buys.Any(b => Row("sd_item", b[0]) == null || b[1] <= 0)) return "rc_item_not_enough";
-				int cost = buys.Sum(b => I(Row("sd_item", b[0])["sell_money"]) * 5 * b[1]);
-				if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
-				AddPc("coin", -cost);
+				// Priced in crystals as DialogMixCheck and DialogUpgradeCheck price a shortfall: real_money each.
+				if (!TakeCrystals(buys.Sum(b => I(Row("sd_item", b[0])["real_money"]) * b[1]))) return "rc_building_crystal_update";
 				foreach (int[] b in buys) AddItem(b[0], b[1]);
 				Progress(17, 0, buys.Sum(b => b[1]));
 				PutItems(r);
@@ -659,7 +659,7 @@ namespace GameServerStandIn
 				JsonObject b = Building(I(At(d, 0)));
 				if (b == null || I(b["open_time"]) <= Now()) return "rc_building_buildings_update";
 				int need = (I(b["open_time"]) - Now() + 99) / 100;
-				if (I(At(d, 1)) < need || !TakeCrystals(need)) return "rc_building_crystal_update";
+				if (I(At(d, 1)) < need || !TakeCrystals(I(At(d, 1)))) return "rc_building_crystal_update";
 				b["open_time"] = Now();
 				Settle();
 				PutTown(r);
@@ -694,6 +694,8 @@ namespace GameServerStandIn
 			_handlers["Town/mixAccept"] = (d, r) => {
 				JsonObject b = Building(I(At(d, 0)));
 				if (b == null || MixList(b).Count == 0 || MixEnd(b) > Now()) return "rc_building_buildings_update";
+				// Room for one more, as the client checks before it asks.
+				if (MixList(b).Any(m => !Fits(S(Row("sd_itemmix", I(m["id"]))["item_id"]), 1))) return "rc_shop_item_max";
 				JsonArray got = new JsonArray();
 				foreach (JsonNode m in MixList(b))
 				{
@@ -736,6 +738,8 @@ namespace GameServerStandIn
 				if (o == null) return "rc_shop_end";
 				if (!TakeCrystals(3)) return "rc_item_not_enough";
 				ReplaceOrder(o);
+				// Paid for: the new request need not wait.
+				o["reload"] = 0;
 				PutTown(r);
 				PutPc(r);
 				return null;
@@ -1322,11 +1326,12 @@ namespace GameServerStandIn
 		{
 			foreach (JsonNode b in List("town_building"))
 			{
-				if (I(b["next_id"]) == 0 || I(b["open_time"]) > Now()) continue;
+				if (I(b["open_time"]) <= 0 || I(b["open_time"]) > Now()) continue;
 				JsonObject row = Row("sd_building", I(b["next_id"]));
 				b["id"] = I(row["ID"]);
 				b["level"] = I(row["lv"]);
-				b["next_id"] = 0;
+				b["open_time"] = 0;
+				b["next_id"] = I(Rows("sd_building").FirstOrDefault(x => I(x["type"]) == I(row["type"]) && I(x["lv"]) == I(row["lv"]) + 1)?["ID"]);
 				Progress(24, 0, 1);
 			}
 		}
@@ -1378,8 +1383,10 @@ namespace GameServerStandIn
 			JsonNode it = list[index];
 			if (refresh >= 0 && I(it["num"]) <= 0) return "rc_shop_end";
 			int count = Math.Max(1, I(it["num"]));
-			int cost = I(Row("sd_item", IdOf(S(it["item_id"])))?["sell_money"]) * 5 * count;
+			// The price ButtonShopItem shows for the row: the item's sell_money.
+			int cost = I(Row("sd_item", IdOf(S(it["item_id"])))?["sell_money"]);
 			if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
+			if (!Fits(S(it["item_id"]), count)) return "rc_shop_item_max";
 			AddPc("coin", -cost);
 			Give(S(it["item_id"]), count, r);
 			if (refresh >= 0) it["num"] = 0;
