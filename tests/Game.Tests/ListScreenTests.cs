@@ -42,30 +42,10 @@ public class ListScreenTests
 		return string.Concat(number.numbers.Select(n => n.GetComponent<UISprite>().spriteName.Substring("fonts_18_".Length))).Replace("slash", "/");
 	}
 
-	// The character cell prefab with the parts dd_Character drives.
+	// The character cell of the lists and party pages.
 	static GameObject CharaCell()
 	{
-		GameObject cell = new GameObject("chara_cell");
-		dd_Character c = cell.AddComponent<dd_Character>();
-		c._goChara = Child<UITexture>(cell, "Chara").gameObject;
-		c._goLevel = Child(cell, "Level");
-		Number(c._goLevel, "Numbers_Level");
-		Child<UISlider>(c._goLevel, "Progress Bar");
-		c._goCheck = Child<UISprite>(cell, "Check").gameObject;
-		c._goLeader = Child<UISprite>(cell, "Leader").gameObject;
-		c._goRarity = Child<UISprite>(cell, "Rarity").gameObject;
-		c._goNumParam = Number(cell, "NumParam").gameObject;
-		c._goAwakes = new[] { Child<UISprite>(cell, "A0").gameObject, Child<UISprite>(cell, "A1").gameObject, Child<UISprite>(cell, "A2").gameObject };
-		c._goFormation = Child(cell, "Formation");
-		c._goFavorite = Child(cell, "Favorite");
-		c._goNew = Child(cell, "New");
-		c._goNumber = Child(cell, "Number");
-		c._goFriend = Child(cell, "Friend");
-		c._goLevelUp = Child(cell, "LevelUp");
-		c._goBG = Child(cell, "BG");
-		c._goformation = Child(cell, "formation");
-		c._goformationposition = Child(cell, "formationposition");
-		return cell;
+		return Resources.Load<GameObject>("parts/character");
 	}
 
 	static void CharacterData(params chara_t[] charas)
@@ -113,22 +93,14 @@ public class ListScreenTests
 		DATAPOOL.root.pc.chara_num_max = 50;
 		dd_DataCommon.root._sortID = MainStatus.SORT.GET;
 
-		GameObject go = new GameObject("power_up_character_select_screen");
-		PowerUpCharacterSelectScreen screen = go.AddComponent<PowerUpCharacterSelectScreen>();
-		screen._sb = Child<dd_ScrollBar>(go, "ScrollBar");
-		screen._sb._background = Child<UISprite>(screen._sb.gameObject, "Background");
-		UIGrid grid = Child<UIGrid>(go, "Grid");
-		grid.cellWidth = 120;
-		grid.maxPerLine = 4;
-		screen._parentList = grid.gameObject;
-		screen._prefabChara = CharaCell();
-		screen._itemNum = Number(go, "Num");
-		screen._itemNumMax = Number(go, "NumMax");
+		GameObject go = (GameObject)Object.Instantiate(Resources.Load<GameObject>("screen/power_up_character_select_screen"));
+		PowerUpCharacterSelectScreen screen = go.GetComponent<PowerUpCharacterSelectScreen>();
+		Transform grid = screen._parentList.transform;
 
 		screen.InitializeScreen();
 		screen.CreateScreen();
 
-		Transform[] cells = Enumerable.Range(0, grid.transform.childCount).Select(i => grid.transform.GetChild(i)).ToArray();
+		Transform[] cells = Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i)).ToArray();
 		Assert.Equal(new[] { "item_000", "item_001", "item_002" }, cells.Select(t => t.name));
 		Assert.Equal(560, screen._sb._background.height);
 		Assert.Equal("3", Shown(screen._itemNum));
