@@ -46,10 +46,16 @@ namespace GameServerStandIn
 				PutPc(r);
 				return null;
 			};
+			// Character select: the catalogue id of one of the tutorial's characters becomes the new player's starter.
 			_handlers["Login/setLeader"] = (d, r) => {
-				if (Find(List("chara"), "id", I(At(d, 0))) == null) return "rc_party_breaker_update";
-				_state["leader"] = I(At(d, 0));
+				int charaId = I(At(d, 0));
+				if (List("chara").Count > 0 || !Rows("sd_tutorialcharaselect").Any(t => I(t["chara_id"]) == charaId)) return "rc_party_breaker_update";
+				JsonObject c = NewChara(charaId, 1);
+				foreach (JsonNode deck in List("deck")) deck["deck"][0] = I(c["id"]);
+				_state["leader"] = I(c["id"]);
 				PutPc(r);
+				PutCharas(r);
+				PutDecks(r);
 				return null;
 			};
 			_handlers["Login/transfer"] = (d, r) => {
@@ -95,6 +101,8 @@ namespace GameServerStandIn
 			};
 			_handlers["SD/tutorial"] = (d, r) => {
 				HashSet<int> ids = new HashSet<int>(d.Select(I));
+				// Asked for a scenario's speakers (the prologue), the rows of the characters to select come too.
+				if (ids.Count > 0) ids.UnionWith(Rows("sd_tutorialcharaselect").Select(t => I(t["chara_id"])));
 				if (ids.Count == 0) r["sd_tutorialcharaselect"] = _master["sd_tutorialcharaselect"].DeepClone();
 				r["sd_chara"] = Arr(Rows("sd_chara").Where(c => ids.Count == 0 || ids.Contains(I(c["ID"]))));
 				return null;
@@ -105,7 +113,8 @@ namespace GameServerStandIn
 			};
 			_handlers["SD/getScenario"] = (d, r) => {
 				r["tutorial_scenario_id"] = I(At(d, 0));
-				r["tutorial_scenario"] = "";
+				string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Tutorial", "scenario_" + I(At(d, 0)) + ".txt");
+				r["tutorial_scenario"] = System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file) : "";
 				return null;
 			};
 
