@@ -338,9 +338,9 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>
-		/// The client's stats at the level (DataCharacter.CalcBaseParams: a straight line from the master's def_
-		/// values at level 1 to its max_ values at max_lvlimit, times the type's correction in thousandths), plus
-		/// the def_ values of the equipped weapons.
+		/// The client's stats at the level (DataCharacter.CalcParamsWithRune: a straight line from the master's def_
+		/// values at level 1 to its max_ values at max_lvlimit, times the type's correction in thousandths, plus the
+		/// runes' m_ growth), plus the def_ values of the equipped weapons.
 		/// </summary>
 		void CharaStats(JsonObject c)
 		{
@@ -355,7 +355,7 @@ namespace GameServerStandIn
 				int a = I(sd["def_" + st]), b = I(sd["max_" + st]);
 				int v = top <= 1 ? a : (a * (top - lv) + b * (lv - 1)) / (top - 1);
 				if (type?["correction_" + st] != null) v = v * I(type["correction_" + st]) / 1000;
-				c[st] = v + weapons.Sum(w => I(w["def_" + st]));
+				c[st] = v + I(c["m_" + st]) + weapons.Sum(w => I(w["def_" + st]));
 			}
 		}
 

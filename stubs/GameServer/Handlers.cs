@@ -221,8 +221,11 @@ namespace GameServerStandIn
 				int id = IdOf(goods), type = ItemType(id);
 				if (type < 5 || type > 8 || num <= 0) return "rc_item_not_consume";
 				if (!Take(goods, num)) return "rc_runes_item_update";
-				string stat = new[] { "m_hp", "m_atk", "m_def", "m_spd" }[type - 5];
-				c[stat] = I(c[stat]) + I(Row("sd_item", id)["point"]) * num;
+				// The growth a rune gives stops at a fifth of the stat's max_ value, as the client previews it.
+				string stat = new[] { "hp", "atk", "def", "spd" }[type - 5];
+				int cap = I(Row("sd_chara", I(c["chara_id"]))?["max_" + stat]) / 5;
+				c["m_" + stat] = Math.Min(cap, I(c["m_" + stat]) + I(Row("sd_item", id)["point"]) * num);
+				CharaStats(c);
 				Progress(22, 0, num);
 				PutCharas(r);
 				PutItems(r);
@@ -908,8 +911,8 @@ namespace GameServerStandIn
 		JsonObject CharaBtl(JsonObject c)
 		{
 			JsonObject sd = Row("sd_chara", I(c["chara_id"]));
-			return BtlChar(I(c["chara_id"]), I(sd?["attribute"]), I(sd?["job"]), I(c["level"]), I(c["hp"]) + I(c["m_hp"]), I(c["atk"]) + I(c["m_atk"]), I(c["def"]) + I(c["m_def"]),
-				I(c["mag"]), I(c["res"]), I(c["spd"]) + I(c["m_spd"]), I(sd?["a_skill"]), I(c["awake"]));
+			return BtlChar(I(c["chara_id"]), I(sd?["attribute"]), I(sd?["job"]), I(c["level"]), I(c["hp"]), I(c["atk"]), I(c["def"]),
+				I(c["mag"]), I(c["res"]), I(c["spd"]), I(sd?["a_skill"]), I(c["awake"]));
 		}
 
 		JsonObject EnemyBtl(int enemyId, int level)
