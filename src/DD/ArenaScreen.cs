@@ -33,10 +33,17 @@ namespace DD
 			map.player_form = data.player_form;
 			map.enemies = data.btl_chars;
 			map.enemy_form = new btl_formation_t[] { data.enemy_form };
-			_playerRoll.SetDeck( BattleDeckParam.MakePlayerSide( map, _rnd, true ) );
-			_rivalRoll.SetDeck( BattleDeckParam.MakeEnemySide( map, 0, _rnd, true ) );
+			SetDeck( _playerRoll, BattleDeckParam.MakePlayerSide( map, _rnd, true ) );
+			SetDeck( _rivalRoll, BattleDeckParam.MakeEnemySide( map, 0, _rnd, true ) );
 
 			base.CreateScreen();
+		}
+
+		private static void SetDeck( PlayerAutoRoll roll, BattleDeckParam deck )
+		{
+			roll.SetDeck( deck );
+			roll.playerInfo.maxHP = deck.GetMaxHP( 0 );
+			roll.playerInfo.currentHP = deck.GetHP( 0 );
 		}
 
 		public override void OnFinishScreen()

@@ -106,7 +106,7 @@ namespace EVVELIA {
 				Debug.Log("OnGetGachaLineUp error = " + result);
 				return;
 			}
-			RootController.root.screenController.SetScreen (SCREEN_ID.GACHA_LINE_UP_SCREEN);
+			RootController.root.screenController.PushScreen (SCREEN_ID.GACHA_LINE_UP_SCREEN);
 		}
 
 		private void OnResetConfirm(GameObject go, string param) {

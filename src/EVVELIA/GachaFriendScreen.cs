@@ -149,7 +149,7 @@ namespace EVVELIA
 				return;
 			}
 
-			RootController.root.screenController.SetScreen( SCREEN_ID.GACHA_LINE_UP_SCREEN );
+			RootController.root.screenController.PushScreen( SCREEN_ID.GACHA_LINE_UP_SCREEN );
 			return;
 		}
 	}

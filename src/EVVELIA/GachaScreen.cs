@@ -160,7 +160,9 @@ public class GachaScreen : ScreenBase
 			switch( gachaList[0].type )
 			{
 			case _GACHA_TYPE_FRIEND:
-				continue;
+				_goButton[i]		= NGUITools.AddChild( _parent, _prefabFriend );
+				_gachaListView[i] 	= _goButton[i].GetComponent< GachaListFriend >();
+				break;
 
 			case _GACHA_TYPE_BREAKER:
 				// プレハブからオブジェクトを作成する

@@ -101,7 +101,7 @@ public class GachaStepUpScreen : ScreenBase
 		}
 
 		// The line-up screen reads the data this request stored.
-		RootController.root.screenController.SetScreen( SCREEN_ID.GACHA_LINE_UP_SCREEN );
+		RootController.root.screenController.PushScreen( SCREEN_ID.GACHA_LINE_UP_SCREEN );
 	}
 }
 }

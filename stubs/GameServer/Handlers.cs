@@ -363,17 +363,21 @@ namespace GameServerStandIn
 			_handlers["Gacha/exec"] = (d, r) => {
 				JsonObject g = Row("sd_gacha", I(At(d, 0)));
 				if (g == null || I(g["enable_flag"]) == 0) return "rc_summon_closed";
+				string group = S(g["group"]);
 				int num = Math.Max(1, I(At(d, 1)));
-				int price = num >= 10 ? I(g["price2"]) : I(g["price1"]) * num;
-				int count = num >= 10 ? 10 : num;
-				List<JsonObject> pool = Rows("sd_chara").Where(c => (c["gacha_group"] as JsonArray)?.Any(x => I(x) == I(g["group"])) == true).ToList();
-				if (pool.Count == 0) return "rc_summon_closed";
+				// A step-up summon draws at the price, count and bonus of its next step; the others at their first.
+				int tier = I(g["type"]) == 6 ? I(_state["stepup"][group]) + 1 : 1;
+				int price = I(g["price" + tier]) * num;
+				int count = g["table_num" + tier].AsArray().Sum(I) * num;
+				List<JsonObject> pool = GachaPool(I(g["group"]));
+				JsonObject box = I(g["type"]) == 5 ? _state["box"][group].AsObject() : null;
+				if (pool.Count == 0 || box != null && box["rarity_rest"].AsArray().Sum(I) < count) return "rc_summon_closed";
 				if (List("chara").Count + count > I(Pc["chara_num_max"])) return "rc_summon_breaker_over";
 				if (!Take(S(g["use_item"]), price)) return S(g["use_item"]) == "it1" ? "rc_summon_crystal_update" : "rc_item_not_enough";
 				JsonArray items = new JsonArray(), ids = new JsonArray(), isNew = new JsonArray();
 				for (int i = 0; i < count; i++)
 				{
-					JsonObject pick = Draw(pool);
+					JsonObject pick = box != null ? DrawFromBox(box, pool) : Draw(pool);
 					int cid = I(pick["ID"]);
 					bool fresh = !Owned("chara", cid);
 					JsonObject c = NewChara(cid, 1);
@@ -381,11 +385,18 @@ namespace GameServerStandIn
 					ids.Add(I(c["id"]));
 					isNew.Add(fresh ? 1 : 0);
 				}
-				if (I(g["type"]) == 2) Progress(2, 0, 1);
+				JsonArray bonusIds = g["bonus" + tier].DeepClone().AsArray(), bonusNums = g["bonus_num" + tier].DeepClone().AsArray();
+				for (int i = 0; i < bonusIds.Count; i++) Give(S(bonusIds[i]), I(bonusNums[i]) * num, r);
+				if (I(g["type"]) == 6)
+				{
+					int steps = Enumerable.Range(1, 3).Count(t => g["table_num" + t].AsArray().Count > 0);
+					_state["stepup"][group] = tier < steps ? tier : I(g["loop"]) != 0 ? 0 : steps - 1;
+				}
+				if (I(g["type"]) == 0) Progress(2, 0, 1);
 				Progress(15, 0, count);
 				r["gacha_result"] = new JsonObject {
 					["ID"] = I(g["ID"]), ["type"] = S(g["type"]), ["items"] = items, ["chara_id"] = ids, ["new_items"] = isNew,
-					["use_item"] = S(g["use_item"]), ["use_num"] = price, ["bonus"] = new JsonObject { ["ids"] = new JsonArray(), ["values"] = new JsonArray() },
+					["use_item"] = S(g["use_item"]), ["use_num"] = price, ["bonus"] = new JsonObject { ["ids"] = bonusIds, ["values"] = bonusNums },
 				};
 				PutCharas(r);
 				PutPc(r);
@@ -393,34 +404,52 @@ namespace GameServerStandIn
 				r["card_flag"] = Flags("chara", "sd_chara");
 				return null;
 			};
+			// Called with the summon's group: the characters it can give by rarity, each rarity's share of a draw in
+			// percent (for a box, of what is left in it).
 			_handlers["Gacha/lineup"] = (d, r) => {
-				JsonObject g = Row("sd_gacha", I(At(d, 0)));
-				if (g == null) return "rc_summon_closed";
-				List<JsonObject> pool = Rows("sd_chara").Where(c => (c["gacha_group"] as JsonArray)?.Any(x => I(x) == I(g["group"])) == true).ToList();
-				int total = pool.Sum(Weight);
+				List<JsonObject> pool = GachaPool(I(At(d, 0)));
+				if (pool.Count == 0) return "rc_summon_closed";
+				JsonObject box = _state["box"][S(At(d, 0))] as JsonObject;
+				Func<int, double> share = rarity => box != null ? I(box["rarity_rest"][rarity - 1]) : pool.Where(c => I(c["rarity"]) == rarity).Sum(Weight);
+				double total = pool.Select(c => I(c["rarity"])).Distinct().Sum(share);
 				JsonArray list = new JsonArray();
 				foreach (var byRarity in pool.GroupBy(c => I(c["rarity"])).OrderByDescending(x => x.Key))
 					list.Add(new JsonObject {
 						["rarity"] = byRarity.Key, ["items"] = Strs(byRarity.Select(c => "ch" + I(c["ID"]))),
-						["rate"] = (100.0 * byRarity.Sum(Weight) / total).ToString("0.0") + "%",
+						["rate"] = (total == 0 ? 0 : 100.0 * share(byRarity.Key) / total).ToString("0.0"),
 					});
-				r["gacha_lineup"] = new JsonObject { ["ID"] = I(g["ID"]), ["list"] = list };
+				r["gacha_lineup"] = new JsonObject { ["ID"] = I(At(d, 0)), ["list"] = list };
 				return null;
 			};
 			_handlers["Gacha/resetBox"] = (d, r) => {
-				if (Row("sd_gacha", I(At(d, 0))) == null) return "rc_summon_closed";
-				JsonObject boxes = _state["box"] as JsonObject ?? new JsonObject();
-				boxes.Remove(S(At(d, 0)));
-				_state["box"] = boxes;
+				JsonObject g = Row("sd_gacha", I(At(d, 0)));
+				JsonObject box = g == null ? null : _state["box"][S(g["group"])] as JsonObject;
+				if (box == null) return "rc_summon_closed";
+				box["rarity_rest"] = box["rarity_nums"].DeepClone();
+				box["special_rest"] = box["special_nums"].DeepClone();
 				PutGachaInfo(r);
 				return null;
 			};
 
 			// ---- Arena ----
 			_handlers["Arena/getInfo"] = (d, r) => { PutArena(r); return null; };
-			_handlers["Arena/join"] = (d, r) => { Pc["arena_id"] = I(At(d, 0)); PutArena(r); return null; };
-			_handlers["Arena/rejoin"] = (d, r) => { PutArena(r); return null; };
-			_handlers["Arena/getBattleList"] = (d, r) => { r["arena_battle_list"] = Arr(Rivals()); return null; };
+			_handlers["Arena/join"] = (d, r) => {
+				if (I(At(d, 0)) != I(ArenaPeriod()["ID"])) return "rc_arena_closed";
+				Pc["arena_id"] = I(At(d, 0));
+				PutArena(r);
+				return null;
+			};
+			_handlers["Arena/rejoin"] = (d, r) => {
+				if (I(ArenaPeriod()["ID"]) == I(Pc["arena_id"]) || I(Pc["last_arena_id"]) == 0) return "rc_arena_closed";
+				Pc["arena_id"] = I(ArenaPeriod()["ID"]);
+				PutArena(r);
+				return null;
+			};
+			_handlers["Arena/getBattleList"] = (d, r) => {
+				if (I(ArenaPeriod()["ID"]) != I(Pc["arena_id"])) return "rc_arena_closed";
+				r["arena_battle_list"] = Arr(Rivals());
+				return null;
+			};
 			_handlers["Arena/ranking"] = (d, r) => { PutArena(r); return null; };
 			_handlers["Arena/shuffleBattleList"] = (d, r) => {
 				if (I(Pc["shuffle_ticket_num"]) <= 0) return "rc_shuffleticket_required";
@@ -434,7 +463,7 @@ namespace GameServerStandIn
 				PutPc(r);
 				return null;
 			};
-			_handlers["Arena/battle"] = (d, r) => ArenaBattle(S(At(d, 0)), r);
+			_handlers["Arena/battle"] = (d, r) => ArenaBattle(I(At(d, 0)), r);
 
 			// ---- Friend ----
 			_handlers["Friend/listFriend"] = (d, r) => { r["friend"] = Arr(Friends().Select(Helper)); PutPc(r); return null; };
@@ -1120,16 +1149,48 @@ namespace GameServerStandIn
 			return l != null && l.Any(n => I(n) == id);
 		}
 
+		List<JsonObject> GachaPool(int group)
+		{
+			return Rows("sd_chara").Where(c => (c["gacha_group"] as JsonArray)?.Any(x => I(x) == group) == true).ToList();
+		}
+
+		/// <summary>
+		/// Takes one prize out of a box: a rarity by what is left of each, then one of its special prizes by what is
+		/// left of them, or else a character of that rarity from the pool.
+		/// </summary>
+		JsonObject DrawFromBox(JsonObject box, List<JsonObject> pool)
+		{
+			JsonArray rest = box["rarity_rest"].AsArray();
+			int roll = _rnd.Next(rest.Sum(I)), rarity = 0;
+			while (roll >= I(rest[rarity])) roll -= I(rest[rarity++]);
+			rest[rarity] = I(rest[rarity]) - 1;
+			List<int> specials = Enumerable.Range(0, box["special_ids"].AsArray().Count)
+				.Where(i => I(Row("sd_chara", I(box["special_ids"][i]))?["rarity"]) == rarity + 1).ToList();
+			roll = _rnd.Next(I(rest[rarity]) + 1);
+			foreach (int i in specials)
+			{
+				if (roll >= I(box["special_rest"][i])) { roll -= I(box["special_rest"][i]); continue; }
+				box["special_rest"][i] = I(box["special_rest"][i]) - 1;
+				return Row("sd_chara", I(box["special_ids"][i]));
+			}
+			List<JsonObject> others = pool.Where(c => I(c["rarity"]) == rarity + 1 && !specials.Any(i => I(box["special_ids"][i]) == I(c["ID"]))).ToList();
+			return others.Count > 0 ? others[_rnd.Next(others.Count)] : Row("sd_chara", I(box["special_ids"][specials[0]]));
+		}
+
 		void PutGachaInfo(JsonObject r)
 		{
 			JsonArray groups = new JsonArray();
 			foreach (var g in Rows("sd_gacha").Where(x => I(x["enable_flag"]) != 0).GroupBy(x => I(x["group"])))
 			{
 				JsonObject first = g.First();
+				string group = g.Key.ToString();
+				int tier = I(first["type"]) == 6 ? I(_state["stepup"][group]) + 1 : 1;
 				groups.Add(new JsonObject {
-					["list"] = Arr(g.Select(x => (JsonNode)new JsonObject { ["ID"] = I(x["ID"]), ["group"] = I(x["group"]), ["begin"] = 0, ["end"] = 0, ["name"] = S(x["name"]),
-						["type"] = I(x["type"]), ["price"] = I(x["price1"]), ["use_item"] = S(x["use_item"]), ["gra_id"] = Ints(new[] { I(x["ID"]) }) })),
-					["box"] = null, ["stepup"] = null, ["type"] = I(first["type"]), ["gra_id"] = S(first["gra_id"]?[0]),
+					["list"] = Arr(g.Select(x => (JsonNode)new JsonObject { ["ID"] = I(x["ID"]), ["group"] = I(x["group"]), ["begin"] = I(x["begin"]), ["end"] = I(x["end"]), ["name"] = S(x["name"]),
+						["type"] = I(x["type"]), ["price"] = I(x["price" + tier]), ["use_item"] = S(x["use_item"]), ["gra_id"] = Ints(x["gra_id"].AsArray().Select(n => int.Parse(S(n)))) })),
+					["box"] = I(first["type"]) == 5 ? _state["box"][group].DeepClone() : null,
+					["stepup"] = I(first["type"]) == 6 ? new JsonObject { ["current_step"] = tier - 1, ["message"] = "Step " + tier + ": " + g.Sum(x => I(x["price" + tier])) + " crystals" } : null,
+					["type"] = I(first["type"]), ["gra_id"] = S(first["gra_id"]?[0]),
 				});
 			}
 			r["gacha_info"] = new JsonObject { ["groups"] = groups };
@@ -1160,76 +1221,132 @@ namespace GameServerStandIn
 			return c ?? (List("chara").Count > 0 ? List("chara")[0].AsObject() : null);
 		}
 
+		/// <summary>
+		/// The arena on now, kept in the state ("arena": its term and rewards). The first one opens when it is first
+		/// asked for, from the start of that day; when one is over the next begins where it ended, and the player's
+		/// standing in the ended one becomes his last arena's.
+		/// </summary>
+		JsonObject ArenaPeriod()
+		{
+			JsonObject a = _state["arena"].AsObject();
+			if (a["ID"] == null) { a["ID"] = 1; a["start_time"] = Now() - Now() % 86400; a["end_time"] = I(a["start_time"]) + I(a["term"]); }
+			while (I(a["end_time"]) < Now())
+			{
+				bool joined = I(Pc["arena_id"]) == I(a["ID"]);
+				Pc["last_arena_id"] = joined ? I(a["ID"]) : 0;
+				Pc["last_arena_point"] = joined ? I(Pc["arena_point"]) : 0;
+				Pc["last_arena_rank"] = joined ? I(Pc["arena_rank"]) : 0;
+				foreach (string f in new[] { "arena_id", "arena_point", "arena_rank", "arena_win", "arena_lose", "arena_streak_win", "arena_combo_time" }) Pc[f] = 0;
+				Pc["arena_ticket_num"] = I(Pc["arena_ticket_max"]);
+				Pc["shuffle_ticket_num"] = I(Pc["shuffle_ticket_max"]);
+				_state.Remove("rivals");
+				a["ID"] = I(a["ID"]) + 1;
+				a["start_time"] = I(a["end_time"]);
+				a["end_time"] = I(a["start_time"]) + I(a["term"]);
+			}
+			return a;
+		}
+
 		void PutArena(JsonObject r)
 		{
-			int now = Now();
+			JsonObject a = ArenaPeriod();
 			JsonArray top = Arr(List("players").Select(p => (JsonNode)RankEntry(p.AsObject(), I(p["arena_point"]))).Append(RankEntry(null, I(Pc["arena_point"])))
 				.OrderByDescending(x => I(x["point"])));
 			for (int i = 0; i < top.Count; i++) top[i]["arena_rank"] = i + 1;
+			foreach (JsonNode rival in Rivals()) rival["arena_rank"] = I(FindS(top, "id", S(rival["id"]))?["arena_rank"]);
 			JsonObject self = top.First(x => S(x["id"]) == S(_state["uid"])).AsObject();
 			Pc["arena_rank"] = I(self["arena_rank"]);
 			r["arena"] = new JsonObject {
-				["list"] = new JsonArray(new JsonObject { ["ID"] = 1, ["name"] = "Weekly Arena", ["start_time"] = now - 86400, ["end_time"] = now + 6 * 86400, ["is_joined"] = I(Pc["arena_id"]) == 0 ? 0 : 1,
-					["grade_min_rank"] = Ints(new[] { 1, 10, 100 }), ["reward_disp_list"] = new JsonArray(), ["total_reward_disp_list"] = new JsonArray(),
+				["list"] = new JsonArray(new JsonObject { ["ID"] = I(a["ID"]), ["name"] = S(a["name"]), ["start_time"] = I(a["start_time"]), ["end_time"] = I(a["end_time"]),
+					["is_joined"] = I(Pc["arena_id"]) == I(a["ID"]) ? 1 : 0, ["grade_min_rank"] = a["grade_min_rank"].DeepClone(), ["reward_disp_list"] = a["reward_disp_list"].DeepClone(),
+					["total_reward_disp_list"] = a["total_reward_disp_list"].DeepClone(),
 					["paramup_job"] = new JsonArray(), ["paramup_attr"] = new JsonArray(), ["paramup_type"] = new JsonArray(), ["paramup_rate"] = 0,
-					["pointup"] = new JsonArray(), ["pointup_rate"] = 0, ["pointup_chara"] = new JsonArray(), ["pointup_chara_rate"] = new JsonArray(), ["gra_id"] = "arena01", ["coin_item_id"] = 3 }),
-				["countdown_mode"] = 0, ["countdown_time"] = 6 * 86400, ["ranking_top"] = top, ["ranking_self"] = new JsonArray(self.DeepClone()),
+					["pointup"] = new JsonArray(), ["pointup_rate"] = 0, ["pointup_chara"] = new JsonArray(), ["pointup_chara_rate"] = new JsonArray(), ["gra_id"] = S(a["gra_id"]), ["coin_item_id"] = 3 }),
+				["countdown_mode"] = 0, ["countdown_time"] = Math.Max(0, I(a["end_time"]) - Now()), ["ranking_top"] = top, ["ranking_self"] = new JsonArray(self.DeepClone()),
 			};
 			r["arena_battle_list"] = Arr(Rivals());
 			PutDecks(r);
 			PutPc(r);
 		}
 
-		/// <summary>Takes an arena ticket, hands the battle's seed and both sides, and decides it by total strength.</summary>
-		string ArenaBattle(string rivalId, JsonObject r)
+		/// <summary>One side of an arena battle: the wheel's ten slots take the deck's members in turn.</summary>
+		JsonObject ArenaForm(JsonArray chars, List<JsonObject> members)
 		{
-			JsonObject rival = Rivals().Select(n => n.AsObject()).FirstOrDefault(x => S(x["id"]) == rivalId);
-			JsonObject p = Player(rivalId);
-			if (rival == null || p == null) return "rc_arena_closed";
-			JsonObject deck = List("arenadeck").Count > 0 ? List("arenadeck")[0].AsObject() : Find(List("deck"), "deck_id", I(Pc["current_deck"]));
-			if (deck == null) return "rc_party_breaker_update";
+			int first = chars.Count;
+			foreach (JsonObject c in members) chars.Add(CharaBtl(c));
+			return new JsonObject { ["type_t"] = 0, ["slot"] = Ints(Enumerable.Range(0, 10).Select(i => first + i % members.Count)),
+				["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() };
+		}
+
+		static int ArenaPower(List<JsonObject> members)
+		{
+			return Enumerable.Range(0, 10).Sum(i => I(members[i % members.Count]["atk"]) + I(members[i % members.Count]["hp"]) / 5);
+		}
+
+		/// <summary>
+		/// A battle against the rival at that place of the battle list: takes an arena ticket, hands the battle's seed
+		/// and both sides, decides it by the sides' strength and scores it: the win or loss, the rival's level and
+		/// arena points; then the bonuses for the wins against losses, every tenth win, the streak, and
+		/// a chain of wins inside the combo time. Crossing a total-point line hands its reward.
+		/// </summary>
+		string ArenaBattle(int index, JsonObject r)
+		{
+			JsonObject a = ArenaPeriod();
+			if (I(a["ID"]) != I(Pc["arena_id"])) return "rc_arena_closed";
+			JsonArray rivals = Rivals();
+			if (index < 0 || index >= rivals.Count) return "rc_arena_closed";
+			JsonObject rival = rivals[index].AsObject();
+			JsonObject p = Player(S(rival["id"]));
+			if (p == null || I(rival["is_battled"]) != 0) return "rc_arena_closed";
+			JsonObject deck = List("arenadeck").Count > 0 ? List("arenadeck")[0].AsObject() : null;
+			List<JsonObject> mine = deck == null ? new List<JsonObject>() : deck["deck"].AsArray().Select(n => Find(List("chara"), "id", I(n))).Where(c => c != null).ToList();
+			if (mine.Count < 2) return "rc_party_breaker_update";
 			if (I(Pc["arena_ticket_num"]) <= 0) return "rc_bp_required";
 			AddPc("arena_ticket_num", -1);
-			JsonArray chars = new JsonArray(), mine = new JsonArray(), theirs = new JsonArray();
-			int myPower = 0;
-			foreach (JsonNode cid in deck["deck"].AsArray())
-			{
-				JsonObject c = Find(List("chara"), "id", I(cid));
-				if (c == null) continue;
-				mine.Add(chars.Count);
-				chars.Add(CharaBtl(c));
-				myPower += I(c["atk"]) + I(c["hp"]) / 5;
-			}
-			JsonObject pc = p["chara"].AsObject();
-			theirs.Add(chars.Count);
-			chars.Add(CharaBtl(pc));
-			int theirPower = I(pc["atk"]) + I(pc["hp"]) / 5;
-			bool win = myPower >= theirPower;
+			List<JsonObject> theirs = new List<JsonObject> { p["chara"].AsObject() };
+			JsonArray chars = new JsonArray();
+			JsonObject playerForm = ArenaForm(chars, mine), enemyForm = ArenaForm(chars, theirs);
+			bool win = ArenaPower(mine) >= ArenaPower(theirs);
 			r["btl_request_data"] = new JsonObject {
-				["btl_data"] = new JsonObject { ["req_type"] = 1, ["rnd_seed"] = new JsonObject { ["seeds"] = Seeds() }, ["btl_chars"] = chars,
-					["player_form"] = new JsonObject { ["type_t"] = 0, ["slot"] = mine, ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() },
-					["enemy_form"] = new JsonObject { ["type_t"] = 0, ["slot"] = theirs, ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() } },
+				["btl_data"] = new JsonObject { ["req_type"] = 1, ["rnd_seed"] = new JsonObject { ["seeds"] = Seeds() }, ["btl_chars"] = chars, ["player_form"] = playerForm, ["enemy_form"] = enemyForm },
 				["skill_list"] = _master["sd_skill"].DeepClone(), ["skillfix_list"] = _master["sd_skillfix"].DeepClone(),
 			};
-			int basePoint = win ? 20 : 5;
-			int streak = win ? I(Pc["arena_streak_win"]) + 1 : 0;
-			int streakBonus = win && streak > 1 ? 5 * (streak - 1) : 0;
-			int total = basePoint + streakBonus;
-			Pc["arena_streak_win"] = streak;
+			int before = I(Pc["arena_point"]);
+			int now = Now();
+			int[] basePoint = { win ? 20 : 5, win ? I(p["level"]) : 0, win ? I(rival["point"]) / 10 : 0 };
 			AddPc(win ? "arena_win" : "arena_lose", 1);
+			Pc["arena_streak_win"] = win ? I(Pc["arena_streak_win"]) + 1 : 0;
 			if (win) AddPc("arena_total_win", 1);
+			int winBonus = win ? Math.Max(0, I(Pc["arena_win"]) - I(Pc["arena_lose"])) : 0;
+			int totalWinBonus = win && I(Pc["arena_total_win"]) % 10 == 0 ? 50 : 0;
+			int streakBonus = win && I(Pc["arena_streak_win"]) > 1 ? 5 * (I(Pc["arena_streak_win"]) - 1) : 0;
+			int comboRate = win && I(Pc["arena_combo_time"]) >= now ? 120 : 100;
+			Pc["arena_combo_time"] = win ? now + 600 : 0;
+			int total = (basePoint.Sum() + winBonus + totalWinBonus + streakBonus) * comboRate / 100;
 			AddPc("arena_point", total);
 			AddPc("arena_left_battle", -1);
 			rival["is_battled"] = 1;
 			rival["is_win"] = win ? 1 : 0;
-			if (win) Progress(27, 0, 1);
-			r["arena_result"] = new JsonObject { ["base_point"] = Ints(new[] { basePoint }), ["base_pointup"] = Ints(new[] { 0 }), ["streak_win_bonus"] = streakBonus,
-				["total_win_bonus"] = 0, ["win_bonus"] = win ? basePoint : 0, ["combo_bonus_rate"] = 100, ["total_point"] = total,
+			if (win) { Progress(27, 0, 1); Give("it2", 100, r); }
+			List<JsonObject> reached = a["total_reward_disp_list"].AsArray().Select(n => n.AsObject())
+				.Where(x => I(x["grade_min_rank"]) > before && I(x["grade_min_rank"]) <= I(Pc["arena_point"])).OrderBy(x => I(x["grade_min_rank"])).ToList();
+			JsonArray rewardIds = new JsonArray(), rewardNums = new JsonArray(), rewardPoints = new JsonArray();
+			foreach (JsonObject x in reached)
+				for (int i = 0; i < x["item_id"].AsArray().Count; i++)
+				{
+					Give(S(x["item_id"][i]), I(x["item_num"][i]), r);
+					rewardIds.Add(S(x["item_id"][i]));
+					rewardNums.Add(I(x["item_num"][i]));
+					rewardPoints.Add(I(x["grade_min_rank"]));
+				}
+			r["arena_result"] = new JsonObject { ["base_point"] = Ints(basePoint), ["base_pointup"] = Ints(new[] { 0, 0, 0 }), ["streak_win_bonus"] = streakBonus,
+				["total_win_bonus"] = totalWinBonus, ["win_bonus"] = winBonus, ["combo_bonus_rate"] = comboRate, ["total_point"] = total,
 				["reward_item_id"] = Strs(win ? new[] { "it2" } : new string[0]), ["reward_item_num"] = Ints(win ? new[] { 100 } : new int[0]),
-				["point_reward_item_id"] = new JsonArray(), ["point_reward_item_num"] = new JsonArray(), ["point_reward_point"] = new JsonArray() };
-			if (win) AddPc("coin", 100);
-			r["arena_battle_list"] = Arr(Rivals());
-			PutPc(r);
+				["point_reward_item_id"] = rewardIds, ["point_reward_item_num"] = rewardNums, ["point_reward_point"] = rewardPoints };
+			PutArena(r);
+			PutItems(r);
+			PutCharas(r);
+			PutWeapons(r);
 			return null;
 		}
 
