@@ -244,6 +244,7 @@ namespace GameServerStandIn
 			case 3: return I(Pc["coin"]);
 			case 4: return I(Pc["shop_point"]);
 			case 14: return I(Pc["friendship_point"]);
+			case 17: return I(Pc["shuffle_ticket_num"]);
 			}
 			JsonObject items = _state["item"].AsObject();
 			return items[id.ToString()] == null ? 0 : I(items[id.ToString()]);
@@ -262,6 +263,7 @@ namespace GameServerStandIn
 			case 3: AddPc("coin", n); return;
 			case 4: AddPc("shop_point", n); return;
 			case 14: AddPc("friendship_point", n); return;
+			case 17: AddPc("shuffle_ticket_num", n); return;
 			}
 			JsonObject items = _state["item"].AsObject();
 			int now = ItemCount(id) + n;
