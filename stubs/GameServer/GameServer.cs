@@ -14,9 +14,12 @@ namespace GameServerStandIn
 	public partial class GameServer
 	{
 		// Paths under the same base as jsonrpc.php, as DefConst.ResetUrlBase derives them: MASTER_JSON_URL and
-		// {DLC_BATCH_URL}create_list_json_crc.php. Bundles ({DLC_*_URL}name...unity3d) are not served: the list is empty.
+		// {DLC_BATCH_URL}create_list_json_crc.php. Batch bundles are not served: the list is empty. An on-demand
+		// animation pack ({DLC_ONDEMAND_URL}name.Android.unity3d, as DownloadManager.OndemandLoad asks for an enemy's)
+		// is a blank one: a zip holding the LWF "name" with no movie in it.
 		public const string MasterPath = "staticdata.json";
 		public const string AssetListPath = "dlc/batch/android/create_list_json_crc.php";
+		const string OnDemandPath = "/dlc/ondemand/android/", BundleSuffix = ".Android.unity3d";
 
 		delegate string Handler(JsonArray data, JsonObject reply);
 
@@ -88,6 +91,7 @@ namespace GameServerStandIn
 		void Serve(HttpListenerContext ctx)
 		{
 			string path = ctx.Request.Url.AbsolutePath;
+			string pack = path.Contains(OnDemandPath) && path.EndsWith(BundleSuffix) ? Path.GetFileName(path).Replace(BundleSuffix, "") : null;
 			int status = 200;
 			string body;
 			if (ctx.Request.HttpMethod == "POST" && path.EndsWith("/jsonrpc.php"))
@@ -100,17 +104,28 @@ namespace GameServerStandIn
 				body = "{\"release_version\":\"1\",\"contents\":[]}";
 			else if (path.EndsWith("/" + MasterPath))
 				body = _masterText;
+			else if (pack != null && !pack.Contains("."))
+				body = null;
 			else
 			{
 				status = 404;
 				body = "not found";
 			}
-			byte[] bytes = Encoding.UTF8.GetBytes(body);
+			byte[] bytes = body != null ? Encoding.UTF8.GetBytes(body) : BlankAnimationPack(pack);
 			ctx.Response.StatusCode = status;
 			ctx.Response.ContentType = "application/json; charset=utf-8";
 			ctx.Response.ContentLength64 = bytes.Length;
 			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			ctx.Response.OutputStream.Close();
+		}
+
+		static byte[] BlankAnimationPack(string name)
+		{
+			MemoryStream ms = new MemoryStream();
+			using (System.IO.Compression.ZipArchive zip = new System.IO.Compression.ZipArchive(ms, System.IO.Compression.ZipArchiveMode.Create, true))
+			using (StreamWriter w = new StreamWriter(zip.CreateEntry(name + ".bytes").Open()))
+				w.Write("{\"movies\":{}}");
+			return ms.ToArray();
 		}
 
 		/// <summary>Answers one JSON-RPC body: {"id","method","params":[uid, sid, appver, "A"+dataver, counter, data?]}.</summary>

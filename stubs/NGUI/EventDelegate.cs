@@ -1,24 +1,44 @@
 // Stand-in for the NGUI widget kit: EventDelegate, the callback lists that buttons, tweens, toggles and bars fire.
 using System.Collections.Generic;
 
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
 	Callback mCallback;
 
+	// Set in the inspector (a prefab): the script and the name of its public method that the delegate calls.
+	[UnityEngine.SerializeField] UnityEngine.MonoBehaviour mTarget;
+	[UnityEngine.SerializeField] string mMethodName;
+
 	// A one-shot delegate is taken off its list once it has run.
 	public bool oneShot = false;
+
+	EventDelegate() { }
 
 	public EventDelegate(Callback call)
 	{
 		mCallback = call;
 	}
 
-	public bool isValid { get { return mCallback != null; } }
+	public bool isValid { get { return mCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); } }
 
 	public bool Execute()
 	{
+		if (mCallback == null && mTarget != null && !string.IsNullOrEmpty(mMethodName))
+		{
+			// The prefab names the object; the method is looked up on the named script, then on the others of the object.
+			System.Collections.Generic.List<UnityEngine.MonoBehaviour> scripts = new System.Collections.Generic.List<UnityEngine.MonoBehaviour> { mTarget };
+			scripts.AddRange(mTarget.GetComponents<UnityEngine.MonoBehaviour>());
+			foreach (UnityEngine.MonoBehaviour mb in scripts)
+			{
+				System.Reflection.MethodInfo method = mb.GetType().GetMethod(mMethodName, System.Type.EmptyTypes);
+				if (method == null) continue;
+				mCallback = (Callback)System.Delegate.CreateDelegate(typeof(Callback), mb, method);
+				break;
+			}
+		}
 		if (mCallback == null) return false;
 		mCallback();
 		return true;

@@ -45,6 +45,9 @@ public static class NGUITools
 	public static Camera FindCameraForLayer(int layer)
 	{
 		int layerMask = 1 << layer;
+		// The cameras that send UI events come first.
+		foreach (UICamera ui in Object.FindObjectsOfType<UICamera>())
+			if (ui.cachedCamera != null && (ui.cachedCamera.cullingMask & layerMask) != 0) return ui.cachedCamera;
 		Camera[] cameras = Object.FindObjectsOfType<Camera>();
 		for (int i = 0; i < cameras.Length; ++i)
 		{

@@ -146,12 +146,40 @@ public class UICamera : MonoBehaviour
 		return best != null && Click(best);
 	}
 
-	// Finds the object under a screen position. Nothing is laid out on a screen here, so no
-	// position hits anything.
+	// The object under the screen point: of the cameras sending events, the one drawn last that has an active object
+	// with an enabled collider under the point; of its objects, the one with the widget drawn on top. A box collider
+	// covers its center and size in the object's own units.
 	public static bool Raycast(Vector3 inPos, out RaycastHit hit)
 	{
 		hit = new RaycastHit();
 		hoveredObject = null;
+		list.RemoveAll(c => c == null);
+		List<UICamera> cams = list.FindAll(c => c.enabled && c.gameObject.activeInHierarchy && c.cachedCamera != null);
+		cams.Sort((a, b) => Depth(b).CompareTo(Depth(a)));
+		Collider[] colliders = Object.FindObjectsOfType<Collider>();
+		foreach (UICamera cam in cams)
+		{
+			Vector3 world = cam.cachedCamera.ScreenToWorldPoint(new Vector3(inPos.x, inPos.y, 0f));
+			int topDepth = int.MinValue;
+			foreach (Collider col in colliders)
+			{
+				if (!col.enabled || !col.gameObject.activeInHierarchy || (cam.receivingMask & (1 << col.gameObject.layer)) == 0) continue;
+				BoxCollider box = col as BoxCollider;
+				Vector3 local = col.transform.InverseTransformPoint(world);
+				Vector3 center = box != null ? box.center : Vector3.zero, size = box != null ? box.size : Vector3.one;
+				if (Mathf.Abs(local.x - center.x) > size.x * 0.5f || Mathf.Abs(local.y - center.y) > size.y * 0.5f) continue;
+				UIWidget w = col.GetComponent<UIWidget>();
+				int depth = w != null ? w.depth : 0;
+				if (hit.collider != null && depth <= topDepth) continue;
+				hit.collider = col;
+				topDepth = depth;
+			}
+			if (hit.collider != null)
+			{
+				hoveredObject = hit.collider.gameObject;
+				return true;
+			}
+		}
 		return false;
 	}
 }
