@@ -304,8 +304,9 @@ namespace EVVELIA
 		
 		private void OnReleaseRepairDialog(GameObject go,string result)
 		{
-			// Only "Complete" rebuilds the screen, so the broken list and the coin total reload.
-			if (result == "Complete") {
+			// Only a finished repair ("CompleteWeapon") rebuilds the screen, so the broken list and
+			// the coin total reload.
+			if (result == "CompleteWeapon") {
 				RootController.root.mainStatus.MainStatusUpdate();
 			
 				RootController.root.screenController.SetScreen(SCREEN_ID.WEAPON_REPAIR_SCREEN);
