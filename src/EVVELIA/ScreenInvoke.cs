@@ -126,7 +126,7 @@ namespace EVVELIA
 			new ScreenInvoke( SCREEN_ID.OPTION_SETTING_SCREEN, "option_setting_screen", "town_bg_01", "title_option_01", 0, 0, 0, true, true, true, true ),
 			new ScreenInvoke( SCREEN_ID.REQUESTLIST_SCREEN, "requestlist_screen", "town_bg_01", "title_request_01", 0, 0, 0, true, true, true, true ),
 			new ScreenInvoke( SCREEN_ID.REQUESDETAIL_SCREEN, "request_detail_screen", "town_bg_01", "title_request_02", 0, 0, 0, true, true, true, true ),
-			new ScreenInvoke( SCREEN_ID.REQUESTCOMPLETE_SCREEN, "Screen_RequestComplete", "", "", -1, 0, 0, false, false, false, true ),
+			new ScreenInvoke( SCREEN_ID.REQUESTCOMPLETE_SCREEN, "Screen_RequestComplete", "", "", -1, 0, 0, false, true, false, true ),
 			new ScreenInvoke( SCREEN_ID.DOWNLOAD_SCREEN, "download_screen", "", "", -1, 0, 0, false, false, false, true ),
 			new ScreenInvoke( SCREEN_ID.NAME_ENTRY_SCREEN, "name_entry_screen", "", "", -1, 0, 0, false, false, false, true ),
 			new ScreenInvoke( SCREEN_ID.INPUT_INVITE_CODE_SCREEN, "input_invite_code_screen", "", "", -1, 0, 0, false, false, false, true ),

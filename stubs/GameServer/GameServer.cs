@@ -380,7 +380,7 @@ namespace GameServerStandIn
 		{
 			int lv = 1;
 			foreach (JsonObject r in Rows(table))
-				if (I(r["exp"]) <= exp) lv = Math.Max(lv, I(r["ID"]) + 1);
+				if (I(r["exp"]) <= exp) lv = Math.Max(lv, I(r["ID"]));
 			return Math.Min(lv, cap);
 		}
 

@@ -599,7 +599,7 @@ namespace GameServerStandIn
 				bought[S(row["ID"])] = done + 1;
 				Give(S(row["item_id"]), I(row["num"]), r);
 				Progress(9, 0, 1);
-				r["exchange"] = Arr(ExchangeList());
+				// No list in the reply: ExchageScreen counts the bought entry down itself.
 				PutPc(r);
 				PutItems(r);
 				PutWeapons(r);
