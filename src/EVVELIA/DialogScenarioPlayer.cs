@@ -6,7 +6,8 @@ namespace EVVELIA
 	/// Plays the tutorial scenario in DataScenario.root.scenario_data (opened by
 	/// TutorialController.PlayScenario). After the last line it calls the listener once; the
 	/// listener closes the dialog with CloseScreen, which is turned into a release here so that the
-	/// backdrop and the dialog camera go with it.
+	/// backdrop and the dialog camera go with it. The release closes at once, so the step the
+	/// listener runs next finds no dialog lock (the maze moves only without one).
 	/// </summary>
 	public class DialogScenarioPlayer : DialogBase
 	{
@@ -34,7 +35,7 @@ namespace EVVELIA
 		{
 			if( _released )
 			{
-				base.CloseScreen();
+				OnCloseScreen();
 				return;
 			}
 			_released = true;

@@ -957,6 +957,17 @@ namespace GameServerStandIn
 			return Ints(Enumerable.Range(0, 4).Select(i => _rnd.Next(1, int.MaxValue)));
 		}
 
+		// The tutorial quest's maze (TutorialController PHASE_DUNGEON_02 and _03, as DigMaze digs these seeds): the start is
+		// (0,0) facing east; the first battle's fixed enemy is the next cell, the path then runs through (2,1) and (2,2), where
+		// the tutorial speaks, to the second battle's enemy at (1,2) and on to the boss at (1,1).
+		static readonly int[] TutorialSeeds = { 1029774417, 649670498, 1208201876, 1222320529 };
+
+		static JsonObject FixedEnemy(int x, int y, int form)
+		{
+			return new JsonObject { ["x"] = x, ["y"] = y, ["gimmick_type"] = 6, ["gra"] = "0",
+				["objects"] = new JsonArray(new JsonObject { ["id"] = 0, ["type"] = 15, ["value"] = form }) };
+		}
+
 		/// <summary>The maze of one floor: its size grows with the stage, its formations (type_t 1, slots index enemies)
 		/// come from the quest's enemy_table and enemy_num, and the last formation is the boss (bosstblid).</summary>
 		JsonObject QuestMap(JsonObject row, JsonObject deck, JsonObject helper, int battleResultId, int floor)
@@ -991,9 +1002,10 @@ namespace GameServerStandIn
 				players.Add(CharaBtl(helper["chara"].AsObject()));
 			}
 			int size = 3 + I(row["stage"]) + floor / 5;
+			bool tutorial = I(row["ID"]) == 1011 && I(Pc["tutorial"]) != 9999;
 			return new JsonObject {
-				["rnd_seed"] = new JsonObject { ["seeds"] = Seeds() }, ["width"] = size, ["height"] = size, ["texture"] = S(row["floor_texture"]), ["portal_offset"] = 0,
-				["map_attr"] = new JsonArray(), ["portal_bonus"] = new JsonArray(), ["players"] = players,
+				["rnd_seed"] = new JsonObject { ["seeds"] = tutorial ? Ints(TutorialSeeds) : Seeds() }, ["width"] = size, ["height"] = size, ["texture"] = S(row["floor_texture"]), ["portal_offset"] = 0,
+				["map_attr"] = tutorial ? new JsonArray(FixedEnemy(1, 0, 0), FixedEnemy(1, 2, 1)) : new JsonArray(), ["portal_bonus"] = new JsonArray(), ["players"] = players,
 				["player_form"] = new JsonObject { ["type_t"] = 0, ["slot"] = pslot, ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() },
 				["enemies"] = enemies, ["enemy_form"] = forms, ["battle_result_id"] = battleResultId, ["event_type"] = 1,
 				["storage_items"] = new JsonArray(), ["storage_weapons"] = new JsonArray(), ["storage_charas"] = new JsonArray(), ["floor"] = floor,
