@@ -65,20 +65,21 @@ public class TownTests : IDisposable
 	public void MixingAndExchangeHandNothingIntoAFullBox()
 	{
 		NetworkController nc = Scene();
-		Assert.Equal("rc_normal", ServerTests.Call(l => nc.MixStartNum(2, 1, l)));
-		Assert.Equal("rc_normal", ServerTests.Call(l => nc.MixInstant(14, l)));
-		int weapons = DATAPOOL.root.weapon.Length;
-		Pc["weapon_num_max"] = weapons;
+		Assert.Equal("rc_normal", ServerTests.Call(l => nc.MixStartNum(1, 1, l)));
+		Assert.Equal("rc_normal", ServerTests.Call(l => nc.MixInstant(16, l)));
+		// The item box counts the item list's items: 3 potions, 1 ether.
+		Pc["material_num_max"] = 4;
+		Pc["weapon_num_max"] = DATAPOOL.root.weapon.Length;
 		Pc["shop_point"] = 50;
 
-		Assert.Equal("rc_shop_item_max", ServerTests.Call(l => nc.MixAccept(14, l)));
+		Assert.Equal("rc_shop_item_max", ServerTests.Call(l => nc.MixAccept(16, l)));
 		Assert.Equal("rc_shop_item_max", ServerTests.Call(l => nc.GetExchageItem(2, l)));
 		Assert.Equal(50, (int)Pc["shop_point"]);
 
-		Pc["weapon_num_max"] = weapons + 1;
-		Assert.Equal("rc_normal", ServerTests.Call(l => nc.MixAccept(14, l)));
-		Assert.Equal(weapons + 1, DATAPOOL.root.weapon.Length);
-		Assert.Empty(Building(14)["mix"].AsArray());
+		Pc["material_num_max"] = 5;
+		Assert.Equal("rc_normal", ServerTests.Call(l => nc.MixAccept(16, l)));
+		Assert.Equal(4, DATAPOOL.root.item[20]);
+		Assert.Empty(Building(16)["mix"].AsArray());
 	}
 
 	[Fact]
