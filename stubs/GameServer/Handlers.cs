@@ -795,7 +795,9 @@ namespace GameServerStandIn
 					Give(S(o["item_id"]), I(o["item_num"]), r);
 					o["used_flag"] = 1;
 				}
-				PutAds(r);
+				// The map's sparkle (dd_DataPool.GetKiraStatus) waits an interval from now.
+				_state["town_ads"]["update_time"] = Now();
+				PutTown(r);
 				PutPc(r);
 				PutItems(r);
 				return null;
@@ -1541,7 +1543,8 @@ namespace GameServerStandIn
 		{
 			Settle();
 			r["town_building"] = List("town_building").DeepClone();
-			r["town_object"] = List("town_object").DeepClone();
+			// The map's present: the first unused object that is not an ad.
+			r["town_object"] = Arr(List("town_object").Where(o => I(o["ad_flag"]) == 0 && I(o["used_flag"]) == 0));
 			r["town_order"] = List("town_order").DeepClone();
 			PutAds(r);
 		}

@@ -122,4 +122,16 @@ public class TownTests : IDisposable
 		Assert.Equal(0, DATAPOOL.root.town_order[0].reload);
 		Assert.Equal(27, DATAPOOL.root.pc.real_money_point);
 	}
+
+	[Fact]
+	public void TheMapPresentIsTakenOnceAndTheSparkleWaits()
+	{
+		NetworkController nc = Scene();
+		Assert.Single(DATAPOOL.root.town_object);
+
+		Assert.Equal("rc_normal", ServerTests.Call(nc.acceptAds));
+		Assert.Equal(7, DATAPOOL.root.item[11]);
+		Assert.Empty(DATAPOOL.root.town_object);
+		Assert.True(DATAPOOL.root.town_ads.update_time + DATAPOOL.root.town_ads.interval_time > DATAPOOL.root.current_time);
+	}
 }
