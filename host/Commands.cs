@@ -1,6 +1,7 @@
 // The touch screen and the display of the start: each command line is applied while the frame loop runs.
 //   tap NAME             waits until an object of that name (or path) that a tap can reach is on screen, then taps it
-//   swipe X1 Y1 X2 Y2    holds the pointer at the first point, moves it to the second over a few frames, lets go
+//   swipe X1 Y1 X2 Y2 [N] holds the pointer at the first point (N more frames: a long press), moves it to the second
+//                        over a few frames, lets go
 //   type NAME TEXT       fills the text field of that name and submits it
 //   back                 presses the device back key for one frame
 //   wait N               runs N frames
@@ -42,8 +43,8 @@ public class Commands
 				return Tap(words[1]);
 			break;
 		case "swipe":
-			if (words.Length == 5)
-				return Swipe(float.Parse(words[1]), float.Parse(words[2]), float.Parse(words[3]), float.Parse(words[4]));
+			if (words.Length == 5 || words.Length == 6)
+				return Swipe(float.Parse(words[1]), float.Parse(words[2]), float.Parse(words[3]), float.Parse(words[4]), words.Length == 6 ? int.Parse(words[5]) : 0);
 			break;
 		case "type":
 			if (words.Length >= 2)
@@ -102,9 +103,13 @@ public class Commands
 		return true;
 	}
 
-	bool Swipe(float x1, float y1, float x2, float y2)
+	bool Swipe(float x1, float y1, float x2, float y2, int hold)
 	{
 		const int steps = 6;
+		for (int i = 0; i < hold; i++) {
+			Input.SetPointer(true, new Vector3(x1, y1, 0f));
+			EngineLoop.RunFrames(1);
+		}
 		for (int i = 0; i <= steps; i++) {
 			Input.SetPointer(true, new Vector3(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps, 0f));
 			EngineLoop.RunFrames(1);
