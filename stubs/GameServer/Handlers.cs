@@ -1292,14 +1292,9 @@ namespace GameServerStandIn
 				["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() };
 		}
 
-		static int ArenaPower(List<JsonObject> members)
-		{
-			return Enumerable.Range(0, 10).Sum(i => I(members[i % members.Count]["atk"]) + I(members[i % members.Count]["hp"]) / 5);
-		}
-
 		/// <summary>
 		/// A battle against the rival at that place of the battle list: takes an arena ticket, hands the battle's seed
-		/// and both sides, decides it by the sides' strength and scores it: the win or loss, the rival's level and
+		/// and both sides, plays it as the client will (ArenaReplay) and scores it: the win or loss, the rival's level and
 		/// arena points; then the bonuses for the wins against losses, every tenth win, the streak, and
 		/// a chain of wins inside the combo time. Crossing a total-point line hands its reward.
 		/// </summary>
@@ -1320,10 +1315,10 @@ namespace GameServerStandIn
 			List<JsonObject> theirs = new List<JsonObject> { p["chara"].AsObject() };
 			JsonArray chars = new JsonArray();
 			JsonObject playerForm = ArenaForm(chars, mine), enemyForm = ArenaForm(chars, theirs);
-			bool win = ArenaPower(mine) >= ArenaPower(theirs);
+			JsonObject btlData = new JsonObject { ["req_type"] = 1, ["rnd_seed"] = new JsonObject { ["seeds"] = Seeds() }, ["btl_chars"] = chars, ["player_form"] = playerForm, ["enemy_form"] = enemyForm };
+			bool win = ArenaReplay.PlayerWins(_masterText, btlData.ToJsonString());
 			r["btl_request_data"] = new JsonObject {
-				["btl_data"] = new JsonObject { ["req_type"] = 1, ["rnd_seed"] = new JsonObject { ["seeds"] = Seeds() }, ["btl_chars"] = chars, ["player_form"] = playerForm, ["enemy_form"] = enemyForm },
-				["skill_list"] = _master["sd_skill"].DeepClone(), ["skillfix_list"] = _master["sd_skillfix"].DeepClone(),
+				["btl_data"] = btlData, ["skill_list"] = _master["sd_skill"].DeepClone(), ["skillfix_list"] = _master["sd_skillfix"].DeepClone(),
 			};
 			int before = I(Pc["arena_point"]);
 			int now = Now();
