@@ -221,6 +221,8 @@ public class BattleScript : MonoBehaviour, IBattlePhaseVisualize
     public void SetUp(PlayerRoll ps, EnemyStage qe, BattleDoneCallback cb, bool goalCell, int bossEffect, DungeonScreen dungeonScreen)
     {
         _dungeonScreen = dungeonScreen;
+        _lwfObjectParent = dungeonScreen._lwfObjectParent;
+        _lwfObjectPrefab = dungeonScreen._lwfObjectPrefab;
 
         BattleLogger.log_ = new ClientLogger();
 

@@ -59,7 +59,7 @@ namespace EVVELIA
 			new ScreenInvoke( SCREEN_ID.QUEST_SELECT_SCREEN, "quest_select_screen", "dungeon_bg_01", "title_dungeon_01", 0, 1, 0, true, true, true, true ),
 			new ScreenInvoke( SCREEN_ID.QUEST_FRIEND_SELECT_SCREEN, "quest_friend_select_screen", "dungeon_bg_01", "title_dungeon_02", 0, 1, 6, true, true, true, true ),
 			new ScreenInvoke( SCREEN_ID.QUEST_PARTY_SELECT_SCREEN, "quest_party_select_screen", "dungeon_bg_01", "title_dungeon_03", 0, 1, 5, true, true, true, true ),
-			new ScreenInvoke( SCREEN_ID.QUEST_RESULT_SCREEN, "quest_result_screen", "", "", -1, 0, 0, false, false, false, true ),
+			new ScreenInvoke( SCREEN_ID.QUEST_RESULT_SCREEN, "quest_result_screen", "", "", -1, 0, 0, false, true, false, true ),
 			new ScreenInvoke( SCREEN_ID.QUEST_FRIEND_REQUEST_SCREEN, "quest_friend_request_screen", "dungeon_bg_01", "title_dungeon_04", 0, 1, 0, false, true, false, true ),
 			new ScreenInvoke( SCREEN_ID.QUEST_KNAPSACK_ITEM_SET_SCREEN, "quest_knapsack_item_set_screen", "dungeon_bg_01", "title_dungeon_05", 0, 1, 0, true, true, true, true ),
 			new ScreenInvoke( SCREEN_ID.QUEST_KNAPSACK_ITEM_SELECT_SCREEN, "quest_knapsack_item_select_screen", "dungeon_bg_01", "title_dungeon_06", 0, 1, 0, true, true, true, true ),

@@ -123,7 +123,7 @@ namespace GameServerStandIn
 				PutQuestList(r);
 				return null;
 			};
-			_handlers["Quest/startQuest"] = (d, r) => StartQuest(d, r, 1);
+			_handlers["Quest/startQuest"] = (d, r) => StartQuest(d, r, 0);
 			_handlers["Quest/startMulti"] = (d, r) => StartQuest(d, r, Math.Max(1, I(At(d, 6))));
 			_handlers["Quest/endQuest"] = (d, r) => EndQuest(d, r, false);
 			_handlers["Quest/nextFloor"] = (d, r) => EndQuest(d, r, true);
@@ -150,16 +150,18 @@ namespace GameServerStandIn
 				return null;
 			};
 			_handlers["Quest/openObject"] = (d, r) => {
+				// [id, object, useKey, useCrystal]: a locked chest of the map opens once, with a key the client takes from its
+				// knapsack (sent as used at the end) or for the key item's price in crystals; its item comes with the end.
 				JsonObject q = Ongoing(I(At(d, 0)));
 				if (q == null) return "rc_dungeon_select_not_find";
-				if (I(At(d, 2)) != 0 && !Take("it9", 1)) return "rc_item_not_enough";
-				if (I(At(d, 3)) != 0 && !TakeCrystals(I(At(d, 3)))) return "rc_item_not_enough";
-				JsonObject dungeon = Row("sd_dungeon", I(q["quest_id"]));
-				string goods = dungeon == null ? "it10" : S(dungeon["item_id"]);
-				Give(goods, 1, r);
-				r["result_items"] = new JsonObject { ["ids"] = Strs(new[] { goods }), ["values"] = Ints(new[] { 1 }) };
+				JsonObject attr = q["map"]["map_attr"].AsArray().Select(a => a.AsObject())
+					.FirstOrDefault(a => a["objects"].AsArray().Any(o => I(o["id"]) == I(At(d, 1)) && I(o["type"]) == 13));
+				JsonArray opened = q["opened"] as JsonArray ?? new JsonArray();
+				if (attr == null || opened.Any(o => I(o) == I(At(d, 1)))) return "rc_dungeon_select_not_find";
+				if (I(At(d, 3)) != 0 && !TakeCrystals(I(Row("sd_item", I(attr["keyitem"]))?["real_money"]))) return "rc_item_not_enough";
+				opened.Add(I(At(d, 1)));
+				q["opened"] = opened;
 				PutPc(r);
-				PutItems(r);
 				return null;
 			};
 			_handlers["Quest/mugenLobby"] = (d, r) => {
@@ -889,11 +891,11 @@ namespace GameServerStandIn
 			{
 				if (I(row["seq_need"]) != 0 && !clearedSeq.Contains(I(row["seq_need"]))) continue;
 				if (I(Pc["level"]) < I(row["player_lv"])) continue;
-				list.Add(new JsonObject { ["id"] = I(row["ID"]), ["status"] = I(cleared[S(row["ID"])]), ["begin"] = 0, ["end"] = 0, ["event_type"] = 1, ["event_end"] = 0, ["portal"] = 0 });
+				list.Add(new JsonObject { ["id"] = I(row["ID"]), ["status"] = I(cleared[S(row["ID"])]), ["begin"] = 0, ["end"] = 0, ["event_type"] = 1, ["event_end"] = 0, ["portal"] = Math.Max(1, I(Endless()["floor"])) });
 			}
 			r["quest_available"] = list;
 			JsonArray helpers = new JsonArray();
-			foreach (JsonObject p in Friends()) { JsonObject h = Helper(p); h["point"] = 10; helpers.Add(h); }
+			foreach (JsonObject p in Friends()) { JsonObject h = Helper(p); h["point"] = 10; h["state"] = 1; helpers.Add(h); }
 			foreach (JsonObject p in List("players").Select(n => n.AsObject()).Where(p => !List("friend").Any(f => S(f) == S(p["id"])))) { JsonObject h = Helper(p); h["point"] = 5; helpers.Add(h); }
 			r["quest_helper"] = helpers;
 			r["quest_ongoing"] = _state["ongoing"] is JsonObject ? I(_state["ongoing"]["battle_result_id"]) : 0;
@@ -974,7 +976,7 @@ namespace GameServerStandIn
 		/// come from the quest's enemy_table and enemy_num, and the last formation is the boss (bosstblid).</summary>
 		JsonObject QuestMap(JsonObject row, JsonObject deck, JsonObject helper, int battleResultId, int floor)
 		{
-			int level = Math.Max(1, I(row["enemylevel"])) + (floor - 1);
+			int level = Math.Max(1, I(row["enemylevel"])) + Math.Max(0, floor - 1);
 			JsonArray table = row["enemy_table"].AsArray(), counts = row["enemy_num"].AsArray();
 			JsonArray enemies = new JsonArray(), forms = new JsonArray();
 			for (int f = 0; f < counts.Count; f++)
@@ -1004,10 +1006,36 @@ namespace GameServerStandIn
 				players.Add(CharaBtl(helper["chara"].AsObject()));
 			}
 			int size = 3 + I(row["stage"]) + floor / 5;
+			// The objects of the quest (sd_dungeonobject by objectid) and each formation but the boss's, as a fixed enemy
+			// (gimmick 6, object 15, value the formation), stand on cells of their own; a chest's item is one of the
+			// quest's treasures (treasureid).
+			List<int> cells = Enumerable.Range(0, size * size).OrderBy(c => _rnd.Next()).ToList();
+			JsonArray attrs = new JsonArray();
+			int seq = 0;
+			JsonObject Attr(int gimmick, string gra, JsonObject o, JsonArray objects)
+			{
+				int c = cells[attrs.Count % cells.Count];
+				return new JsonObject { ["x"] = c % size, ["y"] = c / size, ["gimmick_type"] = gimmick, ["gra"] = gra, ["objects"] = objects, ["keyitem"] = I(o?["keyitem"]),
+					["text_check"] = I(o?["objecttext_check"]), ["text_again"] = I(o?["objecttext_again"]), ["text_dryup"] = I(o?["objecttext_dryup"]) };
+			}
+			foreach (JsonObject o in (row["objectid"] as JsonArray ?? new JsonArray()).Select(id => Row("sd_dungeonobject", I(id))).Where(o => o != null))
+			{
+				JsonArray objects = new JsonArray(), kinds = o["phenomenon"].AsArray(), values = o["phenomenon_value"].AsArray(), treasures = row["treasureid"].AsArray();
+				for (int i = 0; i < kinds.Count; i++)
+				{
+					bool item = I(kinds[i]) == 3 || I(kinds[i]) == 13;
+					objects.Add(new JsonObject { ["id"] = ++seq, ["type"] = I(kinds[i]), ["value"] = I(values[i]), ["text"] = I(o["objecttext_result"][i]), ["action_score"] = I(o["action_score"]),
+						["item_id"] = item && treasures.Count > 0 ? "it" + I(treasures[_rnd.Next(treasures.Count)]) : "", ["item_num"] = item ? Math.Max(1, I(values[i])) : 0, ["item_seq"] = 0 });
+				}
+				attrs.Add(Attr(I(o["gimmick_type"]), S(o["objectgra"]), o, objects));
+			}
+			for (int f = 0; f + 1 < forms.Count; f++)
+				attrs.Add(Attr(6, "0", null, new JsonArray(new JsonObject { ["id"] = ++seq, ["type"] = 15, ["value"] = f })));
+			int[] portals = (row["portals"] as JsonArray ?? new JsonArray()).Select(I).ToArray();
 			bool tutorial = I(row["ID"]) == 1011 && I(Pc["tutorial"]) != 9999;
 			return new JsonObject {
 				["rnd_seed"] = new JsonObject { ["seeds"] = tutorial ? Ints(TutorialSeeds) : Seeds() }, ["width"] = size, ["height"] = size, ["texture"] = S(row["floor_texture"]), ["portal_offset"] = 0,
-				["map_attr"] = tutorial ? new JsonArray(FixedEnemy(1, 0, 0), FixedEnemy(1, 2, 1)) : new JsonArray(), ["portal_bonus"] = new JsonArray(), ["players"] = players,
+				["map_attr"] = tutorial ? new JsonArray(FixedEnemy(1, 0, 0), FixedEnemy(1, 2, 1)) : attrs, ["portal_bonus"] = new JsonArray(), ["players"] = players,
 				["player_form"] = new JsonObject { ["type_t"] = 0, ["slot"] = pslot, ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() },
 				["enemies"] = enemies, ["enemy_form"] = forms, ["battle_result_id"] = battleResultId, ["event_type"] = 1,
 				["storage_items"] = new JsonArray(), ["storage_weapons"] = new JsonArray(), ["storage_charas"] = new JsonArray(), ["floor"] = floor,
@@ -1017,7 +1045,7 @@ namespace GameServerStandIn
 				["wall_prefab"] = S(row["wall_prefab"]), ["wall_texture"] = S(row["wall_texture"]), ["wall_normal"] = S(row["wall_normal"]),
 				["pillar_prefab"] = S(row["pillar_prefab"]), ["pillar_texture"] = S(row["pillar_texture"]), ["pillar_normal"] = S(row["pillar_normal"]),
 				["floor_type"] = I(row["floor_type"]), ["floor_score"] = 100 * floor, ["enemy_score_correction"] = 100,
-				["next_is_portal"] = 0, ["is_last"] = I(row["dungeon_type"]) == 3 ? 0 : 1, ["bgm"] = I(row["bgm"]), ["boss_bgm"] = I(row["boss_bgm"]), ["is_lucky"] = 0,
+				["next_is_portal"] = portals.Contains(floor + 1) ? 1 : 0, ["is_last"] = I(row["dungeon_type"]) == 3 ? 0 : 1, ["bgm"] = I(row["bgm"]), ["boss_bgm"] = I(row["boss_bgm"]), ["is_lucky"] = 0,
 			};
 		}
 
@@ -1046,9 +1074,24 @@ namespace GameServerStandIn
 			List<int> values = new List<int>();
 			if (goal || next)
 			{
-				for (int i = 0; i + 1 < got.Count; i += 2) { Give(S(got[i]), I(got[i + 1]), r); ids.Add(S(got[i])); values.Add(I(got[i + 1])); }
-				foreach (JsonNode w in gotWeapons) { NewWeapon(I(w)); ids.Add("wp" + I(w)); values.Add(1); }
-				Progress(16, 0, gotWeapons.Count);
+				// Only what the floor's map could give is credited: its objects' items (a locked chest's once opened) and its
+				// enemies' drops.
+				Dictionary<string, int> loot = new Dictionary<string, int>();
+				foreach (JsonNode o in q["map"]["map_attr"].AsArray().SelectMany(a => a["objects"].AsArray()).Concat(q["map"]["portal_bonus"].AsArray()))
+					if (I(o["type"]) == 3 || I(o["type"]) == 13 && (q["opened"] as JsonArray ?? new JsonArray()).Any(x => I(x) == I(o["id"])))
+						loot[S(o["item_id"])] = (loot.TryGetValue(S(o["item_id"]), out int had) ? had : 0) + I(o["item_num"]);
+				foreach (JsonNode f in q["map"]["enemy_form"].AsArray())
+					for (int i = 0; i < f["opt_item_id"].AsArray().Count; i++)
+						loot[S(f["opt_item_id"][i])] = (loot.TryGetValue(S(f["opt_item_id"][i]), out int had) ? had : 0) + I(f["opt_item_num"][i]);
+				int Credit(string goods, int n)
+				{
+					n = Math.Min(n, loot.TryGetValue(goods, out int left) ? left : 0);
+					loot[goods] = left - n;
+					if (n > 0) { Give(goods, n, r); ids.Add(goods); values.Add(n); }
+					return n;
+				}
+				for (int i = 0; i + 1 < got.Count; i += 2) Credit(S(got[i]), I(got[i + 1]));
+				Progress(16, 0, gotWeapons.Sum(w => Credit("wp" + I(w), 1)));
 			}
 			if (goal && !next)
 			{
@@ -1082,6 +1125,10 @@ namespace GameServerStandIn
 				Progress(18, 0, 1);
 				JsonObject deck = Find(List("deck"), "deck_id", I(q["deck_id"]));
 				JsonObject map = QuestMap(row, deck ?? new JsonObject { ["deck"] = new JsonArray() }, Player(S(q["helper"])), I(q["battle_result_id"]), floor);
+				// A portal floor reached for the first time gives its breakthrough bonus: two of the quest's treasures.
+				if (newFloor && row["portals"].AsArray().Any(p => I(p) == floor))
+					map["portal_bonus"] = Arr(Enumerable.Range(0, 2).Select(k => (JsonNode)new JsonObject { ["id"] = k + 1, ["type"] = 3, ["value"] = 1,
+						["item_id"] = "it" + I(row["treasureid"][_rnd.Next(row["treasureid"].AsArray().Count)]), ["item_num"] = 1, ["item_seq"] = 0 }));
 				q["map"] = map.DeepClone();
 				r["quest_map"] = map;
 				r["quest_ongoing"] = I(q["battle_result_id"]);

@@ -72,10 +72,13 @@ public class UISprite : UIWidget
 		}
 	}
 
-	// The atlas entry of the current sprite; null without an atlas or when the atlas lacks the name.
+	// The atlas entry of the current sprite; null without an atlas. A name the atlas lacks gives its first sprite, as
+	// NGUI does.
 	public UISpriteData GetAtlasSprite()
 	{
-		return mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null;
+		if (mAtlas == null) return null;
+		UISpriteData sd = mAtlas.GetSprite(mSpriteName);
+		return sd != null || mAtlas.spriteList.Count == 0 ? sd : mAtlas.spriteList[0];
 	}
 
 	// Sizes the widget to the sprite's pixel size.

@@ -22,11 +22,13 @@ namespace UnityEngine
 			});
 		}
 
-		// The asset as the asked type: an image asked for as a Sprite gives the sprite of its texture.
+		// The asset as the asked type: an image asked for as a Sprite gives the sprite of its texture, a prefab asked for
+		// as a component the component of its root (an atlas).
 		internal static Object AsType(Object asset, System.Type type)
 		{
 			if (asset == null) return null;
 			if (type == typeof(Sprite) && asset is Texture2D tex) return Of(tex);
+			if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
 			return type.IsInstanceOfType(asset) ? asset : null;
 		}
 	}
