@@ -48,6 +48,29 @@ public class UICamera : MonoBehaviour
 		list.Remove(this);
 	}
 
+	static int mLastFrame = -1;
+	static GameObject mPressed;
+
+	// The pointer the start holds: the object under it when it goes down gets OnPress(true), and OnPress(false)
+	// when it is let go, as NGUI's touch processing sends them (once a frame, whichever camera runs first).
+	void Update()
+	{
+		if (mLastFrame == Time.frameCount) return;
+		mLastFrame = Time.frameCount;
+		RaycastHit hit;
+		if (Input.GetMouseButtonDown(0) && Raycast(Input.mousePosition, out hit))
+		{
+			mPressed = hit.collider.gameObject;
+			mPressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		}
+		else if (!Input.GetMouseButton(0) && mPressed != null)
+		{
+			GameObject released = mPressed;
+			mPressed = null;
+			released.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
 	// Layers this camera both sees and sends events to.
 	int receivingMask
 	{
