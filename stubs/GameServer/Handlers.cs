@@ -187,7 +187,7 @@ namespace GameServerStandIn
 				JsonObject b = Find(List("chara"), "id", I(At(d, 0)));
 				// The client sends its five material slots, 0 for an empty one.
 				List<JsonObject> mats = d.Skip(1).Where(n => I(n) != 0).Select(n => Find(List("chara"), "id", I(n))).ToList();
-				if (b == null || mats.Count == 0 || mats.Any(m => m == null || m == b)) return "rc_enhance_breaker_update";
+				if (b == null || mats.Count == 0 || mats.Any(m => m == null || m == b) || mats.Distinct().Count() < mats.Count) return "rc_enhance_breaker_update";
 				int cost = 30 * I(b["level"]) * mats.Count;
 				if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
 				AddPc("coin", -cost);
@@ -262,7 +262,7 @@ namespace GameServerStandIn
 			};
 			_handlers["Card/sell"] = (d, r) => {
 				List<JsonObject> sold = d.Select(n => Find(List("chara"), "id", I(n))).ToList();
-				if (sold.Count == 0 || sold.Any(c => c == null)) return "rc_remove_breaker_update";
+				if (sold.Count == 0 || sold.Any(c => c == null) || sold.Distinct().Count() < sold.Count) return "rc_remove_breaker_update";
 				foreach (JsonObject c in sold)
 				{
 					AddPc("coin", I(Row("sd_chara", I(c["chara_id"]))?["sell_money"]));
@@ -281,7 +281,7 @@ namespace GameServerStandIn
 				// The weapon of each slot, -1 for an empty one; a weapon moves from whoever held it.
 				List<int> slots = d.Skip(1).Select(I).ToList();
 				List<int> ids = slots.Where(x => x > 0).ToList();
-				if (c == null || ids.Any(w => Find(List("weapon"), "id", w) == null)) return "rc_armory_weapons_update";
+				if (c == null || ids.Any(w => Find(List("weapon"), "id", w) == null) || ids.Distinct().Count() < ids.Count) return "rc_armory_weapons_update";
 				Unequip(ids);
 				c["equip"] = Ints(slots);
 				CharaStats(c);
@@ -291,7 +291,7 @@ namespace GameServerStandIn
 			};
 			_handlers["Weapon/sell"] = (d, r) => {
 				List<JsonObject> sold = d.Select(n => Find(List("weapon"), "id", I(n))).ToList();
-				if (sold.Count == 0 || sold.Any(w => w == null)) return "rc_armory_weapons_update";
+				if (sold.Count == 0 || sold.Any(w => w == null) || sold.Distinct().Count() < sold.Count) return "rc_armory_weapons_update";
 				List<int> ids = sold.Select(w => I(w["id"])).ToList();
 				foreach (JsonObject w in sold)
 				{
@@ -1171,7 +1171,8 @@ namespace GameServerStandIn
 			if (d.Count < 3) return "rc_party_breaker_update";
 			int deckId = I(d[0]);
 			List<int> cards = d.Skip(1).Take(d.Count - 3).Select(I).ToList();
-			if (cards.Any(c => c != 0 && Find(List("chara"), "id", c) == null) || cards.All(c => c == 0)) return "rc_party_breaker_update";
+			List<int> members = cards.Where(c => c != 0).ToList();
+			if (members.Any(c => Find(List("chara"), "id", c) == null) || members.Count == 0 || members.Distinct().Count() < members.Count) return "rc_party_breaker_update";
 			JsonObject deck = Find(List(key), "deck_id", deckId);
 			if (deck == null) { deck = new JsonObject { ["deck_id"] = deckId }; List(key).Add(deck); }
 			deck["deck"] = Ints(cards);

@@ -135,6 +135,21 @@ public class ServerTests : IDisposable
 		Assert.Equal(1000 - 30 * 5, DATAPOOL.root.pc.coin);
 	}
 
+	// A character or weapon named twice is refused (it would count twice), as the screens never send one.
+	[Fact]
+	public void ADuplicateIsRefused()
+	{
+		NetworkController nc = Scene();
+		Call(nc.GetUserData);
+
+		Assert.Equal("rc_party_breaker_update", Call(l => nc.SetDeck(0, new[] { 4, 4, 0, 0, 0, 0, 0, 0, 0, 0 }, 0, 0, 5, l)));
+		Assert.Equal("rc_enhance_breaker_update", Call(l => nc.MixChara(l, 1, new[] { 4, 4, 0, 0, 0 })));
+		Assert.Equal("rc_remove_breaker_update", Call(l => nc.SellChara(new[] { 4, 4 }, l)));
+		Assert.Equal("rc_armory_weapons_update", Call(l => nc.EquipWeapon(3, new[] { 3, 3 }, l)));
+		Assert.Equal(1000, (int)_server.State["pc"]["coin"]);
+		Assert.Equal(5, _server.State["chara"].AsArray().Count);
+	}
+
 	[Fact]
 	public void BadSessionGetsSessionBroken()
 	{
