@@ -1108,6 +1108,8 @@ namespace GameServerStandIn
 				else if (!string.IsNullOrEmpty(S(q["helper"]))) AddPc("friendship_point", 10);
 				Progress(5, 0, 1);
 				Progress(4, I(row["ID"]), 1);
+				// Clearing a story quest opens the challenge tab (the endless dungeon).
+				if (I(row["dungeon_type"]) == 1) Pc["progress"] = Math.Max(I(Pc["progress"]), 1);
 			}
 			r["result_items"] = new JsonObject { ["ids"] = Strs(ids), ["values"] = Ints(values) };
 
@@ -1141,8 +1143,11 @@ namespace GameServerStandIn
 					int sum = I(q["score"]) + score;
 					bool newScore = sum > I(best["score"]);
 					if (newScore) best["score"] = sum;
+					// Leaving through the portal after a floor's boss reaches the portal's floor, which the list then offers.
+					bool newFloor = goal && I(q["map"]["next_is_portal"]) == 1 && I(q["floor"]) + 1 > I(best["floor"]);
+					if (newFloor) best["floor"] = I(q["floor"]) + 1;
 					r["dungeon_progress"] = new JsonObject { ["friend_ranking"] = 1 + Friends().Count(p => I(p["endless_score"]) > sum), ["new_score"] = newScore ? 1 : 0,
-						["new_floor"] = 0, ["floor"] = I(q["floor"]), ["score"] = score, ["score_sum"] = sum };
+						["new_floor"] = newFloor ? 1 : 0, ["floor"] = I(q["floor"]), ["score"] = score, ["score_sum"] = sum };
 				}
 				_state["ongoing"] = null;
 				r["quest_ongoing"] = 0;
