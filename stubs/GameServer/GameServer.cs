@@ -1,5 +1,6 @@
 // The stand-in for the game server and asset CDN: JSON-RPC at {base}jsonrpc.php, the master data and the
-// asset list, with one player's state kept in memory (seeded from a JSON file) and changed by each call.
+// asset list, with each account's state kept in memory (the first seeded from a JSON file, each new install's
+// made from newplayer.json) and changed by each call.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,21 +43,26 @@ namespace GameServerStandIn
 		readonly Random _rnd = new Random(7);
 		string _masterText;
 		JsonObject _master;
+		string _newPlayerText;
+		readonly List<JsonObject> _accounts = new List<JsonObject>();
+		// The account of the call being answered.
 		JsonObject _state;
 
 		public string BaseUrl { get; private set; }
 		public string RpcUrl { get { return BaseUrl + "jsonrpc.php"; } }
-		/// <summary>The player's state as the server holds it now.</summary>
-		public JsonObject State { get { return _state; } }
+		/// <summary>The seeded player's state as the server holds it now; its "maintenance" holds for the whole server.</summary>
+		public JsonObject State { get { return _accounts[0]; } }
+		/// <summary>Every account, the seeded one first.</summary>
+		public IReadOnlyList<JsonObject> Accounts { get { return _accounts; } }
 
 		public static GameServer Start(int port, string seedPath)
 		{
 			GameServer s = new GameServer();
 			string dir = Path.GetDirectoryName(Path.GetFullPath(seedPath));
-			s._state = JsonNode.Parse(File.ReadAllText(seedPath)).AsObject();
-			string masterFile = Path.Combine(dir, "master.json");
-			if (!File.Exists(masterFile)) masterFile = Path.Combine(AppContext.BaseDirectory, "master.json");
-			s._masterText = File.ReadAllText(masterFile);
+			s._accounts.Add(JsonNode.Parse(File.ReadAllText(seedPath)).AsObject());
+			s._state = s._accounts[0];
+			s._masterText = File.ReadAllText(DataFile(dir, "master.json"));
+			s._newPlayerText = File.ReadAllText(DataFile(dir, "newplayer.json"));
 			s._master = JsonNode.Parse(s._masterText)["result"].AsObject();
 			s.Register();
 			s.BaseUrl = "http://127.0.0.1:" + port + "/";
@@ -66,6 +72,25 @@ namespace GameServerStandIn
 			s._thread = new Thread(s.Loop) { IsBackground = true, Name = "GameServer" };
 			s._thread.Start();
 			return s;
+		}
+
+		static string DataFile(string dir, string name)
+		{
+			string file = Path.Combine(dir, name);
+			return File.Exists(file) ? file : Path.Combine(AppContext.BaseDirectory, name);
+		}
+
+		/// <summary>A new install's account: newplayer.json with its own ids.</summary>
+		JsonObject NewAccount(string uuid, string name)
+		{
+			JsonObject a = JsonNode.Parse(_newPlayerText).AsObject();
+			a["uid"] = Guid.NewGuid().ToString();
+			a["sid"] = Guid.NewGuid().ToString("N");
+			a["uuid"] = uuid;
+			a["pc"]["name"] = name;
+			a["pc"]["invite_code"] = "INV" + (_accounts.Count + 1).ToString("0000");
+			_accounts.Add(a);
+			return a;
 		}
 
 		public void Stop()
@@ -144,9 +169,16 @@ namespace GameServerStandIn
 			lock (_lock)
 			{
 				Handler h;
+				// A call made before the session finds its account itself (by device id or transfer code).
+				_state = _noSession.Contains(method ?? "") ? State : _accounts.FirstOrDefault(a => S(At(ps, 0)) == S(a["uid"]) && S(At(ps, 1)) == S(a["sid"]));
 				if (method == null || !_handlers.TryGetValue(method, out h))
 					code = "rc_default_network_error";
-				else if (!_noSession.Contains(method) && (S(At(ps, 0)) != S(_state["uid"]) || S(At(ps, 1)) != S(_state["sid"])))
+				else if (I(State["maintenance"]) != 0)
+				{
+					code = "rc_maintenance";
+					reply = new JsonObject { ["message"] = State["maintenance_message"]?.DeepClone() };
+				}
+				else if (_state == null)
 					code = "rc_session_broken";
 				else if (!_anyDataVer.Contains(method) && S(At(ps, 3)) != "A" + S(_master["dataver"]))
 					code = "rc_data_ver_up";
@@ -159,6 +191,7 @@ namespace GameServerStandIn
 				reply["result_code"] = code;
 				reply["current_time"] = Now();
 			}
+			Console.WriteLine("GameServer: " + method + " " + code);
 			JsonObject res = new JsonObject { ["id"] = req["id"]?.DeepClone(), ["result"] = reply, ["error"] = null };
 			return res.ToJsonString();
 		}

@@ -12,12 +12,11 @@ namespace GameServerStandIn
 		void Register()
 		{
 			// ---- Login / Top / SD ----
-			_handlers["Login/checkMaintenance"] = (d, r) => {
-				if (I(_state["maintenance"]) != 0) { return "rc_maintenance"; }
-				return null;
-			};
+			// Maintenance is answered for every call (GameServer.Call).
+			_handlers["Login/checkMaintenance"] = (d, r) => null;
 			_handlers["Login/createSession"] = (d, r) => {
-				if (S(At(d, 0)) != S(_state["uuid"])) return "rc_session_broken";
+				_state = _accounts.FirstOrDefault(a => S(a["uuid"]) == S(At(d, 0)));
+				if (_state == null) return "rc_session_broken";
 				r["uid"] = _state["uid"].DeepClone();
 				r["sid"] = _state["sid"].DeepClone();
 				r["dataver"] = _master["dataver"].DeepClone();
@@ -26,10 +25,8 @@ namespace GameServerStandIn
 			_handlers["Login/create"] = (d, r) => {
 				string name = S(At(d, 1));
 				if (string.IsNullOrEmpty(name)) return "rc_not_playername";
-				_state["uuid"] = S(At(d, 0));
-				Pc["name"] = name;
-				_state["name"] = name;
-				if (List("chara").Count == 0 && Row("sd_chara", I(At(d, 3))) != null) NewChara(I(At(d, 3)), 1);
+				_state = NewAccount(S(At(d, 0)), name);
+				if (Row("sd_chara", I(At(d, 3))) != null) NewChara(I(At(d, 3)), 1);
 				r["uid"] = _state["uid"].DeepClone();
 				r["sid"] = _state["sid"].DeepClone();
 				UserData(r);
@@ -59,8 +56,8 @@ namespace GameServerStandIn
 				return null;
 			};
 			_handlers["Login/transfer"] = (d, r) => {
-				JsonObject t = _state["transfer"] as JsonObject;
-				if (t == null || S(t["code"]) != S(At(d, 0)) || S(t["password"]) != S(At(d, 1))) return "rc_transfer_ng";
+				_state = _accounts.FirstOrDefault(a => a["transfer"] is JsonObject t && S(t["code"]) == S(At(d, 0)) && S(t["password"]) == S(At(d, 1)));
+				if (_state == null) return "rc_transfer_ng";
 				r["uuid"] = _state["uuid"].DeepClone();
 				r["transfer_info"] = TransferInfo();
 				return null;
@@ -72,12 +69,11 @@ namespace GameServerStandIn
 				{
 					int index = I(_state["login_bonus_index"]) % sheet.Count;
 					JsonObject today = sheet[index].AsObject();
-					JsonObject tomorrow = sheet[(index + 1) % sheet.Count].AsObject();
 					AddPresent(S(today["item_id"]), I(today["num"]), "Login bonus");
 					_state["login_bonus_day"] = Today();
 					_state["login_bonus_index"] = index + 1;
 					bonus.Add(new JsonObject {
-						["today"] = S(today["item_id"]), ["tomorrow"] = S(tomorrow["item_id"]), ["item"] = today.DeepClone(),
+						["today"] = Today(), ["tomorrow"] = DateTime.UtcNow.AddDays(1).ToString("yyyy-MM-dd"), ["item"] = today.DeepClone(),
 						["sheet"] = sheet.DeepClone(), ["item_index"] = index, ["type"] = 1, ["chara_id"] = I(_state["login_bonus_chara"]),
 					});
 				}
@@ -850,7 +846,8 @@ namespace GameServerStandIn
 			PutItems(r);
 			PutWeapons(r);
 			PutMypage(r);
-			r["quest_ongoing"] = _state["ongoing"] is JsonObject ? I(_state["ongoing"]["battle_result_id"]) : 0;
+			// The start (ScreenDownload) takes a negative value for no open quest.
+			r["quest_ongoing"] = _state["ongoing"] is JsonObject ? I(_state["ongoing"]["battle_result_id"]) : -1;
 			r["login_bonus"] = new JsonArray();
 			r["mission"] = Arr(MissionList());
 			r["present"] = List("present").DeepClone();
@@ -874,7 +871,8 @@ namespace GameServerStandIn
 
 		string LoadFrom(string key, string id, JsonObject r)
 		{
-			if (string.IsNullOrEmpty(id) || S(_state[key]) != id) return "rc_transfer_ng";
+			_state = _accounts.FirstOrDefault(a => !string.IsNullOrEmpty(id) && S(a[key]) == id);
+			if (_state == null) return "rc_transfer_ng";
 			r["uuid"] = _state["uuid"].DeepClone();
 			r["transfer_info"] = TransferInfo();
 			return null;

@@ -1,0 +1,47 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
+// The start from the title (DD.TopScreen), run as a user runs it.
+public class StartTests
+{
+	// The seeded finished player, brought to this device by its transfer code, up to the town.
+	internal static readonly string[] ToTown = {
+		"tap Button_ModelChange",
+		"type Input_Code C1234567",
+		"type Input_Password 24681357",
+		"tap Button_Accept",
+		"tap Button_Yes",
+		"tap Button_Close",
+		"tap Button_Start",
+		"show",
+		"wait 100",
+		"tap Button_Next",
+		"tap Button_Next",
+		"tap Button_Next",
+		"tap Button_Close",
+		"tap Button_Close",
+		"tap Button_Close",
+		"show",
+	};
+
+	[Fact]
+	public void TransferredPlayerReachesTheTown()
+	{
+		using (Session s = new Session())
+		{
+			string output = s.Run(ToTown);
+			Assert.Contains("screen LOGINBONUS_SCREEN", output);
+			string town = Session.LastShow(output);
+			Assert.Contains("screen MAP_SCREEN EVVELIA.MapScreen", town);
+			Assert.Contains("MainMenuButton_00", town);
+			Assert.Contains("Button_Dungeon", town);
+			Assert.Contains("Label_Name: breakers", town);
+			Assert.Contains("Numbers_Level: 3", town);
+			Assert.Contains("Numbers_Money1: 1,000", town);
+			Assert.Single(s.Server.Accounts);
+			// The login bonus of the day went to the presents.
+			Assert.Equal(1, (int)s.Server.State["login_bonus_index"]);
+		}
+	}
+}
