@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -34,11 +33,14 @@ public class StartTests
 			Assert.Contains("screen LOGINBONUS_SCREEN", output);
 			string town = Session.LastShow(output);
 			Assert.Contains("screen MAP_SCREEN EVVELIA.MapScreen", town);
-			Assert.Contains("MainMenuButton_00", town);
 			Assert.Contains("Button_Dungeon", town);
-			Assert.Contains("Label_Name: breakers", town);
-			Assert.Contains("Numbers_Level: 3", town);
-			Assert.Contains("Numbers_Money1: 1,000", town);
+			// The header: the bottom menu, and the name, level and coins the server holds.
+			JsonNode pc = s.Server.State["pc"];
+			string header = town.Substring(town.IndexOf("root MainStatus"), town.IndexOf("screen MAP_SCREEN") - town.IndexOf("root MainStatus"));
+			Assert.Contains("MainMenuButton_00", header);
+			Assert.Contains("Label_Name: " + (string)pc["name"], header);
+			Assert.Contains("Numbers_Level: " + (int)pc["level"] + "\n", header);
+			Assert.Contains("Numbers_Money1: " + ((int)pc["coin"]).ToString("N0", System.Globalization.CultureInfo.InvariantCulture), header);
 			Assert.Single(s.Server.Accounts);
 			// The login bonus of the day went to the presents.
 			Assert.Equal(1, (int)s.Server.State["login_bonus_index"]);
