@@ -106,6 +106,10 @@ public class ScenarioPlayerForDungeon : MonoBehaviour
 		if( sdChara != null )
 		{
 			_labelName.text = ( sdChara.name != null && sdChara.name.Length > 0 ) ? sdChara.name[0] : talk.name;
+			if( _textureChara != null )
+			{
+				_textureChara.gameObject.SetActive( true );
+			}
 			if( _textureChara != null && _graID != sdChara.gra_id )
 			{
 				_graID = sdChara.gra_id;

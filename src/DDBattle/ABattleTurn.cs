@@ -14,6 +14,9 @@ namespace DDBattle
 
 		protected List<BattleActor> actionQueue = new List<BattleActor>();
 		protected List<BattleActor> registered = new List<BattleActor>();
+		// Cards whose skill was ready when they were registered: one that uses it this turn starts its count anew at
+		// the next turn end.
+		protected List<BattleCharacterParam> readyCards = new List<BattleCharacterParam>();
 		protected int endPlayCharaCount = 0;
 
 		protected ABattleTurn(BattleDeckParam playerSide, BattleDeckParam enemySide, IBattlePhaseVisualize phaseVisualize)
@@ -40,14 +43,23 @@ namespace DDBattle
 			BattleActor actor = new BattleActor(card, !isPlayer);
 			card._bonusType = bonus;
 			actionQueue.Add(actor);
-			registered.Add(actor);
+			Register(actor);
 			return actor;
 		}
 
 		public void AddSleeper(BattleCharacterParam card, bool isPlayer, BattleActor.BONUS_TYPE bonus)
 		{
 			card._bonusType = bonus;
-			registered.Add(new BattleActor(card, !isPlayer));
+			Register(new BattleActor(card, !isPlayer));
+		}
+
+		void Register(BattleActor actor)
+		{
+			if (actor.card.canSkill && !readyCards.Contains(actor.card))
+			{
+				readyCards.Add(actor.card);
+			}
+			registered.Add(actor);
 		}
 
 		public int GetQueueCount()
@@ -66,20 +78,20 @@ namespace DDBattle
 		}
 
 		/// <summary>
-		/// Recounts the registered cards that are no longer waiting in the queue, so calling it
-		/// again (the view's watchdog does) never counts a card twice.
+		/// Recounts the cards registered and no longer waiting in the queue; a card registered twice (asleep and in
+		/// the berserk list) counts once, and calling it again (the view's watchdog does) counts nothing twice.
 		/// </summary>
 		public void UpdateEndPlayCharaCount()
 		{
-			int count = 0;
+			HashSet<BattleCharacterParam> done = new HashSet<BattleCharacterParam>();
 			foreach (BattleActor actor in registered)
 			{
 				if (!actionQueue.Contains(actor))
 				{
-					count++;
+					done.Add(actor.card);
 				}
 			}
-			endPlayCharaCount = count;
+			endPlayCharaCount = done.Count;
 		}
 
 		public virtual bool IsContinuousInputMode()
@@ -173,13 +185,19 @@ namespace DDBattle
 		}
 
 		/// <summary>
-		/// Counts down the active-skill turn of every card that acted or slept this turn.
+		/// Counts down, once, the active-skill turn of every card that acted or slept this turn; a card whose skill
+		/// was ready when it came in is not counted down (a used skill starts its count at the next turn end, an
+		/// unused one stays ready).
 		/// </summary>
 		public virtual void UpdateSkillOnTurnEnd()
 		{
+			HashSet<BattleCharacterParam> counted = new HashSet<BattleCharacterParam>();
 			foreach (BattleActor actor in registered)
 			{
-				actor.card.UpdateActiveSkillCount(1);
+				if (!readyCards.Contains(actor.card) && counted.Add(actor.card))
+				{
+					actor.card.UpdateActiveSkillCount(1);
+				}
 			}
 		}
 

@@ -162,6 +162,12 @@ namespace DDBattle
 			}
 
 			System.Collections.Generic.List<BattleCharacterParam> targets = null;
+			// A skill used in the dungeon has no opposite side: what it aims there finds no target.
+			if (opposite == null && (skill.target == (int)staticdata.skill._TARGET_.SELECTED || skill.target == (int)staticdata.skill._TARGET_.SELECTED_SIDE
+				|| skill.target == (int)staticdata.skill._TARGET_.RANDOM || skill.target == (int)staticdata.skill._TARGET_.ALL))
+			{
+				return null;
+			}
 			// 自分対象
 			if (skill.target == (int)staticdata.skill._TARGET_.SELF || skill.target == (int)staticdata.skill._TARGET_.FIELD)
 			{

@@ -8,7 +8,8 @@ namespace EVVELIA
 	/// The bag window inside the dungeon. DUNGEON_ITEM_USE lists the dungeon items (item type 100 and up) and uses one
 	/// on the party or the floor; DUNGEON_SKILL_USE lists the party members whose skill is ready and invokes one;
 	/// ITEM_DELETE lets the player throw items away until the knapsack is no longer over its limit. Each row is a
-	/// button named _BUTTON_ROW_HEAD + its index; onClose gets "close", "use", "skill" or "delete".
+	/// button named _BUTTON_ROW_HEAD + its index; the rows and the close button send their taps here themselves.
+	/// onClose gets "close", "use", "skill" or "delete".
 	/// </summary>
 	public class DungeonKnapsack : MonoBehaviour
 	{
@@ -26,6 +27,7 @@ namespace EVVELIA
 
 		public GameObject		_goList;
 		public GameObject		_prefabRow;
+		public UIButton			_buttonClose;
 
 		private System.Action<string>				_onClose;
 		private DD.PlayerRoll						_slotPanel;
@@ -36,6 +38,7 @@ namespace EVVELIA
 
 		public void Initialize()
 		{
+			EventDelegate.Set(this._buttonClose.onClick, delegate { ButtonClicked(_BUTTON_CLOSE); });
 			this._onClose = null;
 			this._items.Clear();
 			this._members.Clear();
@@ -92,13 +95,17 @@ namespace EVVELIA
 			for (int i = 0; i < count; i++) {
 				GameObject row = NGUITools.AddChild(this._goList, this._prefabRow);
 				row.name = _BUTTON_ROW_HEAD + i;
-				if (_type != TYPE.DUNGEON_SKILL_USE) {
-					dd_WeaponIcon icon = row.GetComponent<dd_WeaponIcon>();
-					if (this._items[i].type == dd_DataPool.KnapsackData.TYPE.WEAPON) {
-						icon.SetWeaponData(this._items[i]);
-					} else {
-						icon.SetItemData(this._items[i]);
-					}
+				string rowName = row.name;
+				EventDelegate.Set(row.GetComponent<UIButton>().onClick, delegate { ButtonClicked(rowName); });
+				dd_WeaponIcon icon = row.GetComponent<dd_WeaponIcon>();
+				if (_type == TYPE.DUNGEON_SKILL_USE) {
+					// A skill row names the member and the skill it would use.
+					icon.SetEmpty();
+					row.GetComponentInChildren<UILabel>().text = dd_DataPool.root.GetSDCharaData(this._members[i].charData.char_id).name[0] + ": " + this._members[i].activeSkillInfo().skillfix.skillname;
+				} else if (this._items[i].type == dd_DataPool.KnapsackData.TYPE.WEAPON) {
+					icon.SetWeaponData(this._items[i]);
+				} else {
+					icon.SetItemData(this._items[i]);
 				}
 				this._rows.Add(row);
 			}

@@ -201,13 +201,13 @@ namespace EVVELIA
 			case MazeCell.ID_CURSE:
 				// value is the bad status (buff) id.
 				_idc.AttachBadStatusAll(obj.value);
-				ShowStateResult();
+				ShowResult(_RESULT.USED);
 				break;
 			case MazeCell.ID_POISON:
 			case 17:
 				// value is the number of poisoned turns.
 				_idc.addPoisonStatusAll(obj.value);
-				ShowStateResult();
+				ShowResult(_RESULT.USED);
 				break;
 			case MazeCell.ID_DAMAGE:
 			case MazeCell.ID_DAMAGE_LOOP:
@@ -279,18 +279,10 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// The bad-status dialog names the status from DataDungeon._mapObj.
+		/// Shows the object's result text (map_obj.text), if it has one, before calling back; the dialog names a bad
+		/// status from DataDungeon._mapObj.
 		/// </summary>
-		private void ShowStateResult()
-		{
-			DataDungeon.root._mapObj = _mapObj;
-			ShowResult(_RESULT.USED, DIALOG_ID.GIMMICK_S_DIALOG);
-		}
-
-		/// <summary>
-		/// Shows the object's result text (map_obj.text), if it has one, before calling back.
-		/// </summary>
-		private void ShowResult(_RESULT result, DIALOG_ID dialogId = DIALOG_ID.GIMMICK_S_DIALOG)
+		private void ShowResult(_RESULT result)
 		{
 			staticdata.dungeonObjectText text = dd_DataPool.root.GetSDDungeonObjectTextData(_mapObj.text);
 			if (text == null) {
@@ -298,7 +290,8 @@ namespace EVVELIA
 				return;
 			}
 			dd_DataCommon.root._sdDungeonObjectTextData = text;
-			RootController.root.dialogController.SetDialog(dialogId, delegate(GameObject go, string button) {
+			DataDungeon.root._mapObj = _mapObj;
+			RootController.root.dialogController.SetDialog(DIALOG_ID.GIMMICK_S_DIALOG, delegate(GameObject go, string button) {
 				RootController.root.dialogController.ReleaseDialog(go);
 				Finish(result);
 			});
