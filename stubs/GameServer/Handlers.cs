@@ -1003,6 +1003,16 @@ namespace GameServerStandIn
 				pslot.Add(players.Count);
 				players.Add(CharaBtl(helper["chara"].AsObject()));
 			}
+			bool tutorial = I(row["ID"]) == 1011 && I(Pc["tutorial"]) != 9999;
+			// In the tutorial the quest's own helpers (helper_chara_id, at level 1) fill the reel beside the starter.
+			if (tutorial)
+				foreach (JsonNode id in row["helper_chara_id"].AsArray())
+				{
+					JsonObject guest = new JsonObject { ["chara_id"] = I(id), ["level"] = 1, ["type"] = 1, ["equip"] = new JsonArray() };
+					CharaStats(guest);
+					pslot.Add(players.Count);
+					players.Add(CharaBtl(guest));
+				}
 			int size = 3 + I(row["stage"]) + floor / 5;
 			// The objects of the quest (sd_dungeonobject by objectid) and each formation but the boss's, as a fixed enemy
 			// (gimmick 6, object 15, value the formation), stand on cells of their own; a chest's item is one of the
@@ -1030,7 +1040,6 @@ namespace GameServerStandIn
 			for (int f = 0; f + 1 < forms.Count; f++)
 				attrs.Add(Attr(6, "0", null, new JsonArray(new JsonObject { ["id"] = ++seq, ["type"] = 15, ["value"] = f })));
 			int[] portals = (row["portals"] as JsonArray ?? new JsonArray()).Select(I).ToArray();
-			bool tutorial = I(row["ID"]) == 1011 && I(Pc["tutorial"]) != 9999;
 			return new JsonObject {
 				["rnd_seed"] = new JsonObject { ["seeds"] = tutorial ? Ints(TutorialSeeds) : Seeds() }, ["width"] = size, ["height"] = size, ["texture"] = S(row["floor_texture"]), ["portal_offset"] = 0,
 				["map_attr"] = tutorial ? new JsonArray(FixedEnemy(1, 0, 0), FixedEnemy(1, 2, 1)) : attrs, ["portal_bonus"] = new JsonArray(), ["players"] = players,
