@@ -123,9 +123,18 @@ public class Commands
 	static bool Masked()
 	{
 		RootController root = RootController.root;
+		if (ErrorScreen() != null)
+			return false;
 		return (root.screenController != null && (root.screenController.CheckLockScreen() || root.screenController.CheckLockScreen2()))
 			|| (root.dialogController != null && root.dialogController.CheckLockScreen())
 			|| (root.networkController != null && root.networkController.CheckNetworking());
+	}
+
+	/// <summary>The network error screen while it is open: it covers everything, the masks too, and takes the taps.</summary>
+	static GameObject ErrorScreen()
+	{
+		NetworkController nc = RootController.root.networkController;
+		return nc != null && nc._errorScreen != null && nc._errorScreen.activeInHierarchy ? nc._errorScreen : null;
 	}
 
 	/// <summary>The objects a tap can reach now, in the order of the tree.</summary>
@@ -135,8 +144,9 @@ public class Commands
 		if (Masked())
 			return list;
 		GameObject dialog = RootController.root.dialogController != null ? RootController.root.dialogController.GetCurrentDialog() : null;
-		foreach (GameObject root in Roots()) {
-			if (dialog != null ? root != dialog : IsDialog(root))
+		GameObject error = ErrorScreen();
+		foreach (GameObject root in error != null ? new List<GameObject> { error } : Roots()) {
+			if (error == null && (dialog != null ? root != dialog : IsDialog(root)))
 				continue;
 			foreach (Transform t in root.GetComponentsInChildren<Transform>()) {
 				UICamera cam;

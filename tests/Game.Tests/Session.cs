@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Threading;
 using GameServerStandIn;
 using Xunit;
 
@@ -38,7 +40,7 @@ public sealed class Session : IDisposable
 		return output;
 	}
 
-	public string RunAllowingFailures(string[] commands, out int exitCode)
+	ProcessStartInfo StartInfo()
 	{
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + HostDll + "\" 200000") {
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
@@ -46,7 +48,12 @@ public sealed class Session : IDisposable
 		};
 		psi.Environment["GAME_DATA_DIR"] = DataDir;
 		psi.Environment["JSON_RPC_URL"] = Server.RpcUrl;
-		using (Process p = Process.Start(psi)) {
+		return psi;
+	}
+
+	public string RunAllowingFailures(string[] commands, out int exitCode)
+	{
+		using (Process p = Process.Start(StartInfo())) {
 			var stderr = p.StandardError.ReadToEndAsync();
 			var stdout = p.StandardOutput.ReadToEndAsync();
 			foreach (string c in commands)
@@ -59,6 +66,67 @@ public sealed class Session : IDisposable
 			}
 			exitCode = p.ExitCode;
 			return stdout.Result + stderr.Result;
+		}
+	}
+
+	/// <summary>Starts the app and leaves it running, so that the test can act while it runs.</summary>
+	public Live Start()
+	{
+		return new Live(Process.Start(StartInfo()));
+	}
+
+	/// <summary>The app while it runs: commands go in one at a time, and the test can wait for a text in its output.</summary>
+	public sealed class Live : IDisposable
+	{
+		readonly Process _p;
+		readonly StringBuilder _out = new StringBuilder();
+
+		internal Live(Process p)
+		{
+			_p = p;
+			DataReceivedEventHandler add = (o, e) => { if (e.Data != null) lock (_out) _out.AppendLine(e.Data); };
+			p.OutputDataReceived += add;
+			p.ErrorDataReceived += add;
+			p.BeginOutputReadLine();
+			p.BeginErrorReadLine();
+		}
+
+		public void Send(string command)
+		{
+			_p.StandardInput.WriteLine(command);
+			_p.StandardInput.Flush();
+		}
+
+		public void WaitFor(string text, int seconds = 60)
+		{
+			for (int i = 0; i < seconds * 10; i++) {
+				lock (_out)
+					if (_out.ToString().Contains(text))
+						return;
+				Thread.Sleep(100);
+			}
+			lock (_out)
+				Assert.Fail("'" + text + "' did not come:\n" + _out);
+		}
+
+		/// <summary>Quits the app; returns all it printed. Fails when the app ends with an error.</summary>
+		public string Quit()
+		{
+			Send("quit");
+			_p.StandardInput.Close();
+			Assert.True(_p.WaitForExit(300000), "the start did not end");
+			_p.WaitForExit();
+			lock (_out) {
+				Assert.True(_p.ExitCode == 0, "the start failed:\n" + _out);
+				return _out.ToString();
+			}
+		}
+
+		public void Dispose()
+		{
+			if (!_p.HasExited)
+				_p.Kill(true);
+			_p.Dispose();
 		}
 	}
 

@@ -46,4 +46,68 @@ public class StartTests
 			Assert.Equal(1, (int)s.Server.State["login_bonus_index"]);
 		}
 	}
+
+	[Fact]
+	public void NewInstallAcceptsTheTermsMakesAnAccountAndReachesThePrologue()
+	{
+		using (Session s = new Session())
+		{
+			// Accept is off until the terms are ticked.
+			string output = s.Run("tap Button_Start", "show", "tap Toggle", "tap Button_Accept", "wait 30", "show");
+			Assert.DoesNotContain("Button_Accept", Session.LastShow(output.Substring(0, output.IndexOf("> tap Toggle"))));
+			Assert.Contains("screen PROLOGUE_SCREEN", Session.LastShow(output));
+			Assert.Equal(2, s.Server.Accounts.Count);
+			JsonObject player = s.Server.Accounts[1];
+			Assert.NotEqual((string)s.Server.State["uid"], (string)player["uid"]);
+			Assert.Equal(0, (int)player["pc"]["tutorial"]);
+		}
+	}
+
+	[Fact]
+	public void MaintenanceShowsItsScreenAndCloseReturnsToTheTitle()
+	{
+		using (Session s = new Session())
+		{
+			s.Server.State["maintenance"] = 1;
+			string output = s.Run("tap Button_Start", "show", "tap Button_Close", "show");
+			string shown = Session.LastShow(output.Substring(0, output.IndexOf("> tap Button_Close")));
+			Assert.Contains("screen MAINTENANCE_SCREEN", shown);
+			Assert.Contains("Label_Message: " + (string)s.Server.State["maintenance_message"], shown);
+			Assert.Contains("screen TOP_SCREEN", Session.LastShow(output));
+		}
+	}
+
+	[Fact]
+	public void WithoutServerTheErrorScreenRetriesOnceTheServerIsUp()
+	{
+		using (Session s = new Session())
+		{
+			int port = new System.Uri(s.Server.BaseUrl).Port;
+			s.Server.Stop();
+			using (Session.Live app = s.Start())
+			{
+				app.Send("tap Button_Start");
+				// Three tries, five seconds apart, then the error screen.
+				app.WaitFor("OnServerResponseError");
+				app.Send("show");
+				GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(port, ServerTests.Seed);
+				try
+				{
+					app.Send("tap Button_Yes");
+					app.Send("wait 30");
+					app.Send("show");
+					string output = app.Quit();
+					string error = Session.LastShow(output.Substring(0, output.IndexOf("> tap Button_Yes")));
+					Assert.Contains("root NetworkController\n  buttons: Button_Yes Button_No", error);
+					Assert.Contains("Label_Title: Network error", error);
+					// The maintenance check went through on the retry, and the terms of a new install follow.
+					Assert.Contains("dialog DIALOG_TERMS", Session.LastShow(output));
+				}
+				finally
+				{
+					server.Stop();
+				}
+			}
+		}
+	}
 }
