@@ -204,7 +204,6 @@ namespace EVVELIA
 			}
 
 			RootController.root.networkController.GetTownIndex(OnTownIndex);
-			RootController.root.mainStatus.CheckStroe();
 		}
 
 		void OnTownIndex(string result)
@@ -473,6 +472,10 @@ namespace EVVELIA
 			RootController.root.networkController.SetNetworkMask(false);
 			
 			DataCharacter.root.isUpdateFormation = true;
+
+			// The restore's receipt calls come once the map's own calls are answered: the network controller
+			// hands each answer to the listener of the last call made.
+			RootController.root.mainStatus.CheckStroe();
 			
 			base.CreateScreen();
 		}

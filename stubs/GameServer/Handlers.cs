@@ -464,7 +464,7 @@ namespace GameServerStandIn
 			_handlers["Arena/battle"] = (d, r) => ArenaBattle(I(At(d, 0)), r);
 
 			// ---- Friend ----
-			_handlers["Friend/listFriend"] = (d, r) => { r["friend"] = Arr(Friends().Select(Helper)); PutPc(r); return null; };
+			_handlers["Friend/listFriend"] = (d, r) => { r["friend"] = Arr(Friends().Select(Helper)); PutPc(r); PutMypage(r); return null; };
 			_handlers["Friend/listRequest"] = (d, r) => { r["friend_request"] = Arr(Requests().Select(Helper)); PutPc(r); return null; };
 			_handlers["Friend/sendRequest"] = (d, r) => {
 				string id = S(At(d, 0));
