@@ -114,7 +114,7 @@ public class MenuTests
 	{
 		using (Session s = new Session())
 		{
-			string output = s.Run(FromTown("tap Button_MainStatus_Crystal", "tap crystal_60", "show", "tap Button_Close", "show"));
+			string output = s.Run(FromTown("tap Button_MainStatus_Crystal", "tap crystal_60", "show", "tap Button_Close", "wait 10", "show"));
 
 			// The store answers cancelled: the dialog stays with the same crystals, and nothing reaches the server.
 			Assert.Contains("purchase crystal_60: 1 User canceled.", output);
@@ -149,6 +149,41 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ApIsRefilledWithCrystalsWhenAQuestNeedsMore()
+	{
+		using (Session s = new Session())
+		{
+			// AP was all spent a moment ago.
+			Pc(s)["ap_time"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+			string output = s.Run(FromTown("tap MainMenuButton_02", "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_1", "tap Button_Start",
+				"show", "tap Button_Yes", "show", "wait 10", "show"));
+
+			// The check names the price of shop row 1; the refill takes it and the header shows AP full.
+			Assert.Contains("Label_Message: Use 5 crystals", output);
+			Assert.Equal(25, (int)Pc(s)["real_money_point"]);
+			string end = Session.LastShow(output);
+			Assert.Contains("Label_Message: Your AP was fully recovered.", end);
+			Assert.Contains("Numbers_ApNow: 50\n", end);
+			Assert.Null(s.Server.State["ongoing"]);
+		}
+	}
+
+	[Fact]
+	public void GyroIsSwitchedFromTheDungeonMenu()
+	{
+		using (Session s = new Session())
+		{
+			string output = s.Run(FromTown("tap MainMenuButton_02", "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_1", "tap Button_Start",
+				"wait 100", "tap Button_Menu", "tap Button_Option", "tap Button_Gyro", "show", "tap Button_Close", "wait 10", "show"));
+
+			Assert.Contains("Label_Gyro: ON", output.Substring(output.LastIndexOf("dialog OPTION_SETTING_DIALOG")));
+			Assert.Contains("\"SD_GYRO\": 1", File.ReadAllText(Path.Combine(s.DataDir, "PlayerPrefs.json")));
+			Assert.DoesNotContain("OPTION_SETTING_DIALOG", Session.LastShow(output));
+		}
+	}
+
+	[Fact]
 	public void TransferCodeAndNewPasswordAreShown()
 	{
 		using (Session s = new Session())
@@ -174,7 +209,7 @@ public class MenuTests
 		using (Session s = new Session())
 		{
 			string output = s.Run(FromSubMenu("tap BUTTON_INQUIRY", "wait 30", "tap BUTTON_RULE", "show", "tap Button_Close",
-				"tap BUTTON_HELP_LIST", "show", "tap Button_Close", "show"));
+				"tap BUTTON_HELP_LIST", "show", "tap Button_Close", "wait 10", "show"));
 
 			// The mail is to the support address with the player's name and invite code; the pages come from the server's
 			// folder with the cache-buster.
