@@ -171,8 +171,14 @@ namespace GameServerStandIn
 				return null;
 			};
 			_handlers["Quest/endlessRanking"] = (d, r) => {
-				JsonArray me = new JsonArray { RankEntry(null, I(Endless()["score"])) };
-				r["endless_rank"] = new JsonObject { ["score_rank"] = me.DeepClone(), ["floor_rank"] = me.DeepClone(), ["treasure_rank"] = me };
+				// The player among the friends: by best score, and by deepest floor (the portal floors it unlocks follow it).
+				JsonArray Ranked(string key, string mine)
+				{
+					List<JsonObject> rows = Friends().Select(p => RankEntry(p, I(p[key]))).Append(RankEntry(null, I(Endless()[mine]))).OrderByDescending(e => I(e["score"])).ToList();
+					for (int i = 0; i < rows.Count; i++) rows[i]["arena_rank"] = i + 1;
+					return Arr(rows);
+				}
+				r["endless_rank"] = new JsonObject { ["score_rank"] = Ranked("endless_score", "score"), ["floor_rank"] = Ranked("endless_floor", "floor"), ["treasure_rank"] = Ranked("endless_floor", "floor") };
 				return null;
 			};
 

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json.Nodes;
+using DD;
+using Xunit;
+
+public class QuestTests
+{
+	// Host commands that walk a maze as MazeBuilder moves the party: Button_Forward steps ahead (and turns into a
+	// corridor's only side), a swipe to the left or right turns that way, a swipe down turns back. Cells whose object
+	// stops a step (chests, springs, altars) and fixed enemies are walked round.
+	class Walker
+	{
+		public readonly List<string> Commands = new List<string>();
+		public readonly IMaze Maze;
+		public MazeCell At;
+		int _dir;
+
+		public Walker(JsonNode map)
+		{
+			quest_map_t m = LitJson.JsonMapper.ToObject<quest_map_t>(map.ToJsonString());
+			Maze = new DigMaze(m.width, m.height, new EVVELIA.XorShiftRnd(EVVELIA.XorShiftRnd.ConvertIntArrayToLongArray(m.rnd_seed.seeds)), m.map_attr, m.portal_offset);
+			At = Maze.startCell;
+			_dir = Maze.startDirection;
+		}
+
+		static bool Free(MazeCell c)
+		{
+			return c.gimmickType != 1 && c.gimmickType != 2 && !c.IsTreasure() && !c.IsFixedEnemy();
+		}
+
+		public void Face(int d)
+		{
+			int turn = (d - _dir) & 3;
+			if (turn != 0) {
+				Commands.Add(turn == 1 ? "swipe 420 500 220 500" : turn == 3 ? "swipe 220 500 420 500" : "swipe 320 600 320 400");
+				Commands.Add("wait 20");
+			}
+			_dir = d;
+		}
+
+		public void WalkTo(MazeCell target, bool throughEnemies = false)
+		{
+			Dictionary<MazeCell, MazeCell> from = new Dictionary<MazeCell, MazeCell> { { At, null } };
+			Queue<MazeCell> open = new Queue<MazeCell>(from.Keys);
+			while (open.Count > 0) {
+				MazeCell cell = open.Dequeue();
+				for (int d = 0; d < 4; d++) {
+					MazeCell next = cell.nextCell(d);
+					if (!cell.hasWall(d) && !from.ContainsKey(next) && (Free(next) || next == target || throughEnemies && next.IsFixedEnemy())) {
+						from[next] = cell;
+						open.Enqueue(next);
+					}
+				}
+			}
+			if (!from.ContainsKey(target)) {
+				WalkTo(target, true);
+				return;
+			}
+			List<MazeCell> way = new List<MazeCell>();
+			for (MazeCell c = target; c != null; c = from[c])
+				way.Insert(0, c);
+			for (int i = 1; i < way.Count; i++) {
+				int d = 0;
+				while (way[i - 1].nextCell(d) != way[i]) d++;
+				Face(d);
+				Commands.Add("tap Button_Forward");
+				Commands.Add("wait 12");
+				At = way[i];
+				if (At.IsFixedEnemy() || At == Maze.goalCell)
+					Fight();
+				bool ahead = !At.hasWall(_dir), left = !At.hasWall(_dir + 1), right = !At.hasWall(_dir - 1);
+				if (!ahead && (left ? 1 : 0) + (right ? 1 : 0) == 1)
+					_dir = (_dir + (left ? 1 : 3)) & 3;
+			}
+		}
+
+		// Presses the party's four cards in turn (on the battle screen's camera they stand at y 310, x 64 + 128 i) until
+		// the battle is surely over; a press in the maze only faces the party forward.
+		void Fight()
+		{
+			for (int round = 0; round < 16; round++) {
+				for (int i = 0; i < 4; i++)
+					Commands.Add("swipe " + (64 + 128 * i) + " 310 " + (64 + 128 * i) + " 310");
+				Commands.Add("wait 120");
+			}
+		}
+
+		// Walks up to the cell's object and faces it.
+		public void StepBefore(MazeCell cell)
+		{
+			int d = 0;
+			while (cell.hasWall(d)) d++;
+			WalkTo(cell.nextCell(d));
+			Face((d + 2) & 3);
+		}
+	}
+
+	// The quest list, from the town.
+	static string[] ToQuests()
+	{
+		List<string> c = new List<string>(StartTests.ToTown);
+		c.Add("tap MainMenuButton_02");
+		return c.ToArray();
+	}
+
+	// The app started again, on the title: the quest left open is offered for resume.
+	static readonly string[] Resume = { "tap Button_Start", "show", "tap Button_Yes", "wait 100" };
+
+	// The maze of the quest just started, walked to its chests (each opened, its item taken) and its goal.
+	static List<string> Route(JsonNode map, bool chests)
+	{
+		Walker w = new Walker(map);
+		for (int x = 0; x < w.Maze.width && chests; x++)
+			for (int y = 0; y < w.Maze.height; y++)
+				if (w.Maze[x, y].IsTreasure()) {
+					w.StepBefore(w.Maze[x, y]);
+					w.Commands.AddRange(new[] { "tap Button_Forward", "tap button_moji_01_yes", "tap button_moji_03_close", "wait 30" });
+				}
+		w.WalkTo(w.Maze.goalCell);
+		return w.Commands;
+	}
+
+	[Fact]
+	public void AQuestIsPlayedFromTheListToTheResultAndResumedAfterARestart()
+	{
+		using (Session s = new Session()) {
+			List<string> start = new List<string>(ToQuests());
+			start.AddRange(new[] { "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_1", "tap Button_Start", "wait 100", "show" });
+			string output = s.Run(start.ToArray());
+			Assert.Contains("screen MAZE_SCREEN DD.DungeonScreen", Session.LastShow(output));
+			JsonNode quest = s.Server.State["ongoing"];
+			Assert.Equal(1011, (int)quest["quest_id"]);
+			int coin = (int)s.Server.State["pc"]["coin"], exp = (int)s.Server.State["pc"]["exp"];
+
+			// Started again: the quest is offered for resume, its chest opened, its battles fought, its goal reached.
+			List<string> play = new List<string>(Resume);
+			play.AddRange(Route(quest["map"], true));
+			play.AddRange(new[] { "wait 100", "show", "tap Button_Next", "wait 90", "tap Button_Next", "wait 90", "tap Button_Next", "show", "tap Button_Yes", "show" });
+			output = s.Run(play.ToArray());
+			Assert.Contains("A quest is in progress", output);
+			Assert.Contains("dialog:GIMMICK_GET_ITEM_DIALOG", output);
+			JsonNode pc = s.Server.State["pc"];
+			string result = output.Substring(output.IndexOf("screen QUEST_RESULT_SCREEN"));
+			Assert.Contains("Numbers_Coin: " + ((int)pc["coin"] - coin), result);
+			Assert.Contains("Numbers_Exp: " + ((int)pc["exp"] - exp), result);
+			Assert.Equal(1, (int)s.Server.State["cleared"]["1011"]);
+			Assert.Null(s.Server.State["ongoing"]);
+			// The helper was a guest: the friend request went to it.
+			Assert.Contains("screen QUEST_FRIEND_REQUEST_SCREEN", output);
+			Assert.Contains(s.Server.State["friend_sent"].AsArray(), id => (string)id == (string)s.Server.State["players"][1]["id"]);
+			Assert.Contains("Numbers_ApNow: 45", Session.LastShow(output));
+		}
+	}
+
+	[Fact]
+	public void AnEndlessRunGoesDownAFloorAndItsKnapsackIsFilledUpNextTime()
+	{
+		// A player who has cleared a story quest: the challenge tab (the endless dungeon) is open.
+		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"progress\": 0,", "\"progress\": 1,"));
+		using (Session s = new Session(seed)) {
+			// Three potions packed from the item list.
+			List<string> start = new List<string>(ToQuests());
+			start.AddRange(new[] { "tap Tab_Challenge", "tap MENU_1", "tap BUTTON_FRIEND_0", "tap item_000", "tap item_000", "tap Button_UpOne", "tap Button_UpOne",
+				"tap Button_Decide", "show", "tap Button_Decide", "tap Button_Start", "wait 100" });
+			string output = s.Run(start.ToArray());
+			Assert.Contains("Numbers_Param: x3", Session.LastShow(output));
+
+			// The first floor down, a potion drunk on the second, then the run given up; the ranking among friends.
+			List<string> play = new List<string>(Resume);
+			play.AddRange(Route(s.Server.State["ongoing"]["map"], false));
+			play.AddRange(new[] { "wait 200", "show", "tap Button_Next", "wait 60", "tap Button_Item", "tap KnapsackRow_0", "wait 30", "tap Button_Menu", "tap Button_Retire",
+				"tap Button_Yes", "tap Button_Yes", "wait 100", "show", "tap Button_Next", "tap Tab_Challenge", "tap Button_Ranking", "show" });
+			// The potion is short next time: the knapsack is filled up for a crystal.
+			play.AddRange(new[] { "tap Button_Back", "tap Tab_Challenge", "tap MENU_1", "tap BUTTON_FRIEND_0", "tap Button_FillUp", "show", "tap Button_Yes", "show" });
+			output = s.Run(play.ToArray());
+			Assert.Contains("Numbers_Result: 2", output.Substring(output.IndexOf("screen MUGEN_FLOOR_RESULT_SCREEN")));
+			Assert.Contains("screen MUGEN_RESULT_SCREEN", output);
+			Assert.Equal(1, (int)s.Server.State["endless"]["floor"]);
+			string ranking = output.Substring(output.IndexOf("screen MUGEN_RANKING_SCREEN"));
+			Assert.Contains("Label_Name: Kaito", ranking);
+			Assert.Contains("Numbers_Crystal: 1", output.Substring(output.IndexOf("dialog FILL_UP_KNAPSACK_DIALOG")));
+			Assert.Contains("Numbers_Param: x3", Session.LastShow(output));
+			Assert.Equal(3, (int)s.Server.State["item"]["20"]);
+			Assert.Equal(29, (int)s.Server.State["pc"]["real_money_point"]);
+		}
+		File.Delete(seed);
+	}
+}
