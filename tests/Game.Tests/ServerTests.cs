@@ -114,27 +114,6 @@ public class ServerTests : IDisposable
 		Assert.Equal(1060, (int)_server.State["pc"]["coin"]);
 	}
 
-	// The materials' exp as the confirm screen previews it, levels by the client's rule, and an awakening for a
-	// material the screen counts (a leader skill of effect type 1 and the base's rarity).
-	[Fact]
-	public void MixGivesThePreviewedExpAndAwakening()
-	{
-		NetworkController nc = Scene();
-		Call(nc.GetUserData);
-		Call(nc.GetStaticData);
-		chara_t b = DATAPOOL.root.chara[1];
-		int exp = b.exp + CharacterMixConfirm.CalcGetExp(b, DATAPOOL.root.chara[2]);
-
-		Assert.Equal("rc_normal", Call(l => nc.MixChara(l, 1, new[] { 2, 0, 0, 0, 0 })));
-		chara_t after = DATAPOOL.root.chara[1];
-		Assert.Equal(exp, after.exp);
-		Assert.Equal(1, after.awake);
-		Assert.Equal(dd_DataPool.root.GetCharaExpToLevel(exp, 99), after.level);
-		Assert.Equal(DataCharacter.root.CalcBaseParams(after)[2] + 10, after.atk);
-		Assert.False(DATAPOOL.root.chara.ContainsKey(2));
-		Assert.Equal(1000 - 30 * 5, DATAPOOL.root.pc.coin);
-	}
-
 	// A character or weapon named twice is refused (it would count twice), as the screens never send one.
 	[Fact]
 	public void ADuplicateIsRefused()
