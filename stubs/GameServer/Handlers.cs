@@ -667,7 +667,8 @@ namespace GameServerStandIn
 			};
 
 			// ---- Town ----
-			_handlers["Town/index"] = (d, r) => { PutTown(r); PutPc(r); PutItems(r); return null; };
+			// The map page reads its badges and the login bonus flag (mypage) from this reply.
+			_handlers["Town/index"] = (d, r) => { PutTown(r); PutPc(r); PutItems(r); PutMypage(r); return null; };
 			_handlers["Town/buyMaterial"] = (d, r) => {
 				List<int[]> buys = new List<int[]>();
 				for (int i = 0; i + 1 < d.Count; i += 2) buys.Add(new[] { I(d[i]), I(d[i + 1]) });

@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The town's jobs run from the start: the seeded player brought over to this device, then the town's own buttons.
+public class TownSessionTests
+{
+	static string[] Town(params string[] commands)
+	{
+		return StartTests.ToTown.Concat(new[] { "# town" }).Concat(commands).ToArray();
+	}
+
+	// What each show printed once the town was reached, in order.
+	static List<string> Shows(string output)
+	{
+		List<string> shows = new List<string>();
+		string rest = output.Substring(output.IndexOf("> # town"));
+		for (int i = rest.IndexOf("> show"); i >= 0; i = rest.IndexOf("> show", i + 6))
+		{
+			string block = rest.Substring(i + 6);
+			int end = block.IndexOf("\n> ");
+			shows.Add(end < 0 ? block : block.Substring(0, end));
+		}
+		return shows;
+	}
+
+	static JsonNode Building(Session s, int type)
+	{
+		return s.Server.State["town_building"].AsArray().First(b => (int)b["type"] == type);
+	}
+
+	static int Item(Session s, int id)
+	{
+		JsonNode n = s.Server.State["item"][id.ToString()];
+		return n == null ? 0 : (int)n;
+	}
+
+	[Fact]
+	public void MapBuildsABuildingAndFinishesItForTheCrystalsShown()
+	{
+		using (Session s = new Session())
+		{
+			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "wait 30", "show", "tap Button_Map_11", "show", "tap Button_Yes",
+				"tap Button_Map_11", "show", "tap Button_Yes", "show")));
+			Assert.Contains("Button_Map_11", shows[0]);
+			Assert.Contains("dialog OPEN_BUILDING_DIALOG", shows[1]);
+			Assert.Contains("Numbers_Gold: 300", shows[1]);
+			int crystals = int.Parse(Regex.Match(shows[2], @"Use (\d+) crystals to finish Goldsmith now\?").Groups[1].Value);
+			Assert.Equal(700, (int)s.Server.State["pc"]["coin"]);
+			Assert.Equal(30 - crystals, (int)s.Server.State["pc"]["real_money_point"]);
+			Assert.Equal(1, (int)Building(s, 11)["level"]);
+			Assert.Contains("Numbers_Money3: " + (30 - crystals), shows[3]);
+		}
+	}
+
+	[Fact]
+	public void BannerOpensTheScreenItLinksTo()
+	{
+		using (Session s = new Session())
+		{
+			List<string> shows = Shows(s.Run(Town("show", "tap Button_Banner_01", "show")));
+			Assert.Contains("Button_Banner_00 Button_Banner_01", shows[0]);
+			Assert.Contains("screen QUEST_SELECT_SCREEN", shows[1]);
+		}
+	}
+
+	[Fact]
+	public void NewsOpensInTheWebViewAndClosesBackToTheTown()
+	{
+		using (Session s = new Session())
+		{
+			string output = s.Run(Town("tap Button_Infomation", "show", "tap Button_Close", "show"));
+			List<string> shows = Shows(output);
+			Assert.Contains("dialog DIALOG_WEBVIEW", shows[0]);
+			Assert.Contains("LoadURL: " + s.Server.BaseUrl + "news.php", output.Substring(output.IndexOf("> tap Button_Infomation")));
+			Assert.DoesNotContain("dialog", shows[1]);
+			Assert.Contains("screen MAP_SCREEN", shows[1]);
+		}
+	}
+
+	[Fact]
+	public void LoginBonusOfANewDayComesOnTheMapThenTheNews()
+	{
+		using (Session s = new Session())
+		using (Session.Live app = s.Start())
+		{
+			foreach (string c in StartTests.ToTown)
+				app.Send(c);
+			app.Send("# town");
+			app.WaitFor("> # town");
+			// The day turns while the player is in the town; the map asks for the bonus when it opens again.
+			s.Server.State["login_bonus_day"] = "2000-01-01";
+			foreach (string c in new[] { "tap MainMenuButton_01", "tap MainMenuButton_00", "show", "wait 100",
+				"tap Button_Next", "tap Button_Next", "tap Button_Next", "show", "tap Button_Close", "show" })
+				app.Send(c);
+			List<string> shows = Shows(app.Quit());
+			Assert.Contains("screen LOGINBONUS_SCREEN", shows[0]);
+			Assert.Contains("screen INFORMATION_SCREEN", shows[1]);
+			Assert.Contains("screen MAP_SCREEN", shows[2]);
+			Assert.Equal(2, (int)s.Server.State["login_bonus_index"]);
+			Assert.Equal(2, s.Server.State["present"].AsArray().Count(p => (string)p["message"] == "Login bonus"));
+		}
+	}
+
+	[Fact]
+	public void HeaderCountsApBackAndShowsTheTicker()
+	{
+		using (Session s = new Session())
+		{
+			// 44 AP, the 45th due in two and a half minutes: the game clock runs on in the frames of a wait (30 a second).
+			s.Server.State["pc"]["ap_time"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300 * 45 + 150;
+			List<string> shows = Shows(s.Run(Town("show", "wait 6000", "show")));
+			Assert.Contains("Numbers_ApNow: 44\n", shows[0]);
+			Assert.Contains("Numbers_ApMax: /50", shows[0]);
+			Assert.Matches(@"Numbers_ApTime: 2[67]:\d\d", shows[0]);
+			Assert.Contains("Numbers_ApNow: 45\n", shows[1]);
+			// The ticker of the town that is on now, not the one that is over.
+			Assert.Contains("Label_0: Welcome to the stand-in server.", shows[1]);
+			Assert.DoesNotContain("The spring festival is over.", shows[1]);
+		}
+	}
+
+	[Fact]
+	public void BottomMenuOpensTheBarracksTheSubMenuAndTheMap()
+	{
+		using (Session s = new Session())
+		{
+			List<string> shows = Shows(s.Run(Town("tap MainMenuButton_01", "show", "tap MainMenuButton_05", "show", "tap MainMenuButton_00", "show")));
+			Assert.Contains("screen TOWN_TOP_SCREEN", shows[0]);
+			Assert.Contains("Label_Text: Barracks", shows[0]);
+			Assert.Contains("Button_Organization", shows[0]);
+			Assert.Contains("Label_Text: Sub Menu", shows[1]);
+			Assert.Contains("BUTTON_OPTION", shows[1]);
+			Assert.Contains("screen MAP_SCREEN", shows[2]);
+		}
+	}
+
+	[Fact]
+	public void BuildingUpgradeBuysTheShortMaterialWithCrystals()
+	{
+		using (Session s = new Session())
+		{
+			List<string> shows = Shows(s.Run(Town("tap MainMenuButton_01", "tap Button_Upgrade", "show", "tap Button_Upgrade", "show",
+				"tap Button_Yes", "tap Button_Yes", "wait 300", "show")));
+			Assert.Contains("screen BUILDING_UPGRADE_SCREEN", shows[0]);
+			Assert.Contains("Numbers_LevelNext: 2", shows[0]);
+			// Five herbs of six: one to buy at 1 crystal.
+			Assert.Contains("Label_Message: Use 1 crystals to\\nupgrade Barracks now?", shows[1]);
+			Assert.Contains("screen TOWN_TOP_SCREEN", shows[2]);
+			Assert.Equal(29, (int)s.Server.State["pc"]["real_money_point"]);
+			Assert.Equal(700, (int)s.Server.State["pc"]["coin"]);
+			Assert.Equal(0, Item(s, 11));
+			Assert.True((int)Building(s, 7)["open_time"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+		}
+	}
+
+	[Fact]
+	public void ItemMixingBuysItsShortfallFinishesAtOnceAndHandsOverTheItems()
+	{
+		using (Session s = new Session())
+		{
+			int potions = Item(s, 20);
+			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap Button_Map_16", "tap Button_CreateItem", "tap Button_Exe_1",
+				"tap Button_Inc", "tap Button_Inc", "tap Button_FastExec", "show", "tap Button_Yes", "tap Button_Yes",
+				"tap Button_MixInstant", "show", "tap Button_Yes", "tap Button_MixAccept", "show", "tap Button_Close", "show")));
+			// Three potions need six herbs; one is short.
+			Assert.Contains("Label_Message: Use 1 crystals to mix\\nPotion now?", shows[0]);
+			int crystals = int.Parse(Regex.Match(shows[1], @"Use (\d+) crystals to finish Potion now\?").Groups[1].Value);
+			Assert.Contains("Label_Title: Potion x3", shows[2]);
+			Assert.Contains("screen ITEM_MIXING_SCREEN", shows[3]);
+			Assert.Equal(potions + 3, Item(s, 20));
+			Assert.Equal(0, Item(s, 11));
+			Assert.Equal(29 - crystals, (int)s.Server.State["pc"]["real_money_point"]);
+		}
+	}
+
+	[Fact]
+	public void ItemShopSellsARowForThePriceItShows()
+	{
+		using (Session s = new Session())
+		{
+			int ethers = Item(s, 21);
+			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap Button_Map_16", "tap Button_ItemShop", "show",
+				"tap SHOP_ITEM_1", "show", "tap Button_Yes", "show")));
+			Assert.Contains("Label_Name: Ether\n  Numbers_Price: 25", shows[0]);
+			Assert.Contains("Numbers_Coin: 25", shows[1]);
+			Assert.Equal(975, (int)s.Server.State["pc"]["coin"]);
+			Assert.Equal(ethers + 2, Item(s, 21));
+			Assert.Contains("Numbers_Money1: 975", shows[2]);
+			Assert.DoesNotContain("SHOP_ITEM_1", shows[2]);
+		}
+	}
+
+	[Fact]
+	public void DeliveredRequestPaysItsRewardAndANewOneWaits()
+	{
+		using (Session s = new Session())
+		{
+			int ore = Item(s, 10);
+			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap Button_Map_8", "tap Button_RequestList", "tap Button_Close",
+				"tap Button_Request_0", "show", "tap Button_Delivery", "show", "tap Button_Screen", "wait 100", "tap Button_Screen", "wait 200",
+				"tap Button_Screen", "show")));
+			Assert.Contains("Label_Message: I need ore for the forge.", shows[0]);
+			Assert.Contains("screen REQUESTCOMPLETE_SCREEN", shows[1]);
+			Assert.Contains("Numbers_Coin: 120", shows[1]);
+			Assert.Contains("screen REQUESTLIST_SCREEN", shows[2]);
+			Assert.Contains("Button_Get_Request_0", shows[2]);
+			Assert.Equal(1120, (int)s.Server.State["pc"]["coin"]);
+			Assert.Equal(3620, (int)s.Server.State["pc"]["exp"]);
+			Assert.Equal(ore - 2, Item(s, 10));
+		}
+	}
+
+	[Fact]
+	public void OdeumHandsOverTheMapPresentAndOffersNoVideo()
+	{
+		using (Session s = new Session())
+		{
+			int herbs = Item(s, 11);
+			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap kirakira", "show", "tap Button_Ok", "show",
+				"tap Button_Odeum", "show", "tap Button_Ok", "show")));
+			Assert.Contains("Label_Item: Healing Herb", shows[0]);
+			Assert.Equal(herbs + 2, Item(s, 11));
+			Assert.DoesNotContain("kirakira", shows[1]);
+			Assert.Contains("Label_Message: No more presents today.", shows[2]);
+			Assert.DoesNotContain("Button_View", shows[2]);
+			Assert.Contains("screen MAP_SCREEN", shows[3]);
+		}
+	}
+
+	[Fact]
+	public void ExchangeTradesOrbsForAnItemAndCountsItsLimitDown()
+	{
+		using (Session s = new Session())
+		{
+			int stones = Item(s, 12);
+			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap Button_Map_8", "tap BUTTON_POINT_CHANGE", "show",
+				"tap BUTTON_MENU_00", "tap Button_Yes", "tap Button_Close", "show")));
+			Assert.Contains("Label_Name: Evolution Stone", shows[0]);
+			Assert.Contains("Numbers_Limit: 5", shows[0]);
+			Assert.Contains("Numbers_Limit: 4", shows[1]);
+			Assert.Contains("Numbers_Orb: 10", shows[1]);
+			Assert.Equal(10, (int)s.Server.State["pc"]["shop_point"]);
+			Assert.Equal(stones + 1, Item(s, 12));
+		}
+	}
+}
