@@ -128,13 +128,15 @@ public class TownSessionTests
 	{
 		using (Session s = new Session())
 		{
-			List<string> shows = Shows(s.Run(Town("tap MainMenuButton_01", "show", "tap MainMenuButton_05", "show", "tap MainMenuButton_00", "show")));
+			List<string> shows = Shows(s.Run(Town("tap MainMenuButton_01", "show", "tap MainMenuButton_05", "show", "tap MainMenuButton_00", "show",
+				"tap MainMenuButton_02", "show")));
 			Assert.Contains("screen TOWN_TOP_SCREEN", shows[0]);
 			Assert.Contains("Label_Text: Barracks", shows[0]);
 			Assert.Contains("Button_Organization", shows[0]);
 			Assert.Contains("Label_Text: Sub Menu", shows[1]);
 			Assert.Contains("BUTTON_OPTION", shows[1]);
 			Assert.Contains("screen MAP_SCREEN", shows[2]);
+			Assert.Contains("screen QUEST_SELECT_SCREEN", shows[3]);
 		}
 	}
 
