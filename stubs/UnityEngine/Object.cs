@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Object, the base of every engine object, with Unity's null semantics for destroyed objects.
+// Stand-in for the Unity engine: Object, the base of every engine object, with Unity's null semantics for destroyed objects and for components made with new.
 using System;
 using System.Collections.Generic;
 
@@ -37,11 +37,17 @@ namespace UnityEngine
 
 		static bool CompareBaseObjects(Object lhs, Object rhs)
 		{
-			bool lhsNull = (object)lhs == null || lhs._destroyed;
-			bool rhsNull = (object)rhs == null || rhs._destroyed;
+			bool lhsNull = IsNull(lhs);
+			bool rhsNull = IsNull(rhs);
 			if (lhsNull && rhsNull) return true;
 			if (lhsNull || rhsNull) return false;
 			return ReferenceEquals(lhs, rhs);
+		}
+
+		// A component made with `new` instead of AddComponent has no engine object behind it: Unity compares it equal to null.
+		static bool IsNull(Object o)
+		{
+			return (object)o == null || o._destroyed || o is Component && (object)((Component)o)._gameObject == null;
 		}
 
 		public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }

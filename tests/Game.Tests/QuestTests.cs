@@ -188,4 +188,28 @@ public class QuestTests
 		}
 		File.Delete(seed);
 	}
+
+	[Fact]
+	public void TheLastStoryQuestClearedPlaysTheEnding()
+	{
+		// The story quests before the last one cleared: the list opens on the newest dungeon, the last one.
+		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"cleared\": {},", "\"cleared\": {\"1011\": 1, \"1012\": 1, \"1021\": 1},"));
+		using (Session s = new Session(seed)) {
+			List<string> start = new List<string>(ToQuests());
+			start.AddRange(new[] { "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100" });
+			s.Run(start.ToArray());
+			Assert.Equal(1216, (int)s.Server.State["ongoing"]["quest_id"]);
+
+			List<string> play = new List<string>(Resume);
+			play.AddRange(Route(s.Server.State["ongoing"]["map"], false));
+			// The credits roll (while the last presses land) and end on the map.
+			play.AddRange(new[] { "wait 200", "show" });
+			string output = s.Run(play.ToArray());
+			Assert.Contains("Load From Resource:ending_screen", output);
+			Assert.Contains("screen MAP_SCREEN", Session.LastShow(output));
+			Assert.Equal(1, (int)s.Server.State["cleared"]["1216"]);
+		}
+		File.Delete(seed);
+	}
 }
