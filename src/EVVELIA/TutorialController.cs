@@ -641,7 +641,8 @@ namespace EVVELIA
                               },
                             _ => {
                                 SetArrowTopPosition(0f, -245f, false, true);
-                                _button = "Button_Gacha_1";
+                                // The gacha screen's only entry in this phase (GachaScreen names its entries item_NN).
+                                _button = "item_00";
                               },
                             _ => {
                                 SetPhase(PHASE_GACHA_02);

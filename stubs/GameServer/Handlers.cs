@@ -365,13 +365,15 @@ namespace GameServerStandIn
 			// ---- Gacha ----
 			_handlers["Gacha/index"] = (d, r) => { PutGachaInfo(r); PutPc(r); return null; };
 			_handlers["Gacha/exec"] = (d, r) => {
-				JsonObject g = Row("sd_gacha", I(At(d, 0)));
+				// The tutorial's summon (GachaBreakerScreen in tutorial phase 1800 sends -1) is summon 1, free, until the tutorial ends.
+				bool tutorial = I(At(d, 0)) == -1 && I(Pc["tutorial"]) != 9999;
+				JsonObject g = Row("sd_gacha", tutorial ? 1 : I(At(d, 0)));
 				if (g == null || I(g["enable_flag"]) == 0) return "rc_summon_closed";
 				string group = S(g["group"]);
 				int num = Math.Max(1, I(At(d, 1)));
 				// A step-up summon draws at the price, count and bonus of its next step; the others at their first.
 				int tier = I(g["type"]) == 6 ? I(_state["stepup"][group]) + 1 : 1;
-				int price = I(g["price" + tier]) * num;
+				int price = tutorial ? 0 : I(g["price" + tier]) * num;
 				int count = g["table_num" + tier].AsArray().Sum(I) * num;
 				List<JsonObject> pool = GachaPool(I(g["group"]));
 				JsonObject box = I(g["type"]) == 5 ? _state["box"][group].AsObject() : null;
