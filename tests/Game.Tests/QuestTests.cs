@@ -69,7 +69,7 @@ public class QuestTests
 				Commands.Add("wait 12");
 				At = way[i];
 				if (At.IsFixedEnemy() || At == Maze.goalCell)
-					Fight();
+					Commands.AddRange(At == Maze.goalCell && BossWithSkills ? SkillFight() : Fight());
 				bool ahead = !At.hasWall(_dir), left = !At.hasWall(_dir + 1), right = !At.hasWall(_dir - 1);
 				if (!ahead && (left ? 1 : 0) + (right ? 1 : 0) == 1)
 					_dir = (_dir + (left ? 1 : 3)) & 3;
@@ -78,13 +78,31 @@ public class QuestTests
 
 		// Presses the party's four cards in turn (on the battle screen's camera they stand at y 310, x 64 + 128 i) until
 		// the battle is surely over; a press in the maze only faces the party forward.
-		void Fight()
+		static List<string> Fight(int rounds = 16)
 		{
-			for (int round = 0; round < 16; round++) {
+			List<string> c = new List<string>();
+			for (int round = 0; round < rounds; round++) {
 				for (int i = 0; i < 4; i++)
-					Commands.Add("swipe " + (64 + 128 * i) + " 310 " + (64 + 128 * i) + " 310");
-				Commands.Add("wait 120");
+					c.Add("swipe " + (64 + 128 * i) + " 310 " + (64 + 128 * i) + " 310");
+				c.Add("wait 120");
 			}
+			return c;
+		}
+
+		// The boss is fought with skills: each card in turn is held (its skill charges when it has come round) and
+		// flicked up (the skill goes off), then pressed (a card that has not acted attacks).
+		public bool BossWithSkills;
+
+		static List<string> SkillFight()
+		{
+			List<string> c = new List<string>();
+			for (int round = 0; round < 3; round++) {
+				for (int i = 0; i < 4; i++)
+					c.AddRange(new[] { "swipe " + (64 + 128 * i) + " 310 " + (64 + 128 * i) + " 420 40", "wait 30", "swipe " + (64 + 128 * i) + " 310 " + (64 + 128 * i) + " 310" });
+				c.Add("wait 150");
+			}
+			c.AddRange(Fight(13));
+			return c;
 		}
 
 		// Walks up to the cell's object and faces it.
@@ -94,6 +112,23 @@ public class QuestTests
 			while (cell.hasWall(d)) d++;
 			WalkTo(cell.nextCell(d));
 			Face((d + 2) & 3);
+		}
+
+		// To the chests (each opened, its item taken) and the springs (each drunk from, then found dried up).
+		public void VisitObjects()
+		{
+			for (int x = 0; x < Maze.width; x++)
+				for (int y = 0; y < Maze.height; y++) {
+					MazeCell cell = Maze[x, y];
+					if (cell.IsTreasure()) {
+						StepBefore(cell);
+						Commands.AddRange(new[] { "tap Button_Forward", "tap button_moji_01_yes", "tap button_moji_03_close", "wait 30" });
+					} else if (cell.gimmickType == 2) {
+						StepBefore(cell);
+						Commands.AddRange(new[] { "tap Button_Forward", "tap button_moji_01_recovery", "tap button_moji_03_close", "wait 30",
+							"tap Button_Forward", "wait 20", "show", "tap button_moji_03_close", "wait 30" });
+					}
+				}
 		}
 	}
 
@@ -108,16 +143,10 @@ public class QuestTests
 	// The app started again, on the title: the quest left open is offered for resume.
 	static readonly string[] Resume = { "tap Button_Start", "show", "tap Button_Yes", "wait 100" };
 
-	// The maze of the quest just started, walked to its chests (each opened, its item taken) and its goal.
-	static List<string> Route(JsonNode map, bool chests)
+	// The maze of the quest just started, walked to its goal.
+	static List<string> ToGoal(JsonNode map)
 	{
 		Walker w = new Walker(map);
-		for (int x = 0; x < w.Maze.width && chests; x++)
-			for (int y = 0; y < w.Maze.height; y++)
-				if (w.Maze[x, y].IsTreasure()) {
-					w.StepBefore(w.Maze[x, y]);
-					w.Commands.AddRange(new[] { "tap Button_Forward", "tap button_moji_01_yes", "tap button_moji_03_close", "wait 30" });
-				}
 		w.WalkTo(w.Maze.goalCell);
 		return w.Commands;
 	}
@@ -134,13 +163,26 @@ public class QuestTests
 			Assert.Equal(1011, (int)quest["quest_id"]);
 			int coin = (int)s.Server.State["pc"]["coin"], exp = (int)s.Server.State["pc"]["exp"];
 
-			// Started again: the quest is offered for resume, its chest opened, its battles fought, its goal reached.
+			// Started again: the quest is offered for resume, its chest opened and its spring drunk dry.
+			Walker w = new Walker(quest["map"]);
+			w.VisitObjects();
 			List<string> play = new List<string>(Resume);
-			play.AddRange(Route(quest["map"], true));
-			play.AddRange(new[] { "wait 100", "show", "tap Button_Next", "wait 90", "tap Button_Next", "wait 90", "tap Button_Next", "show", "tap Button_Yes", "show" });
+			play.AddRange(w.Commands);
 			output = s.Run(play.ToArray());
 			Assert.Contains("A quest is in progress", output);
 			Assert.Contains("dialog:GIMMICK_GET_ITEM_DIALOG", output);
+			Assert.Contains("The spring has dried up.", output);
+
+			// And again, from where the party stood: its battles fought, its goal reached, the result, the friend request.
+			w.Commands.Clear();
+			w.BossWithSkills = true;
+			w.WalkTo(w.Maze.goalCell);
+			play = new List<string>(Resume);
+			play.AddRange(w.Commands);
+			play.AddRange(new[] { "wait 100", "show", "tap Button_Next", "wait 90", "tap Button_Next", "wait 90", "tap Button_Next", "show", "tap Button_Yes", "show" });
+			output = s.Run(play.ToArray());
+			// The battle log names each card of the party that used its skill.
+			Assert.Matches(@"P\d:Skill", output);
 			JsonNode pc = s.Server.State["pc"];
 			string result = output.Substring(output.IndexOf("screen QUEST_RESULT_SCREEN"));
 			Assert.Contains("Numbers_Coin: " + ((int)pc["coin"] - coin), result);
@@ -170,7 +212,7 @@ public class QuestTests
 
 			// The first floor down, a potion drunk on the second, then the run given up; the ranking among friends.
 			List<string> play = new List<string>(Resume);
-			play.AddRange(Route(s.Server.State["ongoing"]["map"], false));
+			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"]));
 			play.AddRange(new[] { "wait 200", "show", "tap Button_Next", "wait 60", "tap Button_Item", "tap KnapsackRow_0", "wait 30", "tap Button_Menu", "tap Button_Retire",
 				"tap Button_Yes", "tap Button_Yes", "wait 100", "show", "tap Button_Next", "tap Tab_Challenge", "tap Button_Ranking", "show" });
 			// The potion is short next time: the knapsack is filled up for a crystal.
@@ -202,7 +244,7 @@ public class QuestTests
 			Assert.Equal(1216, (int)s.Server.State["ongoing"]["quest_id"]);
 
 			List<string> play = new List<string>(Resume);
-			play.AddRange(Route(s.Server.State["ongoing"]["map"], false));
+			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"]));
 			// The credits roll (while the last presses land) and end on the map.
 			play.AddRange(new[] { "wait 200", "show" });
 			string output = s.Run(play.ToArray());
