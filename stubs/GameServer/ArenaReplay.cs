@@ -15,7 +15,8 @@ namespace GameServerStandIn
 		{
 			lock (_lock)
 			{
-				if (DATAPOOL.root.sd_skill == null) jsonrpc_client.loadStaticData(masterText);
+				// The server's own master data, whatever the process's data pool held before.
+				jsonrpc_client.loadStaticData(masterText);
 				btl_data_t data = JsonMapper.ToObject<btl_data_t>(btlData);
 				XorShiftRnd rnd = new XorShiftRnd(XorShiftRnd.ConvertIntArrayToLongArray(data.rnd_seed.seeds));
 				quest_map_t map = new quest_map_t { players = data.btl_chars, player_form = data.player_form, enemies = data.btl_chars, enemy_form = new[] { data.enemy_form } };
