@@ -128,7 +128,7 @@ namespace GameServerStandIn
 				if (q == null) return "rc_dungeon_select_not_find";
 				if (!TakeCrystals(5)) return "rc_item_not_enough";
 				q["continues"] = I(q["continues"]) + 1;
-				r["quest_continue_id"] = I(At(d, 0));
+				r["quest_continue_id"] = I(At(d, 1));
 				PutPc(r);
 				return null;
 			};

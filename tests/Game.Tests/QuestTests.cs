@@ -232,25 +232,71 @@ public class QuestTests
 	}
 
 	[Fact]
-	public void TheLastStoryQuestClearedPlaysTheEnding()
+	public void TheLastStoryQuestGivenUpOnceThenClearedPlaysTheEnding()
 	{
 		// The story quests before the last one cleared: the list opens on the newest dungeon, the last one.
 		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
 		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"cleared\": {},", "\"cleared\": {\"1011\": 1, \"1012\": 1, \"1021\": 1},"));
 		using (Session s = new Session(seed)) {
-			List<string> start = new List<string>(ToQuests());
-			start.AddRange(new[] { "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100" });
+			string[] last = { "tap MainMenuButton_02", "tap MENU_00", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100" };
+			List<string> start = new List<string>(StartTests.ToTown);
+			start.AddRange(last);
+			start.Insert(start.IndexOf("tap BUTTON_FRIEND_0"), "tap Button_Close");
 			s.Run(start.ToArray());
 			Assert.Equal(1216, (int)s.Server.State["ongoing"]["quest_id"]);
+
+			// Given up at the next start: once the server has let it go, the start goes on to the town, the AP still
+			// spent; started once more.
+			List<string> again = new List<string> { "tap Button_Start", "show", "tap Button_No", "wait 100", "tap Button_Close", "show" };
+			again.AddRange(last);
+			string output = s.Run(again.ToArray());
+			string town = output.Substring(output.IndexOf("dialog DIALOG_COMMON"));
+			Assert.Contains("screen MAP_SCREEN", town);
+			Assert.Contains("Numbers_ApNow: 38", town);
 
 			List<string> play = new List<string>(Resume);
 			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"]));
 			// The credits roll (while the last presses land) and end on the map.
 			play.AddRange(new[] { "wait 200", "show" });
-			string output = s.Run(play.ToArray());
+			output = s.Run(play.ToArray());
 			Assert.Contains("Load From Resource:ending_screen", output);
 			Assert.Contains("screen MAP_SCREEN", Session.LastShow(output));
 			Assert.Equal(1, (int)s.Server.State["cleared"]["1216"]);
+		}
+		File.Delete(seed);
+	}
+
+	[Fact]
+	public void ALostBattleIsContinuedForCrystalsOnceThenTheQuestIsGivenUp()
+	{
+		// The Old Tower's top floor (its second stage, on the list's second page) is far beyond the party.
+		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"cleared\": {},", "\"cleared\": {\"1011\": 1, \"1012\": 1, \"1021\": 1},"));
+		using (Session s = new Session(seed)) {
+			List<string> start = new List<string>(ToQuests());
+			start.AddRange(new[] { "wait 30", "tap Button_Next", "wait 60", "tap MENU_01", "tap Button_Close", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100" });
+			s.Run(start.ToArray());
+			Assert.Equal(1022, (int)s.Server.State["ongoing"]["quest_id"]);
+
+			// Into its first battle; lost, continued (the party revived), lost again, given up.
+			Walker w = new Walker(s.Server.State["ongoing"]["map"]);
+			for (int x = 0; x < w.Maze.width; x++)
+				for (int y = 0; y < w.Maze.height; y++)
+					if (w.Maze[x, y].IsFixedEnemy() && !w.At.IsFixedEnemy())
+						w.WalkTo(w.Maze[x, y]);
+			List<string> play = new List<string>(Resume);
+			play.AddRange(w.Commands);
+			play.AddRange(new[] { "show", "tap Button_Yes", "tap Button_Yes", "wait 60" });
+			for (int round = 0; round < 12; round++)
+				play.AddRange(new[] { "swipe 64 310 64 310", "swipe 192 310 192 310", "swipe 320 310 320 310", "swipe 448 310 448 310", "wait 120" });
+			play.AddRange(new[] { "show", "tap Button_No", "wait 100", "show" });
+			string output = s.Run(play.ToArray());
+			Assert.Contains("Label_Text: The party has fallen. Use 5 crystals to revive it and fight on?", output);
+			Assert.Contains("Numbers_Crystal: 25", output.Substring(output.LastIndexOf("dialog DUNGEON_CONTINUE")));
+			Assert.Equal(25, (int)s.Server.State["pc"]["real_money_point"]);
+			Assert.Null(s.Server.State["ongoing"]);
+			Assert.Null(s.Server.State["cleared"]["1022"]);
+			Assert.Contains("screen QUEST_SELECT_SCREEN", Session.LastShow(output));
 		}
 		File.Delete(seed);
 	}

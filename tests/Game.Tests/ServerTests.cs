@@ -52,7 +52,7 @@ public class ServerTests : IDisposable
 
 		Assert.Equal("rc_normal", Call(nc.GetStaticData));
 		Assert.Equal("Aldo", DATAPOOL.root.sd_chara[101].name[0]);
-		Assert.Equal(5, DATAPOOL.root.sd_dungeon.Length);
+		Assert.Equal(6, DATAPOOL.root.sd_dungeon.Length);
 		Assert.Contains(DATAPOOL.root.sd_result_code, r => r.ID == "rc_session_broken");
 		Assert.Contains("\"sd_chara\"", VgFileIO.DecompressFile("20.sdcache"));
 
