@@ -8,43 +8,37 @@ using System.Collections.Generic;
 /// </summary>
 public class UICenterOnChildForWrapContent : UICenterOnChild {
 
+	UIScrollView _scrollView;
+
 	void OnEnable() { Recenter(); }
 
 	void OnDragFinished() { if (enabled) Recenter(); }
 
 	public new void Recenter()
 	{
-		if (mScrollView == null)
+		if (_scrollView == null)
 		{
-			mScrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
+			_scrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
 
-			if (mScrollView == null)
+			if (_scrollView == null)
 			{
 				Debug.LogWarning(GetType() + " requires " + typeof(UIScrollView) + " on a parent object in order to work", this);
 				enabled = false;
 				return;
 			}
-			else
-			{
-				mScrollView.onDragFinished = OnDragFinished;
-				if (mScrollView.horizontalScrollBar != null)
-					mScrollView.horizontalScrollBar.onDragFinished = OnDragFinished;
-				if (mScrollView.verticalScrollBar != null)
-					mScrollView.verticalScrollBar.onDragFinished = OnDragFinished;
-			}
 		}
-		if (mScrollView.panel == null) return;
+		if (_scrollView.panel == null) return;
 
 		Transform trans = transform;
 		if (trans.childCount == 0) return;
 
-		Vector3[] corners = mScrollView.panel.worldCorners;
+		Vector3[] corners = _scrollView.panel.worldCorners;
 		Vector3 panelCenter = (corners[2] + corners[0]) * 0.5f;
-		Vector3 pickingPoint = panelCenter - mScrollView.currentMomentum * (mScrollView.momentumAmount * 0.1f);
-		mScrollView.currentMomentum = Vector3.zero;
+		Vector3 pickingPoint = panelCenter - _scrollView.currentMomentum * (_scrollView.momentumAmount * 0.1f);
+		_scrollView.currentMomentum = Vector3.zero;
 
 		// Children in their order on screen: left to right, or top to bottom.
-		bool vertical = (mScrollView.movement == UIScrollView.Movement.Vertical);
+		bool vertical = (_scrollView.movement == UIScrollView.Movement.Vertical);
 		List<Transform> children = new List<Transform>();
 		for (int i = 0, imax = trans.childCount; i < imax; ++i)
 			children.Add(trans.GetChild(i));
@@ -67,7 +61,7 @@ public class UICenterOnChildForWrapContent : UICenterOnChild {
 
 		// A drag that ends on the page already centered still turns the page once it is longer
 		// than nextPageThreshold.
-		if (nextPageThreshold > 0f && UICamera.currentTouch != null && mCenteredObject != null && mCenteredObject.transform == closest)
+		if (nextPageThreshold > 0f && UICamera.currentTouch != null && centeredObject != null && centeredObject.transform == closest)
 		{
 			Vector2 totalDelta = UICamera.currentTouch.totalDelta;
 			float delta = vertical ? totalDelta.y : totalDelta.x;
@@ -77,6 +71,8 @@ public class UICenterOnChildForWrapContent : UICenterOnChild {
 			else if (delta < -nextPageThreshold && closest_k < children.Count - 1)
 				closest = children[closest_k + 1];
 		}
-		CenterOn(closest, panelCenter);
+		CenterOn(closest);
+		// UICenterOnChild hands the drag's end to its own Recenter when it centers.
+		_scrollView.onDragFinished = OnDragFinished;
 	}
 }
