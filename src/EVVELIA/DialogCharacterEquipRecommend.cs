@@ -21,7 +21,7 @@ namespace EVVELIA
 				return;
 			}
 
-			RootController.root.soundController.PlaySE( 1, false, 1.0f );
+			RootController.root.soundController.PlaySE( DefConst.SE.DECIDE_BUTTON, false, 1.0f );
 
 			List<weapon_t> list = new List<weapon_t>();
 			foreach( weapon_t weapon in DATAPOOL.root.weapon )

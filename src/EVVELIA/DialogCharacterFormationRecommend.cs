@@ -21,7 +21,7 @@ namespace EVVELIA
 				return;
 			}
 
-			RootController.root.soundController.PlaySE( 1, false, 1.0f );
+			RootController.root.soundController.PlaySE( DefConst.SE.DECIDE_BUTTON, false, 1.0f );
 
 			List<chara_t> list = new List<chara_t>( dd_DataPool.root.GetCharacterList( false ) );
 			list.Sort( delegate( chara_t a, chara_t b ) {

@@ -69,9 +69,7 @@ namespace EVVELIA
 				_texture.mainTexture = texture();
 			});
 
-			string startDate = dd_TextFunction.GetDate(_gachaList[0].begin);
-			string endDate = dd_TextFunction.GetDate(_gachaList[0].end);
-			_numTerm.UpdateNumber(startDate + " - " + endDate, dd_Number.NumberColor.BASECOLOR);
+			_numTerm.UpdateNumber(dd_TextFunction.GetTerm(_gachaList[0].begin, _gachaList[0].end), dd_Number.NumberColor.BASECOLOR);
 			_numTerm.UpdateDepth(15);
 		}
 
@@ -90,9 +88,9 @@ namespace EVVELIA
 			if(sdChara == null) {
 				return;
 			}
-			RootController.root.soundController.PlaySE(2, false, 1.0f);
+			RootController.root.soundController.PlaySE(CommonSound.Action.BUTTON, false, 1.0f);
 			DataCharacter.root._sdChara = sdChara;
-			DataCharacter.root._detailType = 2;
+			DataCharacter.root._detailType = CharacterDetailScreen._TYPE_BOOK;
 			DataCharacter.root.SetCharacterDetailList(0, new staticdata.chara[]{ sdChara });
 			RootController.root.screenController.PushScreen(SCREEN_ID.CHARACTER_DETAIL_SCREEN);
 		}
