@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using static VGDownloader;
 using UnityEngine;
 using MiniJSON;
 
@@ -15,14 +14,14 @@ namespace EVVELIA
 
         /// <summary>
         /// Phase names the gacha screens test. GACHA_STEP is the phase in which the gacha screen
-        /// lists only the tutorial gacha (DUMMY_GACHA_ID). The phase list has no step for the
-        /// other two any more, so GetPhase never returns them.
+        /// lists only the tutorial gacha (DUMMY_GACHA_ID). No step sets the other two, so they
+        /// take values that neither a phase nor the idle -1 takes.
         /// </summary>
         public class PHASE
         {
             public const int PLAY_TUTORIAL_GACHA_STEP = PHASE_GACHA_01;
-            public const int PLAY_TUTORIAL_GACHA_TOP = -1;
-            public const int PLAY_TUTORIAL_GACHA_TUTORIAL_TEXT = -1;
+            public const int PLAY_TUTORIAL_GACHA_TOP = -2;
+            public const int PLAY_TUTORIAL_GACHA_TUTORIAL_TEXT = -3;
         }
 
         /// <summary>
