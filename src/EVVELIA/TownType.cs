@@ -1,7 +1,8 @@
 namespace EVVELIA
 {
 	/// <summary>
-	/// Town building types, valued as CONSTPARAM.DEF_building_type.
+	/// Town top screen kinds (TownTopScreen's list index): the buildings, valued as
+	/// CONSTPARAM.DEF_building_type, and the sub menu (OPTION).
 	/// </summary>
 	public class TownType
 	{

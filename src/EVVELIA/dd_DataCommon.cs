@@ -10,6 +10,9 @@ namespace EVVELIA
     public class dd_DataCommon
     {
         public const int _SCROLL_BAR_SIZE_L = 560;
+        public const int _SCROLL_BAR_SIZE_S = 350;
+        public const float _SCROLL_BAR_SIZE_L_BOTTOM = 100;
+        public const float _SCROLL_BAR_SIZE_S_BOTTOM = 250;
 
         /// <summary>
         /// Gacha effect variants for _selectedgachatype.
@@ -25,17 +28,14 @@ namespace EVVELIA
         }
 
         /// <summary>
-        /// Town indexes opened by the main menu: the adventure guild (barracks) and the sub menu
-        /// behind it, valued as CONSTPARAM.DEF_building_type.
+        /// Town top screens (_selectTownIndex) the main menu opens: the adventure guild (the
+        /// barracks) and the sub menu behind it.
         /// </summary>
         public enum SelectTownType
         {
             ADVENTURE_GUILD = 7,
             BEHIND_OF_ADVENTURE_GUILD = 21,
         }
-        public const int _SCROLL_BAR_SIZE_S = 350;
-        public const float _SCROLL_BAR_SIZE_L_BOTTOM = 100;
-        public const float _SCROLL_BAR_SIZE_S_BOTTOM = 250;
 
         public static bool _GDC_NOT_USE_FLAG = false;
         public static readonly dd_DataCommon root = new dd_DataCommon();
