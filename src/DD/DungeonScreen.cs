@@ -8,7 +8,6 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using static VGDownloader;
 
 namespace DD
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using staticdata;
 using EVVELIA;
 using System;
-using static VGDownloader;
 
 namespace EVVELIA{
     // ① クラス宣言

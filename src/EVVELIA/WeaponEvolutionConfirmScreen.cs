@@ -1,6 +1,5 @@
 using LWF;
 using UnityEngine;
-using static VGDownloader;
 
 namespace EVVELIA
 {

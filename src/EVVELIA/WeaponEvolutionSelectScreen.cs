@@ -2,7 +2,6 @@ using LWF;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using static VGDownloader;
 
 namespace EVVELIA
 {
