@@ -9,15 +9,9 @@ namespace DD {
 		void addDamage( int value );
 		void addSkillLimitCount( int val );
 		void addSkillLimitCount( int val, int index );
-		void equipmentUpdate( int index, chara_t card, weapon_t[] weapon );
-		void addBadStatus( int index );
-		void addPoisonStatus( int index, int poisonTurns );
 		void addPoisonStatusAll( int poisonTurns );
-		void AttachBadStatus( int index_of_deck, int def_buff_param );
 		void AttachBadStatusAll( int def_buff_param );
-		void DetachBadStatus( int index_of_deck, int def_buff_param );
 		void DetachBadStatusAll( int def_buff_param );
-		void SetGoodEffectAll( BattleCharacterParam.GOOD_EFFECT goodEffct );
 		void mapItemEffect( QuestMapItemCode code );
 		map_obj MapCellObjectConsume();
 		void MapCellObjectConsumeCancel();

@@ -13,11 +13,6 @@ namespace EVVELIA
 			base.CreateScreen();
 		}
 
-		protected override void SetDataOne( int index )
-		{
-			base.SetDataOne( index );
-		}
-
 		/// <summary>
 		/// Sort dialog listener: the dialog has already stored the chosen sort.
 		/// </summary>
