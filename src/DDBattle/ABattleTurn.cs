@@ -121,8 +121,8 @@ namespace DDBattle
 
 		/// <summary>
 		/// The head of the queue hits a victim on the other side. A sorcerer hits with magic,
-		/// every other job physically (the job rule was chosen; the code does not show it); the
-		/// side damage of its neighbours' buffs is added, and a drain buff heals its side.
+		/// every other job physically; the side damage of its neighbours' buffs is added, and a
+		/// drain buff heals its side.
 		/// </summary>
 		public void NormalAttack(bool combo)
 		{

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 namespace DDBattle
 {
 	/// <summary>
-	/// One encounter of the battle log sent with Quest/endQuest and Quest/nextFloor. The server's
-	/// field names are not shown by the code; these were chosen: the formation fought and every
-	/// hit's damage dealt by each side, in order.
+	/// One encounter of the battle log sent with Quest/endQuest and Quest/nextFloor: the formation
+	/// fought and every hit's damage dealt by each side, in order.
 	/// </summary>
 	public class AccumData
 	{

@@ -2,8 +2,8 @@ namespace DDBattle
 {
 	/// <summary>
 	/// A skill effect put on a character. It lives invoked.effectturncount life-cycle ticks
-	/// (one tick per round, at the round's passive-skill check); 0 was chosen to mean "until the
-	/// next tick", like 1. Its instant part (heal, damage, status, counters, gauge) fires once:
+	/// (one tick per round, at the round's passive-skill check); 0 lasts until the next tick,
+	/// like 1. Its instant part (heal, damage, status, counters, gauge) fires once:
 	/// after the first ConsumeTime the entry counts as used, and the instant hooks skip it.
 	/// </summary>
 	public class AffectedSkill

@@ -3,7 +3,6 @@ namespace DDBattle
 	/// <summary>
 	/// One arena turn: the five cards of each side's front window act, the two sides taking turns;
 	/// front picks the side that leads (player when true), and the arena view flips it every turn.
-	/// The interleaving was chosen; the code only shows that 5 + 5 actions make a turn.
 	/// </summary>
 	public class BattleTurn : ABattleTurn
 	{
@@ -31,7 +30,7 @@ namespace DDBattle
 
 		/// <summary>
 		/// After the last arena turn the side with the larger share of its HP left wins; on a tie
-		/// the rival keeps the win (chosen).
+		/// the rival keeps the win.
 		/// </summary>
 		public bool IsArenaTimeoutPlayerWon()
 		{

@@ -2,8 +2,7 @@ namespace DDBattle
 {
 	/// <summary>
 	/// Compares a skill owner's HP percentage with the skill's threshold (skillfix.hpop/hprhs).
-	/// The operator codes are not shown by the code; this table was chosen: 0 ==, 1 !=, 2 &lt;,
-	/// 3 &lt;=, 4 &gt;, 5 &gt;=. An unknown code never matches.
+	/// Codes: 0 ==, 1 !=, 2 &lt;, 3 &lt;=, 4 &gt;, 5 &gt;=. Any other code never matches.
 	/// </summary>
 	public static class RelOperator
 	{

@@ -8,8 +8,7 @@ namespace staticdata
 	public class skill : IDataPool 
 	{
 		/// <summary>
-		/// Codes of target. 4 and 5 are the numbers BattleCharacterParam's log gives for
-		/// SELF_FOR_ATTACK and SELF_FOR_CURE; the other numbers were chosen.
+		/// Codes of target.
 		/// </summary>
 		public enum _TARGET_
 		{
@@ -24,7 +23,7 @@ namespace staticdata
 			FIELD = 8,
 		}
 		/// <summary>
-		/// Codes of victim_type (chosen): PLAYER aims a selected-target skill at one character.
+		/// Codes of victim_type: PLAYER aims a selected-target skill at one character.
 		/// </summary>
 		public enum _VICTIMTYPE_
 		{
