@@ -44,6 +44,19 @@ namespace EVVELIA
 			}
 		}
 
+		/// <summary>
+		/// In the party tutorial (TUTORIAL_PHASE.DECKEDIT2) the list's opening moves the tutorial on, as
+		/// the formation screen's opening does in DECKEDIT1.
+		/// </summary>
+		protected override void OnOpenScreen()
+		{
+			base.OnOpenScreen();
+			if( RootController.root.tutorialController.GetPhase() == TUTORIAL_PHASE.DECKEDIT2 )
+			{
+				RootController.root.tutorialController.NextTutorial( string.Empty );
+			}
+		}
+
 		public void OnRecommend()
 		{
 			RootController.root.dialogController.ReleaseDialog( this.gameObject );
