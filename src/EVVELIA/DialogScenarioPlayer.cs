@@ -22,6 +22,14 @@ namespace EVVELIA
 			_player.SetScenario( DataScenario.root.scenario_data );
 		}
 
+		/// <summary>
+		/// The next-line button, shown once a line is typed out (its inspector-wired onClick).
+		/// </summary>
+		public void OnNext()
+		{
+			_player.SendMessage( "OnClick" );
+		}
+
 		private void OnScenarioDone( GameObject go )
 		{
 			_player.ReleaseScenarioPlayer();
