@@ -197,7 +197,7 @@ public class QuestTests
 	}
 
 	[Fact]
-	public void AnEndlessRunGoesDownAFloorAndItsKnapsackIsFilledUpNextTime()
+	public void AnEndlessRunGoesDownAFloorLeavesByAPortalAndItsKnapsackIsFilledUpNextTime()
 	{
 		// A player who has cleared a story quest: the challenge tab (the endless dungeon) is open.
 		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
@@ -210,23 +210,35 @@ public class QuestTests
 			string output = s.Run(start.ToArray());
 			Assert.Contains("Numbers_Param: x3", Session.LastShow(output));
 
-			// The first floor down, a potion drunk on the second, then the run given up; the ranking among friends.
+			// The first floor down.
 			List<string> play = new List<string>(Resume);
 			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"]));
-			play.AddRange(new[] { "wait 200", "show", "tap Button_Next", "wait 60", "tap Button_Item", "tap KnapsackRow_0", "wait 30", "tap Button_Menu", "tap Button_Retire",
-				"tap Button_Yes", "tap Button_Yes", "wait 100", "show", "tap Button_Next", "tap Tab_Challenge", "tap Button_Ranking", "show" });
-			// The potion is short next time: the knapsack is filled up for a crystal.
-			play.AddRange(new[] { "tap Button_Back", "tap Tab_Challenge", "tap MENU_1", "tap BUTTON_FRIEND_0", "tap Button_FillUp", "show", "tap Button_Yes", "show" });
+			play.AddRange(new[] { "wait 200", "show", "tap Button_Next", "wait 60" });
 			output = s.Run(play.ToArray());
 			Assert.Contains("Numbers_Result: 2", output.Substring(output.IndexOf("screen MUGEN_FLOOR_RESULT_SCREEN")));
+			Assert.Equal(2, (int)s.Server.State["ongoing"]["floor"]);
+
+			// A potion drunk on the second floor, whose boss stands before a portal: the party goes back through it,
+			// which opens the third floor for the next run; the ranking among friends.
+			play = new List<string>(Resume);
+			play.AddRange(new[] { "tap Button_Item", "tap KnapsackRow_0", "wait 30" });
+			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"]));
+			play.AddRange(new[] { "wait 100", "show", "tap Button_Close", "tap Button_Return", "wait 100", "show", "tap Button_Next", "tap Tab_Challenge", "tap Button_Ranking", "show" });
+			// The potion is short next time: the knapsack is filled up for a crystal. That run is given up at once.
+			play.AddRange(new[] { "tap Button_Back", "tap Tab_Challenge", "tap MENU_1", "tap BUTTON_FRIEND_0", "tap Button_FillUp", "show", "tap Button_Yes", "show",
+				"tap Button_Decide", "tap Button_Start", "wait 100", "tap Button_Menu", "tap Button_Retire", "tap Button_Yes", "tap Button_Yes", "wait 100", "show" });
+			output = s.Run(play.ToArray());
+			Assert.Contains("dialog RETURN_POINT_DIALOG", output);
 			Assert.Contains("screen MUGEN_RESULT_SCREEN", output);
-			Assert.Equal(1, (int)s.Server.State["endless"]["floor"]);
+			Assert.Equal(3, (int)s.Server.State["endless"]["floor"]);
 			string ranking = output.Substring(output.IndexOf("screen MUGEN_RANKING_SCREEN"));
 			Assert.Contains("Label_Name: Kaito", ranking);
 			Assert.Contains("Numbers_Crystal: 1", output.Substring(output.IndexOf("dialog FILL_UP_KNAPSACK_DIALOG")));
-			Assert.Contains("Numbers_Param: x3", Session.LastShow(output));
+			Assert.Contains("Numbers_Param: x3", output.Substring(output.LastIndexOf("screen QUEST_KNAPSACK_ITEM_SET_SCREEN")));
 			Assert.Equal(3, (int)s.Server.State["item"]["20"]);
 			Assert.Equal(29, (int)s.Server.State["pc"]["real_money_point"]);
+			Assert.Contains("screen MUGEN_RESULT_SCREEN", Session.LastShow(output));
+			Assert.Null(s.Server.State["ongoing"]);
 		}
 		File.Delete(seed);
 	}
