@@ -315,6 +315,7 @@ public class DataDungeon
 		_dungeonScore = new DungeonScore(_saveProgressData._scoreList);
 		
 		_saveProgressData._mugenMission = null;
+		_saveProgressData._toldMugenMission = null;
 		_saveProgressData._reachedFloor = 0;
 		_saveProgressData._walkCount = 0;
 		_saveProgressData._enemyDestroyCount = 0;

@@ -41,6 +41,7 @@ public class DataProgressDungeonData
 	public int[] _scoreList;
 	
 	public mission_t[] _mugenMission;
+	public int[] _toldMugenMission;
 	public int _reachedFloor;
 	public int _walkCount;
 	public int _enemyDestroyCount;

@@ -13,8 +13,6 @@ namespace EVVELIA
 		// The floor missions (dd_DataCommon.floorMission): reach floor data.target.
 		private const int _MISSION_TYPE_FLOOR = 18;
 
-		private List<int> _toldMissionIds = new List<int>();
-
 		public void addParam(COUNT_TYPE type, int value)
 		{
 			DataProgressDungeonData data = DataDungeon.root._saveProgressData;
@@ -79,21 +77,21 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// Queues the text of each floor mission the current floor has reached, once; returns how many lines wait.
+		/// Queues the text of each floor mission the current floor has reached, once a run (the ids told are kept
+		/// in the progress save); returns how many lines wait.
 		/// </summary>
 		public int AddTalk()
 		{
-			mission_t[] missions = DataDungeon.root._saveProgressData._mugenMission;
-			if (missions != null) {
-				foreach (mission_t mission in missions) {
-					if (_toldMissionIds.Contains(mission.data.ID)) {
-						continue;
-					}
-					if (DataDungeon.root._saveStartData._floor >= mission.data.target) {
-						_toldMissionIds.Add(mission.data.ID);
+			DataProgressDungeonData data = DataDungeon.root._saveProgressData;
+			if (data._mugenMission != null) {
+				List<int> told = new List<int>(data._toldMugenMission ?? new int[0]);
+				foreach (mission_t mission in data._mugenMission) {
+					if (!told.Contains(mission.data.ID) && DataDungeon.root._saveStartData._floor >= mission.data.target) {
+						told.Add(mission.data.ID);
 						dd_DataCommon.root.talkList.Add(mission.data.text);
 					}
 				}
+				data._toldMugenMission = told.ToArray();
 			}
 			return dd_DataCommon.root.talkList.Count;
 		}
