@@ -30,7 +30,7 @@ namespace EVVELIA
 		private int _kind;
 		private int[] _charaSelect;
 		private GameObject[] _goSlot;
-		private dd_Character[] _slot;
+		protected dd_Character[] _slot;
 		private Vector3[] _slotPos;
 		private int _selectedIndex = -1;
 		private int _cursorMode;
@@ -175,7 +175,7 @@ namespace EVVELIA
 		/// <summary>
 		/// The slot's character, null for an empty slot.
 		/// </summary>
-		public chara_t GetCharaData( int index )
+		public virtual chara_t GetCharaData( int index )
 		{
 			if( IsFriendSlot( index ) || _charaSelect[index] == 0 )
 			{
@@ -261,13 +261,13 @@ namespace EVVELIA
 			return _kind != FormationScreen._PARTY_KIND_ARENA && index == _SLOT_FRIEND;
 		}
 
-		private bool CanSwap( int index )
+		protected virtual bool CanSwap( int index )
 		{
 			chara_t chara = GetCharaData( index );
 			return chara != null && chara.immutable == 0;
 		}
 
-		private void UpdateSlot( int index )
+		protected virtual void UpdateSlot( int index )
 		{
 			dd_Character slot = _slot[index];
 			if( IsFriendSlot( index ) )

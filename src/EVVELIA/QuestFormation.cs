@@ -1,281 +1,46 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 namespace EVVELIA
 {
 	/// <summary>
-	/// One deck on the party select screen: ten slots (two rows of five) named "chara_"+slot,
-	/// holding the deck's character ids; slot 5 shows the friend chosen for the quest. In change
-	/// mode a slot is selected and then swapped with another.
+	/// One deck on the party select screen: a normal deck whose slot 5 shows the friend chosen for
+	/// the quest. The friend cannot be swapped.
 	/// </summary>
-	public class QuestFormation : MonoBehaviour
+	public class QuestFormation : FormationParty
 	{
-		public const int _SLOT_MAX = 10;
-
-		/// <summary> The friend's slot.</summary>
-		public const int _SLOT_FRIEND = 5;
-
-		private const string _SLOT_NAME = "chara_";
-		private const float _SLOT_WIDTH = 120f;
-		private const float _SLOT_HEIGHT = 150f;
-
-		/// <summary> Slot prefab (dd_Character).</summary>
-		public GameObject _prefabChara;
-
-		/// <summary> Parent of the slots; the page itself when unset.</summary>
-		public GameObject _parentChara;
-
-		private int _deckIndex;
 		private quest_helper_t _friend;
-		private int[] _charaSelect;
-		private GameObject[] _goSlot;
-		private dd_Character[] _slot;
-		private Vector3[] _slotPos;
-		private int _selectedIndex = -1;
-		private int _cursorMode;
 
 		public void CreateFormationParty( int deckIndex, quest_helper_t friend )
 		{
-			_deckIndex = deckIndex;
 			_friend = friend;
-
-			GameObject parent = ( _parentChara != null ) ? _parentChara : gameObject;
-			_goSlot = new GameObject[_SLOT_MAX];
-			_slot = new dd_Character[_SLOT_MAX];
-			_slotPos = new Vector3[_SLOT_MAX];
-			for( int i = 0; i < _SLOT_MAX; i++ )
-			{
-				_goSlot[i] = NGUITools.AddChild( parent, _prefabChara );
-				_goSlot[i].name = _SLOT_NAME + i.ToString();
-				_slotPos[i] = new Vector3( ( i % 5 - 2 ) * _SLOT_WIDTH, ( i < 5 ) ? _SLOT_HEIGHT * 0.5f : -_SLOT_HEIGHT * 0.5f, 0f );
-				_goSlot[i].transform.localPosition = _slotPos[i];
-				_slot[i] = _goSlot[i].GetComponent<dd_Character>();
-			}
-
-			UpdateCharaData();
-			UpdateCursor( 0 );
-		}
-
-		/// <summary>
-		/// Reads the deck again (after the server changed it) and redraws the slots.
-		/// </summary>
-		public void UpdateCharaData()
-		{
-			int[] deck = DATAPOOL.root.deck[_deckIndex].deck;
-			_charaSelect = new int[_SLOT_MAX];
-			for( int i = 0; i < _SLOT_MAX && deck != null && i < deck.Length; i++ )
-			{
-				_charaSelect[i] = deck[i];
-			}
-			_selectedIndex = -1;
-
-			for( int i = 0; i < _SLOT_MAX; i++ )
-			{
-				UpdateSlot( i );
-			}
-			UpdateViewParam( -1 );
-		}
-
-		/// <summary>
-		/// Shows the chosen value on every slot (MainStatus.VIEW_FORMATION_PARAM); -1 is the saved choice.
-		/// </summary>
-		public void UpdateViewParam( int param )
-		{
-			if( param < 0 )
-			{
-				param = LocalStore.ViewFormationParam;
-			}
-
-			for( int i = 0; i < _SLOT_MAX; i++ )
-			{
-				chara_t chara = GetCharaData( i );
-				if( chara == null )
-				{
-					continue;
-				}
-				switch( (MainStatus.VIEW_FORMATION_PARAM)param )
-				{
-				case MainStatus.VIEW_FORMATION_PARAM.HP:
-					_slot[i].ViewUpdateParam( chara.hp, dd_Number.NumberColor.PARAM_HP );
-					break;
-				case MainStatus.VIEW_FORMATION_PARAM.ATK:
-					_slot[i].ViewUpdateParam( chara.atk, dd_Number.NumberColor.PARAM_ATK );
-					break;
-				case MainStatus.VIEW_FORMATION_PARAM.DEF:
-					_slot[i].ViewUpdateParam( chara.def, dd_Number.NumberColor.PARAM_DEF );
-					break;
-				case MainStatus.VIEW_FORMATION_PARAM.SPD:
-					_slot[i].ViewUpdateParam( chara.spd, dd_Number.NumberColor.PARAM_SPD );
-					break;
-				case MainStatus.VIEW_FORMATION_PARAM.SKILL:
-					_slot[i].ViewSkillType();
-					break;
-				default:
-					_slot[i].ViewLevel();
-					break;
-				}
-			}
-		}
-
-		/// <summary>
-		/// 0: another page is shown, 1: this page is shown, 2: change mode (cursors on the slots that can be swapped).
-		/// </summary>
-		public void UpdateCursor( int mode )
-		{
-			_cursorMode = mode;
-			for( int i = 0; i < _SLOT_MAX; i++ )
-			{
-				_slot[i].SetCursor( mode == 2 && CanSwap( i ) );
-			}
-		}
-
-		public void ResetAllSelectedChara()
-		{
-			_selectedIndex = -1;
-			for( int i = 0; i < _SLOT_MAX; i++ )
-			{
-				_slot[i].SetActiveCheck( false, 0 );
-				_goSlot[i].transform.localPosition = _slotPos[i];
-			}
-		}
-
-		public int GetSelectedCharaIndex()
-		{
-			return _selectedIndex;
-		}
-
-		public void SelectChara( int index )
-		{
-			_selectedIndex = index;
-			_slot[index].SetActiveCheck( true, 0 );
-		}
-
-		/// <summary>
-		/// Swaps the characters of two slots.
-		/// </summary>
-		public void SwapChara( int indexA, int indexB )
-		{
-			int temp = _charaSelect[indexA];
-			_charaSelect[indexA] = _charaSelect[indexB];
-			_charaSelect[indexB] = temp;
-
-			UpdateSlot( indexA );
-			UpdateSlot( indexB );
-			UpdateViewParam( -1 );
-			UpdateCursor( _cursorMode );
-		}
-
-		public bool CheckEmpty( int index )
-		{
-			return GetCharaData( index ) == null;
+			CreateFormationParty( deckIndex, FormationScreen._PARTY_KIND_NORMAL );
 		}
 
 		/// <summary>
 		/// The slot's character: the friend's in the friend slot, null for an empty slot.
 		/// </summary>
-		public chara_t GetCharaData( int index )
+		public override chara_t GetCharaData( int index )
 		{
 			if( index == _SLOT_FRIEND )
 			{
 				return ( _friend != null ) ? _friend.chara : null;
 			}
-			if( _charaSelect[index] == 0 )
-			{
-				return null;
-			}
-			return dd_DataPool.root.GetCharaData( _charaSelect[index] );
+			return base.GetCharaData( index );
 		}
 
-		/// <summary>
-		/// The characters in slot order, empty slots left out.
-		/// </summary>
-		public chara_t[] GetCharacterList()
+		protected override bool CanSwap( int index )
 		{
-			List<chara_t> list = new List<chara_t>();
-			for( int i = 0; i < _SLOT_MAX; i++ )
-			{
-				chara_t chara = GetCharaData( i );
-				if( chara != null )
-				{
-					list.Add( chara );
-				}
-			}
-			return list.ToArray();
+			return index != _SLOT_FRIEND && base.CanSwap( index );
 		}
 
-		/// <summary>
-		/// The deck's ten character ids, as sent to the server.
-		/// </summary>
-		public int[] GetCharaSelect()
+		protected override void UpdateSlot( int index )
 		{
-			return (int[])_charaSelect.Clone();
-		}
-
-		/// <summary>
-		/// Drags the selected character in change mode.
-		/// </summary>
-		public void UpdateCharaPos( Vector2 delta )
-		{
-			if( _cursorMode != 2 || _selectedIndex == -1 )
-			{
-				return;
-			}
-			Vector3 pos = _goSlot[_selectedIndex].transform.localPosition;
-			_goSlot[_selectedIndex].transform.localPosition = new Vector3( pos.x + delta.x, pos.y + delta.y, pos.z );
-		}
-
-		/// <summary>
-		/// On release the dragged character goes back to its slot; swaps are made by taps.
-		/// </summary>
-		public void OnReleaseButton()
-		{
-			if( _selectedIndex == -1 )
-			{
-				return;
-			}
-			TweenPosition tp = TweenPosition.Begin( _goSlot[_selectedIndex], 0.1f, _slotPos[_selectedIndex] );
-			tp.method = UITweener.Method.EaseOut;
-		}
-
-		private bool CanSwap( int index )
-		{
-			if( index == _SLOT_FRIEND )
-			{
-				return false;
-			}
 			chara_t chara = GetCharaData( index );
-			return chara != null && chara.immutable == 0;
-		}
-
-		private void UpdateSlot( int index )
-		{
-			dd_Character slot = _slot[index];
-			if( index == _SLOT_FRIEND )
+			if( index != _SLOT_FRIEND || chara == null )
 			{
-				if( _friend == null || _friend.chara == null )
-				{
-					slot.Initialize();
-					slot.SetFriend();
-					return;
-				}
-				slot.SetCharaData( _friend.chara, dd_DataPool.root.GetSDCharaData( _friend.chara.chara_id ) );
-				slot.SetActiveFriend( true );
+				base.UpdateSlot( index );
 				return;
 			}
-
-			chara_t chara = GetCharaData( index );
-			if( chara == null )
-			{
-				slot.Initialize();
-				slot.SetEmpty();
-				return;
-			}
-			slot.SetCharaData( chara, dd_DataPool.root.GetSDCharaData( chara.chara_id ) );
-			// The first slot is the leader.
-			if( index == 0 && chara.immutable == 0 )
-			{
-				slot.SetActiveLeader( true );
-			}
+			_slot[index].SetCharaData( chara, dd_DataPool.root.GetSDCharaData( chara.chara_id ) );
+			_slot[index].SetActiveFriend( true );
 		}
 	}
 }
