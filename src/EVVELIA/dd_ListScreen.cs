@@ -201,14 +201,7 @@ namespace EVVELIA
 			{
 				return;
 			}
-			dd_Character[] sorted = list[(int)sortid]( _charaList );
-
-			int[] order = new int[sorted.Length];
-			for( int i = 0; i < sorted.Length; i++ )
-			{
-				order[i] = System.Array.IndexOf( _charaList, sorted[i] );
-			}
-			PlaceCells( order );
+			PlaceCells( _charaList, list[(int)sortid]( _charaList ) );
 		}
 
 		/// <summary>
@@ -231,29 +224,23 @@ namespace EVVELIA
 			{
 				return;
 			}
-			dd_WeaponIcon[] sorted = list[(int)sortid]( _weaponIcon );
-
-			int[] order = new int[sorted.Length];
-			for( int i = 0; i < sorted.Length; i++ )
-			{
-				order[i] = System.Array.IndexOf( _weaponIcon, sorted[i] );
-			}
-			PlaceCells( order );
+			PlaceCells( _weaponIcon, list[(int)sortid]( _weaponIcon ) );
 		}
 
 		/// <summary>
-		/// Moves cell order[slot] into each slot. A cell keeps its offset from its old slot, so a
-		/// cell waiting to slide in still slides into its new place.
+		/// Moves the cell of sorted[slot] (an entry of cells, which has the cells' order) into each
+		/// slot. A cell keeps its offset from its old slot, so a cell waiting to slide in still slides
+		/// into its new place.
 		/// </summary>
-		private void PlaceCells( int[] order )
+		private void PlaceCells<T>( T[] cells, T[] sorted )
 		{
 			if( _goItemList == null || _slotPos == null )
 			{
 				return;
 			}
-			for( int slot = 0; slot < order.Length; slot++ )
+			for( int slot = 0; slot < sorted.Length; slot++ )
 			{
-				int cell = order[slot];
+				int cell = System.Array.IndexOf( cells, sorted[slot] );
 				if( cell < 0 || cell >= _goItemList.Length || _goItemList[cell] == null )
 				{
 					continue;
