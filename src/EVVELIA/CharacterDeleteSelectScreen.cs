@@ -8,7 +8,7 @@ namespace EVVELIA
 	/// cannot be picked. The coins and orbs the picks bring are shown, and Decide asks the confirm dialog,
 	/// which sells them.
 	/// </summary>
-	public class CharacterDeleteSelectScreen : CharacterListBaseScreen
+	public class CharacterDeleteSelectScreen : CharacterListScreen
 	{
 		const int _DELETE_MAX = 10;
 
@@ -16,59 +16,49 @@ namespace EVVELIA
 		public dd_Number _deleteOrb;
 		public UIButton _buttonDecide;
 
-		chara_t[] _charactersparamlist;
-
 		public override void CreateScreen()
 		{
-			_listType = dd_ListScreen.LIST_TYPE.CHARA;
-			_charactersparamlist = dd_DataPool.root.GetCharacterList(false);
-			_dataLength = _charactersparamlist.Length;
-			_dataMax = DATAPOOL.root.pc.chara_num_max;
-			_charaList = new dd_Character[_dataLength];
 			base.CreateScreen();
 			UpdateDeleteGold();
 		}
 
 		protected override void SetDataOne( int index )
 		{
-			_charaList[index] = _goItemList[index].GetComponent<dd_Character>();
-			_charaList[index].Initialize();
-			_goItemList[index].transform.localScale = new Vector3( _CHARA_SIZE, _CHARA_SIZE, _CHARA_SIZE );
-			chara_t param = _charactersparamlist[index];
-			_charaList[index].SetCharaData( param, dd_DataPool.root.GetSDCharaData( param.chara_id ) );
-			_charaList[index].UpdateDeleteStatus();
 			base.SetDataOne( index );
+			_charaList[index].UpdateDeleteStatus();
 		}
 
-		public void ButtonClicked( string btnname )
+		public override void ButtonClicked( string btnname )
 		{
 			switch( btnname )
 			{
-			case "Button_Back":
-				RootController.root.screenController.SetScreen( SCREEN_ID.TOWN_TOP_SCREEN );
-				break;
-			case "Button_Sort":
-				RootController.root.dialogController.SetDialog( DIALOG_ID.SORT_DIALOG, OnReleaseSortDialgChara );
-				break;
 			case "Button_Decide":
 				DataCharacter.root._charaList = GetSelected();
 				RootController.root.dialogController.SetDialog( DIALOG_ID.CHARACTER_DELETE_CONFIRM_DIALOG, OnReleaseDeleteDialog );
 				break;
 			default:
-				dd_Character chara = _charaList[int.Parse( btnname.Substring( _ITEM_NAME.Length ) )];
-				if( chara.CheckActiveCheck() )
-				{
-					chara.SetActiveCheck( false, 0 );
-					RootController.root.soundController.PlaySE( 3, false );
-				}
-				else if( !chara.IsMask && GetSelected().Count < _DELETE_MAX )
-				{
-					chara.SetActiveCheck( true, 0 );
-					RootController.root.soundController.PlaySE( 2, false );
-				}
-				UpdateDeleteGold();
+				base.ButtonClicked( btnname );
 				break;
 			}
+		}
+
+		/// <summary>
+		/// A tap picks the character or lets it go.
+		/// </summary>
+		protected override void SelectChara( int index )
+		{
+			dd_Character chara = _charaList[index];
+			if( chara.CheckActiveCheck() )
+			{
+				chara.SetActiveCheck( false, 0 );
+				RootController.root.soundController.PlaySE( 3, false );
+			}
+			else if( !chara.IsMask && GetSelected().Count < _DELETE_MAX )
+			{
+				chara.SetActiveCheck( true, 0 );
+				RootController.root.soundController.PlaySE( CommonSound.Action.BUTTON, false );
+			}
+			UpdateDeleteGold();
 		}
 
 		List<dd_Character> GetSelected()

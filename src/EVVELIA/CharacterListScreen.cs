@@ -7,7 +7,7 @@ namespace EVVELIA
 	/// </summary>
 	public class CharacterListScreen : CharacterListBaseScreen
 	{
-		chara_t[] _charactersparamlist;
+		protected chara_t[] _charactersparamlist;
 
 		public override void CreateScreen()
 		{
@@ -29,7 +29,7 @@ namespace EVVELIA
 			base.SetDataOne( index );
 		}
 
-		public void ButtonClicked( string btnname )
+		public virtual void ButtonClicked( string btnname )
 		{
 			switch( btnname )
 			{
@@ -40,20 +40,20 @@ namespace EVVELIA
 				RootController.root.dialogController.SetDialog( DIALOG_ID.SORT_DIALOG, OnReleaseSortDialgChara );
 				break;
 			default:
-				ShowDetail( int.Parse( btnname.Substring( _ITEM_NAME.Length ) ), _charactersparamlist );
+				SelectChara( int.Parse( btnname.Substring( _ITEM_NAME.Length ) ) );
 				break;
 			}
 		}
 
 		/// <summary>
-		/// The detail of one listed character, its neighbours in the list a swipe away.
+		/// A tap on a listed character shows its detail, its neighbours in the list a swipe away.
 		/// </summary>
-		public static void ShowDetail( int index, chara_t[] list )
+		protected virtual void SelectChara( int index )
 		{
-			DataCharacter.root._charaData = list[index];
-			DataCharacter.root._sdChara = dd_DataPool.root.GetSDCharaData( list[index].chara_id );
+			DataCharacter.root._charaData = _charactersparamlist[index];
+			DataCharacter.root._sdChara = dd_DataPool.root.GetSDCharaData( _charactersparamlist[index].chara_id );
 			DataCharacter.root._detailType = CharacterDetailScreen._TYPE_NORMAL;
-			DataCharacter.root.SetCharacterDetailList( index, list );
+			DataCharacter.root.SetCharacterDetailList( index, _charactersparamlist );
 			RootController.root.screenController.PushScreen( SCREEN_ID.CHARACTER_DETAIL_SCREEN );
 		}
 	}
