@@ -1055,7 +1055,7 @@ namespace GameServerStandIn
 				["player_form"] = new JsonObject { ["type_t"] = 0, ["slot"] = pslot, ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() },
 				["enemies"] = enemies, ["enemy_form"] = forms, ["battle_result_id"] = battleResultId, ["event_type"] = 1,
 				["storage_items"] = new JsonArray(), ["storage_weapons"] = new JsonArray(), ["storage_charas"] = new JsonArray(), ["floor"] = floor,
-				["scenario_start"] = "", ["scenario_boss_before"] = "", ["scenario_boss_after"] = "", ["boss_effect"] = I(row["boss_effect"]),
+				["scenario_start"] = Talk(row["start_talk"]), ["scenario_boss_before"] = Talk(row["boss_before_talk"]), ["scenario_boss_after"] = Talk(row["boss_after_talk"]), ["boss_effect"] = I(row["boss_effect"]),
 				["ceiling_prefab"] = S(row["ceiling_prefab"]), ["ceiling_texture"] = S(row["ceiling_texture"]), ["ceiling_normal"] = S(row["ceiling_normal"]),
 				["floor_prefab"] = S(row["floor_prefab"]), ["floor_texture"] = S(row["floor_texture"]), ["floor_normal"] = S(row["floor_normal"]),
 				["wall_prefab"] = S(row["wall_prefab"]), ["wall_texture"] = S(row["wall_texture"]), ["wall_normal"] = S(row["wall_normal"]),
@@ -1063,6 +1063,13 @@ namespace GameServerStandIn
 				["floor_type"] = I(row["floor_type"]), ["floor_score"] = 100 * floor, ["enemy_score_correction"] = 100,
 				["next_is_portal"] = portals.Contains(floor + 1) ? 1 : 0, ["is_last"] = I(row["dungeon_type"]) == 3 ? 0 : 1, ["bgm"] = I(row["bgm"]), ["boss_bgm"] = I(row["boss_bgm"]), ["is_lucky"] = 0,
 			};
+		}
+
+		/// <summary>A quest's talk (a scenario, as the client plays it) by its id in sd_dungeon; none for 0.</summary>
+		static string Talk(JsonNode id)
+		{
+			string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Talk", "talk_" + I(id) + ".json");
+			return I(id) != 0 && System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file) : "";
 		}
 
 		/// <summary>endQuest: [id, goal, got "itN","n" pairs, used pairs, got weapon master ids, lost weapon ids, equipped, score, comment, scores, missions, log]

@@ -69,7 +69,13 @@ public class QuestTests
 				Commands.Add("wait 12");
 				At = way[i];
 				if (At.IsFixedEnemy() || At == Maze.goalCell)
+				{
+					if (At == Maze.goalCell && BossTalks)
+						Commands.AddRange(Talk);
 					Commands.AddRange(At == Maze.goalCell && BossWithSkills ? SkillFight() : Fight());
+					if (At == Maze.goalCell && BossTalks)
+						Commands.AddRange(Talk);
+				}
 				bool ahead = !At.hasWall(_dir), left = !At.hasWall(_dir + 1), right = !At.hasWall(_dir - 1);
 				if (!ahead && (left ? 1 : 0) + (right ? 1 : 0) == 1)
 					_dir = (_dir + (left ? 1 : 3)) & 3;
@@ -104,6 +110,11 @@ public class QuestTests
 			c.AddRange(Fight(13));
 			return c;
 		}
+
+		// The quest talks before and after its boss: each line typed out, shown and tapped away.
+		public bool BossTalks;
+
+		public static readonly string[] Talk = { "wait 200", "show", "tap ScenarioPlayer" };
 
 		// Walks up to the cell's object and faces it.
 		public void StepBefore(MazeCell cell)
@@ -266,12 +277,19 @@ public class QuestTests
 			Assert.Contains("screen MAP_SCREEN", town);
 			Assert.Contains("Numbers_ApNow: 38", town);
 
+			// Its talks, at its start and before and after its boss.
 			List<string> play = new List<string>(Resume);
-			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"]));
-			// The credits roll (while the last presses land) and end on the map.
-			play.AddRange(new[] { "wait 200", "show" });
+			play.AddRange(Walker.Talk);
+			Walker w = new Walker(s.Server.State["ongoing"]["map"]) { BossTalks = true };
+			w.WalkTo(w.Maze.goalCell);
+			play.AddRange(w.Commands);
+			// The credits roll; skipped, they end on the map.
+			play.AddRange(new[] { "wait 100", "show", "tap Button_Skip", "wait 100", "show" });
 			output = s.Run(play.ToArray());
-			Assert.Contains("Load From Resource:ending_screen", output);
+			Assert.Contains("Label_Text: The throne of the abyss. Everything ends here.", output);
+			Assert.Contains("Label_Text: Its master rises from the dark!", output);
+			Assert.Contains("Label_Text: The abyss falls silent. The land is at peace.", output);
+			Assert.Contains("screen ENDING_SCREEN EVVELIA.CreditsScreen", output);
 			Assert.Contains("screen MAP_SCREEN", Session.LastShow(output));
 			Assert.Equal(1, (int)s.Server.State["cleared"]["1216"]);
 		}
