@@ -119,13 +119,15 @@ public class Commands
 		return true;
 	}
 
-	/// <summary>Whether a mask covers the whole screen now: a screen change, a dialog opening or closing, a network call.</summary>
+	/// <summary>Whether a mask covers the whole screen now: a screen change, a dialog opening or closing, a network call.
+	/// The screen change's mask lies under the dialog camera: a dialog open over a screen still opening takes taps.</summary>
 	static bool Masked()
 	{
 		RootController root = RootController.root;
 		if (ErrorScreen() != null)
 			return false;
-		return (root.screenController != null && (root.screenController.CheckLockScreen() || root.screenController.CheckLockScreen2()))
+		bool dialog = root.dialogController != null && root.dialogController.GetCurrentDialog() != null;
+		return (root.screenController != null && ((root.screenController.CheckLockScreen() && !dialog) || root.screenController.CheckLockScreen2()))
 			|| (root.dialogController != null && root.dialogController.CheckLockScreen())
 			|| (root.networkController != null && root.networkController.CheckNetworking());
 	}

@@ -15,12 +15,13 @@ namespace GameServerStandIn
 	public partial class GameServer
 	{
 		// Paths under the same base as jsonrpc.php, as DefConst.ResetUrlBase derives them: MASTER_JSON_URL and
-		// {DLC_BATCH_URL}create_list_json_crc.php. Batch bundles are not served: the list is empty. An on-demand
-		// animation pack ({DLC_ONDEMAND_URL}name.Android.unity3d, as DownloadManager.OndemandLoad asks for an enemy's)
-		// is a blank one: a zip holding the LWF "name" with no movie in it.
+		// {DLC_BATCH_URL}create_list_json_crc.php, the list of the batch bundles the asset folder holds.
 		public const string MasterPath = "staticdata.json";
 		public const string AssetListPath = "dlc/batch/android/create_list_json_crc.php";
 		const string OnDemandPath = "/dlc/ondemand/android/", BundleSuffix = ".Android.unity3d";
+		// A blank 1x1 picture (the client's own gimmic_icon/nullimage.png).
+		const string BlankPicture = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=";
+		const string StoreUrl = "market://details?id=stand.in";
 
 		delegate string Handler(JsonArray data, JsonObject reply);
 
@@ -47,6 +48,10 @@ namespace GameServerStandIn
 		readonly List<JsonObject> _accounts = new List<JsonObject>();
 		// The account of the call being answered.
 		JsonObject _state;
+		// The asset folder (dlc/ beside master.json), laid out as the URLs under dlc/ are.
+		string _assetDir;
+		// The last reply given to each client (by the uid it sends) and the call it answered (method and request counter).
+		readonly Dictionary<string, string[]> _lastReply = new Dictionary<string, string[]>();
 
 		public string BaseUrl { get; private set; }
 		public string RpcUrl { get { return BaseUrl + "jsonrpc.php"; } }
@@ -64,6 +69,7 @@ namespace GameServerStandIn
 			s._masterText = File.ReadAllText(DataFile(dir, "master.json"));
 			s._newPlayerText = File.ReadAllText(DataFile(dir, "newplayer.json"));
 			s._master = JsonNode.Parse(s._masterText)["result"].AsObject();
+			s._assetDir = Directory.Exists(Path.Combine(dir, "dlc")) ? Path.Combine(dir, "dlc") : Path.Combine(AppContext.BaseDirectory, "dlc");
 			s.Register();
 			s.BaseUrl = "http://127.0.0.1:" + port + "/";
 			s._http = new HttpListener();
@@ -116,32 +122,77 @@ namespace GameServerStandIn
 		void Serve(HttpListenerContext ctx)
 		{
 			string path = ctx.Request.Url.AbsolutePath;
-			string pack = path.Contains(OnDemandPath) && path.EndsWith(BundleSuffix) ? Path.GetFileName(path).Replace(BundleSuffix, "") : null;
-			int status = 200;
-			string body;
+			byte[] bytes;
+			int status = 404;
 			if (ctx.Request.HttpMethod == "POST" && path.EndsWith("/jsonrpc.php"))
 			{
 				string req;
 				using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) req = r.ReadToEnd();
-				body = Call(req);
+				int retry;
+				int.TryParse(ctx.Request.QueryString["retry"], out retry);
+				// A reply lost on the way reaches the client as a gateway error.
+				string body = Call(req, retry);
+				bytes = body != null ? Encoding.UTF8.GetBytes(body) : null;
+				status = body != null ? 200 : 502;
 			}
 			else if (path.EndsWith("/" + AssetListPath))
-				body = "{\"release_version\":\"1\",\"contents\":[]}";
+				bytes = Encoding.UTF8.GetBytes(AssetList());
 			else if (path.EndsWith("/" + MasterPath))
-				body = _masterText;
-			else if (pack != null && !pack.Contains("."))
-				body = null;
+				bytes = Encoding.UTF8.GetBytes(MasterText());
 			else
-			{
-				status = 404;
-				body = "not found";
-			}
-			byte[] bytes = body != null ? Encoding.UTF8.GetBytes(body) : BlankAnimationPack(pack);
-			ctx.Response.StatusCode = status;
+				bytes = Asset(path);
+			ctx.Response.StatusCode = bytes != null ? 200 : status;
+			if (bytes == null) bytes = Encoding.UTF8.GetBytes(status == 404 ? "not found" : "reply lost");
 			ctx.Response.ContentType = "application/json; charset=utf-8";
 			ctx.Response.ContentLength64 = bytes.Length;
 			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			ctx.Response.OutputStream.Close();
+		}
+
+		/// <summary>The master data, with the version the state sets (State "dataver") when it sets one.</summary>
+		string MasterText()
+		{
+			if (State["dataver"] == null) return _masterText;
+			JsonObject m = JsonNode.Parse(_masterText).AsObject();
+			m["result"]["dataver"] = DataVer;
+			return m.ToJsonString();
+		}
+
+		string DataVer { get { return S(State["dataver"] ?? _master["dataver"]); } }
+
+		/// <summary>The batch bundles in the asset folder (batch/android/NAME.Android.unity3d) as AssetBundleController reads
+		/// the list: each one's name, size and version (from its bytes); the release version changes with any of them.</summary>
+		string AssetList()
+		{
+			string dir = Path.Combine(_assetDir, "batch", "android");
+			JsonArray contents = new JsonArray();
+			if (Directory.Exists(dir))
+				foreach (string file in Directory.GetFiles(dir, "*" + BundleSuffix).OrderBy(f => f))
+				{
+					byte[] b = File.ReadAllBytes(file);
+					contents.Add(new JsonObject { ["name"] = Path.GetFileName(file).Replace(BundleSuffix, ""), ["size"] = b.Length, ["version"] = Hash(b) });
+				}
+			return new JsonObject { ["release_version"] = Hash(Encoding.UTF8.GetBytes(contents.ToJsonString())).ToString(), ["contents"] = contents }.ToJsonString();
+		}
+
+		static int Hash(byte[] b) { return BitConverter.ToInt32(System.Security.Cryptography.SHA256.HashData(b), 0) & int.MaxValue; }
+
+		/// <summary>
+		/// A file of the asset folder; an on-demand bundle the folder lacks is a blank one: an animation pack
+		/// (ondemand/android/name.Android.unity3d, as DownloadManager.OndemandLoad asks for an enemy's) a zip holding the
+		/// LWF "name" with no movie in it, a picture (name.D.Android.unity3d, as VGAssetBundleOnDemandLoader.GetTextureLoader
+		/// asks for a character's or a banner's) a blank image.
+		/// </summary>
+		byte[] Asset(string path)
+		{
+			int at = path.IndexOf("/dlc/");
+			if (at < 0) return null;
+			string file = Path.Combine(_assetDir, path.Substring(at + 5));
+			if (File.Exists(file)) return File.ReadAllBytes(file);
+			if (!path.Contains(OnDemandPath) || !path.EndsWith(BundleSuffix)) return null;
+			string name = Path.GetFileName(path).Replace(BundleSuffix, "");
+			if (!name.Contains(".")) return BlankAnimationPack(name);
+			return name.EndsWith(".D") ? Convert.FromBase64String(BlankPicture) : null;
 		}
 
 		static byte[] BlankAnimationPack(string name)
@@ -153,8 +204,12 @@ namespace GameServerStandIn
 			return ms.ToArray();
 		}
 
-		/// <summary>Answers one JSON-RPC body: {"id","method","params":[uid, sid, appver, "A"+dataver, counter, data?]}.</summary>
-		public string Call(string requestBody)
+		/// <summary>
+		/// Answers one JSON-RPC body: {"id","method","params":[uid, sid, appver, "A"+dataver, counter, data?]}. A retry
+		/// (retry above 0) of the call last answered to the same uid with the same counter gets that reply again, not the
+		/// call applied twice. Null: the reply is dropped on the way (State "drop_reply" names the method, once).
+		/// </summary>
+		public string Call(string requestBody, int retry = 0)
 		{
 			JsonObject req = JsonNode.Parse(requestBody).AsObject();
 			string method = (string)req["method"];
@@ -163,11 +218,18 @@ namespace GameServerStandIn
 			JsonNode d = ps.Count > 5 ? ps[5] : null;
 			if (d is JsonArray) data = (JsonArray)d;
 			else { data = new JsonArray(); if (d != null) data.Add(d.DeepClone()); }
+			string caller = S(At(ps, 0)) ?? "", call = method + " " + S(At(ps, 4));
 
 			JsonObject reply = new JsonObject();
-			string code;
+			string code, text;
+			string[] last;
 			lock (_lock)
 			{
+				if (retry > 0 && _lastReply.TryGetValue(caller, out last) && last[0] == call)
+				{
+					Console.WriteLine("GameServer: " + method + " retried: the same reply");
+					return last[1];
+				}
 				Handler h;
 				// A call made before the session finds its account itself (by device id or transfer code).
 				_state = _noSession.Contains(method ?? "") ? State : _accounts.FirstOrDefault(a => S(At(ps, 0)) == S(a["uid"]) && S(At(ps, 1)) == S(a["sid"]));
@@ -178,9 +240,14 @@ namespace GameServerStandIn
 					code = "rc_maintenance";
 					reply = new JsonObject { ["message"] = State["maintenance_message"]?.DeepClone() };
 				}
+				else if (State["min_app_version"] != null && Ver(S(At(ps, 2))) < Ver(S(State["min_app_version"])))
+				{
+					code = "rc_app_ver_up";
+					reply = new JsonObject { ["google_play_store_url"] = StoreUrl };
+				}
 				else if (_state == null)
 					code = "rc_session_broken";
-				else if (!_anyDataVer.Contains(method) && S(At(ps, 3)) != "A" + S(_master["dataver"]))
+				else if (!_anyDataVer.Contains(method) && S(At(ps, 3)) != "A" + DataVer)
 					code = "rc_data_ver_up";
 				else
 				{
@@ -190,11 +257,19 @@ namespace GameServerStandIn
 				}
 				reply["result_code"] = code;
 				reply["current_time"] = Now();
+				text = new JsonObject { ["id"] = req["id"]?.DeepClone(), ["result"] = reply, ["error"] = null }.ToJsonString();
+				_lastReply[caller] = new[] { call, text };
+				if (method != null && S(State["drop_reply"]) == method)
+				{
+					State.Remove("drop_reply");
+					text = null;
+				}
 			}
-			Console.WriteLine("GameServer: " + method + " " + code);
-			JsonObject res = new JsonObject { ["id"] = req["id"]?.DeepClone(), ["result"] = reply, ["error"] = null };
-			return res.ToJsonString();
+			Console.WriteLine("GameServer: " + method + " " + code + (text == null ? " (reply dropped)" : ""));
+			return text;
 		}
+
+		static Version Ver(string s) { Version v; return Version.TryParse(s, out v) ? v : new Version(0, 0); }
 
 		// ---------- small helpers ----------
 

@@ -19,7 +19,7 @@ namespace GameServerStandIn
 				if (_state == null) return "rc_session_broken";
 				r["uid"] = _state["uid"].DeepClone();
 				r["sid"] = _state["sid"].DeepClone();
-				r["dataver"] = _master["dataver"].DeepClone();
+				r["dataver"] = DataVer;
 				return null;
 			};
 			_handlers["Login/create"] = (d, r) => {
@@ -629,21 +629,34 @@ namespace GameServerStandIn
 				PutPc(r);
 				return null;
 			};
-			_handlers["Charge/getProductListAndroid"] = (d, r) => {
-				int age = I(At(d, 0));
+			// The monthly cap of the age the list was asked for (DialogShopCheckAge: 5000, 20000, none).
+			Func<JsonObject, bool> underCap = c => {
+				int age = I(_state["charge_age"]);
 				int cap = age == 1 ? 5000 : age == 2 ? 20000 : int.MaxValue;
 				int spent = S(_state["charge_month"]) == DateTime.UtcNow.ToString("yyyy-MM") ? I(_state["charge_spent"]) : 0;
+				return (long)spent + I(c["realprice"]) <= cap;
+			};
+			_handlers["Charge/getProductListAndroid"] = (d, r) => {
+				_state["charge_age"] = I(At(d, 0));
 				r["charge"] = Arr(Rows("sd_crystal").Where(c => S(c["platform"]) == "a").Select(c => (JsonNode)new JsonObject {
-					["data"] = c.DeepClone(), ["available"] = (long)spent + I(c["realprice"]) <= cap ? 1 : 0 }));
+					["data"] = c.DeepClone(), ["available"] = underCap(c) ? 1 : 0 }));
 				return null;
 			};
 			_handlers["Charge/saveReceiptAndroid"] = (d, r) => {
 				JsonObject purchase;
 				try { purchase = JsonNode.Parse(S(At(d, 0)) ?? "").AsObject(); } catch (Exception) { return "rc_crystal_buy_cancel"; }
 				string product = S(purchase["productId"]);
-				if (Rows("sd_crystal").All(c => S(c["product_id"]) != product) || string.IsNullOrEmpty(S(At(d, 1)))) return "rc_crystal_buy_cancel";
+				JsonObject crystal = Rows("sd_crystal").FirstOrDefault(c => S(c["product_id"]) == product);
+				if (crystal == null || string.IsNullOrEmpty(S(At(d, 1)))) return "rc_crystal_buy_cancel";
 				string tid = S(purchase["orderId"]) ?? ("order" + NextId("order"));
-				if (List("receipts").Any(x => S(x["transaction_id"]) == tid)) return "rc_crystal_buy_cancel";
+				// A receipt sent again (GooglePlayStoreManager keeps a purchase in its list twice) is the one already taken.
+				JsonNode known = List("receipts").FirstOrDefault(x => S(x["transaction_id"]) == tid);
+				if (known != null)
+				{
+					r["receipt"] = known.DeepClone();
+					return null;
+				}
+				if (!underCap(crystal)) return "rc_crystal_buy_over_limit";
 				JsonObject receipt = new JsonObject { ["transaction_id"] = tid, ["product_id"] = product, ["end_status"] = 0 };
 				List("receipts").Add(receipt);
 				r["receipt"] = receipt.DeepClone();
@@ -846,7 +859,7 @@ namespace GameServerStandIn
 		void UserData(JsonObject r)
 		{
 			Settle();
-			r["dataver"] = _master["dataver"].DeepClone();
+			r["dataver"] = DataVer;
 			r["uid"] = _state["uid"].DeepClone();
 			r["name"] = S(Pc["name"]);
 			PutPc(r);

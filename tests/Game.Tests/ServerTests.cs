@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using EVVELIA;
 using GameServerStandIn;
@@ -87,19 +88,6 @@ public class ServerTests : IDisposable
 	}
 
 	[Fact]
-	public void QuestStartWithoutEnoughApIsRefused()
-	{
-		NetworkController nc = Scene();
-		Call(nc.GetUserData);
-		int spent = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300 * 2;
-		_server.State["pc"]["ap_time"] = spent;
-
-		Assert.Equal("rc_item_not_enough", Call(l => nc.StartQuest(1011, "", 1, 0, new dd_DataPool.KnapsackData[0], l)));
-		Assert.Equal(spent, (int)_server.State["pc"]["ap_time"]);
-		Assert.True(nc._errorScreen.activeSelf);
-	}
-
-	[Fact]
 	public void WeaponSellRemovesTheWeaponAndPays()
 	{
 		NetworkController nc = Scene();
@@ -129,14 +117,29 @@ public class ServerTests : IDisposable
 		Assert.Equal(5, _server.State["chara"].AsArray().Count);
 	}
 
+	// Only a test sets a purchase. GooglePlayStoreManager keeps it in its list twice and so sends its receipt twice.
 	[Fact]
-	public void BadSessionGetsSessionBroken()
+	public void APurchaseSetByATestAddsItsCrystalsOnceAndConsumesItsFile()
 	{
 		NetworkController nc = Scene();
-		DATAPOOL.root.sid = "expired";
-
-		Assert.Equal("rc_session_broken", Call(nc.GetUserData));
-		Assert.True(nc._errorScreen.activeSelf);
+		typeof(RootController).GetField("root_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Call(nc.GetUserData);
+		Call(nc.GetStaticData);
+		int paid = 0;
+		StoreManager store = StoreManager.Create(ok => { }, null, () => paid++);
+		BillingTestSwitch.PurchaseSucceeds = true;
+		try
+		{
+			store.Purchase("crystal_60");
+			Assert.True(Pump(() => paid > 0 && !nc.CheckNetworking(), 20));
+		}
+		finally
+		{
+			BillingTestSwitch.PurchaseSucceeds = false;
+		}
+		Assert.Equal(30 + 60, (int)_server.State["pc"]["real_money_point"]);
+		Assert.Single(_server.State["receipts"].AsArray());
+		Assert.Empty(Directory.GetFiles(Application.persistentDataPath, "*.trans"));
 	}
 
 	[Fact]
@@ -173,6 +176,8 @@ public class ServerTests : IDisposable
 			foreach (string f in Directory.GetFiles(Application.persistentDataPath, "*" + NetworkController.StaticDataChacheExtensionName)) File.Delete(f);
 		LocalStore.JsonRpcURL = rpcUrl;
 		DATAPOOL.root.uid = null;
+		// This scene has no dialogs: without result codes an error answer opens the retry screen (ErrorPathTests has the
+		// client's dialog).
 		DATAPOOL.root.sd_result_code = null;
 		VGThreadPumpBehaviour pump = VGThreadPumpBehaviour.Instance;
 		new GameObject("MainStatus").AddComponent<MainStatus>();

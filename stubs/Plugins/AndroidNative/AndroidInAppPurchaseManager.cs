@@ -51,7 +51,8 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 		bought.time = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		string token = Guid.NewGuid().ToString("N");
 		bought.originalJson = "{\"orderId\":\"" + token + "\",\"productId\":\"" + SKU + "\",\"purchaseTime\":" + (bought.time * 1000) + ",\"purchaseState\":0,\"developerPayload\":\"" + developerPayload + "\",\"purchaseToken\":\"" + token + "\"}";
-		bought.signature = string.Empty;
+		// Google signs the purchase data with the app's key; here its digest stands for that signature.
+		bought.signature = Convert.ToBase64String(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(bought.originalJson)));
 		inventory.purchases.Add(bought);
 		Send(r => ActionProductPurchased?.Invoke(r), new BillingResult(BillingResult.BILLING_RESPONSE_RESULT_OK, "Success", bought), "purchase " + SKU);
 	}
