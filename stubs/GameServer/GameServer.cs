@@ -27,7 +27,7 @@ namespace GameServerStandIn
 
 		// Calls that come before a session exists, so they are not checked against uid/sid.
 		static readonly HashSet<string> _noSession = new HashSet<string> {
-			"Login/checkMaintenance", "Login/createSession", "Login/create", "Login/transfer", "Transfer/loadFromGoogle", "Transfer/loadFromApple",
+			"Login/checkMaintenance", "Login/createSession", "Login/create", "Login/transfer", "Transfer/loadFromGoogle",
 		};
 		// Calls that hand out the master data version, so they are not refused for an old one.
 		static readonly HashSet<string> _anyDataVer = new HashSet<string> {
@@ -548,7 +548,7 @@ namespace GameServerStandIn
 			return string.Concat(digits.Select(x => x.ToString("x")));
 		}
 
-		// ---------- AP and BP: AP counts (now - ap_time) / 300 up to ap_max, BP likewise by the hour ----------
+		// ---------- AP: (now - ap_time) / 300 up to ap_max ----------
 
 		int Ap() { return Math.Min(I(Pc["ap_max"]), Math.Max(0, (Now() - I(Pc["ap_time"])) / 300)); }
 
@@ -557,16 +557,6 @@ namespace GameServerStandIn
 			int ap = Ap();
 			if (ap < n) return false;
 			Pc["ap_time"] = Now() - 300 * (ap - n);
-			return true;
-		}
-
-		int Bp() { return Math.Min(3, Math.Max(0, (Now() - I(Pc["bp_time"])) / 3600)); }
-
-		bool TakeBp(int n)
-		{
-			int bp = Bp();
-			if (bp < n) return false;
-			Pc["bp_time"] = Now() - 3600 * (bp - n);
 			return true;
 		}
 

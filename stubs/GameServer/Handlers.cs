@@ -87,9 +87,7 @@ namespace GameServerStandIn
 				PutPc(r);
 				return null;
 			};
-			_handlers["Top/loadTutorial"] = (d, r) => { PutPc(r); return null; };
 			_handlers["Top/registerPushAndroid"] = (d, r) => { _state["push_id"] = S(At(d, 0)); return null; };
-			_handlers["Top/registerPushIOS"] = (d, r) => { _state["push_id"] = S(At(d, 0)); return null; };
 			_handlers["Top/step"] = (d, r) => {
 				List("sns").Add(S(At(d, 0)));
 				PutPc(r);
@@ -101,16 +99,6 @@ namespace GameServerStandIn
 				if (ids.Count > 0) ids.UnionWith(Rows("sd_tutorialcharaselect").Select(t => I(t["chara_id"])));
 				if (ids.Count == 0) r["sd_tutorialcharaselect"] = _master["sd_tutorialcharaselect"].DeepClone();
 				r["sd_chara"] = Arr(Rows("sd_chara").Where(c => ids.Count == 0 || ids.Contains(I(c["ID"]))));
-				return null;
-			};
-			_handlers["SD/enumerate"] = (d, r) => {
-				foreach (JsonNode t in d) if (_master[S(t)] != null) r[S(t)] = _master[S(t)].DeepClone();
-				return null;
-			};
-			_handlers["SD/getScenario"] = (d, r) => {
-				r["tutorial_scenario_id"] = I(At(d, 0));
-				string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Tutorial", "scenario_" + I(At(d, 0)) + ".txt");
-				r["tutorial_scenario"] = System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file) : "";
 				return null;
 			};
 
@@ -136,13 +124,6 @@ namespace GameServerStandIn
 				_state["ongoing"] = null;
 				r["quest_ongoing"] = 0;
 				PutQuestList(r);
-				return null;
-			};
-			_handlers["Quest/loadOngoing"] = (d, r) => {
-				JsonObject q = Ongoing(I(At(d, 0)));
-				if (q == null) return "rc_dungeon_select_not_find";
-				r["quest_map"] = q["map"].DeepClone();
-				r["quest_ongoing"] = I(q["battle_result_id"]);
 				return null;
 			};
 			_handlers["Quest/openObject"] = (d, r) => {
@@ -621,14 +602,6 @@ namespace GameServerStandIn
 				PutPc(r);
 				return null;
 			};
-			_handlers["Shop/buyBP"] = (d, r) => {
-				JsonObject row = Row("sd_shop", 2);
-				if (Bp() >= 3) return "rc_item_max_ap";
-				if (!TakeCrystals(I(row["price"]))) return "rc_item_not_enough";
-				Pc["bp_time"] = Now() - 3 * 3600;
-				PutPc(r);
-				return null;
-			};
 			// The monthly cap of the age the list was asked for (DialogShopCheckAge: 5000, 20000, none).
 			Func<JsonObject, bool> underCap = c => {
 				int age = I(_state["charge_age"]);
@@ -727,18 +700,7 @@ namespace GameServerStandIn
 				PutPc(r);
 				return null;
 			};
-			_handlers["Town/mixStart"] = (d, r) => MixStart(I(At(d, 0)), 1, r);
 			_handlers["Town/mixStartNum"] = (d, r) => MixStart(I(At(d, 0)), Math.Max(1, I(At(d, 1))), r);
-			_handlers["Town/buyAndMixStart"] = (d, r) => {
-				for (int i = 1; i + 1 < d.Count; i += 2)
-				{
-					int cost = I(Row("sd_item", I(d[i]))?["sell_money"]) * 5 * I(d[i + 1]);
-					if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
-					AddPc("coin", -cost);
-					AddItem(I(d[i]), I(d[i + 1]));
-				}
-				return MixStart(I(At(d, 0)), 1, r);
-			};
 			_handlers["Town/mixInstant"] = (d, r) => {
 				JsonObject b = Building(I(At(d, 0)));
 				if (b == null || MixList(b).Count == 0) return "rc_building_buildings_update";
@@ -808,7 +770,6 @@ namespace GameServerStandIn
 			_handlers["Town/storePurchase"] = (d, r) => StorePurchase(I(At(d, 0)), "store_lineup", I(At(d, 2)), I(At(d, 1)), r);
 			_handlers["Town/storePurchaseInfinity"] = (d, r) => StorePurchase(I(At(d, 0)), "infinity_lineup", I(At(d, 1)), -1, r);
 			_handlers["Town/getAds"] = (d, r) => { PutAds(r); return null; };
-			_handlers["Town/skipAds"] = (d, r) => { PutAds(r); return null; };
 			_handlers["Town/acceptAds"] = (d, r) => {
 				foreach (JsonNode o in List("town_object").Where(o => I(o["ad_flag"]) == 0 && I(o["used_flag"]) == 0))
 				{
@@ -848,10 +809,7 @@ namespace GameServerStandIn
 				r["transfer"] = t.DeepClone();
 				return null;
 			};
-			_handlers["Transfer/saveGoogle"] = (d, r) => { _state["google_id"] = S(At(d, 0)); return null; };
-			_handlers["Transfer/saveApple"] = (d, r) => { _state["apple_id"] = S(At(d, 0)); return null; };
 			_handlers["Transfer/loadFromGoogle"] = (d, r) => LoadFrom("google_id", S(At(d, 0)), r);
-			_handlers["Transfer/loadFromApple"] = (d, r) => LoadFrom("apple_id", S(At(d, 0)), r);
 		}
 
 		// ---------- user data ----------

@@ -17,7 +17,6 @@ public class LWFObject : MonoBehaviour
 
 	public LWF.LWF lwf { get; private set; }
 	public Vector2 scale = new Vector2(1f, 1f);
-	public LWF.ColorTransform colorTransform;
 
 	string _path;
 	readonly List<string> _cacheKeys = new List<string>();
@@ -122,7 +121,6 @@ public class LWFObject : MonoBehaviour
 
 	public void SetColorTransform(LWF.ColorTransform colorTransform)
 	{
-		this.colorTransform = colorTransform;
 	}
 
 	void RunLoad(MovieHandlers handlers)

@@ -9,12 +9,10 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 lastPos;
 		public Vector2 delta;
 		public Vector2 totalDelta;
 		public GameObject current;
 		public GameObject pressed;
-		public bool dragStarted;
 	}
 
 	static List<UICamera> list = new List<UICamera>();

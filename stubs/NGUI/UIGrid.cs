@@ -45,7 +45,7 @@ public class UIGrid : MonoBehaviour
 		}
 	}
 
-	public List<Transform> GetChildList()
+	List<Transform> GetChildList()
 	{
 		Transform t = transform;
 		List<Transform> children = new List<Transform>();

@@ -74,12 +74,6 @@ public class UIScrollView : MonoBehaviour
 
 	public bool canMoveVertically { get { return movement == Movement.Vertical || movement == Movement.Unrestricted; } }
 
-	// True when the content is wider than the view.
-	public virtual bool shouldMoveHorizontally
-	{
-		get { return panel != null && Mathf.RoundToInt(bounds.size.x - panel.GetViewSize().x) > 0; }
-	}
-
 	// True when the content is taller than the view.
 	public virtual bool shouldMoveVertically
 	{

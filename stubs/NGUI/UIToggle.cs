@@ -18,9 +18,6 @@ public class UIToggle : MonoBehaviour
 	// The state the toggle takes when it starts.
 	public bool startsActive = false;
 
-	// Whether a tab of a group can be turned off by clicking it again.
-	public bool optionCanBeNone = false;
-
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	bool mIsActive = true;
@@ -32,7 +29,7 @@ public class UIToggle : MonoBehaviour
 		set
 		{
 			if (!mStarted) startsActive = value;
-			else if (group == 0 || value || optionCanBeNone || !mIsActive) Set(value, true);
+			else if (group == 0 || value || !mIsActive) Set(value, true);
 		}
 	}
 

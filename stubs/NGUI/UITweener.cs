@@ -44,13 +44,6 @@ public abstract class UITweener : MonoBehaviour
 		get { return duration > 0f ? 1f / duration : 1000f; }
 	}
 
-	// 0 at 'from', 1 at 'to', before easing.
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	protected virtual void Start()
 	{
 		Update();
@@ -155,24 +148,6 @@ public abstract class UITweener : MonoBehaviour
 		mDirection = forward ? 1f : -1f;
 		enabled = true;
 		Update();
-	}
-
-	public void PlayForward()
-	{
-		Play(true);
-	}
-
-	public void PlayReverse()
-	{
-		Play(false);
-	}
-
-	// Back to the start of the current direction, the clock restarting on the next frame.
-	public void ResetToBeginning()
-	{
-		mStarted = false;
-		mFactor = mDirection < 0f ? 1f : 0f;
-		Sample(mFactor, false);
 	}
 
 	// The tween of that kind on the object (added if missing), set to play forward from its start

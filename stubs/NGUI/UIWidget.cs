@@ -128,11 +128,6 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public virtual void MarkAsChanged()
-	{
-		mChanged = true;
-	}
-
 	public virtual void MakePixelPerfect()
 	{
 		Vector3 pos = transform.localPosition;

@@ -31,8 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool IsVersionCached(string url, int version) { return File.Exists(CacheFile(url, version)); }
-
 		public static bool CleanCache()
 		{
 			if (Directory.Exists(Folder)) Directory.Delete(Folder, true);

@@ -45,7 +45,6 @@ namespace UnityEngine
 		// By name stops only the routines started by that name.
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
-		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
 		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }

@@ -88,7 +88,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
@@ -102,22 +101,6 @@ namespace UnityEngine
 				{
 					if (v is int i) return i;
 					if (v is float f) return (int)f;
-				}
-				return defaultValue;
-			}
-		}
-
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			lock (_lock)
-			{
-				object v;
-				if (Values.TryGetValue(key, out v))
-				{
-					if (v is float f) return f;
-					if (v is int i) return i;
 				}
 				return defaultValue;
 			}

@@ -1,16 +1,11 @@
-// Stand-in for the Google Analytics tracker: logs the screen views and events it is given and keeps them in a list;
-// nothing is sent.
-using System.Collections.Generic;
+// Stand-in for the Google Analytics tracker: logs the sessions, screen views and events it is given; nothing is sent.
 using UnityEngine;
 
 public class GoogleAnalyticsTracker
 {
-	public readonly List<string> hits = new List<string>();
-	public bool sessionStarted { get; private set; }
-
 	public void TrackSession(bool start)
 	{
-		sessionStarted = start;
+		Record(start ? "session start" : "session end");
 	}
 
 	public void TrackAppview(string screen)
@@ -25,7 +20,6 @@ public class GoogleAnalyticsTracker
 
 	void Record(string hit)
 	{
-		hits.Add(hit);
 		Debug.Log("GoogleAnalytics " + hit);
 	}
 }

@@ -5,11 +5,8 @@ namespace TapjoyUnity
 {
 	public class TJActionRequest
 	{
-		public bool IsCompleted { get; private set; }
-
 		public void Completed()
 		{
-			IsCompleted = true;
 			Debug.Log("TJActionRequest.Completed");
 		}
 	}

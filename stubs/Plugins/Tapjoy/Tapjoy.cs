@@ -1,4 +1,4 @@
-// Stand-in for the Tapjoy SDK's Tapjoy class (TapjoyUnity): keeps the user id and the callbacks; no offer wall or video is shown.
+// Stand-in for the Tapjoy SDK's Tapjoy class (TapjoyUnity): logs the user id and keeps the callbacks; no offer wall or video is shown.
 using System;
 using UnityEngine;
 
@@ -18,11 +18,8 @@ namespace TapjoyUnity
 		public static event Action<string> OnVideoError;
 		public static event Action OnVideoComplete;
 
-		public static string UserID { get; private set; }
-
 		public static void SetUserID(string userId)
 		{
-			UserID = userId;
 			Debug.Log("Tapjoy.SetUserID: " + userId);
 		}
 	}

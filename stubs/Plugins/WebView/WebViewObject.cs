@@ -6,8 +6,6 @@ using UnityEngine;
 public class WebViewObject : MonoBehaviour
 {
 	Action<string> _callback;
-	public string url { get; private set; }
-	public bool visibility { get; private set; }
 
 	public void Init(Action<string> cb = null)
 	{
@@ -16,7 +14,6 @@ public class WebViewObject : MonoBehaviour
 
 	public void LoadURL(string url)
 	{
-		this.url = url;
 		Debug.Log("WebViewObject.LoadURL: " + url);
 	}
 
@@ -27,7 +24,6 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetVisibility(bool v)
 	{
-		visibility = v;
 	}
 
 	public void SetMargins(int left, int top, int right, int bottom)
