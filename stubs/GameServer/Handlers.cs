@@ -993,6 +993,9 @@ namespace GameServerStandIn
 					pslot.Add(players.Count);
 					players.Add(CharaBtl(guest));
 				}
+			// The wheel has ten slots (PlayerRoll.DECK_LENGTH): the party's cards take them in turn.
+			for (int i = pslot.Count; i < 10 && players.Count > 0; i++)
+				pslot.Add(I(pslot[i % players.Count]));
 			int size = 3 + I(row["stage"]) + floor / 5;
 			// The objects of the quest (sd_dungeonobject by objectid) and each formation but the boss's, as a fixed enemy
 			// (gimmick 6, object 15, value the formation), stand on cells of their own; a chest's item is one of the

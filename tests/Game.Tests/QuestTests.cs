@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using DD;
 using Xunit;
@@ -82,29 +83,33 @@ public class QuestTests
 			}
 		}
 
-		// Presses the party's four cards in turn (on the battle screen's camera they stand at y 310, x 64 + 128 i) until
-		// the battle is surely over; a press in the maze only faces the party forward.
+		// A turn: a press on each of the wheel's ten cards (on the battle screen's camera the upper row stands at y 310,
+		// the lower at y 146, x 64 + 128 i).
+		public static readonly string[] Turn = new[] { 64, 192, 320, 448, 576 }.Select(x => "swipe " + x + " 310 " + x + " 310")
+			.Concat(new[] { 576, 448, 320, 192, 64 }.Select(x => "swipe " + x + " 146 " + x + " 146")).ToArray();
+
+		// Turns until the battle is surely over; a press in the maze only faces the party forward.
 		static List<string> Fight(int rounds = 16)
 		{
 			List<string> c = new List<string>();
 			for (int round = 0; round < rounds; round++) {
-				for (int i = 0; i < 4; i++)
-					c.Add("swipe " + (64 + 128 * i) + " 310 " + (64 + 128 * i) + " 310");
+				c.AddRange(Turn);
 				c.Add("wait 120");
 			}
 			return c;
 		}
 
-		// The boss is fought with skills: each card in turn is held (its skill charges when it has come round) and
-		// flicked up (the skill goes off), then pressed (a card that has not acted attacks).
+		// The boss is fought with skills: each card of the upper row in turn is held (its skill charges when it has come
+		// round) and flicked up (the skill goes off), then every card that has not acted is pressed.
 		public bool BossWithSkills;
 
 		static List<string> SkillFight()
 		{
 			List<string> c = new List<string>();
 			for (int round = 0; round < 3; round++) {
-				for (int i = 0; i < 4; i++)
-					c.AddRange(new[] { "swipe " + (64 + 128 * i) + " 310 " + (64 + 128 * i) + " 420 40", "wait 30", "swipe " + (64 + 128 * i) + " 310 " + (64 + 128 * i) + " 310" });
+				for (int i = 0; i < 5; i++)
+					c.AddRange(new[] { "swipe " + (64 + 128 * i) + " 310 " + (64 + 128 * i) + " 420 40", "wait 30" });
+				c.AddRange(Turn);
 				c.Add("wait 150");
 			}
 			c.AddRange(Fight(13));
@@ -308,7 +313,8 @@ public class QuestTests
 			s.Run(start.ToArray());
 			Assert.Equal(1022, (int)s.Server.State["ongoing"]["quest_id"]);
 
-			// Into its first battle; lost, continued (the party revived), lost again, given up.
+			// Into its first battle; lost, continued (the party revived, its berserk gauge full: the berserk is let loose
+			// and the wheel swiped back and forth), lost again, given up.
 			Walker w = new Walker(s.Server.State["ongoing"]["map"]);
 			for (int x = 0; x < w.Maze.width; x++)
 				for (int y = 0; y < w.Maze.height; y++)
@@ -316,12 +322,19 @@ public class QuestTests
 						w.WalkTo(w.Maze[x, y]);
 			List<string> play = new List<string>(Resume);
 			play.AddRange(w.Commands);
-			play.AddRange(new[] { "show", "tap Button_Yes", "tap Button_Yes", "wait 60" });
-			for (int round = 0; round < 12; round++)
-				play.AddRange(new[] { "swipe 64 310 64 310", "swipe 192 310 192 310", "swipe 320 310 320 310", "swipe 448 310 448 310", "wait 120" });
+			play.AddRange(new[] { "show", "tap Button_Yes", "tap Button_Yes", "wait 60", "tap Button_Berserk", "wait 200" });
+			for (int swipe = 0; swipe < 4; swipe++)
+				play.AddRange(new[] { "swipe 64 310 576 310", "swipe 576 310 64 310" });
+			play.Add("wait 400");
+			for (int round = 0; round < 16; round++) {
+				play.AddRange(Walker.Turn);
+				play.Add("wait 120");
+			}
 			play.AddRange(new[] { "show", "tap Button_No", "wait 100", "show" });
 			string output = s.Run(play.ToArray());
 			Assert.Contains("Label_Text: The party has fallen. Use 5 crystals to revive it and fight on?", output);
+			// The battle log names each card that strikes in the berserk.
+			Assert.Matches(@"P\d:Berserk", output);
 			Assert.Contains("Numbers_Crystal: 25", output.Substring(output.LastIndexOf("dialog DUNGEON_CONTINUE")));
 			Assert.Equal(25, (int)s.Server.State["pc"]["real_money_point"]);
 			Assert.Null(s.Server.State["ongoing"]);
