@@ -196,15 +196,17 @@ public class TownSessionTests
 		}
 	}
 
+	// A request delivered pays its reward and a new one waits; the wait is skipped for the crystals the dialog names, and
+	// a request deleted waits too.
 	[Fact]
-	public void DeliveredRequestPaysItsRewardAndANewOneWaits()
+	public void RequestsAreDeliveredReloadedForCrystalsAndDeleted()
 	{
 		using (Session s = new Session())
 		{
 			int ore = Item(s, 10);
 			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap Button_Map_8", "tap Button_RequestList", "tap Button_Close",
 				"tap Button_Request_0", "show", "tap Button_Delivery", "show", "tap Button_Screen", "wait 100", "tap Button_Screen", "wait 200",
-				"tap Button_Screen", "show")));
+				"tap Button_Screen", "show", "tap Button_Get_Request_0", "show", "tap Button_Yes", "tap Button_Close_Request_1", "tap Button_Yes", "show")));
 			Assert.Contains("Label_Message: I need ore for the forge.", shows[0]);
 			Assert.Contains("screen REQUESTCOMPLETE_SCREEN", shows[1]);
 			Assert.Contains("Numbers_Coin: 120", shows[1]);
@@ -213,6 +215,12 @@ public class TownSessionTests
 			Assert.Equal(1120, (int)s.Server.State["pc"]["coin"]);
 			Assert.Equal(3620, (int)s.Server.State["pc"]["exp"]);
 			Assert.Equal(ore - 2, Item(s, 10));
+			Assert.Contains("3 crystals", shows[3]);
+			Assert.Equal(27, (int)s.Server.State["pc"]["real_money_point"]);
+			Assert.Contains("Button_Request_0", shows[4]);
+			Assert.Contains("Button_Get_Request_1", shows[4]);
+			Assert.Equal(0, (int)s.Server.State["town_order"][0]["reload"]);
+			Assert.True((int)s.Server.State["town_order"][1]["reload"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 		}
 	}
 
