@@ -30,20 +30,24 @@ public class CharacterTests
 	}
 
 	// A member added on the change screen is saved and shown on the quest's party select; the arena deck takes the
-	// recommend dialog's strongest first.
+	// recommend dialog's strongest first. On the party select two members change places, and the quest starts with
+	// the party in that order.
 	[Fact]
 	public void PartyChangeIsSavedAndTheQuestPartySelectShowsIt()
 	{
 		using (Session s = new Session()) {
 			string output = s.Run(Town("tap Button_Breaker", "tap Button_Organization", "tap chara_0", "tap item_003", "tap Button_Decide",
 				"tap Tab_Arena", "tap Button_Recommend", "tap Button_Atk",
-				"tap MainMenuButton_02", "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_0", "show"));
-			Assert.Equal(new[] { 1, 2, 3, 4 }, Deck(s, "deck").Take(4));
+				"tap MainMenuButton_02", "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_0", "show",
+				"tap Button_Form", "tap chara_0", "tap chara_2", "tap Button_Ok", "tap Button_Start", "show"));
 			int strongest = s.Server.State["chara"].AsArray().OrderByDescending(c => (int)c["atk"]).Select(c => (int)c["id"]).First();
 			Assert.Equal(strongest, Deck(s, "arenadeck")[0]);
-			string party = Session.LastShow(output);
+			string party = Shows(output)[2];
 			Assert.Contains("screen QUEST_PARTY_SELECT_SCREEN", party);
 			Assert.Contains("Numbers_Level: 5\n  Numbers_Level: 3\n  Numbers_Level: 2\n  Numbers_Level: 1\n", party);
+			Assert.Equal(new[] { 3, 2, 1, 4 }, Deck(s, "deck").Take(4));
+			Assert.Contains("screen MAZE_SCREEN", Session.LastShow(output));
+			Assert.Equal(new[] { 103, 102, 101 }, s.Server.State["ongoing"]["map"]["players"].AsArray().Take(3).Select(p => (int)p["char_id"]));
 		}
 	}
 
