@@ -105,7 +105,8 @@ public class CharacterTests
 		}
 	}
 
-	// The rune's growth stops where the dialog's preview does.
+	// The rune's growth stops where the dialog's preview does; the screen shows the stats of the character's level and
+	// type (DataCharacter) with the rune's.
 	[Fact]
 	public void RuneRaisesTheStatAsPreviewed()
 	{
@@ -114,7 +115,7 @@ public class CharacterTests
 			Assert.Contains("Numbers_Base_0: 520\n", Shows(output)[2]);
 			Assert.Equal(180, (int)Chara(s, 1)["m_hp"]);
 			Assert.Equal(520, (int)Chara(s, 1)["hp"]);
-			Assert.Contains("Numbers_Param_0: 520\n", Session.LastShow(output));
+			Assert.Contains("Numbers_Param_0: 520\n  Numbers_Param_1: 53\n  Numbers_Param_2: 71\n  Numbers_Param_3: 45\n", Session.LastShow(output));
 		}
 	}
 
