@@ -8,31 +8,20 @@ namespace EVVELIA
 	/// a tap on another character puts it in the first free slot (a normal party keeps the friend's slot
 	/// free). Decide saves the deck and goes back; Back goes back without saving.
 	/// </summary>
-	public class CharacterFormationChangeScreen : CharacterListBaseScreen
+	public class CharacterFormationChangeScreen : CharacterListScreen
 	{
-		chara_t[] _charactersparamlist;
 		int[] _charaSelect;
 
 		public override void CreateScreen()
 		{
-			_listType = dd_ListScreen.LIST_TYPE.CHARA;
 			_charaSelect = (int[])dd_DataCommon.root._charaSelect.Clone();
-			_charactersparamlist = dd_DataPool.root.GetCharacterList(false);
-			_dataLength = _charactersparamlist.Length;
-			_dataMax = DATAPOOL.root.pc.chara_num_max;
-			_charaList = new dd_Character[_dataLength];
 			base.CreateScreen();
 		}
 
 		protected override void SetDataOne( int index )
 		{
-			_charaList[index] = _goItemList[index].GetComponent<dd_Character>();
-			_charaList[index].Initialize();
-			_goItemList[index].transform.localScale = new Vector3( _CHARA_SIZE, _CHARA_SIZE, _CHARA_SIZE );
-			chara_t param = _charactersparamlist[index];
-			_charaList[index].SetCharaData( param, dd_DataPool.root.GetSDCharaData( param.chara_id ) );
-			UpdateSlot( index );
 			base.SetDataOne( index );
+			UpdateSlot( index );
 		}
 
 		/// <summary>
@@ -51,7 +40,7 @@ namespace EVVELIA
 			}
 		}
 
-		public void ButtonClicked( string btnname )
+		public override void ButtonClicked( string btnname )
 		{
 			switch( btnname )
 			{

@@ -12,11 +12,19 @@ namespace EVVELIA
 		public override void CreateScreen()
 		{
 			_listType = dd_ListScreen.LIST_TYPE.CHARA;
-			_charactersparamlist = dd_DataPool.root.GetCharacterList(false);
+			_charactersparamlist = ListedCharacters();
 			_dataLength = _charactersparamlist.Length;
 			_dataMax = DATAPOOL.root.pc.chara_num_max;
 			_charaList = new dd_Character[_dataLength];
 			base.CreateScreen();
+		}
+
+		/// <summary>
+		/// The characters the list shows: all of the player's.
+		/// </summary>
+		protected virtual chara_t[] ListedCharacters()
+		{
+			return dd_DataPool.root.GetCharacterList(false);
 		}
 
 		protected override void SetDataOne( int index )

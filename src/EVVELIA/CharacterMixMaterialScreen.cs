@@ -8,17 +8,12 @@ namespace EVVELIA
 	/// favourites are masked and cannot be picked. Decide hands the picks to the confirm screen in
 	/// dd_DataCommon._charaSelect (0 for an empty slot); Back leaves them as they were.
 	/// </summary>
-	public class CharacterMixMaterialScreen : CharacterListBaseScreen
+	public class CharacterMixMaterialScreen : CharacterListScreen
 	{
-		chara_t[] _charactersparamlist;
 		List<int> _picks;
 
 		public override void CreateScreen()
 		{
-			_listType = dd_ListScreen.LIST_TYPE.CHARA;
-			List<chara_t> list = new List<chara_t>( dd_DataPool.root.GetCharacterList(false) );
-			list.RemoveAll( c => c.id == dd_DataCommon.root._selectChara.id );
-			_charactersparamlist = list.ToArray();
 			_picks = new List<int>();
 			foreach( int id in dd_DataCommon.root._charaSelect )
 			{
@@ -27,25 +22,24 @@ namespace EVVELIA
 					_picks.Add( id );
 				}
 			}
-			_dataLength = _charactersparamlist.Length;
-			_dataMax = DATAPOOL.root.pc.chara_num_max;
-			_charaList = new dd_Character[_dataLength];
 			base.CreateScreen();
+		}
+
+		protected override chara_t[] ListedCharacters()
+		{
+			List<chara_t> list = new List<chara_t>( base.ListedCharacters() );
+			list.RemoveAll( c => c.id == dd_DataCommon.root._selectChara.id );
+			return list.ToArray();
 		}
 
 		protected override void SetDataOne( int index )
 		{
-			_charaList[index] = _goItemList[index].GetComponent<dd_Character>();
-			_charaList[index].Initialize();
-			_goItemList[index].transform.localScale = new Vector3( _CHARA_SIZE, _CHARA_SIZE, _CHARA_SIZE );
-			chara_t param = _charactersparamlist[index];
-			_charaList[index].SetCharaData( param, dd_DataPool.root.GetSDCharaData( param.chara_id ) );
-			_charaList[index].UpdateDeleteStatus();
-			_charaList[index].SetActiveCheck( _picks.Contains( param.id ), 0 );
 			base.SetDataOne( index );
+			_charaList[index].UpdateDeleteStatus();
+			_charaList[index].SetActiveCheck( _picks.Contains( _charactersparamlist[index].id ), 0 );
 		}
 
-		public void ButtonClicked( string btnname )
+		public override void ButtonClicked( string btnname )
 		{
 			switch( btnname )
 			{
