@@ -11,7 +11,7 @@ public class QuestTests
 	// Host commands that walk a maze as MazeBuilder moves the party: Button_Forward steps ahead (and turns into a
 	// corridor's only side), a swipe to the left or right turns that way, a swipe down turns back. Cells whose object
 	// stops a step (chests, springs, altars) and fixed enemies are walked round.
-	class Walker
+	internal class Walker
 	{
 		public readonly List<string> Commands = new List<string>();
 		public readonly IMaze Maze;
@@ -157,10 +157,10 @@ public class QuestTests
 	}
 
 	// The app started again, on the title: the quest left open is offered for resume.
-	static readonly string[] Resume = { "tap Button_Start", "show", "tap Button_Yes", "wait 100" };
+	internal static readonly string[] Resume = { "tap Button_Start", "show", "tap Button_Yes", "wait 100" };
 
 	// The maze of the quest just started, walked to its goal.
-	static List<string> ToGoal(JsonNode map)
+	internal static List<string> ToGoal(JsonNode map)
 	{
 		Walker w = new Walker(map);
 		w.WalkTo(w.Maze.goalCell);

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using Xunit;
 
 // The tutorial from a new install (TutorialController's phases), run as a user runs it.
@@ -68,5 +71,38 @@ public class TutorialTests
 			Assert.Contains("Label_Name: Alice", town);
 			Assert.DoesNotContain("dialog SCENARIO_PLAYER_DIALOG", town);
 		}
+	}
+
+	[Fact]
+	public void TheEndingLeadsTheEndlessDungeonHintFromTheTownThroughTheQuestListToTheMazeAndBack()
+	{
+		// The story quests before the last one cleared; the last one started.
+		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"cleared\": {},", "\"cleared\": {\"1011\": 1, \"1012\": 1, \"1021\": 1},"));
+		using (Session s = new Session(seed)) {
+			s.Run(Steps(StartTests.ToTown, "tap MainMenuButton_02", "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100"));
+			using (Session.Live app = s.Start()) {
+				// Cleared: the credits, skipped, end on the map, where the hint takes the player to the quest list's
+				// challenge tab, its first floor, a helper, the knapsack and the party, into the maze.
+				QuestTests.Walker w = new QuestTests.Walker(s.Server.State["ongoing"]["map"]) { BossTalks = true };
+				w.WalkTo(w.Maze.goalCell);
+				foreach (string c in Steps(QuestTests.Resume, QuestTests.Walker.Talk, w.Commands.ToArray(), "wait 100", "tap Button_Skip", "wait 100", Line,
+					Line, "tap MENU_1", "tap BUTTON_FRIEND_0", "tap Button_Decide", "tap Button_Start", Line))
+					app.Send(c);
+				for (int i = 0; i < 600 && (int?)s.Server.State["ongoing"]?["quest_id"] != 8000; i++)
+					Thread.Sleep(100);
+				// Its boss beaten, the party goes back through the portal to the town.
+				foreach (string c in Steps(QuestTests.ToGoal(s.Server.State["ongoing"]["map"]).ToArray(), Line, "wait 100", Line, "wait 100", "show"))
+					app.Send(c);
+				string output = app.Quit();
+				string[] screens = output.Split('\n').Where(l => l.StartsWith("GoogleAnalytics appview ")).Select(l => l.Substring(24)).ToArray();
+				Assert.Equal(new[] { "ENDING_SCREEN", "MAP_SCREEN", "QUEST_SELECT_SCREEN", "QUEST_FRIEND_SELECT_SCREEN", "QUEST_KNAPSACK_ITEM_SET_SCREEN",
+					"QUEST_PARTY_SELECT_SCREEN", "MAZE_SCREEN", "MAP_SCREEN" }, screens.SkipWhile(n => n != "ENDING_SCREEN"));
+				Assert.Contains("\"MUGENTUTORIAL\": 10", File.ReadAllText(Path.Combine(s.DataDir, "PlayerPrefs.json")));
+				Assert.Equal(1, (int)s.Server.State["cleared"]["8000"]);
+				Assert.DoesNotContain("dialog SCENARIO_PLAYER_DIALOG", Session.LastShow(output));
+			}
+		}
+		File.Delete(seed);
 	}
 }
