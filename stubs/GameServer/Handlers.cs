@@ -1121,7 +1121,7 @@ namespace GameServerStandIn
 				if (newScore) best["score"] = I(q["score"]);
 				r["dungeon_progress"] = new JsonObject { ["friend_ranking"] = 1 + Friends().Count(p => I(p["endless_score"]) > I(q["score"])), ["new_score"] = newScore ? 1 : 0,
 					["new_floor"] = newFloor ? 1 : 0, ["floor"] = floor - 1, ["score"] = score, ["score_sum"] = I(q["score"]) };
-				Progress(18, 0, 1);
+				Progress(18, floor - 1, 1);
 				JsonObject deck = Find(List("deck"), "deck_id", I(q["deck_id"]));
 				JsonObject map = QuestMap(row, deck ?? new JsonObject { ["deck"] = new JsonArray() }, Player(S(q["helper"])), I(q["battle_result_id"]), floor);
 				// A portal floor reached for the first time gives its breakthrough bonus: two of the quest's treasures.

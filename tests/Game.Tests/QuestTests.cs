@@ -219,6 +219,7 @@ public class QuestTests
 		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
 		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"progress\": 0,", "\"progress\": 1,"));
 		using (Session s = new Session(seed)) {
+			s.Server.State["mission"][3]["progress"] = 0;
 			// Three potions packed from the item list.
 			List<string> start = new List<string>(ToQuests());
 			start.AddRange(new[] { "tap Tab_Challenge", "tap MENU_1", "tap BUTTON_FRIEND_0", "tap item_000", "tap item_000", "tap Button_UpOne", "tap Button_UpOne",
@@ -226,11 +227,16 @@ public class QuestTests
 			string output = s.Run(start.ToArray());
 			Assert.Contains("Numbers_Param: x3", Session.LastShow(output));
 
-			// The first floor down.
+			// The floor mission (sd_mission type 18) shows on entering; the first floor down clears it.
 			List<string> play = new List<string>(Resume);
+			play.AddRange(new[] { "show", "tap Button_Close" });
 			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"]));
 			play.AddRange(new[] { "wait 200", "show", "tap Button_Next", "wait 60" });
 			output = s.Run(play.ToArray());
+			string mission = output.Substring(output.IndexOf("dialog MUGEN_MISSION_DIALOG"));
+			Assert.Contains("Label_Mission: Clear floor 1 of the endless dungeon.", mission);
+			Assert.Contains("Label_Title: Floor mission", mission);
+			Assert.Equal(1, (int)s.Server.State["mission"][3]["progress"]);
 			Assert.Contains("Numbers_Result: 2", output.Substring(output.IndexOf("screen MUGEN_FLOOR_RESULT_SCREEN")));
 			Assert.Equal(2, (int)s.Server.State["ongoing"]["floor"]);
 
