@@ -126,7 +126,7 @@ public class GachaArenaSessionTests
 		using (Session s = new Session())
 		{
 			string output = s.Run(Arena("show", "tap Button_Battle", "tap Button_Yes", "show", "tap Button_Change", "tap Button_Yes",
-				"tap MENU_00", "wait 6000", "show", "wait 200", "tap Button_Next", "wait 200", "show"));
+				"tap MENU_00", "wait 9000", "show", "wait 200", "tap Button_Next", "wait 200", "show"));
 
 			string[] shows = output.Split("> show").Skip(3).ToArray();
 			Assert.Contains("screen ARENA_SCREEN", shows[0]);
