@@ -105,4 +105,18 @@ public class TutorialTests
 		}
 		File.Delete(seed);
 	}
+
+	[Fact]
+	public void TheFormationHintShowsOnTheQuestListOnceTheSunkenTempleIsCleared()
+	{
+		// Quest 1115 cleared: the quest list shows the hint, and closed it is saved as seen.
+		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"cleared\": {},", "\"cleared\": {\"1011\": 1, \"1012\": 1, \"1021\": 1, \"1022\": 1, \"1115\": 1},"));
+		using (Session s = new Session(seed)) {
+			string output = s.Run(Steps(StartTests.ToTown, "tap MainMenuButton_02", "show", "tap Button_Close", "show"));
+			Assert.Contains("Label_Message1: Your second party is open. Switch parties on the formation screen.", output);
+			Assert.Contains("\"SPTU_8\": 1", File.ReadAllText(Path.Combine(s.DataDir, "PlayerPrefs.json")));
+		}
+		File.Delete(seed);
+	}
 }
