@@ -595,7 +595,7 @@ namespace GameServerStandIn
 			reply["mypage"] = new JsonObject {
 				["friend_request"] = List("friend_request").Count,
 				["present_received"] = List("present").Count,
-				["mission_available"] = MissionList().Count(m => I(m["achieved"]) == 1),
+				["mission_available"] = MissionList().Count(m => I(m["achieved"]) == 1 && I(m["hidden"]) == 0),
 				["login_bonus_available"] = S(_state["login_bonus_day"]) == Today() ? 0 : 1,
 			};
 		}

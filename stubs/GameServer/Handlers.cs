@@ -1490,7 +1490,7 @@ namespace GameServerStandIn
 				if (row == null) continue;
 				bool done = I(m["done"]) != 0;
 				l.Add(new JsonObject { ["type"] = int.Parse(S(row["type"])), ["progress"] = I(m["progress"]),
-					["achieved"] = !done && I(m["progress"]) >= I(row["progress"]) ? 1 : 0, ["data"] = row.DeepClone(), ["hidden"] = done ? 1 : 0 });
+					["achieved"] = I(m["progress"]) >= I(row["progress"]) ? 1 : 0, ["data"] = row.DeepClone(), ["hidden"] = done ? 1 : 0 });
 			}
 			return l;
 		}

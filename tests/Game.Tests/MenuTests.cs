@@ -94,18 +94,26 @@ public class MenuTests
 	{
 		using (Session s = new Session())
 		{
-			// "Make a friend" (type 8) is done: its 100 friend points wait.
-			s.Server.State["mission"][2]["progress"] = 1;
+			// "Make a friend" (type 8) is done: its 100 friend points wait. So does the endless dungeon's floor mission
+			// (type 18), whose tab is open once the story has begun (pc.progress).
+			foreach (int i in new[] { 2, 3 }) s.Server.State["mission"][i]["progress"] = 1;
+			Pc(s)["progress"] = 1;
 			int points = (int)Pc(s)["friendship_point"];
 
-			string output = s.Run(FromTown("tap Button_Mission", "tap 8", "show", "wait 10", "tap Button_Close", "show"));
+			string output = s.Run(FromTown("tap Button_Mission", "tap 8", "show", "wait 10", "tap Button_Close", "show",
+				"tap 18", "wait 10", "tap Button_Close", "tap MainMenuButton_02", "tap Tab_Challenge", "tap MENU_1", "tap Button_Close", "tap BUTTON_FRIEND_0",
+				"tap Button_Decide", "tap Button_Start", "wait 100", "show"));
 
 			Assert.Contains("Label_Message: The reward", output);
 			Assert.Equal(points + 100, (int)Pc(s)["friendship_point"]);
 			Assert.Equal(1, (int)s.Server.State["mission"][2]["done"]);
-			string missions = Screen(Session.LastShow(output), "MISSION_SCREEN");
+			string missions = Screen(output.Substring(output.IndexOf("Label_Message: The reward")), "MISSION_SCREEN");
 			Assert.Contains("MissionTitleLabel: Clear a quest", missions);
 			Assert.DoesNotContain("Make a friend", missions);
+			// A floor mission whose reward is taken is not announced again on entering the endless dungeon.
+			Assert.Equal(1, (int)s.Server.State["mission"][3]["done"]);
+			Assert.Contains("screen MAZE_SCREEN", Session.LastShow(output));
+			Assert.DoesNotContain("dialog MUGEN_MISSION_DIALOG", Session.LastShow(output));
 		}
 	}
 
