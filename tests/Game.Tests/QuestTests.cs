@@ -215,10 +215,10 @@ public class QuestTests
 	[Fact]
 	public void AnEndlessRunGoesDownAFloorLeavesByAPortalAndItsKnapsackIsFilledUpNextTime()
 	{
-		// A player who has cleared a story quest: the challenge tab (the endless dungeon) is open.
-		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"progress\": 0,", "\"progress\": 1,"));
-		using (Session s = new Session(seed)) {
+		// A player whose story has begun (pc.progress): the challenge tab (the endless dungeon) is open.
+		using (Session s = new Session()) {
+			s.Server.State["pc"]["progress"] = 1;
+			foreach (JsonNode m in s.Server.State["mission"].AsArray()) m["progress"] = 1;
 			s.Server.State["mission"][3]["progress"] = 0;
 			// Three potions packed from the item list.
 			List<string> start = new List<string>(ToQuests());
@@ -262,16 +262,14 @@ public class QuestTests
 			Assert.Contains("screen MUGEN_RESULT_SCREEN", Session.LastShow(output));
 			Assert.Null(s.Server.State["ongoing"]);
 		}
-		File.Delete(seed);
 	}
 
 	[Fact]
 	public void TheLastStoryQuestGivenUpOnceThenClearedPlaysTheEnding()
 	{
 		// The story quests before the last one cleared: the list opens on the newest dungeon, the last one.
-		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"cleared\": {},", "\"cleared\": {\"1011\": 1, \"1012\": 1, \"1021\": 1},"));
-		using (Session s = new Session(seed)) {
+		using (Session s = new Session()) {
+			s.Server.State["cleared"] = new JsonObject { ["1011"] = 1, ["1012"] = 1, ["1021"] = 1 };
 			string[] last = { "tap MainMenuButton_02", "tap MENU_00", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100" };
 			List<string> start = new List<string>(StartTests.ToTown);
 			start.AddRange(last);
@@ -304,16 +302,14 @@ public class QuestTests
 			Assert.Contains("screen MAP_SCREEN", Session.LastShow(output));
 			Assert.Equal(1, (int)s.Server.State["cleared"]["1216"]);
 		}
-		File.Delete(seed);
 	}
 
 	[Fact]
 	public void ALostBattleIsContinuedForCrystalsOnceThenTheQuestIsGivenUp()
 	{
 		// The Old Tower's top floor (its second stage, on the list's second page) is far beyond the party.
-		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"cleared\": {},", "\"cleared\": {\"1011\": 1, \"1012\": 1, \"1021\": 1},"));
-		using (Session s = new Session(seed)) {
+		using (Session s = new Session()) {
+			s.Server.State["cleared"] = new JsonObject { ["1011"] = 1, ["1012"] = 1, ["1021"] = 1 };
 			List<string> start = new List<string>(ToQuests());
 			start.AddRange(new[] { "wait 30", "tap Button_Next", "wait 60", "tap MENU_01", "tap Button_Close", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100" });
 			s.Run(start.ToArray());
@@ -347,6 +343,5 @@ public class QuestTests
 			Assert.Null(s.Server.State["cleared"]["1022"]);
 			Assert.Contains("screen QUEST_SELECT_SCREEN", Session.LastShow(output));
 		}
-		File.Delete(seed);
 	}
 }

@@ -17,9 +17,9 @@ public sealed class Session : IDisposable
 	public readonly GameServer Server;
 	public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-session-" + Guid.NewGuid().ToString("N"));
 
-	public Session(string seed = null)
+	public Session()
 	{
-		Server = GameServer.Start(ServerTests.FreePort(), seed ?? ServerTests.Seed);
+		Server = GameServer.Start(ServerTests.FreePort(), ServerTests.Seed);
 		Directory.CreateDirectory(DataDir);
 	}
 

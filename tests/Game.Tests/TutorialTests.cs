@@ -77,9 +77,8 @@ public class TutorialTests
 	public void TheEndingLeadsTheEndlessDungeonHintFromTheTownThroughTheQuestListToTheMazeAndBack()
 	{
 		// The story quests before the last one cleared; the last one started.
-		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"cleared\": {},", "\"cleared\": {\"1011\": 1, \"1012\": 1, \"1021\": 1},"));
-		using (Session s = new Session(seed)) {
+		using (Session s = new Session()) {
+			s.Server.State["cleared"] = new JsonObject { ["1011"] = 1, ["1012"] = 1, ["1021"] = 1 };
 			s.Run(Steps(StartTests.ToTown, "tap MainMenuButton_02", "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100"));
 			using (Session.Live app = s.Start()) {
 				// Cleared: the credits, skipped, end on the map, where the hint takes the player to the quest list's
@@ -103,20 +102,17 @@ public class TutorialTests
 				Assert.DoesNotContain("dialog SCENARIO_PLAYER_DIALOG", Session.LastShow(output));
 			}
 		}
-		File.Delete(seed);
 	}
 
 	[Fact]
 	public void TheFormationHintShowsOnTheQuestListOnceTheSunkenTempleIsCleared()
 	{
 		// Quest 1115 cleared: the quest list shows the hint, and closed it is saved as seen.
-		string seed = Path.Combine(Path.GetTempPath(), "seed-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(seed, File.ReadAllText(ServerTests.Seed).Replace("\"cleared\": {},", "\"cleared\": {\"1011\": 1, \"1012\": 1, \"1021\": 1, \"1022\": 1, \"1115\": 1},"));
-		using (Session s = new Session(seed)) {
+		using (Session s = new Session()) {
+			s.Server.State["cleared"] = new JsonObject { ["1011"] = 1, ["1012"] = 1, ["1021"] = 1, ["1022"] = 1, ["1115"] = 1 };
 			string output = s.Run(Steps(StartTests.ToTown, "tap MainMenuButton_02", "show", "tap Button_Close", "show"));
 			Assert.Contains("Label_Message1: Your second party is open. Switch parties on the formation screen.", output);
 			Assert.Contains("\"SPTU_8\": 1", File.ReadAllText(Path.Combine(s.DataDir, "PlayerPrefs.json")));
 		}
-		File.Delete(seed);
 	}
 }
