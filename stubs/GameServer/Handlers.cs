@@ -1096,7 +1096,7 @@ namespace GameServerStandIn
 				_state["cleared"] = cleared;
 				cleared[S(row["ID"])] = I(cleared[S(row["ID"])]) + 1;
 				AddPc("coin", I(row["getmoney"]));
-				ids.Add("it2"); values.Add(I(row["getmoney"]));
+				ids.Add("it3"); values.Add(I(row["getmoney"]));
 				GivePlayerExp(I(row["getplayerexp"]));
 				JsonObject deck = Find(List("deck"), "deck_id", I(q["deck_id"]));
 				if (deck != null)
@@ -1386,7 +1386,7 @@ namespace GameServerStandIn
 			AddPc("arena_left_battle", -1);
 			rival["is_battled"] = 1;
 			rival["is_win"] = win ? 1 : 0;
-			if (win) { Progress(27, 0, 1); Give("it2", 100, r); }
+			if (win) { Progress(27, 0, 1); Give("it3", 100, r); }
 			List<JsonObject> reached = a["total_reward_disp_list"].AsArray().Select(n => n.AsObject())
 				.Where(x => I(x["grade_min_rank"]) > before && I(x["grade_min_rank"]) <= I(Pc["arena_point"])).OrderBy(x => I(x["grade_min_rank"])).ToList();
 			JsonArray rewardIds = new JsonArray(), rewardNums = new JsonArray(), rewardPoints = new JsonArray();
@@ -1400,7 +1400,7 @@ namespace GameServerStandIn
 				}
 			r["arena_result"] = new JsonObject { ["base_point"] = Ints(basePoint), ["base_pointup"] = Ints(new[] { 0, 0, 0 }), ["streak_win_bonus"] = streakBonus,
 				["total_win_bonus"] = totalWinBonus, ["win_bonus"] = winBonus, ["combo_bonus_rate"] = comboRate, ["total_point"] = total,
-				["reward_item_id"] = Strs(win ? new[] { "it2" } : new string[0]), ["reward_item_num"] = Ints(win ? new[] { 100 } : new int[0]),
+				["reward_item_id"] = Strs(win ? new[] { "it3" } : new string[0]), ["reward_item_num"] = Ints(win ? new[] { 100 } : new int[0]),
 				["point_reward_item_id"] = rewardIds, ["point_reward_item_num"] = rewardNums, ["point_reward_point"] = rewardPoints };
 			PutArena(r);
 			PutItems(r);

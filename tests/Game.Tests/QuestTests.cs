@@ -202,6 +202,8 @@ public class QuestTests
 			JsonNode pc = s.Server.State["pc"];
 			string result = output.Substring(output.IndexOf("screen QUEST_RESULT_SCREEN"));
 			Assert.Contains("Numbers_Coin: " + ((int)pc["coin"] - coin), result);
+			// The coins (item 3) show once, not again among the items got.
+			Assert.DoesNotContain("Numbers_Param: x" + ((int)pc["coin"] - coin) + "\n", result.Substring(0, result.IndexOf("\n> ") + 1));
 			Assert.Contains("Numbers_Exp: " + ((int)pc["exp"] - exp), result);
 			Assert.Equal(1, (int)s.Server.State["cleared"]["1011"]);
 			Assert.Null(s.Server.State["ongoing"]);
