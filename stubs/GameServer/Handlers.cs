@@ -898,7 +898,11 @@ namespace GameServerStandIn
 			if (deck == null) return "rc_party_breaker_update";
 			JsonArray bag = At(d, 4) as JsonArray ?? new JsonArray();
 			for (int i = 0; i + 1 < bag.Count; i += 2) if (!Has(S(bag[i]), I(bag[i + 1]))) return "rc_dungeon_select_item_update";
+			// A stage that takes keys (use_item) spends its price of them.
+			string key = S(row["use_item"]);
+			if (!string.IsNullOrEmpty(key) && !Has(key, I(row["price"]))) return "rc_item_not_enough";
 			if (!TakeAp(I(row["consumeap"]))) return "rc_item_not_enough";
+			if (!string.IsNullOrEmpty(key)) Take(key, I(row["price"]));
 			int id = NextId("battle_result");
 			JsonObject map = QuestMap(row, deck, Player(S(At(d, 1))), id, floor);
 			_state["ongoing"] = new JsonObject {

@@ -215,6 +215,30 @@ public class QuestTests
 	}
 
 	[Fact]
+	public void AStageThatTakesKeysWarnsWhileTheyAreShortAndSpendsThemAtItsStart()
+	{
+		// The Mossy Cave's second stage (1012) takes three Gate Keys (item 7); the seeded player holds two.
+		using (Session s = new Session()) {
+			s.Server.State["cleared"] = new JsonObject { ["1011"] = 1 };
+			List<string> start = new List<string>(ToQuests());
+			start.AddRange(new[] { "tap MENU_01", "show", "tap Button_Close", "wait 30", "show" });
+			string output = s.Run(start.ToArray());
+			string warning = output.Substring(output.IndexOf("dialog STAGE_SELECT_USE_ITEM_WARNING_DIALOG"));
+			Assert.Contains("Label_Text: Entering this stage uses Gate Key x3. You do not have enough.\n  Numbers_Base: /99\n  Numbers_Have: 2\n  Numbers_Use: x3", warning);
+			Assert.Contains("screen QUEST_SELECT_SCREEN", Session.LastShow(output));
+			Assert.DoesNotContain("dialog STAGE_SELECT_USE_ITEM_WARNING_DIALOG", Session.LastShow(output));
+
+			// With four keys the stage starts, and three of them go.
+			s.Server.State["item"]["7"] = 4;
+			output = s.Run("tap Button_Start", "show", "wait 100", "tap Button_Close", "tap MainMenuButton_02", "tap MENU_01", "tap Button_Close", "tap BUTTON_FRIEND_0",
+				"tap Button_Start", "wait 100", "show");
+			Assert.Contains("screen MAZE_SCREEN", Session.LastShow(output));
+			Assert.Equal(1012, (int)s.Server.State["ongoing"]["quest_id"]);
+			Assert.Equal(1, (int)s.Server.State["item"]["7"]);
+		}
+	}
+
+	[Fact]
 	public void AnEndlessRunGoesDownAFloorLeavesByAPortalAndItsKnapsackIsFilledUpNextTime()
 	{
 		// A player whose story has begun (pc.progress): the challenge tab (the endless dungeon) is open.
