@@ -233,8 +233,6 @@ namespace GameServerStandIn
 				for (int i = 0; i < ids.Count; i++) if (!Has(S(ids[i]), I(nums[i]))) return "rc_evolution_item_update";
 				for (int i = 0; i < ids.Count; i++) Take(S(ids[i]), I(nums[i]));
 				c["chara_id"] = to;
-				c["level"] = 1;
-				c["exp"] = 0;
 				CharaStats(c);
 				Book("chara", to);
 				Progress(7, 0, 1);

@@ -92,14 +92,18 @@ public class CharacterTests
 		}
 	}
 
+	// Aldo at level 5 awakens at that level, with the stats its preview showed.
 	[Fact]
 	public void AwakeningTakesItsMaterials()
 	{
 		using (Session s = new Session()) {
-			string output = s.Run(Town("tap Button_Breaker", "tap Button_Evolution", "tap item_003", "tap Button_Decide", "show", "wait 100",
-				"tap LWF_Button_Skip", "wait 30", "show"));
-			Assert.Contains("screen CHARACTER_EVOLUTION_SELECT_SCREEN", Session.LastShow(output));
-			Assert.Equal(105, (int)Chara(s, 4)["chara_id"]);
+			string output = s.Run(Town("tap Button_Breaker", "tap Button_Evolution", "tap item_000", "show", "tap Button_Decide", "show", "wait 100",
+				"tap LWF_Button_Skip", "wait 30", "show", "tap Button_Back", "tap Button_Magic", "tap item_000", "show"));
+			Assert.Contains("Numbers_After_0: 454\n  Numbers_After_1: 64\n  Numbers_After_2: 107\n  Numbers_After_3: 68\n", Shows(output)[2]);
+			Assert.Contains("screen CHARACTER_EVOLUTION_SELECT_SCREEN", Shows(output)[4]);
+			Assert.Equal(105, (int)Chara(s, 1)["chara_id"]);
+			Assert.Equal(5, (int)Chara(s, 1)["level"]);
+			Assert.Contains("Numbers_Param_0: 454\n  Numbers_Param_1: 64\n  Numbers_Param_2: 107\n  Numbers_Param_3: 68\n", Session.LastShow(output));
 			JsonNode items = s.Server.State["item"];
 			Assert.Equal(new[] { 0, 5, 4 }, new[] { "12", "10", "11" }.Select(k => (int)(items[k] ?? 0)));
 		}
