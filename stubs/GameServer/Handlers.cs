@@ -58,6 +58,8 @@ namespace GameServerStandIn
 			_handlers["Login/transfer"] = (d, r) => {
 				_state = _accounts.FirstOrDefault(a => a["transfer"] is JsonObject t && S(t["code"]) == S(At(d, 0)) && S(t["password"]) == S(At(d, 1)));
 				if (_state == null) return "rc_transfer_ng";
+				// The password is spent: the hand-over page issues the next one (Transfer/update).
+				_state["transfer"].AsObject().Remove("password");
 				r["uuid"] = _state["uuid"].DeepClone();
 				r["transfer_info"] = TransferInfo();
 				return null;

@@ -225,8 +225,6 @@ public class MenuTests
 		using (Session s = new Session())
 		{
 			s.Run(StartTests.ToTown);
-			// The transfer used the password up: the next one is issued when the player asks for it.
-			s.Server.State["transfer"].AsObject().Remove("password");
 
 			string output = s.Run("tap Button_Start", "wait 100", "tap Button_Close", "tap MainMenuButton_05", "tap BUTTON_HANDING_OVER", "show", "tap Button_Back", "show");
 
