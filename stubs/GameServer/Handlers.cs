@@ -534,6 +534,8 @@ namespace GameServerStandIn
 			_handlers["Mission/index"] = (d, r) => {
 				r["mission"] = Arr(MissionList());
 				r["achievement"] = List("achievement").DeepClone();
+				// Sent once: the client unlocks each achievement it is sent.
+				List("achievement").Clear();
 				PutPc(r);
 				return null;
 			};
@@ -550,6 +552,7 @@ namespace GameServerStandIn
 				Pc["mission_reward"] = 0;
 				r["mission"] = Arr(MissionList());
 				r["achievement"] = List("achievement").DeepClone();
+				List("achievement").Clear();
 				PutPc(r);
 				PutItems(r);
 				PutCharas(r);

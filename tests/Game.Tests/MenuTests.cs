@@ -94,16 +94,20 @@ public class MenuTests
 	{
 		using (Session s = new Session())
 		{
+			s.Run(StartTests.ToTown);
 			// "Make a friend" (type 8) is done: its 100 friend points wait. So does the endless dungeon's floor mission
-			// (type 18), whose tab is open once the story has begun (pc.progress).
+			// (type 18), whose tab is open once the story has begun (pc.progress). An achievement waits to be unlocked.
 			foreach (int i in new[] { 2, 3 }) s.Server.State["mission"][i]["progress"] = 1;
 			Pc(s)["progress"] = 1;
+			s.Server.State["achievement"] = new JsonArray(new JsonObject { ["a"] = "ach_friend", ["i"] = "ach_friend_i" });
 			int points = (int)Pc(s)["friendship_point"];
 
-			string output = s.Run(FromTown("tap Button_Mission", "tap 8", "show", "wait 10", "tap Button_Close", "show",
+			string output = s.Run("tap Button_Start", "wait 100", "tap Button_Close", "tap Button_Mission", "tap 8", "show", "wait 10", "tap Button_Close", "show",
 				"tap 18", "wait 10", "tap Button_Close", "tap MainMenuButton_02", "tap Tab_Challenge", "tap MENU_1", "tap Button_Close", "tap BUTTON_FRIEND_0",
-				"tap Button_Decide", "tap Button_Start", "wait 100", "show"));
+				"tap Button_Decide", "tap Button_Start", "wait 100", "show");
 
+			// The server sends the achievement once, over the four mission calls.
+			Assert.Equal(2, output.Split("UnlockAchievementById ach_friend").Length);
 			Assert.Contains("Label_Message: The reward", output);
 			Assert.Equal(points + 100, (int)Pc(s)["friendship_point"]);
 			Assert.Equal(1, (int)s.Server.State["mission"][2]["done"]);
