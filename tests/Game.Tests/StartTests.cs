@@ -44,6 +44,8 @@ public class StartTests
 			Assert.Single(s.Server.Accounts);
 			// The login bonus of the day went to the presents.
 			Assert.Equal(1, (int)s.Server.State["login_bonus_index"]);
+			// The come-back notice (sd_localNotification type 3) is set three days ahead.
+			Assert.Matches(@"ScheduleLocalNotification id:2 in 259(199|200)s: Come back", output);
 		}
 	}
 
