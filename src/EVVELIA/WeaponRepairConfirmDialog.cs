@@ -13,7 +13,7 @@ namespace EVVELIA
 		{
 			int coin = DataCharacter.root._deleteGold;
 
-			staticdata.clientText text = dd_DataPool.root.GetSDClientTextData(8);
+			staticdata.clientText text = dd_DataPool.root.GetSDClientTextData(37);
 			
 			_labeltitle.text = text.title;
 			string message = text.message;

@@ -117,6 +117,7 @@ public class CharacterTests
 		using (Session s = new Session()) {
 			string output = s.Run(Town("tap Button_Breaker", "tap Button_Magic", "tap item_000", "tap 13", "show", "tap Button_Decide", "show"));
 			Assert.Contains("Numbers_Base_0: 520\n", Shows(output)[2]);
+			Assert.Contains("Label_Title: Use runes", Shows(output)[2]);
 			Assert.Equal(180, (int)Chara(s, 1)["m_hp"]);
 			Assert.Equal(520, (int)Chara(s, 1)["hp"]);
 			Assert.Contains("Numbers_Param_0: 520\n  Numbers_Param_1: 53\n  Numbers_Param_2: 71\n  Numbers_Param_3: 45\n", Session.LastShow(output));

@@ -131,6 +131,7 @@ public class MenuTests
 			// The store answers cancelled: the dialog stays with the same crystals, and nothing reaches the server.
 			Assert.Contains("purchase crystal_60: 1 User canceled.", output);
 			string dialog = output.Substring(output.LastIndexOf("dialog CHARGE_SELECT_DIALOG"));
+			Assert.Contains("Label_Title: Buy crystals", dialog);
 			Assert.Contains("Numbers_Crystals: 30", dialog);
 			Assert.Equal(30, (int)Pc(s)["real_money_point"]);
 			Assert.Empty(s.Server.State["receipts"].AsArray());

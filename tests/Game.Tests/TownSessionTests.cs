@@ -196,6 +196,21 @@ public class TownSessionTests
 		}
 	}
 
+	// The warehouse sells a potion for the coins its confirm dialog shows.
+	[Fact]
+	public void WarehouseSellsAnItemForTheCoinsShown()
+	{
+		using (Session s = new Session())
+		{
+			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap Button_Map_5", "tap Button_Sale", "tap item_000", "tap Button_Decide", "show",
+				"tap Button_Yes", "wait 10", "show")));
+			Assert.Contains("Label_Title: Sell\n  Label_Name: Potion\n  Label_Message: Sell this item?\n  Numbers_ItemNum: 1\n  Numbers_Coin: 15", shows[0]);
+			Assert.Equal(2, Item(s, 20));
+			Assert.Equal(1015, (int)s.Server.State["pc"]["coin"]);
+			Assert.DoesNotContain("ITEM_SELL_CONFIRM_DIALOG", shows[1]);
+		}
+	}
+
 	// A request delivered pays its reward and a new one waits; the wait is skipped for the crystals the dialog names, and
 	// a request deleted waits too.
 	[Fact]
