@@ -58,6 +58,8 @@ namespace GameServerStandIn
 			_handlers["Login/transfer"] = (d, r) => {
 				_state = _accounts.FirstOrDefault(a => a["transfer"] is JsonObject t && S(t["code"]) == S(At(d, 0)) && S(t["password"]) == S(At(d, 1)));
 				if (_state == null) return "rc_transfer_ng";
+				// The password is spent: the hand-over page issues the next one (Transfer/update).
+				_state["transfer"].AsObject().Remove("password");
 				r["uuid"] = _state["uuid"].DeepClone();
 				r["transfer_info"] = TransferInfo();
 				return null;
@@ -233,8 +235,6 @@ namespace GameServerStandIn
 				for (int i = 0; i < ids.Count; i++) if (!Has(S(ids[i]), I(nums[i]))) return "rc_evolution_item_update";
 				for (int i = 0; i < ids.Count; i++) Take(S(ids[i]), I(nums[i]));
 				c["chara_id"] = to;
-				c["level"] = 1;
-				c["exp"] = 0;
 				CharaStats(c);
 				Book("chara", to);
 				Progress(7, 0, 1);
@@ -534,6 +534,8 @@ namespace GameServerStandIn
 			_handlers["Mission/index"] = (d, r) => {
 				r["mission"] = Arr(MissionList());
 				r["achievement"] = List("achievement").DeepClone();
+				// Sent once: the client unlocks each achievement it is sent.
+				List("achievement").Clear();
 				PutPc(r);
 				return null;
 			};
@@ -550,6 +552,7 @@ namespace GameServerStandIn
 				Pc["mission_reward"] = 0;
 				r["mission"] = Arr(MissionList());
 				r["achievement"] = List("achievement").DeepClone();
+				List("achievement").Clear();
 				PutPc(r);
 				PutItems(r);
 				PutCharas(r);
