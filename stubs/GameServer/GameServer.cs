@@ -59,6 +59,9 @@ namespace GameServerStandIn
 		public JsonObject State { get { return _accounts[0]; } }
 		/// <summary>Every account, the seeded one first.</summary>
 		public IReadOnlyList<JsonObject> Accounts { get { return _accounts; } }
+		/// <summary>The store's receipt check, which the stand-in cannot make: every receipt is refused unless a test's own
+		/// call sets this, as BillingTestSwitch the billing stand-in's; no start, seed or state field does.</summary>
+		public bool ReceiptCheckPasses;
 
 		public static GameServer Start(int port, string seedPath)
 		{

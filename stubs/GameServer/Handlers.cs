@@ -620,7 +620,7 @@ namespace GameServerStandIn
 				try { purchase = JsonNode.Parse(S(At(d, 0)) ?? "").AsObject(); } catch (Exception) { return "rc_crystal_buy_cancel"; }
 				string product = S(purchase["productId"]);
 				JsonObject crystal = Rows("sd_crystal").FirstOrDefault(c => S(c["product_id"]) == product);
-				if (crystal == null || string.IsNullOrEmpty(S(At(d, 1)))) return "rc_crystal_buy_cancel";
+				if (crystal == null || !ReceiptCheckPasses) return "rc_crystal_buy_cancel";
 				string tid = S(purchase["orderId"]) ?? ("order" + NextId("order"));
 				// A receipt sent again (GooglePlayStoreManager keeps a purchase in its list twice) is the one already taken.
 				JsonNode known = List("receipts").FirstOrDefault(x => S(x["transaction_id"]) == tid);
@@ -636,6 +636,7 @@ namespace GameServerStandIn
 				return null;
 			};
 			_handlers["Charge/reflectReceiptAndroid"] = (d, r) => {
+				if (!ReceiptCheckPasses) return "rc_crystal_buy_cancel";
 				JsonObject last = null;
 				foreach (JsonObject rc in List("receipts").Select(n => n.AsObject()).Where(n => I(n["end_status"]) == 0))
 				{

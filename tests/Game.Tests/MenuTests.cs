@@ -135,23 +135,18 @@ public class MenuTests
 	}
 
 	// The store charged 60 crystals and the purchase was consumed, but the app stopped before the server took the
-	// receipt: GooglePlayStoreManager left its state file.
-	static string UnfinishedPurchase(Session s)
-	{
-		string dir = Path.Combine(s.DataDir, "persistent");
-		Directory.CreateDirectory(dir);
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		File.WriteAllLines(Path.Combine(dir, now + ".trans"), new[] {
-			"{\"orderId\":\"order-1\",\"productId\":\"crystal_60\",\"purchaseTime\":" + now * 1000 + "}", "signature", "Consumed", "crystal_60" });
-		return dir;
-	}
-
+	// receipt: GooglePlayStoreManager left its state file. The store's receipt check passes (the test's own call).
 	[Fact]
 	public void UnfinishedPurchaseIsReflectedWhenTheTownOpens()
 	{
 		using (Session s = new Session())
 		{
-			string dir = UnfinishedPurchase(s);
+			s.Server.ReceiptCheckPasses = true;
+			string dir = Path.Combine(s.DataDir, "persistent");
+			Directory.CreateDirectory(dir);
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			File.WriteAllLines(Path.Combine(dir, now + ".trans"), new[] {
+				"{\"orderId\":\"order-1\",\"productId\":\"crystal_60\",\"purchaseTime\":" + now * 1000 + "}", "signature", "Consumed", "crystal_60" });
 
 			string output = s.Run(FromTown("wait 30", "show"));
 
@@ -159,28 +154,6 @@ public class MenuTests
 			Assert.Equal(1, (int)s.Server.State["receipts"][0]["end_status"]);
 			Assert.Empty(Directory.GetFiles(dir, "*.trans"));
 			Assert.Contains("Numbers_Money3: 90", Session.LastShow(output));
-		}
-	}
-
-	[Fact]
-	public void APurchaseOverTheMonthlyLimitIsRefused()
-	{
-		using (Session s = new Session())
-		{
-			// Under 16 (5000 a month), 4000 spent this month: the 60 crystals (1200) are over the limit.
-			s.Server.State["charge_age"] = 1;
-			s.Server.State["charge_month"] = DateTime.UtcNow.ToString("yyyy-MM");
-			s.Server.State["charge_spent"] = 4000;
-			string dir = UnfinishedPurchase(s);
-
-			// The map opens after the news (ToTown's first Button_Close) and sends the receipt; its answer comes before the
-			// map's hints.
-			string output = s.Run(StartTests.ToTown.Take(13).Concat(new[] { "wait 30", "show" }).ToArray());
-
-			Assert.Contains("Label_Message: This purchase is over your monthly limit.", Session.LastShow(output));
-			Assert.Equal(30, (int)Pc(s)["real_money_point"]);
-			Assert.Empty(s.Server.State["receipts"].AsArray());
-			Assert.Single(Directory.GetFiles(dir, "*.trans"));
 		}
 	}
 

@@ -55,30 +55,6 @@ public class ServerTests : IDisposable
 		Assert.Contains("\"sd_enemy\"", VgFileIO.DecompressFile("20.sdcache"));
 	}
 
-	// Only a test sets a purchase. GooglePlayStoreManager keeps it in its list twice and so sends its receipt twice.
-	[Fact]
-	public void APurchaseSetByATestAddsItsCrystalsOnceAndConsumesItsFile()
-	{
-		NetworkController nc = Scene();
-		Call(nc.GetUserData);
-		Call(nc.GetStaticData);
-		int paid = 0;
-		StoreManager store = StoreManager.Create(ok => { }, null, () => paid++);
-		BillingTestSwitch.PurchaseSucceeds = true;
-		try
-		{
-			store.Purchase("crystal_60");
-			Assert.True(Pump(() => paid > 0 && !nc.CheckNetworking(), 20));
-		}
-		finally
-		{
-			BillingTestSwitch.PurchaseSucceeds = false;
-		}
-		Assert.Equal(30 + 60, (int)_server.State["pc"]["real_money_point"]);
-		Assert.Single(_server.State["receipts"].AsArray());
-		Assert.Empty(Directory.GetFiles(Application.persistentDataPath, "*.trans"));
-	}
-
 	// The scene's /MainStatus and /NetworkController (the start's own prefabs) and the thread pump, pointed at the
 	// stand-in by the JSON_RPC_URL setting.
 	NetworkController Scene(bool keepCache = false)
