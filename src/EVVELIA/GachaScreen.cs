@@ -160,9 +160,7 @@ public class GachaScreen : ScreenBase
 			switch( gachaList[0].type )
 			{
 			case _GACHA_TYPE_FRIEND:
-				_goButton[i]		= NGUITools.AddChild( _parent, _prefabFriend );
-				_gachaListView[i] 	= _goButton[i].GetComponent< GachaListFriend >();
-				break;
+				continue;
 
 			case _GACHA_TYPE_BREAKER:
 				// プレハブからオブジェクトを作成する

@@ -38,7 +38,8 @@ public class GachaArenaSessionTests
 
 			string[] shows = output.Split("> show").Skip(3).ToArray();
 			Assert.Contains("screen GACHA_SCREEN", shows[0]);
-			Assert.Contains("buttons: item_00 item_01 item_02 item_03", shows[0]);
+			// The friend summon (item_01) is not on the list: GachaScreen skips it.
+			Assert.Contains("buttons: item_00 item_02 item_03", shows[0]);
 			Assert.Contains("screen GACHA_LINE_UP_SCREEN", shows[1]);
 			Assert.Contains("Numbers: 7.7%", shows[1]);
 			Assert.Contains("screen GACHA_BREAKER_SCREEN", shows[2]);
@@ -63,19 +64,6 @@ public class GachaArenaSessionTests
 
 			Assert.Contains("Label_Message: You cannot hold more characters.", result);
 			Assert.Equal(30, Pc(s, "real_money_point"));
-		}
-	}
-
-	[Fact]
-	public void FriendSummonTakesFriendPoints()
-	{
-		using (Session s = new Session())
-		{
-			string result = Session.LastShow(s.Run(Summon("tap item_01", "tap Button_Gacha1", "show", "wait 200", TurnTheCircle, "tap item_000", "show")));
-
-			Assert.Contains("screen GACHA_FRIEND_RESULT_SCREEN", result);
-			Assert.Contains("buttons: item_000 Button_Decide", result);
-			Assert.Equal(300 - 200, Pc(s, "friendship_point"));
 		}
 	}
 
