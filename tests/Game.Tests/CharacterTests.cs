@@ -13,12 +13,6 @@ public class CharacterTests
 
 	static readonly string[] Map = { "tap Button_MapToggle", "wait 60" };
 
-	// What each show printed, in order.
-	static string[] Shows(string output)
-	{
-		return output.Split("> show").Skip(1).Select(s => s.Contains("\n> ") ? s.Substring(0, s.IndexOf("\n> ") + 1) : s).ToArray();
-	}
-
 	static JsonObject Chara(Session s, int id)
 	{
 		return s.Server.State["chara"].AsArray().FirstOrDefault(c => (int)c["id"] == id)?.AsObject();
@@ -42,7 +36,7 @@ public class CharacterTests
 				"tap Button_Form", "tap chara_0", "tap chara_2", "tap Button_Ok", "tap Button_Start", "show"));
 			int strongest = s.Server.State["chara"].AsArray().OrderByDescending(c => (int)c["atk"]).Select(c => (int)c["id"]).First();
 			Assert.Equal(strongest, Deck(s, "arenadeck")[0]);
-			string party = Shows(output)[2];
+			string party = Session.Shows(output)[2];
 			Assert.Contains("screen QUEST_PARTY_SELECT_SCREEN", party);
 			Assert.Contains("Numbers_Level: 5\n  Numbers_Level: 3\n  Numbers_Level: 2\n  Numbers_Level: 1\n", party);
 			Assert.Equal(new[] { 3, 2, 1, 4 }, Deck(s, "deck").Take(4));
@@ -63,8 +57,8 @@ public class CharacterTests
 			JsonObject rook = Chara(s, 3);
 			Assert.Equal(new[] { 3, -1 }, rook["equip"].AsArray().Select(n => (int)n));
 			Assert.Equal(atk + 11, (int)rook["atk"]);
-			Assert.Contains("screen CHARACTER_DETAIL_SCREEN", Shows(output)[2]);
-			Assert.Contains("Numbers_Atk: " + (atk + 11) + "\n", Shows(output)[2]);
+			Assert.Contains("screen CHARACTER_DETAIL_SCREEN", Session.Shows(output)[2]);
+			Assert.Contains("Numbers_Atk: " + (atk + 11) + "\n", Session.Shows(output)[2]);
 			Assert.Equal(1, (int)rook["fav"]);
 		}
 	}
@@ -78,7 +72,7 @@ public class CharacterTests
 			string output = s.Run(Town("tap Button_Breaker", "tap Button_Strengthening", "tap Button_Close", "tap Button_Close",
 				"tap item_000", "tap MatChara_0", "tap item_002", "tap item_003", "tap Button_Decide", "show",
 				"tap Button_Decide", "show", "wait 200", "tap LWF_Button_Skip", "wait 30", "show"));
-			string confirm = Shows(output)[2];
+			string confirm = Session.Shows(output)[2];
 			int exp = int.Parse(confirm.Split("Numbers_GetExp: ")[1].Split('\n')[0]);
 			Assert.Contains("Numbers_NextLevel: 6\n", confirm);
 			JsonObject aldo = Chara(s, 1);
@@ -112,7 +106,7 @@ public class CharacterTests
 	{
 		using (Session s = new Session()) {
 			string output = s.Run(Town("tap Button_Breaker", "tap Button_Magic", "tap item_000", "tap 13", "show", "tap Button_Decide", "show"));
-			Assert.Contains("Numbers_Base_0: 520\n", Shows(output)[2]);
+			Assert.Contains("Numbers_Base_0: 520\n", Session.Shows(output)[2]);
 			Assert.Equal(180, (int)Chara(s, 1)["m_hp"]);
 			Assert.Equal(520, (int)Chara(s, 1)["hp"]);
 			Assert.Contains("Numbers_Param_0: 520\n  Numbers_Param_1: 53\n  Numbers_Param_2: 71\n  Numbers_Param_3: 45\n", Session.LastShow(output));
@@ -127,7 +121,7 @@ public class CharacterTests
 			int orbs = (int)s.Server.State["pc"]["shop_point"];
 			string output = s.Run(Town("tap Button_Breaker", "tap Button_Dischange", "tap item_000", "tap item_003", "tap item_004", "show",
 				"tap Button_Decide", "tap Button_Yes", "show"));
-			Assert.Contains("Numbers_Gold: 500\n  Numbers_Orb: 5\n", Shows(output)[2]);
+			Assert.Contains("Numbers_Gold: 500\n  Numbers_Orb: 5\n", Session.Shows(output)[2]);
 			Assert.Equal(1500, (int)s.Server.State["pc"]["coin"]);
 			Assert.Equal(orbs + 5, (int)s.Server.State["pc"]["shop_point"]);
 			Assert.Equal(new[] { 1, 2, 3 }, s.Server.State["chara"].AsArray().Select(c => (int)c["id"]));
@@ -141,7 +135,7 @@ public class CharacterTests
 	{
 		using (Session s = new Session()) {
 			string output = s.Run(Town("tap Button_Breaker", "tap Button_List", "tap Button_Sort", "tap Button_Hp", "show", "tap item_001", "show"));
-			string list = Shows(output)[2];
+			string list = Session.Shows(output)[2];
 			foreach (JsonNode c in s.Server.State["chara"].AsArray())
 				Assert.Contains("NumParam: " + (int)c["hp"] + "\n", list);
 			Assert.Contains("Label_NameEng: Mira", Session.LastShow(output));
@@ -153,7 +147,7 @@ public class CharacterTests
 	{
 		using (Session s = new Session()) {
 			string output = s.Run(Town(Map.Concat(new[] { "tap Button_Map_17", "tap Button_LIST", "tap item_000", "show", "tap Button_Favorite", "show" }).ToArray()));
-			Assert.Contains("Label_Name: Bronze Sword", Shows(output)[2]);
+			Assert.Contains("Label_Name: Bronze Sword", Session.Shows(output)[2]);
 			Assert.Equal(1, (int)s.Server.State["weapon"][0]["fav"]);
 		}
 	}
@@ -163,7 +157,7 @@ public class CharacterTests
 	{
 		using (Session s = new Session()) {
 			string output = s.Run(Town(Map.Concat(new[] { "tap Button_Map_17", "tap Button_Sale", "tap item_002", "show", "tap Button_Decide", "tap Button_Yes", "show" }).ToArray()));
-			Assert.Contains("Numbers_Gold: 60\n", Shows(output)[2]);
+			Assert.Contains("Numbers_Gold: 60\n", Session.Shows(output)[2]);
 			Assert.Equal(new[] { 1, 2 }, s.Server.State["weapon"].AsArray().Select(w => (int)w["id"]));
 			Assert.Equal(1060, (int)s.Server.State["pc"]["coin"]);
 		}

@@ -36,7 +36,7 @@ public class GachaArenaSessionTests
 			string output = s.Run(Summon("show", "tap item_00", "tap Button_LineUp", "show", "tap Button_Close", "show",
 				"tap Button_Gacha1", "show", "wait 200", TurnTheCircle, "tap item_000", "show"));
 
-			string[] shows = output.Split("> show").Skip(3).ToArray();
+			string[] shows = Session.Shows(output).Skip(2).ToArray();
 			Assert.Contains("screen GACHA_SCREEN", shows[0]);
 			// The friend summon (item_01) is not on the list: GachaScreen skips it.
 			Assert.Contains("buttons: item_00 item_02 item_03", shows[0]);
@@ -75,7 +75,7 @@ public class GachaArenaSessionTests
 			string output = s.Run(Summon("tap item_02", "tap Button_Gacha1", "show", "wait 200", TurnTheCircle, "tap Button_Decide",
 				"tap item_02", "show", "tap Button_Gacha10", "show", "tap Button_Close", "tap item_02", "tap Button_Reset", "tap Button_Yes", "tap Button_Close", "show"));
 
-			string[] shows = output.Split("> show").Skip(3).ToArray();
+			string[] shows = Session.Shows(output).Skip(2).ToArray();
 			Assert.Contains("Numbers_BoxRest: 9", shows[1]);
 			// Nine prizes are left, so the ten draw is refused and takes none.
 			Assert.Contains("Label_Message: This summon is not available.", shows[2]);
@@ -93,11 +93,12 @@ public class GachaArenaSessionTests
 			string output = s.Run(Summon("tap item_03", "show", "tap Button_Gacha10", "show", "wait 200", TurnTheCircle, "tap item_002", "show",
 				"back", "tap Button_Decide", "tap item_03", "show"));
 
-			string[] shows = output.Split("> show").Skip(3).ToArray();
-			Assert.Contains("Label_Detail: Step 1: 20 crystals", shows[0]);
+			string[] shows = Session.Shows(output).Skip(2).ToArray();
+			// The ten draw's price at each step: sd_gacha 310's price1, then price2.
+			Assert.Contains("Numbers_UseTen: 20\n", shows[0]);
 			Assert.Contains("screen CHARACTER_DETAIL_SCREEN", shows[2]);
 			Assert.Equal(5 + 3, s.Server.State["chara"].AsArray().Count);
-			Assert.Contains("Label_Detail: Step 2: 35 crystals", shows[3]);
+			Assert.Contains("Numbers_UseTen: 35\n", shows[3]);
 			Assert.Equal(1, (int)s.Server.State["stepup"]["4"]);
 		}
 	}
@@ -116,7 +117,7 @@ public class GachaArenaSessionTests
 			string output = s.Run(Arena("show", "tap Button_Battle", "tap Button_Yes", "show", "tap Button_Change", "tap Button_Yes",
 				"tap MENU_00", "wait 9000", "show", "wait 200", "tap Button_Next", "wait 200", "show"));
 
-			string[] shows = output.Split("> show").Skip(3).ToArray();
+			string[] shows = Session.Shows(output).Skip(2).ToArray();
 			Assert.Contains("screen ARENA_SCREEN", shows[0]);
 			Assert.Contains("Numbers_Ticket: 5/5", shows[0]);
 			Assert.Contains("buttons: MENU_00 MENU_01 MENU_02", shows[1]);
@@ -164,7 +165,7 @@ public class GachaArenaSessionTests
 			string output = s.Run(Arena("tap Button_Rule", "tap MENU_02", "show", "tap Button_Close", "tap Button_Ranking", "show", "tap Button_Back",
 				"tap Button_Reward", "show", "tap Tab_Total", "show"));
 
-			string[] shows = output.Split("> show").Skip(3).ToArray();
+			string[] shows = Session.Shows(output).Skip(2).ToArray();
 			Assert.Contains("Label_Text: Each battle takes one arena ticket.", shows[0]);
 			Assert.Contains("screen ARENA_RANKING_SCREEN", shows[1]);
 			Assert.Matches("Label_Name: Kaito(.|\n)*Label_Name: Lena(.|\n)*Label_Name: Borin", shows[1]);

@@ -20,17 +20,6 @@ public class MenuTests
 		return FromTown(new[] { "tap MainMenuButton_05" }.Concat(commands).ToArray());
 	}
 
-	static string Screen(string show, string id)
-	{
-		int i = show.IndexOf("screen " + id);
-		Assert.True(i >= 0, id + " is not open:\n" + show);
-		int end = show.IndexOf("\nscreen ", i + 1);
-		int dialog = show.IndexOf("\ndialog ", i + 1);
-		if (end < 0 || (dialog >= 0 && dialog < end))
-			end = dialog;
-		return end < 0 ? show.Substring(i) : show.Substring(i, end - i);
-	}
-
 	static JsonObject Pc(Session s)
 	{
 		return s.Server.State["pc"].AsObject();
@@ -48,12 +37,12 @@ public class MenuTests
 				"tap Tab_Search", "type Input_Name Bor", "tap Button_Search", "tap MENU_00", "tap Button_Request", "show", "wait 10",
 				"tap Button_Close", "tap Tab_Friend", "show"));
 
-			Assert.Contains("Label_Name: Kaito", Screen(output.Substring(output.IndexOf("> tap Button_Friend")), "FRIEND_SCREEN"));
+			Assert.Contains("Label_Name: Kaito", Session.Screen(output.Substring(output.IndexOf("> tap Button_Friend")), "FRIEND_SCREEN"));
 			// Kaito is no friend any more, Lena's request made her one, Borin was found and asked.
 			Assert.Equal(new[] { "900000000000000000000000000000000002" }, s.Server.State["friend"].AsArray().Select(f => (string)f));
 			Assert.Empty(s.Server.State["friend_request"].AsArray());
 			Assert.Contains("900000000000000000000000000000000003", s.Server.State["friend_sent"].AsArray().Select(f => (string)f));
-			string friends = Screen(Session.LastShow(output), "FRIEND_SCREEN");
+			string friends = Session.Screen(Session.LastShow(output), "FRIEND_SCREEN");
 			Assert.Contains("Label_Name: Lena", friends);
 			Assert.DoesNotContain("Kaito", friends);
 			Assert.DoesNotContain("Numbers_Badge", friends);
@@ -76,13 +65,13 @@ public class MenuTests
 
 			// The first gift, 5 crystals, then the login bonus's coins; the shield stays in the box.
 			Assert.Contains("Label_Message: Your storage is full", output);
-			string box = Screen(output.Substring(output.LastIndexOf("> show", output.LastIndexOf("> tap Button_GetLog"))), "PRESENT_SCREEN");
+			string box = Session.Screen(output.Substring(output.LastIndexOf("> show", output.LastIndexOf("> tap Button_GetLog"))), "PRESENT_SCREEN");
 			Assert.Contains("Numbers_ItemNum: 1\n", box);
 			Assert.Contains("Label_Title: Leather Shield x1", box);
 			Assert.Equal(new[] { "wp205" }, s.Server.State["present"].AsArray().Select(p => (string)p["item_id"]));
 			Assert.Equal(35, (int)Pc(s)["real_money_point"]);
 			Assert.Equal(coin + 500, (int)Pc(s)["coin"]);
-			string log = Screen(Session.LastShow(output), "PRESENT_LOG_SCREEN");
+			string log = Session.Screen(Session.LastShow(output), "PRESENT_LOG_SCREEN");
 			Assert.Contains("Numbers_ItemNum: 2\n", log);
 			Assert.Contains("Label_Title: Crystal x5", log);
 			Assert.Contains("Numbers_Money3: 35", Session.LastShow(output));
@@ -107,7 +96,7 @@ public class MenuTests
 			Assert.Contains("Label_Message: The reward", output);
 			Assert.Equal(points + 100, (int)Pc(s)["friendship_point"]);
 			Assert.Equal(1, (int)s.Server.State["mission"][2]["done"]);
-			string missions = Screen(output.Substring(output.IndexOf("Label_Message: The reward")), "MISSION_SCREEN");
+			string missions = Session.Screen(output.Substring(output.IndexOf("Label_Message: The reward")), "MISSION_SCREEN");
 			Assert.Contains("MissionTitleLabel: Clear a quest", missions);
 			Assert.DoesNotContain("Make a friend", missions);
 			// A floor mission whose reward is taken is not announced again on entering the endless dungeon.
@@ -204,7 +193,7 @@ public class MenuTests
 			string output = s.Run("tap Button_Start", "wait 100", "tap Button_Close", "tap MainMenuButton_05", "tap BUTTON_HANDING_OVER", "show", "tap Button_Back", "show");
 
 			JsonNode transfer = s.Server.State["transfer"];
-			string screen = Screen(output.Substring(output.IndexOf("> tap BUTTON_HANDING_OVER")), "MODELCHANGE_SCREEN");
+			string screen = Session.Screen(output.Substring(output.IndexOf("> tap BUTTON_HANDING_OVER")), "MODELCHANGE_SCREEN");
 			Assert.Contains("Label_Code: C1234567", screen);
 			Assert.Contains("Label_Password: " + (string)transfer["password"], screen);
 			Assert.NotEqual("24681357", (string)transfer["password"]);
@@ -238,7 +227,7 @@ public class MenuTests
 			s.Run(FromSubMenu("tap BUTTON_OPTION", "tap Button_BGM", "tap Button_ArenaSpeed", "tap Button_Gyro"));
 			string output = s.Run("tap Button_Start", "wait 100", "tap Button_Close", "tap MainMenuButton_05", "tap BUTTON_OPTION", "show");
 
-			string options = Screen(Session.LastShow(output), "OPTION_SETTING_SCREEN");
+			string options = Session.Screen(Session.LastShow(output), "OPTION_SETTING_SCREEN");
 			Assert.Contains("Label_BGM: OFF", options);
 			Assert.Contains("Label_SE: ON", options);
 			Assert.Contains("Label_Gyro: ON", options);
@@ -256,10 +245,10 @@ public class MenuTests
 		{
 			string output = s.Run(FromSubMenu("tap BUTTON_CREDITS", "show", "wait 300", "show"));
 
-			Assert.Contains("Label: Thank you for playing", Screen(output.Substring(output.IndexOf("> tap BUTTON_CREDITS")), "CREDITS_SCREEN"));
+			Assert.Contains("Label: Thank you for playing", Session.Screen(output.Substring(output.IndexOf("> tap BUTTON_CREDITS")), "CREDITS_SCREEN"));
 			string end = Session.LastShow(output);
 			Assert.DoesNotContain("CREDITS_SCREEN", end);
-			Assert.Contains("BUTTON_CREDITS", Screen(end, "TOWN_TOP_SCREEN"));
+			Assert.Contains("BUTTON_CREDITS", Session.Screen(end, "TOWN_TOP_SCREEN"));
 		}
 	}
 }

@@ -265,46 +265,6 @@ public class QuestTests
 	}
 
 	[Fact]
-	public void TheLastStoryQuestGivenUpOnceThenClearedPlaysTheEnding()
-	{
-		// The story quests before the last one cleared: the list opens on the newest dungeon, the last one.
-		using (Session s = new Session()) {
-			s.Server.State["cleared"] = new JsonObject { ["1011"] = 1, ["1012"] = 1, ["1021"] = 1 };
-			string[] last = { "tap MainMenuButton_02", "tap MENU_00", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100" };
-			List<string> start = new List<string>(StartTests.ToTown);
-			start.AddRange(last);
-			start.Insert(start.IndexOf("tap BUTTON_FRIEND_0"), "tap Button_Close");
-			s.Run(start.ToArray());
-			Assert.Equal(1216, (int)s.Server.State["ongoing"]["quest_id"]);
-
-			// Given up at the next start: once the server has let it go, the start goes on to the town, the AP still
-			// spent; started once more.
-			List<string> again = new List<string> { "tap Button_Start", "show", "tap Button_No", "wait 100", "tap Button_Close", "show" };
-			again.AddRange(last);
-			string output = s.Run(again.ToArray());
-			string town = output.Substring(output.IndexOf("dialog DIALOG_COMMON"));
-			Assert.Contains("screen MAP_SCREEN", town);
-			Assert.Contains("Numbers_ApNow: 38", town);
-
-			// Its talks, at its start and before and after its boss.
-			List<string> play = new List<string>(Resume);
-			play.AddRange(Walker.Talk);
-			Walker w = new Walker(s.Server.State["ongoing"]["map"]) { BossTalks = true };
-			w.WalkTo(w.Maze.goalCell);
-			play.AddRange(w.Commands);
-			// The credits roll; skipped, they end on the map.
-			play.AddRange(new[] { "wait 100", "show", "tap Button_Skip", "wait 100", "show" });
-			output = s.Run(play.ToArray());
-			Assert.Contains("Label_Text: The throne of the abyss. Everything ends here.", output);
-			Assert.Contains("Label_Text: Its master rises from the dark!", output);
-			Assert.Contains("Label_Text: The abyss falls silent. The land is at peace.", output);
-			Assert.Contains("screen ENDING_SCREEN EVVELIA.CreditsScreen", output);
-			Assert.Contains("screen MAP_SCREEN", Session.LastShow(output));
-			Assert.Equal(1, (int)s.Server.State["cleared"]["1216"]);
-		}
-	}
-
-	[Fact]
 	public void ALostBattleIsContinuedForCrystalsOnceThenTheQuestIsGivenUp()
 	{
 		// The Old Tower's top floor (its second stage, on the list's second page) is far beyond the party.

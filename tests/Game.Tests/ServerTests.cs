@@ -59,16 +59,11 @@ public class ServerTests : IDisposable
 	// stand-in by the JSON_RPC_URL setting.
 	NetworkController Scene(bool keepCache = false)
 	{
-		return Scene(_server.RpcUrl, keepCache);
-	}
-
-	internal static NetworkController Scene(string rpcUrl, bool keepCache = false)
-	{
 		EngineLoop.Reset();
 		typeof(RootController).GetField("root_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		if (!keepCache)
 			foreach (string f in Directory.GetFiles(Application.persistentDataPath, "*" + NetworkController.StaticDataChacheExtensionName)) File.Delete(f);
-		LocalStore.JsonRpcURL = rpcUrl;
+		LocalStore.JsonRpcURL = _server.RpcUrl;
 		DATAPOOL.root.uid = null;
 		// This scene has no dialogs: without result codes an error answer opens the retry screen.
 		DATAPOOL.root.sd_result_code = null;
@@ -87,7 +82,7 @@ public class ServerTests : IDisposable
 		return go;
 	}
 
-	internal static string Call(Action<Action<string>> request)
+	static string Call(Action<Action<string>> request)
 	{
 		List<string> got = new List<string>();
 		request(got.Add);

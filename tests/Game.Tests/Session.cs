@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using GameServerStandIn;
@@ -130,13 +131,29 @@ public sealed class Session : IDisposable
 		}
 	}
 
+	/// <summary>What each show printed, in order: each block up to the next command.</summary>
+	public static string[] Shows(string output)
+	{
+		return output.Split("> show").Skip(1).Select(s => s.Contains("\n> ") ? s.Substring(0, s.IndexOf("\n> ") + 1) : s).ToArray();
+	}
+
 	/// <summary>The last block that show printed.</summary>
 	public static string LastShow(string output)
 	{
-		int i = output.LastIndexOf("> show");
-		Assert.True(i >= 0, "nothing was shown:\n" + output);
-		string rest = output.Substring(i + 6);
-		int end = rest.IndexOf("\n> ");
-		return end < 0 ? rest : rest.Substring(0, end);
+		string[] shows = Shows(output);
+		Assert.True(shows.Length > 0, "nothing was shown:\n" + output);
+		return shows[shows.Length - 1];
+	}
+
+	/// <summary>One screen's part of what was shown: from its heading to the next screen or dialog.</summary>
+	public static string Screen(string show, string id)
+	{
+		int i = show.IndexOf("screen " + id);
+		Assert.True(i >= 0, id + " is not open:\n" + show);
+		int end = show.IndexOf("\nscreen ", i + 1);
+		int dialog = show.IndexOf("\ndialog ", i + 1);
+		if (end < 0 || (dialog >= 0 && dialog < end))
+			end = dialog;
+		return end < 0 ? show.Substring(i) : show.Substring(i, end - i);
 	}
 }

@@ -46,20 +46,4 @@ public class StartTests
 			Assert.Equal(1, (int)s.Server.State["login_bonus_index"]);
 		}
 	}
-
-	[Fact]
-	public void NewInstallAcceptsTheTermsMakesAnAccountAndReachesThePrologue()
-	{
-		using (Session s = new Session())
-		{
-			// Accept is off until the terms are ticked.
-			string output = s.Run("tap Button_Start", "show", "tap Toggle", "tap Button_Accept", "wait 30", "show");
-			Assert.DoesNotContain("Button_Accept", Session.LastShow(output.Substring(0, output.IndexOf("> tap Toggle"))));
-			Assert.Contains("screen PROLOGUE_SCREEN", Session.LastShow(output));
-			Assert.Equal(2, s.Server.Accounts.Count);
-			JsonObject player = s.Server.Accounts[1];
-			Assert.NotEqual((string)s.Server.State["uid"], (string)player["uid"]);
-			Assert.Equal(0, (int)player["pc"]["tutorial"]);
-		}
-	}
 }

@@ -16,15 +16,7 @@ public class TownSessionTests
 	// What each show printed once the town was reached, in order.
 	static List<string> Shows(string output)
 	{
-		List<string> shows = new List<string>();
-		string rest = output.Substring(output.IndexOf("> # town"));
-		for (int i = rest.IndexOf("> show"); i >= 0; i = rest.IndexOf("> show", i + 6))
-		{
-			string block = rest.Substring(i + 6);
-			int end = block.IndexOf("\n> ");
-			shows.Add(end < 0 ? block : block.Substring(0, end));
-		}
-		return shows;
+		return Session.Shows(output.Substring(output.IndexOf("> # town"))).ToList();
 	}
 
 	static JsonNode Building(Session s, int type)

@@ -28,7 +28,7 @@ public class TutorialTests
 	// chosen, the tutorial quest (its maze is the server's tutorial map: the first battle, the skill, the walk through
 	// (2,1) and (2,2), the second battle with the berserk, the boss), the town, the summon and the recommended party.
 	static readonly string[] ToPartyEdit = Steps(
-		"tap Button_Start", "tap Toggle", "tap Button_Accept", "tap Button_Yes",
+		"tap Button_Start", "show", "tap Toggle", "tap Button_Accept", "tap Button_Yes",
 		"tap Button_Next", "tap Button_Ok", "tap Button_CharacterSelect", Line, Line,
 		Line, Line, Line, "wait 30", Turn, "wait 300", Line, "wait 30", "swipe 64 310 64 420 30", "wait 400", Line, Line,
 		"wait 60", Forward, Forward, Forward, Forward, "tap Button_Forward", "wait 60", Line, "tap Button_Forward", "wait 200", Line,
@@ -53,13 +53,17 @@ public class TutorialTests
 	{
 		using (Session s = new Session())
 		{
-			s.Run(ToPartyEdit);
+			// Accept is off until the terms are ticked; accepted, the server makes a new account.
+			string output = s.Run(ToPartyEdit);
+			Assert.DoesNotContain("Button_Accept", Session.Shows(output)[0]);
+			Assert.Equal(2, s.Server.Accounts.Count);
 			JsonObject player = s.Server.Accounts.Last();
+			Assert.NotEqual((string)s.Server.State["uid"], (string)player["uid"]);
 			Assert.Equal(2100, (int)player["pc"]["tutorial"]);
 
 			// The app started again: the download screen's table sends 2100 on to the event phase in the town, so
 			// the screens the analytics stand-in records go from the download screen to the town and the name entry.
-			string output = s.Run(FromEvent);
+			output = s.Run(FromEvent);
 			string[] screens = output.Split('\n').Where(l => l.StartsWith("GoogleAnalytics appview ")).Select(l => l.Substring(24)).ToArray();
 			Assert.Equal(new[] { "TOP_SCREEN", "DOWNLOAD_SCREEN", "MAP_SCREEN", "NAME_ENTRY_SCREEN" }, screens.Take(4));
 
@@ -74,15 +78,25 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void TheEndingLeadsTheEndlessDungeonHintFromTheTownThroughTheQuestListToTheMazeAndBack()
+	public void TheLastStoryQuestGivenUpOnceThenClearedPlaysTheEndingWhoseHintLeadsToTheEndlessDungeonAndBack()
 	{
-		// The story quests before the last one cleared; the last one started.
+		// The story quests before the last one cleared: the list opens on the newest dungeon, the last one, started.
 		using (Session s = new Session()) {
 			s.Server.State["cleared"] = new JsonObject { ["1011"] = 1, ["1012"] = 1, ["1021"] = 1 };
 			s.Run(Steps(StartTests.ToTown, "tap MainMenuButton_02", "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100"));
+			Assert.Equal(1216, (int)s.Server.State["ongoing"]["quest_id"]);
+
+			// Given up at the next start: once the server has let it go, the start goes on to the town, the AP still
+			// spent; started once more.
+			string town = s.Run(Steps("tap Button_Start", "show", "tap Button_No", "wait 100", "tap Button_Close", "show",
+				"tap MainMenuButton_02", "tap MENU_00", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100"));
+			town = town.Substring(town.IndexOf("dialog DIALOG_COMMON"));
+			Assert.Contains("screen MAP_SCREEN", town);
+			Assert.Contains("Numbers_ApNow: 38", town);
 			using (Session.Live app = s.Start()) {
-				// Cleared: the credits, skipped, end on the map, where the hint takes the player to the quest list's
-				// challenge tab, its first floor, a helper, the knapsack and the party, into the maze.
+				// Its talks, at its start and before and after its boss. Cleared: the credits, skipped, end on the map,
+				// where the hint takes the player to the quest list's challenge tab, its first floor, a helper, the
+				// knapsack and the party, into the maze.
 				QuestTests.Walker w = new QuestTests.Walker(s.Server.State["ongoing"]["map"]) { BossTalks = true };
 				w.WalkTo(w.Maze.goalCell);
 				foreach (string c in Steps(QuestTests.Resume, QuestTests.Walker.Talk, w.Commands.ToArray(), "wait 100", "tap Button_Skip", "wait 100", Line,
@@ -94,10 +108,14 @@ public class TutorialTests
 				foreach (string c in Steps(QuestTests.ToGoal(s.Server.State["ongoing"]["map"]).ToArray(), Line, "wait 100", Line, "wait 100", "show"))
 					app.Send(c);
 				string output = app.Quit();
+				Assert.Contains("Label_Text: The throne of the abyss. Everything ends here.", output);
+				Assert.Contains("Label_Text: Its master rises from the dark!", output);
+				Assert.Contains("Label_Text: The abyss falls silent. The land is at peace.", output);
 				string[] screens = output.Split('\n').Where(l => l.StartsWith("GoogleAnalytics appview ")).Select(l => l.Substring(24)).ToArray();
 				Assert.Equal(new[] { "ENDING_SCREEN", "MAP_SCREEN", "QUEST_SELECT_SCREEN", "QUEST_FRIEND_SELECT_SCREEN", "QUEST_KNAPSACK_ITEM_SET_SCREEN",
 					"QUEST_PARTY_SELECT_SCREEN", "MAZE_SCREEN", "MAP_SCREEN" }, screens.SkipWhile(n => n != "ENDING_SCREEN"));
 				Assert.Contains("\"MUGENTUTORIAL\": 10", File.ReadAllText(Path.Combine(s.DataDir, "PlayerPrefs.json")));
+				Assert.Equal(1, (int)s.Server.State["cleared"]["1216"]);
 				Assert.Equal(1, (int)s.Server.State["cleared"]["8000"]);
 				Assert.DoesNotContain("dialog SCENARIO_PLAYER_DIALOG", Session.LastShow(output));
 			}
