@@ -1,10 +1,12 @@
+using CONSTPARAM;
+
 namespace EVVELIA
 {
 	/// <summary>
-	/// Buildings opened by the story, valued as CONSTPARAM.DEF_building_type.
+	/// Buildings opened by the story.
 	/// </summary>
 	public enum DEVELOPMENT_OPEN_KIND
 	{
-		KIND_ARENA = 3,
+		KIND_ARENA = DEF_building_type.arena,
 	}
 }

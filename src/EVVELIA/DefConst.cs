@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Security.Cryptography;
+using CONSTPARAM;
 
 namespace EVVELIA
 {
@@ -26,18 +27,18 @@ namespace EVVELIA
 		public static string TERMS_URL		= "http://203.0.113.20:10081/dd/webview/index.html";
 		public static string LAW_URL		= "http://203.0.113.20:10081/dd/webview/index.html";
 
-		// Town building types (town_building_t.type), valued as CONSTPARAM.DEF_building_type.
-		public const int TOWN_BUILD_TYPE_FIELD		= 1;
-		public const int TOWN_BUILD_TYPE_ARENA		= 3;
-		public const int TOWN_BUILD_TYPE_STOCK		= 5;
-		public const int TOWN_BUILD_TYPE_MEDICINE	= 6;
-		public const int TOWN_BUILD_TYPE_DANCE		= 7;
-		public const int TOWN_BUILD_TYPE_BAR		= 8;
-		public const int TOWN_BUILD_TYPE_ACCESSORY	= 11;
-		public const int TOWN_BUILD_TYPE_FORGE		= 14;
-		public const int TOWN_BUILD_TYPE_REFINEGOLD	= 16;
-		public const int TOWN_BUILD_TYPE_WEAPON		= 17;
-		public const int TOWN_BUILD_TYPE_GACHA		= 19;
+		// Town building types (town_building_t.type).
+		public const int TOWN_BUILD_TYPE_FIELD		= DEF_building_type.dungeon;
+		public const int TOWN_BUILD_TYPE_ARENA		= DEF_building_type.arena;
+		public const int TOWN_BUILD_TYPE_STOCK		= DEF_building_type.warehouse;
+		public const int TOWN_BUILD_TYPE_MEDICINE	= DEF_building_type.herbalist;
+		public const int TOWN_BUILD_TYPE_DANCE		= DEF_building_type.barracks;
+		public const int TOWN_BUILD_TYPE_BAR		= DEF_building_type.canteen;
+		public const int TOWN_BUILD_TYPE_ACCESSORY	= DEF_building_type.goldsmith;
+		public const int TOWN_BUILD_TYPE_FORGE		= DEF_building_type.blacksmith;
+		public const int TOWN_BUILD_TYPE_REFINEGOLD	= DEF_building_type.alchemist;
+		public const int TOWN_BUILD_TYPE_WEAPON		= DEF_building_type.Armory;
+		public const int TOWN_BUILD_TYPE_GACHA		= DEF_building_type.gacha;
 
 		// The tutorial phase that arrives in town and points at the map toggle button
 		// (TutorialController.PHASE_TOWN).

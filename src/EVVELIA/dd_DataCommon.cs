@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using EVVELIA;
+using CONSTPARAM;
 
 namespace EVVELIA
 {
@@ -33,8 +34,8 @@ namespace EVVELIA
         /// </summary>
         public enum SelectTownType
         {
-            ADVENTURE_GUILD = 7,
-            BEHIND_OF_ADVENTURE_GUILD = 21,
+            ADVENTURE_GUILD = DEF_building_type.barracks,
+            BEHIND_OF_ADVENTURE_GUILD = DEF_building_type.submenu,
         }
 
         public static bool _GDC_NOT_USE_FLAG = false;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using CONSTPARAM;
 
 /// <summary>
 /// データプール
@@ -14,21 +15,21 @@ namespace EVVELIA
 	#endregion
 
 		/// <summary>
-		/// Town building types, valued as CONSTPARAM.DEF_building_type.
+		/// Town building types.
 		/// </summary>
 		public enum TOWN_BUILD_TYPE
 		{
-			dungeon		= 1,
-			arena		= 3,
-			stock		= 5,
-			medicine	= 6,
-			dormitory	= 7,
-			bar			= 8,
-			accessory	= 11,
-			forge		= 14,
-			refinegold	= 16,
-			weapon		= 17,
-			gacha		= 19,
+			dungeon		= DEF_building_type.dungeon,
+			arena		= DEF_building_type.arena,
+			stock		= DEF_building_type.warehouse,
+			medicine	= DEF_building_type.herbalist,
+			dormitory	= DEF_building_type.barracks,
+			bar			= DEF_building_type.canteen,
+			accessory	= DEF_building_type.goldsmith,
+			forge		= DEF_building_type.blacksmith,
+			refinegold	= DEF_building_type.alchemist,
+			weapon		= DEF_building_type.Armory,
+			gacha		= DEF_building_type.gacha,
 		}
 		
 	#region Singleton

@@ -1,6 +1,7 @@
 // The arena battle as the server decides it: the battle it hands out (seed and both sides) played by the game's own
 // battle rules (DDBattle) in the order the client's arena screen plays them (DD.BattleAutoScript with two
 // PlayerAutoRoll wheels), so the winner the server scores is the one the player watches.
+using CONSTPARAM;
 using DDBattle;
 using EVVELIA;
 using LitJson;
@@ -46,7 +47,7 @@ namespace GameServerStandIn
 					foreach (BattleCharacterParam m in rival.AllMember()) m.DoHealTurn();
 					player.UpdateBadStatus();
 					rival.UpdateBadStatus();
-					if (turnNo >= 30) return turn.IsArenaTimeoutPlayerWon();
+					if (turnNo >= DEF_default.arena_battle_max_turn) return turn.IsArenaTimeoutPlayerWon();
 					turn.UpdateSkillOnTurnEnd();
 				}
 			}

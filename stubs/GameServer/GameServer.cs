@@ -9,6 +9,7 @@ using System.Net;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
+using CONSTPARAM;
 
 namespace GameServerStandIn
 {
@@ -521,7 +522,7 @@ namespace GameServerStandIn
 			{
 				Pc["level"] = lv;
 				// A level up fills AP.
-				Pc["ap_time"] = Now() - 300 * I(Pc["ap_max"]);
+				Pc["ap_time"] = Now() - DEF_status.ap_recovery_time * I(Pc["ap_max"]);
 				Progress(3, 0, lv - old);
 			}
 		}
@@ -548,15 +549,15 @@ namespace GameServerStandIn
 			return string.Concat(digits.Select(x => x.ToString("x")));
 		}
 
-		// ---------- AP: (now - ap_time) / 300 up to ap_max ----------
+		// ---------- AP: one a DEF_status.ap_recovery_time since ap_time, up to ap_max ----------
 
-		int Ap() { return Math.Min(I(Pc["ap_max"]), Math.Max(0, (Now() - I(Pc["ap_time"])) / 300)); }
+		int Ap() { return Math.Min(I(Pc["ap_max"]), Math.Max(0, (Now() - I(Pc["ap_time"])) / DEF_status.ap_recovery_time)); }
 
 		bool TakeAp(int n)
 		{
 			int ap = Ap();
 			if (ap < n) return false;
-			Pc["ap_time"] = Now() - 300 * (ap - n);
+			Pc["ap_time"] = Now() - DEF_status.ap_recovery_time * (ap - n);
 			return true;
 		}
 

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using CONSTPARAM;
 
 namespace GameServerStandIn
 {
@@ -114,7 +115,7 @@ namespace GameServerStandIn
 			_handlers["Quest/execContinue"] = (d, r) => {
 				JsonObject q = Ongoing(I(At(d, 0)));
 				if (q == null) return "rc_dungeon_select_not_find";
-				if (!TakeCrystals(5)) return "rc_item_not_enough";
+				if (!TakeCrystals(DEF_default.continue_crystal)) return "rc_item_not_enough";
 				q["continues"] = I(q["continues"]) + 1;
 				r["quest_continue_id"] = I(At(d, 1));
 				PutPc(r);
@@ -171,7 +172,7 @@ namespace GameServerStandIn
 				// The client sends its five material slots, 0 for an empty one.
 				List<JsonObject> mats = d.Skip(1).Where(n => I(n) != 0).Select(n => Find(List("chara"), "id", I(n))).ToList();
 				if (b == null || mats.Count == 0 || mats.Any(m => m == null || m == b) || mats.Distinct().Count() < mats.Count) return "rc_enhance_breaker_update";
-				int cost = 30 * I(b["level"]) * mats.Count;
+				int cost = DEF_default.card_mix_base_coin * I(b["level"]) * mats.Count;
 				if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
 				AddPc("coin", -cost);
 				// As CharacterMixConfirm previews it: CalcGetExp for each material (in floats, as the client), and an
@@ -459,7 +460,7 @@ namespace GameServerStandIn
 				string id = S(At(d, 0));
 				if (Player(id) == null) return "rc_friend_not_entry";
 				if (List("friend").Count >= I(Pc["friend_num_max"])) return "rc_friend_max";
-				if (List("friend_sent").Count >= 30) return "rc_friend_request_max";
+				if (List("friend_sent").Count >= DEF_friend.friend_request_max) return "rc_friend_request_max";
 				if (!List("friend_sent").Any(x => S(x) == id) && !List("friend").Any(x => S(x) == id)) List("friend_sent").Add(id);
 				PutPc(r);
 				return null;
@@ -598,7 +599,7 @@ namespace GameServerStandIn
 				JsonObject row = Row("sd_shop", 1);
 				if (Ap() >= I(Pc["ap_max"])) return "rc_item_max_ap";
 				if (!TakeCrystals(I(row["price"]))) return "rc_item_not_enough";
-				Pc["ap_time"] = Now() - 300 * I(Pc["ap_max"]);
+				Pc["ap_time"] = Now() - DEF_status.ap_recovery_time * I(Pc["ap_max"]);
 				PutPc(r);
 				return null;
 			};
@@ -692,7 +693,7 @@ namespace GameServerStandIn
 			_handlers["Town/buildInstant"] = (d, r) => {
 				JsonObject b = Building(I(At(d, 0)));
 				if (b == null || I(b["open_time"]) <= Now()) return "rc_building_buildings_update";
-				int need = (I(b["open_time"]) - Now() + 99) / 100;
+				int need = InstantCrystals(I(b["open_time"]) - Now());
 				if (I(At(d, 1)) < need || !TakeCrystals(I(At(d, 1)))) return "rc_building_crystal_update";
 				b["open_time"] = Now();
 				Settle();
@@ -707,7 +708,7 @@ namespace GameServerStandIn
 				int left = MixEnd(b) - Now();
 				if (left > 0)
 				{
-					if (!TakeCrystals((left + 99) / 100)) return "rc_building_crystal_update";
+					if (!TakeCrystals(InstantCrystals(left))) return "rc_building_crystal_update";
 					b["mix_begin"] = I(b["mix_begin"]) - left;
 				}
 				PutTown(r);
@@ -759,7 +760,7 @@ namespace GameServerStandIn
 			_handlers["Town/orderReload"] = (d, r) => {
 				JsonObject o = Find(List("town_order"), "id", I(At(d, 0)));
 				if (o == null) return "rc_shop_end";
-				if (!TakeCrystals(3)) return "rc_item_not_enough";
+				if (!TakeCrystals(DEF_default.order_reload_price)) return "rc_item_not_enough";
 				ReplaceOrder(o);
 				// Paid for: the new request need not wait.
 				o["reload"] = 0;
@@ -1524,6 +1525,10 @@ namespace GameServerStandIn
 			}
 		}
 
+		/// <summary>The crystals that finish work now (dd_DataPool.GetInstantCrystalNum): one for each started
+		/// DEF_default.instant_finish_per_crystal seconds left.</summary>
+		static int InstantCrystals(int seconds) { return (seconds + DEF_default.instant_finish_per_crystal - 1) / DEF_default.instant_finish_per_crystal; }
+
 		static JsonArray MixList(JsonObject b) { return b["mix"] as JsonArray ?? new JsonArray(); }
 
 		int MixEnd(JsonObject b)
@@ -1559,7 +1564,7 @@ namespace GameServerStandIn
 			o["reward_money"] = I(need["sell_money"]) * n * 3;
 			o["reward_exp"] = 10 * n;
 			o["reward_fp"] = 5;
-			o["reload"] = Now() + 28800;
+			o["reload"] = Now() + DEF_default.order_reload_time;
 		}
 
 		string StorePurchase(int type, string lineup, int index, int refresh, JsonObject r)
