@@ -19,7 +19,7 @@ namespace GameServerStandIn
 				int n;
 				server.State[set[0]] = int.TryParse(set[1], out n) ? (JsonNode)n : set[1];
 			}
-			Console.WriteLine("game server stand-in on " + server.BaseUrl + " (jsonrpc: " + server.BaseUrl + "jsonrpc.php); Ctrl+C stops it");
+			Console.WriteLine("game server stand-in listens on " + server.BaseUrl + " (jsonrpc: " + server.BaseUrl + "jsonrpc.php); Ctrl+C stops it");
 			var done = new System.Threading.ManualResetEvent(false);
 			Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
 			done.WaitOne();
