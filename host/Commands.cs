@@ -2,7 +2,7 @@
 //   tap NAME             waits until an object of that name (or path) that a tap can reach is on screen, then taps it
 //   swipe X1 Y1 X2 Y2 [N] holds the pointer at the first point (N more frames: a long press), moves it to the second
 //                        over a few frames, lets go
-//   type NAME TEXT       fills the text field of that name and submits it
+//   type NAME TEXT       fills the text field of that name
 //   back                 presses the device back key for one frame
 //   wait N               runs N frames
 //   show                 waits until no mask covers the screen, then prints the open screens and dialogs, their
@@ -98,7 +98,6 @@ public class Commands
 		if (input == null)
 			return Fail("type " + name + ": no text field of that name");
 		input.value = text;
-		input.Submit();
 		EngineLoop.RunFrames(1);
 		return true;
 	}

@@ -28,7 +28,7 @@ namespace GameServerStandIn
 
 		// Calls that come before a session exists, so they are not checked against uid/sid.
 		static readonly HashSet<string> _noSession = new HashSet<string> {
-			"Login/checkMaintenance", "Login/createSession", "Login/create", "Login/transfer", "Transfer/loadFromGoogle",
+			"Login/checkMaintenance", "Login/createSession", "Login/create", "Login/transfer",
 		};
 		// Calls that hand out the master data version, so they are not refused for an old one.
 		static readonly HashSet<string> _anyDataVer = new HashSet<string> {

@@ -810,7 +810,6 @@ namespace GameServerStandIn
 				r["transfer"] = t.DeepClone();
 				return null;
 			};
-			_handlers["Transfer/loadFromGoogle"] = (d, r) => LoadFrom("google_id", S(At(d, 0)), r);
 		}
 
 		// ---------- user data ----------
@@ -849,15 +848,6 @@ namespace GameServerStandIn
 		}
 
 		string NewPassword() { return _rnd.Next(10000000, 99999999).ToString(); }
-
-		string LoadFrom(string key, string id, JsonObject r)
-		{
-			_state = _accounts.FirstOrDefault(a => !string.IsNullOrEmpty(id) && S(a[key]) == id);
-			if (_state == null) return "rc_transfer_ng";
-			r["uuid"] = _state["uuid"].DeepClone();
-			r["transfer_info"] = TransferInfo();
-			return null;
-		}
 
 		// ---------- quests ----------
 

@@ -20,7 +20,6 @@ public class UICamera : MonoBehaviour
 	// The camera and touch of the event being sent.
 	public static UICamera current;
 	public static MouseOrTouch currentTouch;
-	public static GameObject hoveredObject;
 
 	// Layers whose objects take events from this camera.
 	public LayerMask eventReceiverMask = -1;
@@ -131,7 +130,6 @@ public class UICamera : MonoBehaviour
 		MouseOrTouch prevTouch = currentTouch;
 		current = cam;
 		currentTouch = touch;
-		hoveredObject = go;
 
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		if (go != null) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -173,7 +171,6 @@ public class UICamera : MonoBehaviour
 	public static bool Raycast(Vector3 inPos, out RaycastHit hit)
 	{
 		hit = new RaycastHit();
-		hoveredObject = null;
 		list.RemoveAll(c => c == null);
 		List<UICamera> cams = list.FindAll(c => c.enabled && c.gameObject.activeInHierarchy && c.cachedCamera != null);
 		cams.Sort((a, b) => Depth(b).CompareTo(Depth(a)));
@@ -195,11 +192,7 @@ public class UICamera : MonoBehaviour
 				hit.collider = col;
 				topDepth = depth;
 			}
-			if (hit.collider != null)
-			{
-				hoveredObject = hit.collider.gameObject;
-				return true;
-			}
+			if (hit.collider != null) return true;
 		}
 		return false;
 	}

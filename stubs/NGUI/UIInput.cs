@@ -1,10 +1,10 @@
-// Stand-in for the NGUI widget kit: UIInput, a text field (nothing is typed here; the value is set by code or a test).
+// Stand-in for the NGUI widget kit: UIInput, a text field (nothing is typed here; the value is set by code or the host).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-	// The input whose onChange or onSubmit is running.
+	// The input whose onChange is running.
 	public static UIInput current;
 
 	// The label that shows the text.
@@ -13,7 +13,6 @@ public class UIInput : MonoBehaviour
 	public Color activeTextColor = Color.white;
 
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
 	[SerializeField] string mValue = "";
 
@@ -30,13 +29,5 @@ public class UIInput : MonoBehaviour
 			EventDelegate.Execute(onChange);
 			current = null;
 		}
-	}
-
-	// What pressing return in the field does.
-	public void Submit()
-	{
-		current = this;
-		EventDelegate.Execute(onSubmit);
-		current = null;
 	}
 }

@@ -6,13 +6,7 @@ using UnityEngine;
 // itemSize apart along the scroll view's axis.
 public class UIWrapContent : MonoBehaviour
 {
-	public delegate void OnInitializeItem(GameObject go, int wrapIndex, int realIndex);
-
 	public int itemSize = 100;
-	// When minIndex differs from maxIndex, items only wrap to real indexes within that range.
-	public int minIndex = 0;
-	public int maxIndex = 0;
-	public OnInitializeItem onInitializeItem;
 
 	protected UIScrollView mScroll;
 	protected UIPanel mPanel;
@@ -97,21 +91,11 @@ public class UIWrapContent : MonoBehaviour
 
 			if (mHorizontal) pos.x += shift;
 			else pos.y += shift;
-			int realIndex = Mathf.RoundToInt((mHorizontal ? pos.x : -pos.y) / itemSize);
-			if (minIndex == maxIndex || (minIndex <= realIndex && realIndex <= maxIndex))
-			{
-				t.localPosition = pos;
-				UpdateItem(t, i);
-			}
+			t.localPosition = pos;
+			UpdateItem(t, i);
 		}
 	}
 
-	protected virtual void UpdateItem(Transform item, int index)
-	{
-		if (onInitializeItem != null)
-		{
-			float p = mHorizontal ? item.localPosition.x : -item.localPosition.y;
-			onInitializeItem(item.gameObject, index, Mathf.RoundToInt(p / itemSize));
-		}
-	}
+	// Refreshes a moved item (DebugWrapContentForCharacterList hands it on to its screen).
+	protected virtual void UpdateItem(Transform item, int index) { }
 }

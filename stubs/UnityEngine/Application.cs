@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 
 		public static string persistentDataPath { get { return Folder("persistent"); } }
-		public static string temporaryCachePath { get { return Folder("cache"); } }
 
 		static string Folder(string name)
 		{

@@ -163,7 +163,7 @@ namespace UnityEngine
 					if (c is MonoBehaviour mb)
 					{
 						Coroutines.StopAll(mb);
-						Invokes.Cancel(mb, null);
+						Invokes.Cancel(mb);
 					}
 				}
 				g._destroyed = true;
@@ -191,7 +191,7 @@ namespace UnityEngine
 				Deactivate(mb);
 				if (mb._awoken) Messages.Call(mb, "OnDestroy");
 				Coroutines.StopAll(mb);
-				Invokes.Cancel(mb, null);
+				Invokes.Cancel(mb);
 			}
 			if ((object)c._gameObject != null) c._gameObject._components.Remove(c);
 			c._destroyed = true;
@@ -200,13 +200,13 @@ namespace UnityEngine
 
 		internal static void LoadLevel(int level) { _levelToLoad = level; }
 
-		// Application.LoadLevel, at the end of the frame: every root object not kept by DontDestroyOnLoad goes
-		// (the new level brings no objects of its own).
+		// Application.LoadLevel, at the end of the frame: every root object goes (the new level brings no objects
+		// of its own).
 		static void RunLevelLoad()
 		{
 			_levelToLoad = -1;
 			foreach (GameObject go in AllGameObjects())
-				if (go.transform._parent == null && !go._dontDestroyOnLoad) DestroyGameObject(go);
+				if (go.transform._parent == null) DestroyGameObject(go);
 		}
 
 		internal static void SendToAll(string method, object value)

@@ -34,7 +34,7 @@ namespace UnityEngine
 		internal static float _deltaTime = 1f / 30f;
 		internal static float _unscaledDeltaTime = 1f / 30f;
 
-		// Folder for persistentDataPath, temporaryCachePath and the PlayerPrefs file.
+		// Folder for persistentDataPath and the PlayerPrefs file.
 		public static string DataPath
 		{
 			get

@@ -117,17 +117,6 @@ namespace UnityEngine
 				child._gameObject.CollectInChildren(includeInactive, list);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = _transform; t != null; t = t._parent)
-			{
-				if (!t._gameObject.activeInHierarchy) continue;
-				T c = t._gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-
 		// Unity 4 shortcut properties.
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
@@ -140,33 +129,6 @@ namespace UnityEngine
 		{
 			bool received = activeInHierarchy && Messages.Send(this, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver) Messages.NoReceiver(this, methodName);
-		}
-
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = _transform; t != null; t = t._parent)
-				if (t._gameObject.activeInHierarchy && Messages.Send(t._gameObject, methodName, value)) received = true;
-			if (!received && options == SendMessageOptions.RequireReceiver) Messages.NoReceiver(this, methodName);
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool received = Broadcast(methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver) Messages.NoReceiver(this, methodName);
-		}
-
-		bool Broadcast(string methodName, object parameter)
-		{
-			if (!activeInHierarchy) return false;
-			bool received = Messages.Send(this, methodName, parameter);
-			foreach (Transform child in _transform._children.ToArray())
-				if (child._gameObject.Broadcast(methodName, parameter)) received = true;
-			return received;
 		}
 
 		public static GameObject Find(string name) { return EngineLoop.Find(name); }

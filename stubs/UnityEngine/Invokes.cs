@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the timers behind MonoBehaviour.Invoke and InvokeRepeating.
+// Stand-in for the Unity engine: the timers behind MonoBehaviour.Invoke.
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -11,22 +11,21 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string methodName;
 			public double due;
-			public float repeatRate;
 			public int frame;
 			public bool cancelled;
 		}
 
 		static readonly List<Entry> _entries = new List<Entry>();
 
-		public static void Add(MonoBehaviour owner, string methodName, float time, float repeatRate)
+		public static void Add(MonoBehaviour owner, string methodName, float time)
 		{
-			_entries.Add(new Entry { owner = owner, methodName = methodName, due = EngineLoop._time + time, repeatRate = repeatRate, frame = Time.frameCount });
+			_entries.Add(new Entry { owner = owner, methodName = methodName, due = EngineLoop._time + time, frame = Time.frameCount });
 		}
 
-		public static void Cancel(MonoBehaviour owner, string methodName)
+		public static void Cancel(MonoBehaviour owner)
 		{
 			foreach (Entry e in _entries)
-				if (e.owner == (object)owner && (methodName == null || e.methodName == methodName)) e.cancelled = true;
+				if (e.owner == (object)owner) e.cancelled = true;
 			_entries.RemoveAll(e => e.cancelled);
 		}
 
@@ -44,12 +43,7 @@ namespace UnityEngine
 				if (e.cancelled) continue;
 				if (e.owner._destroyed) { e.cancelled = true; continue; }
 				if (e.frame >= Time.frameCount || EngineLoop._time + 1e-5 < e.due) continue;
-				if (e.repeatRate > 0f)
-				{
-					e.due += e.repeatRate;
-					e.frame = Time.frameCount;
-				}
-				else e.cancelled = true;
+				e.cancelled = true;
 				MethodInfo m = Messages.FindMethod(e.owner.GetType(), e.methodName);
 				if (m == null)
 				{

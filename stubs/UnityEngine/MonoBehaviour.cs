@@ -46,10 +46,7 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
 
-		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Invokes.Cancel(this, null); }
-		public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
+		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time); }
 		public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
 	}
 }

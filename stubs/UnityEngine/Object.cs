@@ -9,7 +9,6 @@ namespace UnityEngine
 		static int _nextInstanceID = 1;
 
 		internal bool _destroyed;
-		internal bool _dontDestroyOnLoad;
 		internal bool _destroying;
 		int _instanceID;
 		string _name = "";
@@ -64,23 +63,7 @@ namespace UnityEngine
 
 		public static void DestroyObject(Object obj) { Destroy(obj); }
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if ((object)obj == null || obj._destroyed) return;
-			EngineLoop.CheckMainThread("DestroyImmediate");
-			obj.DestroyNow();
-		}
-
 		internal virtual void DestroyNow() { _destroyed = true; }
-
-		public static void DontDestroyOnLoad(Object target)
-		{
-			if ((object)target == null) return;
-			GameObject go = target as GameObject;
-			if ((object)go == null && target is Component) go = ((Component)target).gameObject;
-			if ((object)go != null) go.transform.root.gameObject._dontDestroyOnLoad = true;
-			else target._dontDestroyOnLoad = true;
-		}
 
 		public static Object Instantiate(Object original) { return ObjectCloner.Clone(original); }
 

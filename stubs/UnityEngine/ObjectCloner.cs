@@ -76,7 +76,6 @@ namespace UnityEngine
 			MethodInfo mc = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 			Object copy = (Object)mc.Invoke(original, null);
 			copy.NewInstanceID();
-			copy._dontDestroyOnLoad = false;
 			copy.name = original.name + "(Clone)";
 			return copy;
 		}

@@ -30,25 +30,6 @@ namespace UnityEngine
 			return AsyncOperation.Start(request);
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			List<Object> result = new List<Object>();
-			string dir = FindEntry(EngineLoop.ResourcesPath, path, true);
-			if (dir == null) return result.ToArray();
-			List<string> files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
-			files.Sort(StringComparer.Ordinal);
-			foreach (string file in files)
-			{
-				string rel = Path.GetRelativePath(EngineLoop.ResourcesPath, file).Replace('\\', '/');
-				string key = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
-				Object asset = Sprite.AsType(LoadAsset(key), systemTypeInstance);
-				if (asset != null && !result.Contains(asset)) result.Add(asset);
-			}
-			return result.ToArray();
-		}
-
 		public static void UnloadAsset(Object assetToUnload)
 		{
 			if ((object)assetToUnload == null) return;
@@ -77,7 +58,7 @@ namespace UnityEngine
 				Object cached;
 				if (_cache.TryGetValue(path, out cached) && cached != null) return cached;
 			}
-			string file = FindEntry(EngineLoop.ResourcesPath, path, false);
+			string file = FindEntry(EngineLoop.ResourcesPath, path);
 			if (file == null) return null;
 			Object asset = FromFile(Path.GetFileNameWithoutExtension(file), Path.GetExtension(file), File.ReadAllBytes(file));
 			lock (_cache) _cache[path] = asset;
@@ -109,17 +90,16 @@ namespace UnityEngine
 			}
 		}
 
-		// The file (any extension) or folder at a path, names compared without case.
-		static string FindEntry(string root, string path, bool folder)
+		// The file (any extension) at a path, names compared without case.
+		static string FindEntry(string root, string path)
 		{
 			if (!Directory.Exists(root)) return null;
 			string dir = root;
 			string[] parts = path.Replace('\\', '/').Trim('/').Split('/');
 			for (int i = 0; i < parts.Length; i++)
 			{
-				bool last = i == parts.Length - 1;
 				string found = null;
-				if (last && !folder)
+				if (i == parts.Length - 1)
 				{
 					foreach (string f in Directory.GetFiles(dir))
 						if (string.Equals(Path.GetFileNameWithoutExtension(f), parts[i], StringComparison.OrdinalIgnoreCase) && !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
@@ -139,7 +119,7 @@ namespace UnityEngine
 				if (found == null) return null;
 				dir = found;
 			}
-			return dir;
+			return null;
 		}
 	}
 }
