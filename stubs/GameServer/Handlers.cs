@@ -142,25 +142,19 @@ namespace GameServerStandIn
 				PutPc(r);
 				return null;
 			};
-			_handlers["Quest/mugenLobby"] = (d, r) => {
-				JsonObject best = Endless();
-				int floor = Math.Max(1, I(best["floor"]));
-				JsonArray floors = new JsonArray();
-				for (int f = 1; f <= floor; f += 5) floors.Add(new JsonObject { ["floor"] = f, ["item"] = new JsonArray() });
-				r["mugen_lobby"] = new JsonObject { ["available_floors"] = floors, ["floor"] = I(best["floor"]), ["score"] = I(best["score"]) };
-				r["mugen_friend"] = Arr(Friends().Select(p => MugenPlayer(p)));
-				r["mugen_recent"] = new JsonArray();
-				return null;
-			};
 			_handlers["Quest/endlessRanking"] = (d, r) => {
-				// The player among the friends: by best score, and by deepest floor (the portal floors it unlocks follow it).
-				JsonArray Ranked(string key, string mine)
+				// The player among the friends: by best score, by deepest floor, and by the portal floors that floor unlocks
+				// (those of the endless dungeon at or below it, as the quest list offers them).
+				int[] portals = Row("sd_dungeon", DEF_dungeon_type.multi_floor)["portals"].AsArray().Select(I).ToArray();
+				Func<int, int> unlocked = floor => portals.Count(p => p <= Math.Max(1, floor));
+				JsonArray Ranked(string key, string mine, Func<int, int> score)
 				{
-					List<JsonObject> rows = Friends().Select(p => RankEntry(p, I(p[key]))).Append(RankEntry(null, I(Endless()[mine]))).OrderByDescending(e => I(e["score"])).ToList();
+					List<JsonObject> rows = Friends().Select(p => RankEntry(p, score(I(p[key])))).Append(RankEntry(null, score(I(Endless()[mine])))).OrderByDescending(e => I(e["score"])).ToList();
 					for (int i = 0; i < rows.Count; i++) rows[i]["arena_rank"] = i + 1;
 					return Arr(rows);
 				}
-				r["endless_rank"] = new JsonObject { ["score_rank"] = Ranked("endless_score", "score"), ["floor_rank"] = Ranked("endless_floor", "floor"), ["treasure_rank"] = Ranked("endless_floor", "floor") };
+				r["endless_rank"] = new JsonObject { ["score_rank"] = Ranked("endless_score", "score", x => x), ["floor_rank"] = Ranked("endless_floor", "floor", x => x),
+					["treasure_rank"] = Ranked("endless_floor", "floor", unlocked) };
 				return null;
 			};
 
@@ -498,9 +492,7 @@ namespace GameServerStandIn
 				if (p == null || I(_state["invited"]) != 0) return "rc_friend_not_entry";
 				_state["invited"] = 1;
 				if (!List("friend").Any(x => S(x) == S(p["id"]))) List("friend").Add(S(p["id"]));
-				AddPresent("it4", 100, "Invitation bonus");
 				r["friend"] = Arr(Friends().Select(Helper));
-				r["present"] = List("present").DeepClone();
 				PutPc(r);
 				return null;
 			};
@@ -832,7 +824,8 @@ namespace GameServerStandIn
 			r["mission"] = Arr(MissionList());
 			r["present"] = List("present").DeepClone();
 			r["town_ads"] = (_state["town_ads"] ?? new JsonObject()).DeepClone();
-			r["smartbeat_active"] = 0;
+			// The crash reporter's switch holds for the whole server, as maintenance does.
+			r["smartbeat_active"] = I(State["smartbeat_active"]);
 			r["ticker"] = List("ticker").DeepClone();
 			r["banner"] = List("banner").DeepClone();
 			r["card_flag"] = Flags("chara", "sd_chara");
@@ -1019,14 +1012,15 @@ namespace GameServerStandIn
 				["map_attr"] = tutorial ? new JsonArray(FixedEnemy(1, 0, 0), FixedEnemy(1, 2, 1)) : attrs, ["portal_bonus"] = new JsonArray(), ["players"] = players,
 				["player_form"] = new JsonObject { ["type_t"] = 0, ["slot"] = pslot, ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() },
 				["enemies"] = enemies, ["enemy_form"] = forms, ["battle_result_id"] = battleResultId, ["event_type"] = 1,
-				["storage_items"] = new JsonArray(), ["storage_weapons"] = new JsonArray(), ["storage_charas"] = new JsonArray(), ["floor"] = floor,
+				["floor"] = floor,
 				["scenario_start"] = Talk(row["start_talk"]), ["scenario_boss_before"] = Talk(row["boss_before_talk"]), ["scenario_boss_after"] = Talk(row["boss_after_talk"]), ["boss_effect"] = I(row["boss_effect"]),
 				["ceiling_prefab"] = S(row["ceiling_prefab"]), ["ceiling_texture"] = S(row["ceiling_texture"]), ["ceiling_normal"] = S(row["ceiling_normal"]),
 				["floor_prefab"] = S(row["floor_prefab"]), ["floor_texture"] = S(row["floor_texture"]), ["floor_normal"] = S(row["floor_normal"]),
 				["wall_prefab"] = S(row["wall_prefab"]), ["wall_texture"] = S(row["wall_texture"]), ["wall_normal"] = S(row["wall_normal"]),
 				["pillar_prefab"] = S(row["pillar_prefab"]), ["pillar_texture"] = S(row["pillar_texture"]), ["pillar_normal"] = S(row["pillar_normal"]),
 				["floor_type"] = I(row["floor_type"]), ["floor_score"] = 100 * floor, ["enemy_score_correction"] = 100,
-				["next_is_portal"] = portals.Contains(floor + 1) ? 1 : 0, ["is_last"] = I(row["dungeon_type"]) == 3 ? 0 : 1, ["bgm"] = I(row["bgm"]), ["boss_bgm"] = I(row["boss_bgm"]), ["is_lucky"] = 0,
+				["next_is_portal"] = portals.Contains(floor + 1) ? 1 : 0, ["is_last"] = I(row["dungeon_type"]) == 3 ? 0 : 1, ["bgm"] = I(row["bgm"]), ["boss_bgm"] = I(row["boss_bgm"]),
+				["is_lucky"] = I(Rows("sd_endlessdungeon").FirstOrDefault(x => I(x["dungeon_id"]) == I(row["ID"]) && I(x["floor"]) == floor)?["is_lucky"]),
 			};
 		}
 
@@ -1316,7 +1310,8 @@ namespace GameServerStandIn
 					["is_joined"] = I(Pc["arena_id"]) == I(a["ID"]) ? 1 : 0, ["grade_min_rank"] = a["grade_min_rank"].DeepClone(), ["reward_disp_list"] = a["reward_disp_list"].DeepClone(),
 					["total_reward_disp_list"] = a["total_reward_disp_list"].DeepClone(),
 					["paramup_job"] = new JsonArray(), ["paramup_attr"] = new JsonArray(), ["paramup_type"] = new JsonArray(), ["paramup_rate"] = 0,
-					["pointup"] = new JsonArray(), ["pointup_rate"] = 0, ["pointup_chara"] = new JsonArray(), ["pointup_chara_rate"] = new JsonArray(), ["gra_id"] = S(a["gra_id"]), ["coin_item_id"] = 3 }),
+					["pointup"] = (a["pointup"] ?? new JsonArray()).DeepClone(), ["pointup_rate"] = I(a["pointup_rate"]),
+					["pointup_chara"] = new JsonArray(), ["pointup_chara_rate"] = new JsonArray(), ["gra_id"] = S(a["gra_id"]), ["coin_item_id"] = 3 }),
 				["countdown_mode"] = 0, ["countdown_time"] = Math.Max(0, I(a["end_time"]) - Now()), ["ranking_top"] = top, ["ranking_self"] = new JsonArray(self.DeepClone()),
 			};
 			r["arena_battle_list"] = Arr(Rivals());
@@ -1336,8 +1331,9 @@ namespace GameServerStandIn
 		/// <summary>
 		/// A battle against the rival at that place of the battle list: takes an arena ticket, hands the battle's seed
 		/// and both sides, plays it as the client will (ArenaReplay) and scores it: the win or loss, the rival's level and
-		/// arena points; then the bonuses for the wins against losses, every tenth win, the streak, and
-		/// a chain of wins inside the combo time. Crossing a total-point line hands its reward.
+		/// arena points, raised for the arena's point-up characters; then the bonuses for the wins against losses, every
+		/// tenth win, the streak, and a chain of wins inside the combo time. A win pays the arena's win reward; crossing a
+		/// total-point line hands its reward.
 		/// </summary>
 		string ArenaBattle(int index, JsonObject r)
 		{
@@ -1358,12 +1354,13 @@ namespace GameServerStandIn
 			JsonObject playerForm = ArenaForm(chars, mine), enemyForm = ArenaForm(chars, theirs);
 			JsonObject btlData = new JsonObject { ["req_type"] = 1, ["rnd_seed"] = new JsonObject { ["seeds"] = Seeds() }, ["btl_chars"] = chars, ["player_form"] = playerForm, ["enemy_form"] = enemyForm };
 			bool win = ArenaReplay.PlayerWins(_masterText, btlData.ToJsonString());
-			r["btl_request_data"] = new JsonObject {
-				["btl_data"] = btlData, ["skill_list"] = _master["sd_skill"].DeepClone(), ["skillfix_list"] = _master["sd_skillfix"].DeepClone(),
-			};
+			r["btl_request_data"] = new JsonObject { ["btl_data"] = btlData };
 			int before = I(Pc["arena_point"]);
 			int now = Now();
 			int[] basePoint = { win ? 20 : 5, win ? I(p["level"]) : 0, win ? I(rival["point"]) / 10 : 0 };
+			// Each card of the arena's point-up characters (pointup: dd_Character shows its arrow) adds pointup_rate percent.
+			int pointupRate = mine.Count(c => (a["pointup"] as JsonArray ?? new JsonArray()).Any(x => I(x) == I(c["chara_id"]))) * I(a["pointup_rate"]);
+			int[] basePointup = basePoint.Select(x => x * pointupRate / 100).ToArray();
 			AddPc(win ? "arena_win" : "arena_lose", 1);
 			Pc["arena_streak_win"] = win ? I(Pc["arena_streak_win"]) + 1 : 0;
 			if (win) AddPc("arena_total_win", 1);
@@ -1372,12 +1369,16 @@ namespace GameServerStandIn
 			int streakBonus = win && I(Pc["arena_streak_win"]) > 1 ? 5 * (I(Pc["arena_streak_win"]) - 1) : 0;
 			int comboRate = win && I(Pc["arena_combo_time"]) >= now ? 120 : 100;
 			Pc["arena_combo_time"] = win ? now + 600 : 0;
-			int total = (basePoint.Sum() + winBonus + totalWinBonus + streakBonus) * comboRate / 100;
+			int total = (basePoint.Sum() + basePointup.Sum() + winBonus + totalWinBonus + streakBonus) * comboRate / 100;
 			AddPc("arena_point", total);
 			AddPc("arena_left_battle", -1);
 			rival["is_battled"] = 1;
 			rival["is_win"] = win ? 1 : 0;
-			if (win) { Progress(27, 0, 1); Give("it2", 100, r); }
+			// A win pays the arena's win reward.
+			JsonNode pay = win ? a["win_reward"] : null;
+			JsonArray winIds = (pay?["item_id"] ?? new JsonArray()).DeepClone().AsArray(), winNums = (pay?["item_num"] ?? new JsonArray()).DeepClone().AsArray();
+			if (win) Progress(27, 0, 1);
+			for (int i = 0; i < winIds.Count; i++) Give(S(winIds[i]), I(winNums[i]), r);
 			List<JsonObject> reached = a["total_reward_disp_list"].AsArray().Select(n => n.AsObject())
 				.Where(x => I(x["grade_min_rank"]) > before && I(x["grade_min_rank"]) <= I(Pc["arena_point"])).OrderBy(x => I(x["grade_min_rank"])).ToList();
 			JsonArray rewardIds = new JsonArray(), rewardNums = new JsonArray(), rewardPoints = new JsonArray();
@@ -1389,9 +1390,9 @@ namespace GameServerStandIn
 					rewardNums.Add(I(x["item_num"][i]));
 					rewardPoints.Add(I(x["grade_min_rank"]));
 				}
-			r["arena_result"] = new JsonObject { ["base_point"] = Ints(basePoint), ["base_pointup"] = Ints(new[] { 0, 0, 0 }), ["streak_win_bonus"] = streakBonus,
+			r["arena_result"] = new JsonObject { ["base_point"] = Ints(basePoint), ["base_pointup"] = Ints(basePointup), ["streak_win_bonus"] = streakBonus,
 				["total_win_bonus"] = totalWinBonus, ["win_bonus"] = winBonus, ["combo_bonus_rate"] = comboRate, ["total_point"] = total,
-				["reward_item_id"] = Strs(win ? new[] { "it2" } : new string[0]), ["reward_item_num"] = Ints(win ? new[] { 100 } : new int[0]),
+				["reward_item_id"] = winIds, ["reward_item_num"] = winNums,
 				["point_reward_item_id"] = rewardIds, ["point_reward_item_num"] = rewardNums, ["point_reward_point"] = rewardPoints };
 			PutArena(r);
 			PutItems(r);
@@ -1416,12 +1417,6 @@ namespace GameServerStandIn
 		{
 			return new JsonObject { ["id"] = S(p["id"]), ["level"] = I(p["level"]), ["name"] = S(p["name"]), ["time"] = I(p["time"]), ["chara"] = p["chara"]?.DeepClone(),
 				["equip"] = (p["equip"] ?? new JsonArray()).DeepClone(), ["state"] = 0, ["point"] = 0 };
-		}
-
-		JsonObject MugenPlayer(JsonObject p)
-		{
-			return new JsonObject { ["id"] = S(p["id"]), ["leader_chara"] = p["chara"]?.DeepClone(), ["name"] = S(p["name"]), ["floor"] = I(p["endless_floor"]),
-				["score"] = I(p["endless_score"]), ["level"] = I(p["level"]), ["message"] = "" };
 		}
 
 		// ---------- presents, missions, exchange ----------

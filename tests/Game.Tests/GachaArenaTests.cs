@@ -139,6 +139,8 @@ public class GachaArenaSessionTests
 			// The battle played out on the screen has the winner the server scored.
 			Assert.Contains(Pc(s, "arena_win") == 1 ? "Player is Win" : "Player is Lose", output);
 			Assert.Contains("screen ARENA_RESULT_SCREEN", shows[2]);
+			// The deck holds the arena's point-up character (its pointup): the first base point shows its raise.
+			Assert.Contains("Numbers_SensekiBonus0: ", shows[2]);
 			Assert.Contains("Numbers_Total: " + Pc(s, "arena_point") + "\n", shows[2]);
 			Assert.Contains("Numbers_Total2: " + Pc(s, "arena_point") + "\n", shows[3]);
 			Assert.Contains("Numbers_Rank: " + Pc(s, "arena_rank") + "\n", shows[3]);

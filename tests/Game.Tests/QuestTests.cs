@@ -231,7 +231,7 @@ public class QuestTests
 			List<string> play = new List<string>(Resume);
 			play.AddRange(new[] { "show", "tap Button_Close" });
 			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"]));
-			play.AddRange(new[] { "wait 200", "show", "tap Button_Next", "wait 60" });
+			play.AddRange(new[] { "wait 200", "show", "tap Button_Next", "wait 60", "show" });
 			output = s.Run(play.ToArray());
 			string mission = output.Substring(output.IndexOf("dialog MUGEN_MISSION_DIALOG"));
 			Assert.Contains("Label_Mission: Clear floor 1 of the endless dungeon.", mission);
@@ -239,13 +239,15 @@ public class QuestTests
 			Assert.Equal(1, (int)s.Server.State["mission"][3]["progress"]);
 			Assert.Contains("Numbers_Result: 2", output.Substring(output.IndexOf("screen MUGEN_FLOOR_RESULT_SCREEN")));
 			Assert.Equal(2, (int)s.Server.State["ongoing"]["floor"]);
+			// The second floor is a lucky one (the server's sd_endlessdungeon): its notice shows on arriving.
+			Assert.Contains("Label_Message: You found a lucky floor!", Session.LastShow(output));
 
 			// A potion drunk on the second floor, whose boss stands before a portal: the party goes back through it,
 			// which opens the third floor for the next run; the ranking among friends.
 			play = new List<string>(Resume);
 			play.AddRange(new[] { "tap Button_Item", "tap KnapsackRow_0", "wait 30" });
 			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"]));
-			play.AddRange(new[] { "wait 100", "show", "tap Button_Close", "tap Button_Return", "wait 100", "show", "tap Button_Next", "tap Tab_Challenge", "tap Button_Ranking", "show" });
+			play.AddRange(new[] { "wait 100", "show", "tap Button_Close", "tap Button_Return", "wait 100", "show", "tap Button_Next", "tap Tab_Challenge", "tap Button_Ranking", "show", "tap Tab_Unlock", "show" });
 			// The potion is short next time: the knapsack is filled up for a crystal. That run is given up at once.
 			play.AddRange(new[] { "tap Button_Back", "tap Tab_Challenge", "tap MENU_1", "tap BUTTON_FRIEND_0", "tap Button_FillUp", "show", "tap Button_Yes", "show",
 				"tap Button_Decide", "tap Button_Start", "wait 100", "tap Button_Menu", "tap Button_Retire", "tap Button_Yes", "tap Button_Yes", "wait 100", "show" });
@@ -255,6 +257,8 @@ public class QuestTests
 			Assert.Equal(3, (int)s.Server.State["endless"]["floor"]);
 			string ranking = output.Substring(output.IndexOf("screen MUGEN_RANKING_SCREEN"));
 			Assert.Contains("Label_Name: Kaito", ranking);
+			// The unlock tab: Kaito's floor 8 opens the portals at 1, 3 and 5, the player's floor 3 those at 1 and 3.
+			Assert.Matches("Label_Name: Kaito\n.*\n  Numbers_Unlock: 3\n(.|\n)*Label_Name: breakers\n.*\n  Numbers_Unlock: 2\n", ranking);
 			Assert.Contains("Numbers_Crystal: 1", output.Substring(output.IndexOf("dialog FILL_UP_KNAPSACK_DIALOG")));
 			Assert.Contains("Numbers_Param: x3", output.Substring(output.LastIndexOf("screen QUEST_KNAPSACK_ITEM_SET_SCREEN")));
 			Assert.Equal(3, (int)s.Server.State["item"]["20"]);
