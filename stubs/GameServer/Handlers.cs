@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using CONSTPARAM;
 
 namespace GameServerStandIn
 {
@@ -116,7 +117,7 @@ namespace GameServerStandIn
 			_handlers["Quest/execContinue"] = (d, r) => {
 				JsonObject q = Ongoing(I(At(d, 0)));
 				if (q == null) return "rc_dungeon_select_not_find";
-				if (!TakeCrystals(5)) return "rc_item_not_enough";
+				if (!TakeCrystals(DEF_default.continue_crystal)) return "rc_item_not_enough";
 				q["continues"] = I(q["continues"]) + 1;
 				r["quest_continue_id"] = I(At(d, 1));
 				PutPc(r);
@@ -143,25 +144,19 @@ namespace GameServerStandIn
 				PutPc(r);
 				return null;
 			};
-			_handlers["Quest/mugenLobby"] = (d, r) => {
-				JsonObject best = Endless();
-				int floor = Math.Max(1, I(best["floor"]));
-				JsonArray floors = new JsonArray();
-				for (int f = 1; f <= floor; f += 5) floors.Add(new JsonObject { ["floor"] = f, ["item"] = new JsonArray() });
-				r["mugen_lobby"] = new JsonObject { ["available_floors"] = floors, ["floor"] = I(best["floor"]), ["score"] = I(best["score"]) };
-				r["mugen_friend"] = Arr(Friends().Select(p => MugenPlayer(p)));
-				r["mugen_recent"] = new JsonArray();
-				return null;
-			};
 			_handlers["Quest/endlessRanking"] = (d, r) => {
-				// The player among the friends: by best score, and by deepest floor (the portal floors it unlocks follow it).
-				JsonArray Ranked(string key, string mine)
+				// The player among the friends: by best score, by deepest floor, and by the portal floors that floor unlocks
+				// (those of the endless dungeon at or below it, as the quest list offers them).
+				int[] portals = Row("sd_dungeon", DEF_dungeon_type.multi_floor)["portals"].AsArray().Select(I).ToArray();
+				Func<int, int> unlocked = floor => portals.Count(p => p <= Math.Max(1, floor));
+				JsonArray Ranked(string key, string mine, Func<int, int> score)
 				{
-					List<JsonObject> rows = Friends().Select(p => RankEntry(p, I(p[key]))).Append(RankEntry(null, I(Endless()[mine]))).OrderByDescending(e => I(e["score"])).ToList();
+					List<JsonObject> rows = Friends().Select(p => RankEntry(p, score(I(p[key])))).Append(RankEntry(null, score(I(Endless()[mine])))).OrderByDescending(e => I(e["score"])).ToList();
 					for (int i = 0; i < rows.Count; i++) rows[i]["arena_rank"] = i + 1;
 					return Arr(rows);
 				}
-				r["endless_rank"] = new JsonObject { ["score_rank"] = Ranked("endless_score", "score"), ["floor_rank"] = Ranked("endless_floor", "floor"), ["treasure_rank"] = Ranked("endless_floor", "floor") };
+				r["endless_rank"] = new JsonObject { ["score_rank"] = Ranked("endless_score", "score", x => x), ["floor_rank"] = Ranked("endless_floor", "floor", x => x),
+					["treasure_rank"] = Ranked("endless_floor", "floor", unlocked) };
 				return null;
 			};
 
@@ -173,7 +168,7 @@ namespace GameServerStandIn
 				// The client sends its five material slots, 0 for an empty one.
 				List<JsonObject> mats = d.Skip(1).Where(n => I(n) != 0).Select(n => Find(List("chara"), "id", I(n))).ToList();
 				if (b == null || mats.Count == 0 || mats.Any(m => m == null || m == b) || mats.Distinct().Count() < mats.Count) return "rc_enhance_breaker_update";
-				int cost = 30 * I(b["level"]) * mats.Count;
+				int cost = DEF_default.card_mix_base_coin * I(b["level"]) * mats.Count;
 				if (I(Pc["coin"]) < cost) return "rc_enhance_gold_required";
 				AddPc("coin", -cost);
 				// As CharacterMixConfirm previews it: CalcGetExp for each material (in floats, as the client), and an
@@ -459,7 +454,7 @@ namespace GameServerStandIn
 				string id = S(At(d, 0));
 				if (Player(id) == null) return "rc_friend_not_entry";
 				if (List("friend").Count >= I(Pc["friend_num_max"])) return "rc_friend_max";
-				if (List("friend_sent").Count >= 30) return "rc_friend_request_max";
+				if (List("friend_sent").Count >= DEF_friend.friend_request_max) return "rc_friend_request_max";
 				if (!List("friend_sent").Any(x => S(x) == id) && !List("friend").Any(x => S(x) == id)) List("friend_sent").Add(id);
 				PutPc(r);
 				return null;
@@ -497,9 +492,7 @@ namespace GameServerStandIn
 				if (p == null || I(_state["invited"]) != 0) return "rc_friend_not_entry";
 				_state["invited"] = 1;
 				if (!List("friend").Any(x => S(x) == S(p["id"]))) List("friend").Add(S(p["id"]));
-				AddPresent("it4", 100, "Invitation bonus");
 				r["friend"] = Arr(Friends().Select(Helper));
-				r["present"] = List("present").DeepClone();
 				PutPc(r);
 				return null;
 			};
@@ -601,7 +594,7 @@ namespace GameServerStandIn
 				JsonObject row = Row("sd_shop", 1);
 				if (Ap() >= I(Pc["ap_max"])) return "rc_item_max_ap";
 				if (!TakeCrystals(I(row["price"]))) return "rc_item_not_enough";
-				Pc["ap_time"] = Now() - 300 * I(Pc["ap_max"]);
+				Pc["ap_time"] = Now() - DEF_status.ap_recovery_time * I(Pc["ap_max"]);
 				PutPc(r);
 				return null;
 			};
@@ -696,7 +689,7 @@ namespace GameServerStandIn
 			_handlers["Town/buildInstant"] = (d, r) => {
 				JsonObject b = Building(I(At(d, 0)));
 				if (b == null || I(b["open_time"]) <= Now()) return "rc_building_buildings_update";
-				int need = (I(b["open_time"]) - Now() + 99) / 100;
+				int need = InstantCrystals(I(b["open_time"]) - Now());
 				if (I(At(d, 1)) < need || !TakeCrystals(I(At(d, 1)))) return "rc_building_crystal_update";
 				b["open_time"] = Now();
 				Settle();
@@ -711,7 +704,7 @@ namespace GameServerStandIn
 				int left = MixEnd(b) - Now();
 				if (left > 0)
 				{
-					if (!TakeCrystals((left + 99) / 100)) return "rc_building_crystal_update";
+					if (!TakeCrystals(InstantCrystals(left))) return "rc_building_crystal_update";
 					b["mix_begin"] = I(b["mix_begin"]) - left;
 				}
 				PutTown(r);
@@ -763,7 +756,7 @@ namespace GameServerStandIn
 			_handlers["Town/orderReload"] = (d, r) => {
 				JsonObject o = Find(List("town_order"), "id", I(At(d, 0)));
 				if (o == null) return "rc_shop_end";
-				if (!TakeCrystals(3)) return "rc_item_not_enough";
+				if (!TakeCrystals(DEF_default.order_reload_price)) return "rc_item_not_enough";
 				ReplaceOrder(o);
 				// Paid for: the new request need not wait.
 				o["reload"] = 0;
@@ -813,7 +806,6 @@ namespace GameServerStandIn
 				r["transfer"] = t.DeepClone();
 				return null;
 			};
-			_handlers["Transfer/loadFromGoogle"] = (d, r) => LoadFrom("google_id", S(At(d, 0)), r);
 		}
 
 		// ---------- user data ----------
@@ -836,7 +828,8 @@ namespace GameServerStandIn
 			r["mission"] = Arr(MissionList());
 			r["present"] = List("present").DeepClone();
 			r["town_ads"] = (_state["town_ads"] ?? new JsonObject()).DeepClone();
-			r["smartbeat_active"] = 0;
+			// The crash reporter's switch holds for the whole server, as maintenance does.
+			r["smartbeat_active"] = I(State["smartbeat_active"]);
 			r["ticker"] = List("ticker").DeepClone();
 			r["banner"] = List("banner").DeepClone();
 			r["card_flag"] = Flags("chara", "sd_chara");
@@ -852,15 +845,6 @@ namespace GameServerStandIn
 		}
 
 		string NewPassword() { return _rnd.Next(10000000, 99999999).ToString(); }
-
-		string LoadFrom(string key, string id, JsonObject r)
-		{
-			_state = _accounts.FirstOrDefault(a => !string.IsNullOrEmpty(id) && S(a[key]) == id);
-			if (_state == null) return "rc_transfer_ng";
-			r["uuid"] = _state["uuid"].DeepClone();
-			r["transfer_info"] = TransferInfo();
-			return null;
-		}
 
 		// ---------- quests ----------
 
@@ -1036,14 +1020,15 @@ namespace GameServerStandIn
 				["map_attr"] = tutorial ? new JsonArray(FixedEnemy(1, 0, 0), FixedEnemy(1, 2, 1)) : attrs, ["portal_bonus"] = new JsonArray(), ["players"] = players,
 				["player_form"] = new JsonObject { ["type_t"] = 0, ["slot"] = pslot, ["opt_item_id"] = new JsonArray(), ["opt_item_num"] = new JsonArray(), ["opt_item_seq"] = new JsonArray() },
 				["enemies"] = enemies, ["enemy_form"] = forms, ["battle_result_id"] = battleResultId, ["event_type"] = 1,
-				["storage_items"] = new JsonArray(), ["storage_weapons"] = new JsonArray(), ["storage_charas"] = new JsonArray(), ["floor"] = floor,
+				["floor"] = floor,
 				["scenario_start"] = Talk(row["start_talk"]), ["scenario_boss_before"] = Talk(row["boss_before_talk"]), ["scenario_boss_after"] = Talk(row["boss_after_talk"]), ["boss_effect"] = I(row["boss_effect"]),
 				["ceiling_prefab"] = S(row["ceiling_prefab"]), ["ceiling_texture"] = S(row["ceiling_texture"]), ["ceiling_normal"] = S(row["ceiling_normal"]),
 				["floor_prefab"] = S(row["floor_prefab"]), ["floor_texture"] = S(row["floor_texture"]), ["floor_normal"] = S(row["floor_normal"]),
 				["wall_prefab"] = S(row["wall_prefab"]), ["wall_texture"] = S(row["wall_texture"]), ["wall_normal"] = S(row["wall_normal"]),
 				["pillar_prefab"] = S(row["pillar_prefab"]), ["pillar_texture"] = S(row["pillar_texture"]), ["pillar_normal"] = S(row["pillar_normal"]),
 				["floor_type"] = I(row["floor_type"]), ["floor_score"] = 100 * floor, ["enemy_score_correction"] = 100,
-				["next_is_portal"] = portals.Contains(floor + 1) ? 1 : 0, ["is_last"] = I(row["dungeon_type"]) == 3 ? 0 : 1, ["bgm"] = I(row["bgm"]), ["boss_bgm"] = I(row["boss_bgm"]), ["is_lucky"] = 0,
+				["next_is_portal"] = portals.Contains(floor + 1) ? 1 : 0, ["is_last"] = I(row["dungeon_type"]) == 3 ? 0 : 1, ["bgm"] = I(row["bgm"]), ["boss_bgm"] = I(row["boss_bgm"]),
+				["is_lucky"] = I(Rows("sd_endlessdungeon").FirstOrDefault(x => I(x["dungeon_id"]) == I(row["ID"]) && I(x["floor"]) == floor)?["is_lucky"]),
 			};
 		}
 
@@ -1333,7 +1318,8 @@ namespace GameServerStandIn
 					["is_joined"] = I(Pc["arena_id"]) == I(a["ID"]) ? 1 : 0, ["grade_min_rank"] = a["grade_min_rank"].DeepClone(), ["reward_disp_list"] = a["reward_disp_list"].DeepClone(),
 					["total_reward_disp_list"] = a["total_reward_disp_list"].DeepClone(),
 					["paramup_job"] = new JsonArray(), ["paramup_attr"] = new JsonArray(), ["paramup_type"] = new JsonArray(), ["paramup_rate"] = 0,
-					["pointup"] = new JsonArray(), ["pointup_rate"] = 0, ["pointup_chara"] = new JsonArray(), ["pointup_chara_rate"] = new JsonArray(), ["gra_id"] = S(a["gra_id"]), ["coin_item_id"] = 3 }),
+					["pointup"] = (a["pointup"] ?? new JsonArray()).DeepClone(), ["pointup_rate"] = I(a["pointup_rate"]),
+					["pointup_chara"] = new JsonArray(), ["pointup_chara_rate"] = new JsonArray(), ["gra_id"] = S(a["gra_id"]), ["coin_item_id"] = 3 }),
 				["countdown_mode"] = 0, ["countdown_time"] = Math.Max(0, I(a["end_time"]) - Now()), ["ranking_top"] = top, ["ranking_self"] = new JsonArray(self.DeepClone()),
 			};
 			r["arena_battle_list"] = Arr(Rivals());
@@ -1353,8 +1339,9 @@ namespace GameServerStandIn
 		/// <summary>
 		/// A battle against the rival at that place of the battle list: takes an arena ticket, hands the battle's seed
 		/// and both sides, plays it as the client will (ArenaReplay) and scores it: the win or loss, the rival's level and
-		/// arena points; then the bonuses for the wins against losses, every tenth win, the streak, and
-		/// a chain of wins inside the combo time. Crossing a total-point line hands its reward.
+		/// arena points, raised for the arena's point-up characters; then the bonuses for the wins against losses, every
+		/// tenth win, the streak, and a chain of wins inside the combo time. A win pays the arena's win reward; crossing a
+		/// total-point line hands its reward.
 		/// </summary>
 		string ArenaBattle(int index, JsonObject r)
 		{
@@ -1375,12 +1362,13 @@ namespace GameServerStandIn
 			JsonObject playerForm = ArenaForm(chars, mine), enemyForm = ArenaForm(chars, theirs);
 			JsonObject btlData = new JsonObject { ["req_type"] = 1, ["rnd_seed"] = new JsonObject { ["seeds"] = Seeds() }, ["btl_chars"] = chars, ["player_form"] = playerForm, ["enemy_form"] = enemyForm };
 			bool win = ArenaReplay.PlayerWins(_masterText, btlData.ToJsonString());
-			r["btl_request_data"] = new JsonObject {
-				["btl_data"] = btlData, ["skill_list"] = _master["sd_skill"].DeepClone(), ["skillfix_list"] = _master["sd_skillfix"].DeepClone(),
-			};
+			r["btl_request_data"] = new JsonObject { ["btl_data"] = btlData };
 			int before = I(Pc["arena_point"]);
 			int now = Now();
 			int[] basePoint = { win ? 20 : 5, win ? I(p["level"]) : 0, win ? I(rival["point"]) / 10 : 0 };
+			// Each card of the arena's point-up characters (pointup: dd_Character shows its arrow) adds pointup_rate percent.
+			int pointupRate = mine.Count(c => (a["pointup"] as JsonArray ?? new JsonArray()).Any(x => I(x) == I(c["chara_id"]))) * I(a["pointup_rate"]);
+			int[] basePointup = basePoint.Select(x => x * pointupRate / 100).ToArray();
 			AddPc(win ? "arena_win" : "arena_lose", 1);
 			Pc["arena_streak_win"] = win ? I(Pc["arena_streak_win"]) + 1 : 0;
 			if (win) AddPc("arena_total_win", 1);
@@ -1389,12 +1377,16 @@ namespace GameServerStandIn
 			int streakBonus = win && I(Pc["arena_streak_win"]) > 1 ? 5 * (I(Pc["arena_streak_win"]) - 1) : 0;
 			int comboRate = win && I(Pc["arena_combo_time"]) >= now ? 120 : 100;
 			Pc["arena_combo_time"] = win ? now + 600 : 0;
-			int total = (basePoint.Sum() + winBonus + totalWinBonus + streakBonus) * comboRate / 100;
+			int total = (basePoint.Sum() + basePointup.Sum() + winBonus + totalWinBonus + streakBonus) * comboRate / 100;
 			AddPc("arena_point", total);
 			AddPc("arena_left_battle", -1);
 			rival["is_battled"] = 1;
 			rival["is_win"] = win ? 1 : 0;
-			if (win) { Progress(27, 0, 1); Give("it3", 100, r); }
+			// A win pays the arena's win reward.
+			JsonNode pay = win ? a["win_reward"] : null;
+			JsonArray winIds = (pay?["item_id"] ?? new JsonArray()).DeepClone().AsArray(), winNums = (pay?["item_num"] ?? new JsonArray()).DeepClone().AsArray();
+			if (win) Progress(27, 0, 1);
+			for (int i = 0; i < winIds.Count; i++) Give(S(winIds[i]), I(winNums[i]), r);
 			List<JsonObject> reached = a["total_reward_disp_list"].AsArray().Select(n => n.AsObject())
 				.Where(x => I(x["grade_min_rank"]) > before && I(x["grade_min_rank"]) <= I(Pc["arena_point"])).OrderBy(x => I(x["grade_min_rank"])).ToList();
 			JsonArray rewardIds = new JsonArray(), rewardNums = new JsonArray(), rewardPoints = new JsonArray();
@@ -1406,9 +1398,9 @@ namespace GameServerStandIn
 					rewardNums.Add(I(x["item_num"][i]));
 					rewardPoints.Add(I(x["grade_min_rank"]));
 				}
-			r["arena_result"] = new JsonObject { ["base_point"] = Ints(basePoint), ["base_pointup"] = Ints(new[] { 0, 0, 0 }), ["streak_win_bonus"] = streakBonus,
+			r["arena_result"] = new JsonObject { ["base_point"] = Ints(basePoint), ["base_pointup"] = Ints(basePointup), ["streak_win_bonus"] = streakBonus,
 				["total_win_bonus"] = totalWinBonus, ["win_bonus"] = winBonus, ["combo_bonus_rate"] = comboRate, ["total_point"] = total,
-				["reward_item_id"] = Strs(win ? new[] { "it3" } : new string[0]), ["reward_item_num"] = Ints(win ? new[] { 100 } : new int[0]),
+				["reward_item_id"] = winIds, ["reward_item_num"] = winNums,
 				["point_reward_item_id"] = rewardIds, ["point_reward_item_num"] = rewardNums, ["point_reward_point"] = rewardPoints };
 			PutArena(r);
 			PutItems(r);
@@ -1433,12 +1425,6 @@ namespace GameServerStandIn
 		{
 			return new JsonObject { ["id"] = S(p["id"]), ["level"] = I(p["level"]), ["name"] = S(p["name"]), ["time"] = I(p["time"]), ["chara"] = p["chara"]?.DeepClone(),
 				["equip"] = (p["equip"] ?? new JsonArray()).DeepClone(), ["state"] = 0, ["point"] = 0 };
-		}
-
-		JsonObject MugenPlayer(JsonObject p)
-		{
-			return new JsonObject { ["id"] = S(p["id"]), ["leader_chara"] = p["chara"]?.DeepClone(), ["name"] = S(p["name"]), ["floor"] = I(p["endless_floor"]),
-				["score"] = I(p["endless_score"]), ["level"] = I(p["level"]), ["message"] = "" };
 		}
 
 		// ---------- presents, missions, exchange ----------
@@ -1532,6 +1518,10 @@ namespace GameServerStandIn
 			}
 		}
 
+		/// <summary>The crystals that finish work now (dd_DataPool.GetInstantCrystalNum): one for each started
+		/// DEF_default.instant_finish_per_crystal seconds left.</summary>
+		static int InstantCrystals(int seconds) { return (seconds + DEF_default.instant_finish_per_crystal - 1) / DEF_default.instant_finish_per_crystal; }
+
 		static JsonArray MixList(JsonObject b) { return b["mix"] as JsonArray ?? new JsonArray(); }
 
 		int MixEnd(JsonObject b)
@@ -1567,7 +1557,7 @@ namespace GameServerStandIn
 			o["reward_money"] = I(need["sell_money"]) * n * 3;
 			o["reward_exp"] = 10 * n;
 			o["reward_fp"] = 5;
-			o["reload"] = Now() + 28800;
+			o["reload"] = Now() + DEF_default.order_reload_time;
 		}
 
 		string StorePurchase(int type, string lineup, int index, int refresh, JsonObject r)
