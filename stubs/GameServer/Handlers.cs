@@ -122,7 +122,7 @@ namespace GameServerStandIn
 			};
 			_handlers["Quest/discardOngoing"] = (d, r) => {
 				_state["ongoing"] = null;
-				r["quest_ongoing"] = 0;
+				r["quest_ongoing"] = -1;
 				PutQuestList(r);
 				return null;
 			};
@@ -876,7 +876,7 @@ namespace GameServerStandIn
 			foreach (JsonObject p in Friends()) { JsonObject h = Helper(p); h["point"] = 10; h["state"] = 1; helpers.Add(h); }
 			foreach (JsonObject p in List("players").Select(n => n.AsObject()).Where(p => !List("friend").Any(f => S(f) == S(p["id"])))) { JsonObject h = Helper(p); h["point"] = 5; helpers.Add(h); }
 			r["quest_helper"] = helpers;
-			r["quest_ongoing"] = _state["ongoing"] is JsonObject ? I(_state["ongoing"]["battle_result_id"]) : 0;
+			r["quest_ongoing"] = _state["ongoing"] is JsonObject ? I(_state["ongoing"]["battle_result_id"]) : -1;
 			PutPc(r);
 		}
 
@@ -1053,7 +1053,9 @@ namespace GameServerStandIn
 			JsonObject q = Ongoing(I(At(d, 0)));
 			if (q == null) return "rc_dungeon_select_not_find";
 			JsonObject row = Row("sd_dungeon", I(q["quest_id"]));
-			bool goal = I(At(d, 1)) != 0;
+			// Code 2 is an escape (MazeBuilder): it costs the 5 crystals its dialog names and keeps what was found, but is no clear.
+			bool escape = I(At(d, 1)) == 2, goal = I(At(d, 1)) != 0 && !escape;
+			if (escape && !TakeCrystals(5)) return "rc_item_not_enough";
 			JsonArray got = At(d, 2) as JsonArray ?? new JsonArray();
 			bool full = d.Count > 4;
 			JsonArray used = full ? At(d, 3) as JsonArray ?? new JsonArray() : new JsonArray();
@@ -1069,7 +1071,7 @@ namespace GameServerStandIn
 
 			List<string> ids = new List<string>();
 			List<int> values = new List<int>();
-			if (goal || next)
+			if (goal || next || escape)
 			{
 				// Only what the floor's map could give is credited: its objects' items (a locked chest's once opened) and its
 				// enemies' drops.
@@ -1114,7 +1116,8 @@ namespace GameServerStandIn
 			{
 				int floor = I(q["floor"]) + 1;
 				q["floor"] = floor;
-				q["score"] = I(q["score"]) + score;
+				// The score sent is the run's running total (DungeonScore.GetSumScore).
+				q["score"] = score;
 				JsonObject best = Endless();
 				bool newFloor = floor - 1 > I(best["floor"]), newScore = I(q["score"]) > I(best["score"]);
 				if (newFloor) best["floor"] = floor - 1;
@@ -1137,7 +1140,7 @@ namespace GameServerStandIn
 				if (full && score > 0)
 				{
 					JsonObject best = Endless();
-					int sum = I(q["score"]) + score;
+					int sum = score;
 					bool newScore = sum > I(best["score"]);
 					if (newScore) best["score"] = sum;
 					// Leaving through the portal after a floor's boss reaches the portal's floor, which the list then offers.
@@ -1147,7 +1150,7 @@ namespace GameServerStandIn
 						["new_floor"] = newFloor ? 1 : 0, ["floor"] = I(q["floor"]), ["score"] = score, ["score_sum"] = sum };
 				}
 				_state["ongoing"] = null;
-				r["quest_ongoing"] = 0;
+				r["quest_ongoing"] = -1;
 				PutQuestList(r);
 			}
 			PutPc(r);
