@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using DD;
 using Xunit;
 
@@ -171,6 +172,8 @@ public class QuestTests
 	public void AQuestIsPlayedFromTheListToTheResultAndResumedAfterARestart()
 	{
 		using (Session s = new Session()) {
+			// 30 exp short of level 7: the quest's exp levels the player.
+			s.Server.State["pc"]["exp"] = 4870;
 			List<string> start = new List<string>(ToQuests());
 			start.AddRange(new[] { "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_1", "tap Button_Start", "wait 100", "show" });
 			string output = s.Run(start.ToArray());
@@ -195,7 +198,8 @@ public class QuestTests
 			w.WalkTo(w.Maze.goalCell);
 			play = new List<string>(Resume);
 			play.AddRange(w.Commands);
-			play.AddRange(new[] { "wait 100", "show", "tap Button_Next", "wait 90", "tap Button_Next", "wait 90", "tap Button_Next", "show", "tap Button_Yes", "show" });
+			play.AddRange(new[] { "wait 100", "show", "tap Button_Next", "wait 90", "tap Button_Next", "wait 90", "tap Button_Next", "wait 200", "show",
+				"tap Button_Ok", "tap Button_Next", "show", "tap Button_Yes", "show" });
 			output = s.Run(play.ToArray());
 			// The battle log names each card of the party that used its skill.
 			Assert.Matches(@"P\d:Skill", output);
@@ -203,12 +207,17 @@ public class QuestTests
 			string result = output.Substring(output.IndexOf("screen QUEST_RESULT_SCREEN"));
 			Assert.Contains("Numbers_Coin: " + ((int)pc["coin"] - coin), result);
 			Assert.Contains("Numbers_Exp: " + ((int)pc["exp"] - exp), result);
+			// The party's members with their levels (the helper has no place of its own), then the level-up.
+			Assert.Contains("Numbers_Level: 5\n  Numbers_Level: 3\n  Numbers_Level: 2\n  Numbers_Coin", result);
+			string levelUp = result.Substring(result.IndexOf("dialog PLAYER_LEVEL_UP_DIALOG"));
+			Assert.Contains("Label_Title: Level up!", levelUp);
+			Assert.Contains("Numbers_BeforeLevel: 6\n  Numbers_AfterLevel: 7", levelUp);
 			Assert.Equal(1, (int)s.Server.State["cleared"]["1011"]);
 			Assert.Null(s.Server.State["ongoing"]);
 			// The helper was a guest: the friend request went to it.
 			Assert.Contains("screen QUEST_FRIEND_REQUEST_SCREEN", output);
 			Assert.Contains(s.Server.State["friend_sent"].AsArray(), id => (string)id == (string)s.Server.State["players"][1]["id"]);
-			Assert.Contains("Numbers_ApNow: 45", Session.LastShow(output));
+			Assert.Contains("Numbers_Level: 7", Session.LastShow(output));
 		}
 	}
 
@@ -255,11 +264,49 @@ public class QuestTests
 			Assert.Equal(3, (int)s.Server.State["endless"]["floor"]);
 			string ranking = output.Substring(output.IndexOf("screen MUGEN_RANKING_SCREEN"));
 			Assert.Contains("Label_Name: Kaito", ranking);
+			// The player's best is the run's score as the maze last showed it (each floor sends the run's running total).
+			string score = Regex.Matches(output.Substring(0, output.IndexOf("screen MUGEN_RESULT_SCREEN")), @"Numbers_Score: (\S+)").Last().Groups[1].Value;
+			Assert.Contains("Label_Name: breakers\n  Numbers_Level: 6\n  Numbers_Score: " + score + "\n", ranking);
 			Assert.Contains("Numbers_Crystal: 1", output.Substring(output.IndexOf("dialog FILL_UP_KNAPSACK_DIALOG")));
 			Assert.Contains("Numbers_Param: x3", output.Substring(output.LastIndexOf("screen QUEST_KNAPSACK_ITEM_SET_SCREEN")));
 			Assert.Equal(3, (int)s.Server.State["item"]["20"]);
 			Assert.Equal(29, (int)s.Server.State["pc"]["real_money_point"]);
 			Assert.Contains("screen MUGEN_RESULT_SCREEN", Session.LastShow(output));
+			Assert.Null(s.Server.State["ongoing"]);
+		}
+	}
+
+	[Fact]
+	public void TheSecondDeckIsChosenOnThePartySelectAndStartsTheQuestWithItsMembers()
+	{
+		using (Session s = new Session()) {
+			List<string> start = new List<string>(ToQuests());
+			start.AddRange(new[] { "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_1", "tap Button_Right", "wait 30", "show", "tap Button_Start", "wait 100" });
+			string output = s.Run(start.ToArray());
+			Assert.Contains("Numbers_Deck: 2", Session.LastShow(output));
+			// Deck 2 holds Mira alone; the helper (Lena's Mira) fights beside her.
+			Assert.Equal(1, (int)s.Server.State["ongoing"]["deck_id"]);
+			Assert.Equal(new[] { 102, 102 }, s.Server.State["ongoing"]["map"]["players"].AsArray().Select(p => (int)p["char_id"]));
+		}
+	}
+
+	[Fact]
+	public void AnEndlessRunEscapedTakesTheCrystalsItsDialogNamesAndIsNoClear()
+	{
+		using (Session s = new Session()) {
+			s.Server.State["pc"]["progress"] = 1;
+			foreach (JsonNode m in s.Server.State["mission"].AsArray()) m["progress"] = 1;
+			List<string> start = new List<string>(ToQuests());
+			start.AddRange(new[] { "tap Tab_Challenge", "tap MENU_1", "tap BUTTON_FRIEND_0", "tap Button_Decide", "tap Button_Start", "wait 100",
+				"tap Button_Menu", "tap Button_Escape", "show", "tap Button_Yes", "tap Button_Yes", "wait 200", "show" });
+			string output = s.Run(start.ToArray());
+			Assert.Contains("Label_Text: Use 5 crystals to escape?", output);
+			Assert.Contains("screen MUGEN_RESULT_SCREEN", Session.LastShow(output));
+			Assert.Equal(25, (int)s.Server.State["pc"]["real_money_point"]);
+			// No clear: no coins, no cleared quest, no quest-clear mission.
+			Assert.Equal(1000, (int)s.Server.State["pc"]["coin"]);
+			Assert.Null(s.Server.State["cleared"]["8001"]);
+			Assert.Equal(1, (int)s.Server.State["mission"][0]["progress"]);
 			Assert.Null(s.Server.State["ongoing"]);
 		}
 	}
