@@ -24,12 +24,12 @@ public class TutorialTests
 		return l.ToArray();
 	}
 
-	// From the title to the party edit's end (tutorial 2100 saved): terms, the prologue's plea, the second character
-	// chosen, the tutorial quest (its maze is the server's tutorial map: the first battle, the skill, the walk through
+	// From the title to the party edit's end (tutorial 2100 saved): terms, the prologue's plea, the third character
+	// (Rook) chosen, the tutorial quest (its maze is the server's tutorial map: the first battle, the skill, the walk through
 	// (2,1) and (2,2), the second battle with the berserk, the boss), the town, the summon and the recommended party.
 	static readonly string[] ToPartyEdit = Steps(
 		"tap Button_Start", "tap Toggle", "tap Button_Accept", "tap Button_Yes",
-		"tap Button_Next", "tap Button_Ok", "tap Button_CharacterSelect", Line, Line,
+		"tap Button_Next", "tap Button_Next", "tap Button_Ok", "tap Button_CharacterSelect", Line, Line,
 		Line, Line, Line, "wait 30", Turn, "wait 300", Line, "wait 30", "swipe 64 310 64 420 30", "wait 400", Line, Line,
 		"wait 60", Forward, Forward, Forward, Forward, "tap Button_Forward", "wait 60", Line, "tap Button_Forward", "wait 200", Line,
 		"wait 30", Turn, "wait 200", Turn, "wait 300", Line, Line,
@@ -64,12 +64,21 @@ public class TutorialTests
 			Assert.Equal(new[] { "TOP_SCREEN", "DOWNLOAD_SCREEN", "MAP_SCREEN", "NAME_ENTRY_SCREEN" }, screens.Take(4));
 
 			Assert.Equal(9999, (int)player["pc"]["tutorial"]);
-			int starter = (int)player["chara"].AsArray().First(c => (int)c["chara_id"] == 102)["id"];
+			int starter = (int)player["chara"].AsArray().First(c => (int)c["chara_id"] == 103)["id"];
 			Assert.Contains(starter, player["deck"][0]["deck"].AsArray().Select(n => (int)n));
 			string town = Session.LastShow(output);
 			Assert.Contains("screen MAP_SCREEN", town);
 			Assert.Contains("Label_Name: Alice", town);
 			Assert.DoesNotContain("dialog SCENARIO_PLAYER_DIALOG", town);
+
+			// Started again, the town's building hint: the canteen built and finished for the crystals its dialog names.
+			output = s.Run("tap Button_Start", "wait 100", "tap Button_Close", "wait 100", Line[0], "wait 200", "tap Button_Map_8", "wait 100", Line[0], "wait 100",
+				"tap Button_Yes", "wait 200", Line[0], "wait 200", "tap Button_Map_8", "wait 100", "show", "tap Button_Yes", "wait 100", Line[0], "wait 100", "show");
+			Assert.Contains("Label_Message: Use 3 crystals to finish Canteen now?", output);
+			Assert.Equal(1, (int)player["town_building"].AsArray().First(b => (int)b["type"] == 8)["level"]);
+			Assert.Equal(2, (int)player["pc"]["real_money_point"]);
+			Assert.Contains("\"SPTU_5\": 1", File.ReadAllText(Path.Combine(s.DataDir, "PlayerPrefs.json")));
+			Assert.DoesNotContain("dialog", Session.LastShow(output));
 		}
 	}
 
