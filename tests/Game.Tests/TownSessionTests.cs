@@ -61,8 +61,8 @@ public class TownSessionTests
 	{
 		using (Session s = new Session())
 		{
-			List<string> shows = Shows(s.Run(Town("show", "tap Button_Banner_01", "show")));
-			Assert.Contains("Button_Banner_00 Button_Banner_01", shows[0]);
+			List<string> shows = Shows(s.Run(Town("show", "tap Button_Right", "tap Button_Banner_01", "show")));
+			Assert.Contains("Button_Banner_00 Button_Banner_01 Button_Banner_02 Button_Left Button_Right", shows[0]);
 			Assert.Contains("screen QUEST_SELECT_SCREEN", shows[1]);
 		}
 	}
