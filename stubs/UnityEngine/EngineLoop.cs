@@ -30,6 +30,7 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 		internal static double _time;
 		internal static double _unscaledTime;
+		internal static readonly System.Diagnostics.Stopwatch _realtime = System.Diagnostics.Stopwatch.StartNew();
 		internal static double _fixedTime;
 		internal static float _deltaTime = 1f / 30f;
 		internal static float _unscaledDeltaTime = 1f / 30f;
@@ -95,6 +96,7 @@ namespace UnityEngine
 			QuitRequested = false;
 			_time = 0;
 			_unscaledTime = 0;
+			_realtime.Restart();
 			_fixedTime = 0;
 			_deltaTime = 1f / 30f;
 			_unscaledDeltaTime = 1f / 30f;

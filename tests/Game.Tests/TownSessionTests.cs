@@ -106,20 +106,58 @@ public class TownSessionTests
 	}
 
 	[Fact]
-	public void HeaderCountsApBackAndShowsTheTicker()
+	public void HeaderCountsApBackAsTheServerDoesAndShowsTheTicker()
 	{
 		using (Session s = new Session())
+		using (Session.Live app = s.Start())
 		{
-			// 44 AP, the 45th due in two and a half minutes: the game clock runs on in the frames of a wait (30 a second).
-			s.Server.State["pc"]["ap_time"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300 * 45 + 150;
-			List<string> shows = Shows(s.Run(Town("show", "wait 6000", "show")));
+			foreach (string c in StartTests.ToTown)
+				app.Send(c);
+			app.Send("# town");
+			app.WaitFor("> # town");
+			// 44 AP, the 45th due in eight seconds of real time, which the map learns when it opens again. The header counts it
+			// back by real time, not by the frames of a wait (each lasts at least a millisecond, far less than 1/30 s), so the
+			// next reply after it did still gives 45.
+			s.Server.State["pc"]["ap_time"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300 * 45 + 8;
+			foreach (string c in new[] { "tap MainMenuButton_01", "tap MainMenuButton_00", "wait 600", "show", "wait 9000", "show",
+				"tap MainMenuButton_01", "tap MainMenuButton_00", "show" })
+				app.Send(c);
+			List<string> shows = Shows(app.Quit());
 			Assert.Contains("Numbers_ApNow: 44\n", shows[0]);
 			Assert.Contains("Numbers_ApMax: /50", shows[0]);
-			Assert.Matches(@"Numbers_ApTime: 2[67]:\d\d", shows[0]);
+			Assert.Matches(@"Numbers_ApTime: 25:0\d", shows[0]);
 			Assert.Contains("Numbers_ApNow: 45\n", shows[1]);
+			Assert.Contains("Numbers_ApNow: 45\n", shows[2]);
 			// The ticker of the town that is on now, not the one that is over.
 			Assert.Contains("Label_0: Welcome to the stand-in server.", shows[1]);
 			Assert.DoesNotContain("The spring festival is over.", shows[1]);
+		}
+	}
+
+	// The herbalist's menu, its mix and its upgrade: each timer the client shows run out is out on the server, whose clock is
+	// the wall clock; the frames of a wait pass faster than real time.
+	[Fact]
+	public void HerbalistMixesAndUpgradesAndItsTimersRunOutWithTheServers()
+	{
+		using (Session s = new Session())
+		{
+			int potions = Item(s, 20);
+			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap Button_Map_6", "show", "tap Button_ItemMix", "tap Button_Exe_4",
+				"tap Button_Exec", "wait 300", "show", "wait 6000", "show", "tap Button_MixAccept", "show", "tap Button_Close", "tap Button_Back",
+				"tap Button_Upgrade", "tap Button_Upgrade", "wait 300", "tap Button_Back", "show", "wait 10000", "show",
+				"tap Button_Map_6", "tap Button_Back", "show")));
+			Assert.Contains("Label_Text: Herbalist", shows[0]);
+			Assert.Contains("buttons: Button_ItemShop Button_ItemMix Button_Upgrade", shows[0]);
+			Assert.Contains("Button_MixInstant", shows[1]);
+			Assert.Contains("Button_MixAccept", shows[2]);
+			Assert.Contains("Label_Title: Potion x1", shows[3]);
+			Assert.Equal(potions + 1, Item(s, 20));
+			Assert.Contains("Numbers_Time: 00:", shows[4]);
+			Assert.DoesNotContain("Numbers_Time", shows[5]);
+			// The map opened again shows what the server answers: the upgrade done, no timer.
+			Assert.DoesNotContain("Numbers_Time", shows[6]);
+			Assert.Equal(2, (int)Building(s, 6)["level"]);
+			Assert.Equal(800, (int)s.Server.State["pc"]["coin"]);
 		}
 	}
 
