@@ -4,6 +4,7 @@
 //                        over a few frames, lets go
 //   type NAME TEXT       fills the text field of that name and submits it
 //   back                 presses the device back key for one frame
+//   link MESSAGE         the open web page sends the app MESSAGE (as its Unity.call does; a link to a screen)
 //   wait N               runs N frames
 //   show                 waits until no mask covers the screen, then prints the open screens and dialogs, their
 //                        buttons a tap can reach and their texts
@@ -49,6 +50,10 @@ public class Commands
 		case "type":
 			if (words.Length >= 2)
 				return Type(words[1], line.Trim().Substring(line.Trim().IndexOf(words[1]) + words[1].Length).Trim());
+			break;
+		case "link":
+			if (words.Length >= 2)
+				return Link(line.Trim().Substring(4).Trim());
 			break;
 		case "back":
 			Input.SetKey(KeyCode.Escape, true);
@@ -99,6 +104,18 @@ public class Commands
 			return Fail("type " + name + ": no text field of that name");
 		input.value = text;
 		input.Submit();
+		EngineLoop.RunFrames(1);
+		return true;
+	}
+
+	// The page is on screen once no mask covers it; the message goes to the web view opened last.
+	bool Link(string message)
+	{
+		WebViewObject[] pages = null;
+		EngineLoop.RunUntil(() => !Masked() && (pages = UnityEngine.Object.FindObjectsOfType<WebViewObject>()).Length > 0, WaitFrames);
+		if (pages == null || pages.Length == 0)
+			return Fail("link " + message + ": no web page is open");
+		pages[pages.Length - 1].CallFromJS(message);
 		EngineLoop.RunFrames(1);
 		return true;
 	}

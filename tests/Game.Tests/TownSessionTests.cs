@@ -68,16 +68,20 @@ public class TownSessionTests
 	}
 
 	[Fact]
-	public void NewsOpensInTheWebViewAndClosesBackToTheTown()
+	public void NewsOpensInTheWebViewClosesBackToTheTownAndFollowsALinkToAScreen()
 	{
 		using (Session s = new Session())
 		{
-			string output = s.Run(Town("tap Button_Infomation", "show", "tap Button_Close", "show"));
+			// A message naming no screen (the page's own "clicked") leaves the page open.
+			string output = s.Run(Town("tap Button_Infomation", "show", "link clicked", "tap Button_Close", "show",
+				"tap Button_Infomation", "link MISSION_SCREEN", "show"));
 			List<string> shows = Shows(output);
 			Assert.Contains("dialog DIALOG_WEBVIEW", shows[0]);
 			Assert.Contains("LoadURL: " + s.Server.BaseUrl + "news.php", output.Substring(output.IndexOf("> tap Button_Infomation")));
 			Assert.DoesNotContain("dialog", shows[1]);
 			Assert.Contains("screen MAP_SCREEN", shows[1]);
+			Assert.DoesNotContain("dialog", shows[2]);
+			Assert.Contains("screen MISSION_SCREEN", shows[2]);
 		}
 	}
 

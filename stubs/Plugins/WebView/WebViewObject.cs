@@ -1,5 +1,6 @@
 // Stand-in for the unity-webview plug-in's WebViewObject: logs the address it is asked to load and the scripts it is
-// given; nothing is shown and no page runs, so the message callback is kept but never called.
+// given; nothing is shown and no page runs. A message the page sends the app (Unity.call) comes in through CallFromJS,
+// as the plug-in's native side sends it (the start's `link` command), and goes to the callback given to Init.
 using System;
 using UnityEngine;
 
@@ -10,6 +11,11 @@ public class WebViewObject : MonoBehaviour
 	public void Init(Action<string> cb = null)
 	{
 		_callback = cb;
+	}
+
+	public void CallFromJS(string message)
+	{
+		if (_callback != null) _callback(message);
 	}
 
 	public void LoadURL(string url)
