@@ -771,7 +771,9 @@ namespace GameServerStandIn
 			_handlers["Town/storePurchaseInfinity"] = (d, r) => StorePurchase(I(At(d, 0)), "infinity_lineup", I(At(d, 1)), -1, r);
 			_handlers["Town/getAds"] = (d, r) => { PutAds(r); return null; };
 			_handlers["Town/acceptAds"] = (d, r) => {
-				foreach (JsonNode o in List("town_object").Where(o => I(o["ad_flag"]) == 0 && I(o["used_flag"]) == 0))
+				// The present the odeum shows: the first unused one that is not an ad (the map's town_object[0]).
+				JsonNode o = List("town_object").FirstOrDefault(x => I(x["ad_flag"]) == 0 && I(x["used_flag"]) == 0);
+				if (o != null)
 				{
 					Give(S(o["item_id"]), I(o["item_num"]), r);
 					o["used_flag"] = 1;
@@ -1549,16 +1551,21 @@ namespace GameServerStandIn
 			return null;
 		}
 
+		// A new request from a row of the master data's sd_order: its title, text, client and material together.
 		void ReplaceOrder(JsonObject o)
 		{
-			List<JsonObject> mats = Rows("sd_item").Where(x => I(x["type"]) >= 70 && I(x["type"]) <= 80).ToList();
-			JsonObject need = mats[_rnd.Next(mats.Count)];
-			int n = 1 + _rnd.Next(3);
+			List<JsonObject> orders = Rows("sd_order").ToList();
+			JsonObject row = orders[_rnd.Next(orders.Count)];
+			JsonObject need = Row("sd_item", I(row["delivery_item_id"]));
+			int n = 1 + _rnd.Next(I(row["delivery_num_rand"]));
 			o["id"] = NextId("order") + 100;
 			o["need_items"] = new JsonArray(new JsonObject { ["item_id"] = "it" + I(need["ID"]), ["num"] = n });
 			o["reward_money"] = I(need["sell_money"]) * n * 3;
 			o["reward_exp"] = 10 * n;
 			o["reward_fp"] = 5;
+			foreach (string key in new[] { "message", "message_title", "message_result", "chara_id", "type" })
+				o[key] = row[key].DeepClone();
+			o["data_id"] = I(row["ID"]);
 			o["reload"] = Now() + 28800;
 		}
 

@@ -261,6 +261,10 @@ public class TownSessionTests
 			Assert.Equal(27, (int)s.Server.State["pc"]["real_money_point"]);
 			Assert.Contains("Button_Request_0", shows[4]);
 			Assert.Contains("Button_Get_Request_1", shows[4]);
+			// Each new request's title, text and material come from one row of the master data.
+			foreach (JsonNode o in s.Server.State["town_order"].AsArray())
+				Assert.Equal((string)o["message_title"] == "Ore wanted" ? "I need ore for the forge. it10" : "Bring herbs for the sick. it11",
+					(string)o["message"] + " " + (string)o["need_items"][0]["item_id"]);
 			Assert.Equal(0, (int)s.Server.State["town_order"][0]["reload"]);
 			Assert.True((int)s.Server.State["town_order"][1]["reload"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 		}
@@ -271,11 +275,14 @@ public class TownSessionTests
 	{
 		using (Session s = new Session())
 		{
-			int herbs = Item(s, 11);
+			int herbs = Item(s, 11), potions = Item(s, 20);
+			// A second present waits its turn: the odeum hands out the one it shows.
+			s.Server.State["town_object"].AsArray().Add(new JsonObject { ["id"] = 3, ["ad_flag"] = 0, ["used_flag"] = 0, ["item_id"] = "it20", ["item_num"] = 1 });
 			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap kirakira", "show", "tap Button_Ok", "show",
 				"tap Button_Odeum", "show", "tap Button_Ok", "show")));
 			Assert.Contains("Label_Item: Healing Herb", shows[0]);
 			Assert.Equal(herbs + 2, Item(s, 11));
+			Assert.Equal(potions, Item(s, 20));
 			Assert.DoesNotContain("kirakira", shows[1]);
 			Assert.Contains("Label_Message: No more presents today.", shows[2]);
 			Assert.DoesNotContain("Button_View", shows[2]);
