@@ -58,6 +58,8 @@ namespace GameServerStandIn
 			_handlers["Login/transfer"] = (d, r) => {
 				_state = _accounts.FirstOrDefault(a => a["transfer"] is JsonObject t && S(t["code"]) == S(At(d, 0)) && S(t["password"]) == S(At(d, 1)));
 				if (_state == null) return "rc_transfer_ng";
+				// The password is spent: the hand-over page issues the next one (Transfer/update).
+				_state["transfer"].AsObject().Remove("password");
 				r["uuid"] = _state["uuid"].DeepClone();
 				r["transfer_info"] = TransferInfo();
 				return null;
@@ -233,8 +235,6 @@ namespace GameServerStandIn
 				for (int i = 0; i < ids.Count; i++) if (!Has(S(ids[i]), I(nums[i]))) return "rc_evolution_item_update";
 				for (int i = 0; i < ids.Count; i++) Take(S(ids[i]), I(nums[i]));
 				c["chara_id"] = to;
-				c["level"] = 1;
-				c["exp"] = 0;
 				CharaStats(c);
 				Book("chara", to);
 				Progress(7, 0, 1);
@@ -534,6 +534,8 @@ namespace GameServerStandIn
 			_handlers["Mission/index"] = (d, r) => {
 				r["mission"] = Arr(MissionList());
 				r["achievement"] = List("achievement").DeepClone();
+				// Sent once: the client unlocks each achievement it is sent.
+				List("achievement").Clear();
 				PutPc(r);
 				return null;
 			};
@@ -550,6 +552,7 @@ namespace GameServerStandIn
 				Pc["mission_reward"] = 0;
 				r["mission"] = Arr(MissionList());
 				r["achievement"] = List("achievement").DeepClone();
+				List("achievement").Clear();
 				PutPc(r);
 				PutItems(r);
 				PutCharas(r);
@@ -620,7 +623,7 @@ namespace GameServerStandIn
 				try { purchase = JsonNode.Parse(S(At(d, 0)) ?? "").AsObject(); } catch (Exception) { return "rc_crystal_buy_cancel"; }
 				string product = S(purchase["productId"]);
 				JsonObject crystal = Rows("sd_crystal").FirstOrDefault(c => S(c["product_id"]) == product);
-				if (crystal == null || string.IsNullOrEmpty(S(At(d, 1)))) return "rc_crystal_buy_cancel";
+				if (crystal == null || !ReceiptCheckPasses) return "rc_crystal_buy_cancel";
 				string tid = S(purchase["orderId"]) ?? ("order" + NextId("order"));
 				// A receipt sent again (GooglePlayStoreManager keeps a purchase in its list twice) is the one already taken.
 				JsonNode known = List("receipts").FirstOrDefault(x => S(x["transaction_id"]) == tid);
@@ -636,6 +639,7 @@ namespace GameServerStandIn
 				return null;
 			};
 			_handlers["Charge/reflectReceiptAndroid"] = (d, r) => {
+				if (!ReceiptCheckPasses) return "rc_crystal_buy_cancel";
 				JsonObject last = null;
 				foreach (JsonObject rc in List("receipts").Select(n => n.AsObject()).Where(n => I(n["end_status"]) == 0))
 				{
@@ -900,7 +904,11 @@ namespace GameServerStandIn
 			if (deck == null) return "rc_party_breaker_update";
 			JsonArray bag = At(d, 4) as JsonArray ?? new JsonArray();
 			for (int i = 0; i + 1 < bag.Count; i += 2) if (!Has(S(bag[i]), I(bag[i + 1]))) return "rc_dungeon_select_item_update";
+			// A stage that takes keys (use_item) spends its price of them.
+			string key = S(row["use_item"]);
+			if (!string.IsNullOrEmpty(key) && !Has(key, I(row["price"]))) return "rc_item_not_enough";
 			if (!TakeAp(I(row["consumeap"]))) return "rc_item_not_enough";
+			if (!string.IsNullOrEmpty(key)) Take(key, I(row["price"]));
 			int id = NextId("battle_result");
 			JsonObject map = QuestMap(row, deck, Player(S(At(d, 1))), id, floor);
 			_state["ongoing"] = new JsonObject {
@@ -1098,7 +1106,7 @@ namespace GameServerStandIn
 				_state["cleared"] = cleared;
 				cleared[S(row["ID"])] = I(cleared[S(row["ID"])]) + 1;
 				AddPc("coin", I(row["getmoney"]));
-				ids.Add("it2"); values.Add(I(row["getmoney"]));
+				ids.Add("it3"); values.Add(I(row["getmoney"]));
 				GivePlayerExp(I(row["getplayerexp"]));
 				JsonObject deck = Find(List("deck"), "deck_id", I(q["deck_id"]));
 				if (deck != null)
@@ -1388,7 +1396,7 @@ namespace GameServerStandIn
 			AddPc("arena_left_battle", -1);
 			rival["is_battled"] = 1;
 			rival["is_win"] = win ? 1 : 0;
-			if (win) { Progress(27, 0, 1); Give("it2", 100, r); }
+			if (win) { Progress(27, 0, 1); Give("it3", 100, r); }
 			List<JsonObject> reached = a["total_reward_disp_list"].AsArray().Select(n => n.AsObject())
 				.Where(x => I(x["grade_min_rank"]) > before && I(x["grade_min_rank"]) <= I(Pc["arena_point"])).OrderBy(x => I(x["grade_min_rank"])).ToList();
 			JsonArray rewardIds = new JsonArray(), rewardNums = new JsonArray(), rewardPoints = new JsonArray();
@@ -1402,7 +1410,7 @@ namespace GameServerStandIn
 				}
 			r["arena_result"] = new JsonObject { ["base_point"] = Ints(basePoint), ["base_pointup"] = Ints(new[] { 0, 0, 0 }), ["streak_win_bonus"] = streakBonus,
 				["total_win_bonus"] = totalWinBonus, ["win_bonus"] = winBonus, ["combo_bonus_rate"] = comboRate, ["total_point"] = total,
-				["reward_item_id"] = Strs(win ? new[] { "it2" } : new string[0]), ["reward_item_num"] = Ints(win ? new[] { 100 } : new int[0]),
+				["reward_item_id"] = Strs(win ? new[] { "it3" } : new string[0]), ["reward_item_num"] = Ints(win ? new[] { 100 } : new int[0]),
 				["point_reward_item_id"] = rewardIds, ["point_reward_item_num"] = rewardNums, ["point_reward_point"] = rewardPoints };
 			PutArena(r);
 			PutItems(r);

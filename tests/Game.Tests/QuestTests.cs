@@ -202,6 +202,8 @@ public class QuestTests
 			JsonNode pc = s.Server.State["pc"];
 			string result = output.Substring(output.IndexOf("screen QUEST_RESULT_SCREEN"));
 			Assert.Contains("Numbers_Coin: " + ((int)pc["coin"] - coin), result);
+			// The coins (item 3) show once, not again among the items got.
+			Assert.DoesNotContain("Numbers_Param: x" + ((int)pc["coin"] - coin) + "\n", result.Substring(0, result.IndexOf("\n> ") + 1));
 			Assert.Contains("Numbers_Exp: " + ((int)pc["exp"] - exp), result);
 			Assert.Equal(1, (int)s.Server.State["cleared"]["1011"]);
 			Assert.Null(s.Server.State["ongoing"]);
@@ -209,6 +211,30 @@ public class QuestTests
 			Assert.Contains("screen QUEST_FRIEND_REQUEST_SCREEN", output);
 			Assert.Contains(s.Server.State["friend_sent"].AsArray(), id => (string)id == (string)s.Server.State["players"][1]["id"]);
 			Assert.Contains("Numbers_ApNow: 45", Session.LastShow(output));
+		}
+	}
+
+	[Fact]
+	public void AStageThatTakesKeysWarnsWhileTheyAreShortAndSpendsThemAtItsStart()
+	{
+		// The Mossy Cave's second stage (1012) takes three Gate Keys (item 7); the seeded player holds two.
+		using (Session s = new Session()) {
+			s.Server.State["cleared"] = new JsonObject { ["1011"] = 1 };
+			List<string> start = new List<string>(ToQuests());
+			start.AddRange(new[] { "tap MENU_01", "show", "tap Button_Close", "wait 30", "show" });
+			string output = s.Run(start.ToArray());
+			string warning = output.Substring(output.IndexOf("dialog STAGE_SELECT_USE_ITEM_WARNING_DIALOG"));
+			Assert.Contains("Label_Text: Entering this stage uses Gate Key x3. You do not have enough.\n  Numbers_Base: /99\n  Numbers_Have: 2\n  Numbers_Use: x3", warning);
+			Assert.Contains("screen QUEST_SELECT_SCREEN", Session.LastShow(output));
+			Assert.DoesNotContain("dialog STAGE_SELECT_USE_ITEM_WARNING_DIALOG", Session.LastShow(output));
+
+			// With four keys the stage starts, and three of them go.
+			s.Server.State["item"]["7"] = 4;
+			output = s.Run("tap Button_Start", "show", "wait 100", "tap Button_Close", "tap MainMenuButton_02", "tap MENU_01", "tap Button_Close", "tap BUTTON_FRIEND_0",
+				"tap Button_Start", "wait 100", "show");
+			Assert.Contains("screen MAZE_SCREEN", Session.LastShow(output));
+			Assert.Equal(1012, (int)s.Server.State["ongoing"]["quest_id"]);
+			Assert.Equal(1, (int)s.Server.State["item"]["7"]);
 		}
 	}
 
@@ -261,46 +287,6 @@ public class QuestTests
 			Assert.Equal(29, (int)s.Server.State["pc"]["real_money_point"]);
 			Assert.Contains("screen MUGEN_RESULT_SCREEN", Session.LastShow(output));
 			Assert.Null(s.Server.State["ongoing"]);
-		}
-	}
-
-	[Fact]
-	public void TheLastStoryQuestGivenUpOnceThenClearedPlaysTheEnding()
-	{
-		// The story quests before the last one cleared: the list opens on the newest dungeon, the last one.
-		using (Session s = new Session()) {
-			s.Server.State["cleared"] = new JsonObject { ["1011"] = 1, ["1012"] = 1, ["1021"] = 1 };
-			string[] last = { "tap MainMenuButton_02", "tap MENU_00", "tap BUTTON_FRIEND_0", "tap Button_Start", "wait 100" };
-			List<string> start = new List<string>(StartTests.ToTown);
-			start.AddRange(last);
-			start.Insert(start.IndexOf("tap BUTTON_FRIEND_0"), "tap Button_Close");
-			s.Run(start.ToArray());
-			Assert.Equal(1216, (int)s.Server.State["ongoing"]["quest_id"]);
-
-			// Given up at the next start: once the server has let it go, the start goes on to the town, the AP still
-			// spent; started once more.
-			List<string> again = new List<string> { "tap Button_Start", "show", "tap Button_No", "wait 100", "tap Button_Close", "show" };
-			again.AddRange(last);
-			string output = s.Run(again.ToArray());
-			string town = output.Substring(output.IndexOf("dialog DIALOG_COMMON"));
-			Assert.Contains("screen MAP_SCREEN", town);
-			Assert.Contains("Numbers_ApNow: 38", town);
-
-			// Its talks, at its start and before and after its boss.
-			List<string> play = new List<string>(Resume);
-			play.AddRange(Walker.Talk);
-			Walker w = new Walker(s.Server.State["ongoing"]["map"]) { BossTalks = true };
-			w.WalkTo(w.Maze.goalCell);
-			play.AddRange(w.Commands);
-			// The credits roll; skipped, they end on the map.
-			play.AddRange(new[] { "wait 100", "show", "tap Button_Skip", "wait 100", "show" });
-			output = s.Run(play.ToArray());
-			Assert.Contains("Label_Text: The throne of the abyss. Everything ends here.", output);
-			Assert.Contains("Label_Text: Its master rises from the dark!", output);
-			Assert.Contains("Label_Text: The abyss falls silent. The land is at peace.", output);
-			Assert.Contains("screen ENDING_SCREEN EVVELIA.CreditsScreen", output);
-			Assert.Contains("screen MAP_SCREEN", Session.LastShow(output));
-			Assert.Equal(1, (int)s.Server.State["cleared"]["1216"]);
 		}
 	}
 

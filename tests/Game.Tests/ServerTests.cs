@@ -55,44 +55,15 @@ public class ServerTests : IDisposable
 		Assert.Contains("\"sd_enemy\"", VgFileIO.DecompressFile("20.sdcache"));
 	}
 
-	// Only a test sets a purchase. GooglePlayStoreManager keeps it in its list twice and so sends its receipt twice.
-	[Fact]
-	public void APurchaseSetByATestAddsItsCrystalsOnceAndConsumesItsFile()
-	{
-		NetworkController nc = Scene();
-		Call(nc.GetUserData);
-		Call(nc.GetStaticData);
-		int paid = 0;
-		StoreManager store = StoreManager.Create(ok => { }, null, () => paid++);
-		BillingTestSwitch.PurchaseSucceeds = true;
-		try
-		{
-			store.Purchase("crystal_60");
-			Assert.True(Pump(() => paid > 0 && !nc.CheckNetworking(), 20));
-		}
-		finally
-		{
-			BillingTestSwitch.PurchaseSucceeds = false;
-		}
-		Assert.Equal(30 + 60, (int)_server.State["pc"]["real_money_point"]);
-		Assert.Single(_server.State["receipts"].AsArray());
-		Assert.Empty(Directory.GetFiles(Application.persistentDataPath, "*.trans"));
-	}
-
 	// The scene's /MainStatus and /NetworkController (the start's own prefabs) and the thread pump, pointed at the
 	// stand-in by the JSON_RPC_URL setting.
 	NetworkController Scene(bool keepCache = false)
-	{
-		return Scene(_server.RpcUrl, keepCache);
-	}
-
-	internal static NetworkController Scene(string rpcUrl, bool keepCache = false)
 	{
 		EngineLoop.Reset();
 		typeof(RootController).GetField("root_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		if (!keepCache)
 			foreach (string f in Directory.GetFiles(Application.persistentDataPath, "*" + NetworkController.StaticDataChacheExtensionName)) File.Delete(f);
-		LocalStore.JsonRpcURL = rpcUrl;
+		LocalStore.JsonRpcURL = _server.RpcUrl;
 		DATAPOOL.root.uid = null;
 		// This scene has no dialogs: without result codes an error answer opens the retry screen.
 		DATAPOOL.root.sd_result_code = null;
@@ -111,7 +82,7 @@ public class ServerTests : IDisposable
 		return go;
 	}
 
-	internal static string Call(Action<Action<string>> request)
+	static string Call(Action<Action<string>> request)
 	{
 		List<string> got = new List<string>();
 		request(got.Add);

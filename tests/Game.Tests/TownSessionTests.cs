@@ -16,15 +16,7 @@ public class TownSessionTests
 	// What each show printed once the town was reached, in order.
 	static List<string> Shows(string output)
 	{
-		List<string> shows = new List<string>();
-		string rest = output.Substring(output.IndexOf("> # town"));
-		for (int i = rest.IndexOf("> show"); i >= 0; i = rest.IndexOf("> show", i + 6))
-		{
-			string block = rest.Substring(i + 6);
-			int end = block.IndexOf("\n> ");
-			shows.Add(end < 0 ? block : block.Substring(0, end));
-		}
-		return shows;
+		return Session.Shows(output.Substring(output.IndexOf("> # town"))).ToList();
 	}
 
 	static JsonNode Building(Session s, int type)
@@ -235,6 +227,21 @@ public class TownSessionTests
 			Assert.Equal(ethers + 2, Item(s, 21));
 			Assert.Contains("Numbers_Money1: 975", shows[2]);
 			Assert.DoesNotContain("SHOP_ITEM_1", shows[2]);
+		}
+	}
+
+	// The warehouse sells a potion for the coins its confirm dialog shows.
+	[Fact]
+	public void WarehouseSellsAnItemForTheCoinsShown()
+	{
+		using (Session s = new Session())
+		{
+			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap Button_Map_5", "tap Button_Sale", "tap item_000", "tap Button_Decide", "show",
+				"tap Button_Yes", "wait 10", "show")));
+			Assert.Contains("Label_Title: Sell\n  Label_Name: Potion\n  Label_Message: Sell this item?\n  Numbers_ItemNum: 1\n  Numbers_Coin: 15", shows[0]);
+			Assert.Equal(2, Item(s, 20));
+			Assert.Equal(1015, (int)s.Server.State["pc"]["coin"]);
+			Assert.DoesNotContain("ITEM_SELL_CONFIRM_DIALOG", shows[1]);
 		}
 	}
 
