@@ -111,17 +111,17 @@ public class TownSessionTests
 				app.Send(c);
 			app.Send("# town");
 			app.WaitFor("> # town");
-			// 44 AP, the 45th due in eight seconds of real time, which the map learns when it opens again. The header counts it
+			// 44 AP, the 45th due in twelve seconds of real time, which the map learns when it opens again. The header counts it
 			// back by real time, not by the frames of a wait (each lasts at least a millisecond, far less than 1/30 s), so the
 			// next reply after it did still gives 45.
-			s.Server.State["pc"]["ap_time"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300 * 45 + 8;
-			foreach (string c in new[] { "tap MainMenuButton_01", "tap MainMenuButton_00", "wait 600", "show", "wait 9000", "show",
+			s.Server.State["pc"]["ap_time"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300 * 45 + 12;
+			foreach (string c in new[] { "tap MainMenuButton_01", "tap MainMenuButton_00", "wait 450", "show", "wait 13000", "show",
 				"tap MainMenuButton_01", "tap MainMenuButton_00", "show" })
 				app.Send(c);
 			List<string> shows = Shows(app.Quit());
 			Assert.Contains("Numbers_ApNow: 44\n", shows[0]);
 			Assert.Contains("Numbers_ApMax: /50", shows[0]);
-			Assert.Matches(@"Numbers_ApTime: 25:0\d", shows[0]);
+			Assert.Matches(@"Numbers_ApTime: 25:(0\d|1[0-2])", shows[0]);
 			Assert.Contains("Numbers_ApNow: 45\n", shows[1]);
 			Assert.Contains("Numbers_ApNow: 45\n", shows[2]);
 			// The ticker of the town that is on now, not the one that is over.
@@ -139,8 +139,8 @@ public class TownSessionTests
 		{
 			int potions = Item(s, 20);
 			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap Button_Map_6", "show", "tap Button_ItemMix", "tap Button_Exe_4",
-				"tap Button_Exec", "wait 300", "show", "wait 6000", "show", "tap Button_MixAccept", "show", "tap Button_Close", "tap Button_Back",
-				"tap Button_Upgrade", "tap Button_Upgrade", "wait 300", "tap Button_Back", "show", "wait 10000", "show",
+				"tap Button_Exec", "show", "wait 6000", "show", "tap Button_MixAccept", "show", "tap Button_Close", "tap Button_Back",
+				"tap Button_Upgrade", "tap Button_Upgrade", "wait 300", "tap Button_Back", "wait 450", "show", "wait 10000", "show",
 				"tap Button_Map_6", "tap Button_Back", "show")));
 			Assert.Contains("Label_Text: Herbalist", shows[0]);
 			Assert.Contains("buttons: Button_ItemShop Button_ItemMix Button_Upgrade", shows[0]);
