@@ -53,23 +53,27 @@ public class TownSessionTests
 	{
 		using (Session s = new Session())
 		{
-			List<string> shows = Shows(s.Run(Town("show", "tap Button_Banner_01", "show")));
-			Assert.Contains("Button_Banner_00 Button_Banner_01", shows[0]);
+			List<string> shows = Shows(s.Run(Town("show", "tap Button_Right", "tap Button_Banner_01", "show")));
+			Assert.Contains("Button_Banner_00 Button_Banner_01 Button_Banner_02 Button_Left Button_Right", shows[0]);
 			Assert.Contains("screen QUEST_SELECT_SCREEN", shows[1]);
 		}
 	}
 
 	[Fact]
-	public void NewsOpensInTheWebViewAndClosesBackToTheTown()
+	public void NewsOpensInTheWebViewClosesBackToTheTownAndFollowsALinkToAScreen()
 	{
 		using (Session s = new Session())
 		{
-			string output = s.Run(Town("tap Button_Infomation", "show", "tap Button_Close", "show"));
+			// A message naming no screen (the page's own "clicked") leaves the page open.
+			string output = s.Run(Town("tap Button_Infomation", "show", "link clicked", "tap Button_Close", "show",
+				"tap Button_Infomation", "link MISSION_SCREEN", "show"));
 			List<string> shows = Shows(output);
 			Assert.Contains("dialog DIALOG_WEBVIEW", shows[0]);
 			Assert.Contains("LoadURL: " + s.Server.BaseUrl + "news.php", output.Substring(output.IndexOf("> tap Button_Infomation")));
 			Assert.DoesNotContain("dialog", shows[1]);
 			Assert.Contains("screen MAP_SCREEN", shows[1]);
+			Assert.DoesNotContain("dialog", shows[2]);
+			Assert.Contains("screen MISSION_SCREEN", shows[2]);
 		}
 	}
 
@@ -98,20 +102,58 @@ public class TownSessionTests
 	}
 
 	[Fact]
-	public void HeaderCountsApBackAndShowsTheTicker()
+	public void HeaderCountsApBackAsTheServerDoesAndShowsTheTicker()
 	{
 		using (Session s = new Session())
+		using (Session.Live app = s.Start())
 		{
-			// 44 AP, the 45th due in two and a half minutes: the game clock runs on in the frames of a wait (30 a second).
-			s.Server.State["pc"]["ap_time"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300 * 45 + 150;
-			List<string> shows = Shows(s.Run(Town("show", "wait 6000", "show")));
+			foreach (string c in StartTests.ToTown)
+				app.Send(c);
+			app.Send("# town");
+			app.WaitFor("> # town");
+			// 44 AP, the 45th due in twelve seconds of real time, which the map learns when it opens again. The header counts it
+			// back by real time, not by the frames of a wait (each lasts at least a millisecond, far less than 1/30 s), so the
+			// next reply after it did still gives 45.
+			s.Server.State["pc"]["ap_time"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300 * 45 + 12;
+			foreach (string c in new[] { "tap MainMenuButton_01", "tap MainMenuButton_00", "wait 450", "show", "wait 13000", "show",
+				"tap MainMenuButton_01", "tap MainMenuButton_00", "show" })
+				app.Send(c);
+			List<string> shows = Shows(app.Quit());
 			Assert.Contains("Numbers_ApNow: 44\n", shows[0]);
 			Assert.Contains("Numbers_ApMax: /50", shows[0]);
-			Assert.Matches(@"Numbers_ApTime: 2[67]:\d\d", shows[0]);
+			Assert.Matches(@"Numbers_ApTime: 25:(0\d|1[0-2])", shows[0]);
 			Assert.Contains("Numbers_ApNow: 45\n", shows[1]);
+			Assert.Contains("Numbers_ApNow: 45\n", shows[2]);
 			// The ticker of the town that is on now, not the one that is over.
 			Assert.Contains("Label_0: Welcome to the stand-in server.", shows[1]);
 			Assert.DoesNotContain("The spring festival is over.", shows[1]);
+		}
+	}
+
+	// The herbalist's menu, its mix and its upgrade: each timer the client shows run out is out on the server, whose clock is
+	// the wall clock; the frames of a wait pass faster than real time.
+	[Fact]
+	public void HerbalistMixesAndUpgradesAndItsTimersRunOutWithTheServers()
+	{
+		using (Session s = new Session())
+		{
+			int potions = Item(s, 20);
+			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap Button_Map_6", "show", "tap Button_ItemMix", "tap Button_Exe_4",
+				"tap Button_Exec", "show", "wait 6000", "show", "tap Button_MixAccept", "show", "tap Button_Close", "tap Button_Back",
+				"tap Button_Upgrade", "tap Button_Upgrade", "wait 300", "tap Button_Back", "wait 450", "show", "wait 10000", "show",
+				"tap Button_Map_6", "tap Button_Back", "show")));
+			Assert.Contains("Label_Text: Herbalist", shows[0]);
+			Assert.Contains("buttons: Button_ItemShop Button_ItemMix Button_Upgrade", shows[0]);
+			Assert.Contains("Button_MixInstant", shows[1]);
+			Assert.Contains("Button_MixAccept", shows[2]);
+			Assert.Contains("Label_Title: Potion x1", shows[3]);
+			Assert.Equal(potions + 1, Item(s, 20));
+			Assert.Contains("Numbers_Time: 00:", shows[4]);
+			Assert.DoesNotContain("Numbers_Time", shows[5]);
+			// The map opened again shows what the server answers: the upgrade done, no timer.
+			Assert.DoesNotContain("Numbers_Time", shows[6]);
+			Assert.Equal(2, (int)Building(s, 6)["level"]);
+			Assert.Equal(800, (int)s.Server.State["pc"]["coin"]);
 		}
 	}
 
@@ -226,6 +268,10 @@ public class TownSessionTests
 			Assert.Equal(27, (int)s.Server.State["pc"]["real_money_point"]);
 			Assert.Contains("Button_Request_0", shows[4]);
 			Assert.Contains("Button_Get_Request_1", shows[4]);
+			// Each new request's title, text and material come from one row of the master data.
+			foreach (JsonNode o in s.Server.State["town_order"].AsArray())
+				Assert.Equal((string)o["message_title"] == "Ore wanted" ? "I need ore for the forge. it10" : "Bring herbs for the sick. it11",
+					(string)o["message"] + " " + (string)o["need_items"][0]["item_id"]);
 			Assert.Equal(0, (int)s.Server.State["town_order"][0]["reload"]);
 			Assert.True((int)s.Server.State["town_order"][1]["reload"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 		}
@@ -236,11 +282,14 @@ public class TownSessionTests
 	{
 		using (Session s = new Session())
 		{
-			int herbs = Item(s, 11);
+			int herbs = Item(s, 11), potions = Item(s, 20);
+			// A second present waits its turn: the odeum hands out the one it shows.
+			s.Server.State["town_object"].AsArray().Add(new JsonObject { ["id"] = 3, ["ad_flag"] = 0, ["used_flag"] = 0, ["item_id"] = "it20", ["item_num"] = 1 });
 			List<string> shows = Shows(s.Run(Town("tap Button_MapToggle", "tap kirakira", "show", "tap Button_Ok", "show",
 				"tap Button_Odeum", "show", "tap Button_Ok", "show")));
 			Assert.Contains("Label_Item: Healing Herb", shows[0]);
 			Assert.Equal(herbs + 2, Item(s, 11));
+			Assert.Equal(potions, Item(s, 20));
 			Assert.DoesNotContain("kirakira", shows[1]);
 			Assert.Contains("Label_Message: No more presents today.", shows[2]);
 			Assert.DoesNotContain("Button_View", shows[2]);
