@@ -193,4 +193,18 @@ public class CharacterTests
 			Assert.Contains("Numbers_Level: 60\n", detail);
 		}
 	}
+
+	// The material tab shows the numbers of the items the seed's book names by id; a held Gate Key (item 7, book
+	// number 9) opens its detail.
+	[Fact]
+	public void BookShowsAHeldMaterial()
+	{
+		using (Session s = new Session()) {
+			string output = s.Run(Town("tap MainMenuButton_05", "tap BUTTON_BOOK", "tap Tab_Material", "wait 30", "tap item_006", "show"));
+			string book = Session.LastShow(output);
+			Assert.Contains("Numbers_No: 5\n  Numbers_No: 9\n", book);
+			Assert.Contains("dialog WEAPON_DETAIL", book);
+			Assert.Contains("Label_Name: Gate Key", book);
+		}
+	}
 }
