@@ -74,7 +74,7 @@ public class QuestTests
 				{
 					if (At == Maze.goalCell && BossTalks)
 						Commands.AddRange(Talk);
-					Commands.AddRange(At == Maze.goalCell && BossWithSkills ? SkillFight() : Fight());
+					Commands.AddRange(At == Maze.goalCell && BossWithSkills ? SkillFight() : At == Maze.goalCell && Watched ? new List<string> { FightMark } : Fight());
 					if (At == Maze.goalCell && BossTalks)
 						Commands.AddRange(Talk);
 				}
@@ -89,7 +89,8 @@ public class QuestTests
 		public static readonly string[] Turn = new[] { 64, 192, 320, 448, 576 }.Select(x => "swipe " + x + " 310 " + x + " 310")
 			.Concat(new[] { 576, 448, 320, 192, 64 }.Select(x => "swipe " + x + " 146 " + x + " 146")).ToArray();
 
-		// Turns until the battle is surely over; a press in the maze only faces the party forward.
+		// Turns until the battle is surely over; a press in the maze faces the party forward (and saves its cell: after an
+		// endless floor's last battle, under the floor result, that cell is where the next floor starts).
 		static List<string> Fight(int rounds = 16)
 		{
 			List<string> c = new List<string>();
@@ -103,6 +104,10 @@ public class QuestTests
 		// The boss is fought with skills: each card of the upper row in turn is held (its skill charges when it has come
 		// round) and flicked up (the skill goes off), then every card that has not acted is pressed.
 		public bool BossWithSkills;
+
+		// With Watched the goal's fight is this one line, which RunWatched plays until the battle is won.
+		public bool Watched;
+		public const string FightMark = "# fight";
 
 		static List<string> SkillFight()
 		{
@@ -161,11 +166,37 @@ public class QuestTests
 	internal static readonly string[] Resume = { "tap Button_Start", "show", "tap Button_Yes", "wait 100" };
 
 	// The maze of the quest just started, walked to its goal.
-	internal static List<string> ToGoal(JsonNode map)
+	internal static List<string> ToGoal(JsonNode map, bool watched = false)
 	{
-		Walker w = new Walker(map);
+		Walker w = new Walker(map) { Watched = watched };
 		w.WalkTo(w.Maze.goalCell);
 		return w.Commands;
+	}
+
+	// The app run through the commands; at the goal's fight the cards are pressed one at a time until the battle is won,
+	// so that no press reaches the maze after it.
+	static string RunWatched(Session s, IEnumerable<string> commands)
+	{
+		using (Session.Live app = s.Start()) {
+			int mark = 0;
+			foreach (string c in commands) {
+				if (c != Walker.FightMark) {
+					app.Send(c);
+					continue;
+				}
+				app.Send("# " + ++mark);
+				app.WaitFor("> # " + mark);
+				int won = Regex.Matches(app.Output, "Player is Win").Count;
+				for (int press = 0; press < 16 * Walker.Turn.Length && Regex.Matches(app.Output, "Player is Win").Count == won; press++) {
+					app.Send(Walker.Turn[press % Walker.Turn.Length]);
+					if (press % Walker.Turn.Length == Walker.Turn.Length - 1)
+						app.Send("wait 120");
+					app.Send("# " + ++mark);
+					app.WaitFor("> # " + mark);
+				}
+			}
+			return app.Quit();
+		}
 	}
 
 	[Fact]
@@ -265,9 +296,9 @@ public class QuestTests
 			// The floor mission (sd_mission type 18) shows on entering; the first floor down clears it.
 			List<string> play = new List<string>(Resume);
 			play.AddRange(new[] { "show", "tap Button_Close" });
-			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"]));
+			play.AddRange(ToGoal(s.Server.State["ongoing"]["map"], true));
 			play.AddRange(new[] { "wait 200", "show", "tap Button_Next", "wait 60", "show" });
-			output = s.Run(play.ToArray());
+			output = RunWatched(s, play);
 			string mission = output.Substring(output.IndexOf("dialog MUGEN_MISSION_DIALOG"));
 			Assert.Contains("Label_Mission: Clear floor 1 of the endless dungeon.", mission);
 			Assert.Contains("Label_Title: Floor mission", mission);

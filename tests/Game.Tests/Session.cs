@@ -98,6 +98,9 @@ public sealed class Session : IDisposable
 			_p.StandardInput.Flush();
 		}
 
+		/// <summary>What the app has printed so far.</summary>
+		public string Output { get { lock (_out) return _out.ToString(); } }
+
 		public void WaitFor(string text, int seconds = 60)
 		{
 			for (int i = 0; i < seconds * 10; i++) {
