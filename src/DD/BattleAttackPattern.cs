@@ -117,14 +117,15 @@ namespace DD
 			// A pattern of n slots draws n - 1 segments, one per pair of neighbours.
 			int endNum = _currentSDBattlePattern.pattern.Length - 1;
 
-			// The segments are built once and reused; a later pattern with more points than the
-			// first would go past the arrays until Release clears them.
-			if (null == this._goLineBallList)
+			// The segments are built once and reused; a later pattern with more points than
+			// before adds the missing segments.
+			if (null == this._goLineBallList || this._goLineBallList.Length < endNum)
 			{
-				_goLineBallList = new GameObject[endNum];
-				_spriteLineBallList = new UISprite[endNum];
+				int oldNum = (null == _goLineBallList) ? 0 : _goLineBallList.Length;
+				System.Array.Resize(ref _goLineBallList, endNum);
+				System.Array.Resize(ref _spriteLineBallList, endNum);
 
-				for (int i = 0; i < endNum; ++i)
+				for (int i = oldNum; i < endNum; ++i)
 				{
 					_goLineBallList[i] = NGUITools.AddChild(gameObject, _prefabLineBall);
 					_spriteLineBallList[i] = _goLineBallList[i].transform.Find("Sprite").GetComponent<UISprite>();
