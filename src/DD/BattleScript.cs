@@ -2596,6 +2596,10 @@ public class BattleScript : MonoBehaviour, IBattlePhaseVisualize
             staticdata.SkillEffectPrefab gra = EVVELIA.dd_DataPool.root.GetSDSkillEffectPrefabData(skillfix.skillgra[0]);
             EVVELIA.RootController.root.effectController.SetSkillEffectAll(targets, gra, forEnemy, _animEffectManager, _dungeonScreen, this.OnEndSpawnSkillEffectPrefabAll);
         }
+        else
+        {
+            NextSkillAttack();
+        }
 
         if (turn is BattleEnemyOnly)
         {

@@ -840,13 +840,17 @@ namespace DD
 		{
 			Debug.Log("-------------------------------------SpawnSkillEffectPrefabAll");
 			_invokerSkillEffectAll = invoker;
-			// Only skill_effect_gra_type 1 spawns anything. For other types,
-			// OnEndSpawnSkillEffectPrefabAll is never called, and no completion is counted.
+			// Only skill_effect_gra_type 1 spawns anything. Other types count the completion at once.
 			if( skillfix.skill_effect_gra_type == 1 )
 			{
 				var sk = dd_DataPool.root.GetSDSkillEffectPrefabData(skillfix.skillgra[0]);
 
 				EVVELIA.RootController.root.effectController.SetSkillEffectAll(targets, sk, forEnemy, _animEffectManager, null, OnEndSpawnSkillEffectPrefabAll);
+			}
+			else
+			{
+				AttackVisualDone ();
+				StartCoroutine("WaitForNextAttack");
 			}
 		
 		}
