@@ -311,6 +311,7 @@ namespace DD
 				else
 				{
 					Debug.Log("badstatus ---- can not attack");
+					phaseState = PhaseState.WAIT_FOR_ATTCK_CHAR_ACTION;
 					StartCoroutine("WaitForNextAttack");
 					AttackVisualDone();
 				}
