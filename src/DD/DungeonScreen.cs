@@ -975,13 +975,28 @@ namespace DD
 			case "Button_Ok":
 				DataDungeon.root.SaveProgressQuestDataCacheFile();
 				if(DataKnapsack.root.CheckItemOver()){
-					RootController.root.dialogController.SetDialog(DIALOG_ID.DIALOG_COMMON, OnItemOverDialog, (object) CDIALOG_ID.MUGEN_ITEM_OVER);
+					RootController.root.dialogController.SetDialog(DIALOG_ID.DIALOG_COMMON, OnNextFloorItemOverDialog, (object) CDIALOG_ID.MUGEN_ITEM_OVER);
 				}else{
 					SetNextFloor();
 				}
 				break;
 			}
 
+		}
+
+		private void OnNextFloorItemOverDialog(GameObject go, string buttonname)
+		{
+			RootController.root.dialogController.ReleaseDialog(go);
+			this.OpenItemDialog(null, EndNextFloorItemDelete, DungeonKnapsack.TYPE.ITEM_DELETE);
+		}
+
+		private void EndNextFloorItemDelete(bool isUse, int just_stub_itemId)
+		{
+			if (DataKnapsack.root.CheckItemOver()) {
+				RootController.root.dialogController.SetDialog(DIALOG_ID.DIALOG_COMMON, OnNextFloorItemOverDialog, (object) CDIALOG_ID.MUGEN_ITEM_OVER);
+			} else {
+				SetNextFloor();
+			}
 		}
 
 		/// <summary>
