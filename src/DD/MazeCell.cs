@@ -539,7 +539,7 @@ namespace DD {
 						if (
 							c.westCell.hasNorthEastPirror ||
 							c.northCell.hasSouthWestPirror ||
-							c.northWestCell.hasSouthWestPirror
+							c.northWestCell.hasSouthEastPirror
 						) {
 							c.wallFlags &= ~BIT_PIRROR_NW;
 						}
