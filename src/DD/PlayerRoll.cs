@@ -570,6 +570,9 @@ if ( _rushValue >= 0.15f ) {
 		private System.Action<int> _singleAttack;
 		private void BerserkAttackOne() {
 			int charaNum = 0;
+			if(!deckScript.Take(DECK_LENGTH).Any(s => s.GetBCP().badStatus == null || s.GetBCP().badStatus.detail1 == 1)){
+				return;
+			}
 			// Keeps drawing slots until one has no bad status or has detail1 == 1.
 			while(true){//崩れた要素は無視して再抽選
 				charaNum = UnityEngine.Random.Range(0,DECK_LENGTH);
