@@ -279,11 +279,13 @@ public class PlayerSlotChar : MonoBehaviour,IBattleActorVisual {
 		skillTurnNumber.UpdateDepth(4);
 		//バーサーク検出
 		bool canDo = (cnt <= 0 );
-		// Whenever the stored flag differs from canDo, the ready state is switched on and the
-		// ready effect starts.
+		// Whenever the stored flag differs from canDo, the ready state is set to canDo, and the
+		// ready effect starts when it becomes ready.
 		if( _canSkill != canDo){
-			SetCanSkill( true );
-			StartCanSkillEffect();
+			SetCanSkill( canDo );
+			if( canDo ){
+				StartCanSkillEffect();
+			}
 		}
 	}
 	
