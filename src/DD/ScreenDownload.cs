@@ -297,7 +297,7 @@ namespace DD
 		
 		private void OnGetTownIndex(string result)
 		{
-			if (result != "rc_normal") {
+			if (!CheckResult(result, "OnGetTownIndex")) {
 				return;
 			}
 			RootController.root.networkController.SetNetworkMask(false);
@@ -307,7 +307,7 @@ namespace DD
 		
 		private void OnGetTutorialMission(string result)
 		{
-			if (result != "rc_normal") {
+			if (!CheckResult(result, "OnGetTutorialMission")) {
 				return;
 			}
 			_isTutorial = true;
@@ -448,6 +448,7 @@ namespace DD
 		private void OnGetQuestList(string result)
 		{
 			if (result != "rc_normal") {
+				RootController.root.networkController.SetNetworkMask(false);
 				Debug.Log("OnGetQuestList error = " + result);
 				return;
 			}
@@ -472,6 +473,7 @@ namespace DD
 		private void OnStartTutorialQuest(string result)
 		{
 			if (result != "rc_normal") {
+				RootController.root.networkController.SetNetworkMask(false);
 				Debug.Log("OnStartTutorialQuest error = " + result);
 				return;
 			}
