@@ -145,7 +145,7 @@ namespace DDBattle
 
 			// Keeps the skill on the rebuilt holders from firing at once. This only runs when the
 			// first holder already reports zero uses remaining.
-			if (!this.canSkill)
+			if (this.canSkill)
 			{
 				this.skills[0].SetSkillInvokeRest(1);
 			}
