@@ -673,7 +673,7 @@ namespace DDBattle
 		}
 		public override int HealTurn(int reduce, staticdata.skill skill, EVVELIA.XorShiftRnd sharedRnd)
 		{
-			return NullApplyBuff.ApplyForInt(reduce, skill, null);
+			return NullApplyBuff.ApplyForInt(reduce, skill, sharedRnd);
 		}
 	}
 	internal class A26 : NullApplyBuff
@@ -683,7 +683,7 @@ namespace DDBattle
 		}
 		public override int SubtractSkillTurn(int reduce, staticdata.skill skill, EVVELIA.XorShiftRnd sharedRnd)
 		{
-			return NullApplyBuff.ApplyForInt(reduce, skill, null);
+			return NullApplyBuff.ApplyForInt(reduce, skill, sharedRnd);
 		}
 	}
 	internal class A27 : NullApplyBuff
