@@ -44,7 +44,7 @@ namespace EVVELIA
 			"attribute_moji_fire",
 			"attribute_moji_water",
 			"attribute_moji_earth",
-			"atr_icon_thunder_s",
+			"attribute_moji_thunder",
 			"attribute_moji_wind",
 			"attribute_moji_light",
 			"attribute_moji_dark"
@@ -604,6 +604,8 @@ namespace EVVELIA
 			_numbersSpd.UpdateNumber(_charaData.spd.ToString(), color,false);
 			_numbersAtk.UpdateNumber(_charaData.atk.ToString(), color,false);
 			_numbersDef.UpdateNumber(_charaData.def.ToString(), color,false);
+			_numbersMag.UpdateNumber(_charaData.mag.ToString(), color,false);
+			_numbersRes.UpdateNumber(_charaData.res.ToString(), color,false);
 		}
 
 		private void UpdateFavorite()
