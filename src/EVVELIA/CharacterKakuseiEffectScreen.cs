@@ -54,11 +54,11 @@ namespace EVVELIA
         void OnPlayerMainReady(string result)
         {
             string[] graids = DataCharacter.root.itemgraidsK;
-            // This takes exactly three material ids, so the confirm screen must always store at
-            // least three.
-            _playermain.ReplaceTexture("wmerge_material_2", graids[0]);
-            _playermain.ReplaceTexture("wmerge_material_4", graids[1]);
-            _playermain.ReplaceTexture("wmerge_material_5", graids[2]);
+            // This takes up to three material ids and replaces only the slots that have an id
+            // stored by the confirm screen.
+            if (graids.Length > 0) _playermain.ReplaceTexture("wmerge_material_2", graids[0]);
+            if (graids.Length > 1) _playermain.ReplaceTexture("wmerge_material_4", graids[1]);
+            if (graids.Length > 2) _playermain.ReplaceTexture("wmerge_material_5", graids[2]);
 
             _playermain.ReplaceTexture("base_dummy", "chara" + _characterB.gra_id, "chara", true, OnReplaceTexture);       // キャラの表情
         }
