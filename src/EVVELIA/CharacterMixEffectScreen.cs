@@ -86,6 +86,7 @@ public class CharacterMixEffectScreen : ScreenBase {
         _newawake = dd_DataCommon.root._selectChara.awake;
         
         _lwfstatus = 0;
+        _currentlevel = dd_DataCommon.root._mergebaselevel;
 
 		_materialnum = 0;
 		for( int i=0; i<_charamaterials.Length; i++)
@@ -437,8 +438,9 @@ public class CharacterMixEffectScreen : ScreenBase {
                             return;
                         }
                         TweenAlpha tweener = TweenAlpha.Begin(_panelstatus, 0.5f, 0.0f);
+                        int laststatus = _lwfstatus;
                         _lwfstatus = 11;
-                        if (_lwfstatus == 5)
+                        if (laststatus == 5)
                         {
                             _playermerge.Play(OnPlayRebirth, "_end_rebirth", new string[] { "finish" }, new bool[] { true });
                         }
