@@ -142,8 +142,8 @@ namespace EVVELIA
 			
 			this._dialogQue.Enqueue( que );
 			
-			// Each request starts its own coroutine, so several can be running and each dequeues
-			// whichever request is next.
+			// Each request starts a coroutine, but OpenDialog returns at once while another dialog
+			// is opening; the queued request is then opened from OnOpenScreen.
 			StartCoroutine("OpenDialog");
 		}
 
@@ -166,6 +166,10 @@ namespace EVVELIA
 		/// </summary>
 		private IEnumerator OpenDialog()
 		{
+			if( _isOpening )
+				yield break;
+			_isOpening = true;
+
 			// ロック中フラグ
 			_lockscreen = true;
 			
@@ -196,6 +200,7 @@ namespace EVVELIA
 				// request count is not decremented.
 				if ( dp == null ){
 					Debug.LogError( "DIALOG_ID ID[ " + id + " ] = NULL " );
+					OnOpenFailed();
 					yield break;
 				}
 
@@ -276,6 +281,7 @@ namespace EVVELIA
 				if( prefab == null )
 				{
 					Debug.LogError( "Prefab name '" + dp.prefab_name + "' on " + ( dp.load_from_resource ? "Resource" : "PreLoadList" ) + " does not exists." );
+					OnOpenFailed();
 					yield break;
 				}
 
@@ -295,11 +301,13 @@ namespace EVVELIA
 				// The name is "<id>:<seqid>"; OnCreateScreen strips the part after ':' to get the
 				// id back.
 				current.name = id + ":" + p.seqid;
+				_openingDialog = current;
 				
 				DialogBase		dbscript = current.GetComponent<DialogBase>();
 				if( dbscript == null )
 				{
 					Debug.LogError( "DialogController.OpenDialog( dbscript == null )" );
+					OnOpenFailed();
 					yield break;
 				}
 
@@ -365,6 +373,8 @@ namespace EVVELIA
 		/// </summary>
 		public void OnOpenScreen(GameObject go)
 		{
+			_isOpening = false;
+			_openingDialog = null;
 			if( this._dialogQue.Count > 0 )
 			{
 				StartCoroutine( "OpenDialog" );
@@ -454,6 +464,13 @@ namespace EVVELIA
 
 			Debug.Log( "OnCloseScreen:" + name );
 			RootController.root.tutorialController.CheckSpotTutorial( SCREEN_ID.SCREEN_NULL, string.Empty, name );
+
+			// A dialog closed before it finished opening lets the next request open.
+			if( go == _openingDialog )
+			{
+				_openingDialog = null;
+				OnOpenFailed();
+			}
 		}
 
 		private void ReleaseActive( GameObject go )
@@ -545,6 +562,18 @@ namespace EVVELIA
 			// マスクのゲームオブジェクトを非表示にする
 			_dialogBg.SetActive( false );
 			_isViewMask = false;
+		}
+
+		// ダイアログを開いている最中か
+		private bool		_isOpening;
+		private GameObject	_openingDialog;
+
+		// Lets the next queued request open after an open was abandoned.
+		private void OnOpenFailed()
+		{
+			_isOpening = false;
+			if( this._dialogQue.Count > 0 )
+				StartCoroutine( "OpenDialog" );
 		}
 
 		//==============================================
