@@ -116,8 +116,8 @@ namespace EVVELIA
 		}
 		
 		/// <summary>
-		/// A null or empty sprite name hides the button. The name is still written to the
-		/// GameObject, and ButtonClicked reports that name to the listener.
+		/// A null or empty sprite name hides the button. The logical button name is still written
+		/// to the GameObject, and ButtonClicked reports that name to the listener.
 		/// </summary>
 		public void SetButton( int idx, string buttonSpriteName )
 		{
@@ -127,7 +127,7 @@ namespace EVVELIA
 				btnActFlag = false;
 			}
 			_button[idx].SetActive( btnActFlag );
-			_button[idx].name = buttonSpriteName;
+			_button[idx].name = GetButtonName( buttonSpriteName );
 			_buttonSprite[idx].spriteName = buttonSpriteName;
             ResizeUISprite(_buttonSprite[idx]);
 			_uibutton[idx].normalSprite = buttonSpriteName;

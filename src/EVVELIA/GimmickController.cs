@@ -12,9 +12,9 @@ namespace EVVELIA
 	/// </summary>
 	public class GimmickController : MonoBehaviour
 	{
-		// The dialog reports the sprite name of the pressed button.
-		private const string	_BUTTON_NO		= "button_moji_01_no";
-		private const string	_BUTTON_CLOSE	= "button_moji_03_close";
+		// The dialog reports the button's name: Button_Yes, Button_No or Button_Close.
+		private const string	_BUTTON_NO		= "Button_No";
+		private const string	_BUTTON_CLOSE	= "Button_Close";
 
 		private enum _RESULT
 		{

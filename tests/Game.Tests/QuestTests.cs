@@ -144,11 +144,11 @@ public class QuestTests
 					MazeCell cell = Maze[x, y];
 					if (cell.IsTreasure()) {
 						StepBefore(cell);
-						Commands.AddRange(new[] { "tap Button_Forward", "tap button_moji_01_yes", "tap button_moji_03_close", "wait 30" });
+						Commands.AddRange(new[] { "tap Button_Forward", "tap Button_Yes", "tap Button_Close", "wait 30" });
 					} else if (cell.gimmickType == 2) {
 						StepBefore(cell);
-						Commands.AddRange(new[] { "tap Button_Forward", "tap button_moji_01_recovery", "tap button_moji_03_close", "wait 30",
-							"tap Button_Forward", "wait 20", "show", "tap button_moji_03_close", "wait 30" });
+						Commands.AddRange(new[] { "tap Button_Forward", "tap Button_Yes", "tap Button_Close", "wait 30",
+							"tap Button_Forward", "wait 20", "show", "tap Button_Close", "wait 30" });
 					}
 				}
 		}
