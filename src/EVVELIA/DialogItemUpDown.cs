@@ -93,6 +93,10 @@ namespace EVVELIA
 
 			// Must run before UpdateNowNum, which reads _maxNum and, when selling, _itemData.
 			SetItemData();
+			if ( _nowNum > _maxNum )
+			{
+				_nowNum = _maxNum;
+			}
 			SetAddXButtonNum();
 			UpdateNowNum();
 
