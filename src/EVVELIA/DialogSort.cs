@@ -69,7 +69,7 @@ namespace EVVELIA
                 //! 戻る
                 case "Button_Back":
                     RootController.root.dialogController.ReleaseDialog(this.gameObject);
-                    break;
+                    return;
 
                 //! レア度
                 case "Button_Rarity":
