@@ -266,7 +266,7 @@ namespace DD
 					return ab.Load(filename, typeof(Texture2D)) as Texture2D;
 				});
 				charSprite.SetTextureUnLoader((tex) => {
-					ab.Unload(tex);
+					Resources.UnloadAsset(tex);
 				});
 				// Depth from position: enemies further up, then further right, get a larger
 				// offset, e.g. y 256, x 512 gives 0.5 + 0.5 = 1.0.

@@ -304,13 +304,13 @@ public class DownloadManager : IDisposable {
 	public Action<Texture2D> GetTextureUnloader() {
 		return delegate(Texture2D texture) {
 			if (!Application.isEditor) {
-				// Outside the editor a texture found in a bundle is unloaded through its bundle.
+				// Outside the editor a texture found in a bundle is unloaded on its own, leaving its bundle loaded.
 				// In the editor, and when no bundle holds it, Resources.UnloadAsset is used.
 				AssetBundle assetBundle = FindContainsAsset (texture.name);
 				if (assetBundle != null) {
-					// The texture converts to bool here, so this unloads the entire bundle with
-					// every object loaded from it, not just this texture.
-					assetBundle.Unload (texture);
+					// Only this texture is unloaded; the bundle and its other objects stay
+					// loaded.
+					Resources.UnloadAsset (texture);
 					return;
 				}
 			}
@@ -337,9 +337,9 @@ public class DownloadManager : IDisposable {
 			if (!Application.isEditor) {
 				AssetBundle assetBundle = FindContainsAsset (texture.name);
 				if (assetBundle != null) {
-					// Same as the texture unloader: this passes a bool and unloads the whole
+					// Same as the texture unloader: only this texture is unloaded, not the
 					// bundle.
-					assetBundle.Unload (texture);
+					Resources.UnloadAsset (texture);
 					return;
 				}
 			}
@@ -463,7 +463,7 @@ public class DownloadManager : IDisposable {
 		} else {
 			var odar = mOndemandCache [filename];
 			odar.refCount ++;
-			if (odar.asset == null) {
+			if (odar.loadWaitQueue != null) {
 				odar.loadWaitQueue.Add (callback);
 			} else {
 				callback (odar.asset);
