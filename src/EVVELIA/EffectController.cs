@@ -82,6 +82,7 @@ namespace EVVELIA
 		public GameObject _prefabBerserkRedScreen;//Prefab
 		public UIPanel _uiPanel;
 		private GameObject _goBerserkRedScreen;
+		private GameObject _goBerserkRedScreenEnd;
 		private bool _berserkFlag = false;
 
 		//BerserkRedScreen End
@@ -576,18 +577,19 @@ namespace EVVELIA
 			// is destroyed and the panel alpha is restored to 1.
 			if(_goBerserkRedScreen != null && _berserkFlag)
 			{
+				_goBerserkRedScreenEnd = _goBerserkRedScreen;
 				TweenAlpha ta = TweenAlpha.Begin(_goPanel, 0.8f, 0);
 				VGEventDelegate.Set(ta.onFinished, OnFinishBerserkRedScreenEnd);
 				// The flag is cleared at once, so a SetBerserkRedScreem call during the fade
-				// creates a new overlay. _goBerserkRedScreen is then overwritten while the running
-				// chain is still in progress.
+				// creates a new overlay. The running chain keeps its own reference in
+				// _goBerserkRedScreenEnd.
 				_berserkFlag = false;
 			}
 		}
 
 		private void OnFinishBerserkRedScreenEnd()
 		{
-			_goBerserkRedScreen.GetComponent<UI2DSprite>().color = Color.white;
+			_goBerserkRedScreenEnd.GetComponent<UI2DSprite>().color = Color.white;
 			TweenAlpha ta = TweenAlpha.Begin(_goPanel, 0.3f, 1.0f);
 			VGEventDelegate.Set(ta.onFinished, OnBerserkWhiteOut);
 		}
@@ -600,8 +602,11 @@ namespace EVVELIA
 
 		private void OnBerserkWhiteOutEnd()
 		{
-			_berserkFlag = false;
-			Destroy(_goBerserkRedScreen);
+			if(_goBerserkRedScreen == _goBerserkRedScreenEnd)
+			{
+				_berserkFlag = false;
+			}
+			Destroy(_goBerserkRedScreenEnd);
 			_uiPanel.alpha = 1.0f;
 		}
 
