@@ -285,9 +285,10 @@ namespace EVVELIA
 			}
 			
 			GameObject resetbutton = _gobuttonreset;
-			// This reads _gacha10 and _gobuttonreset without null checks, so a box draw needs a
-			// ten-draw entry.
-			resetbutton.name = "Button_Reset_"+this._gacha10.ID;
+			// The reset button is named only when it is assigned and a ten-draw entry exists.
+			if(resetbutton != null && this._gacha10 != null){
+				resetbutton.name = "Button_Reset_"+this._gacha10.ID;
+			}
 			
 			
 		}
