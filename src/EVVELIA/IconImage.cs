@@ -113,9 +113,14 @@ public class IconImage : MonoBehaviour {
 		if(_id == id){
 			return;
 		}
-		_id = 1000000;
+		_id = id;
 		_wait = waitframe;
-		SetTexture();
+		if(_wait > 0){
+			_counter = 0;
+		}else{
+			_counter = -1;
+			SetTexture();
+		}
 	}
 
 	///////////////////////////////////////////////////////////////////////////////
