@@ -55,6 +55,8 @@ namespace EVVELIA
 		
 		private GameObject[] _goItemList;
 
+		private GameObject _goFriendChara;
+
 		public override void CreateScreen()
 		{
 			_centerOnChildFloor.Recenter(_centerOnChildFloor._panelClipping);
@@ -279,7 +281,12 @@ namespace EVVELIA
 			}
 			
 			// キャラ表示
+			if(_goFriendChara != null)
+			{
+				UnityEngine.Object.Destroy(_goFriendChara);
+			}
 			GameObject goChara = NGUITools.AddChild(_goFriendCharaPos,_prefabCharaSimple);
+			_goFriendChara = goChara;
 			dd_CharacterSimple characterSimple = goChara.GetComponent<dd_CharacterSimple>();
 			characterSimple.Initialize();
 			characterSimple.SetCharaData(player.leader_chara);
