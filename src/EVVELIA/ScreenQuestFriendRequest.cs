@@ -117,7 +117,15 @@ namespace EVVELIA
 				return;
 			}
 
-			RootController.root.screenController.SetScreen(SCREEN_ID.QUEST_SELECT_SCREEN);
+			if (dd_DataCommon.root.isCanteenOpen)
+			{
+				RootController.root.screenController.SetScreen(SCREEN_ID.MAP_SCREEN);
+				dd_DataCommon.root.isCanteenOpen = false;
+			}
+			else
+			{
+				RootController.root.screenController.SetScreen(SCREEN_ID.QUEST_SELECT_SCREEN);
+			}
 		}
 	}
 }
