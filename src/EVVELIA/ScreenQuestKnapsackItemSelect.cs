@@ -157,9 +157,9 @@ public class ScreenQuestKnapsackItemSelect : dd_ListScreen{
 					}
 					if(!isAdded)
 					{
-						// An item not yet in the bag starts the dialog at 1 in KNAPSACK mode, as
-						// set in CreateScreen.
+						// An item not yet in the bag starts the dialog at 1 in KNAPSACK mode.
 						DialogItemUpDown._nowNum = 1;
+						DialogItemUpDown._type = DialogItemUpDown.TYPE.KNAPSACK;
 					}
 				
 					//ダイアログをセット
