@@ -177,8 +177,8 @@ namespace EVVELIA
 					List<DungeonDataSet> _rds = new List<DungeonDataSet>();
 					for(int j = 0; j < _ddslist.Count; ++j)
 					{
-						// Entries with status -2 are left out of the page, but the list is still
-						// added even if every entry is dropped.
+						// Entries with status -2 are left out of the page, and a list left with
+						// no entries is not added.
 						if(_ddslist[j]._available.status == -2)
 						{
 							//永久シリアルランクは表示しない
@@ -186,7 +186,10 @@ namespace EVVELIA
 						}
 						_rds.Add(_ddslist[j]);
 					}
-					DataDungeon.root._ListALLDungeonData[_ddslist[0]._sdDungeon.dungeon_type-1].Add(_rds);
+					if(_rds.Count > 0)
+					{
+						DataDungeon.root._ListALLDungeonData[_ddslist[0]._sdDungeon.dungeon_type-1].Add(_rds);
+					}
 				}
 			}
 
@@ -744,7 +747,7 @@ namespace EVVELIA
 				Debug.Log("_dungeontype:" + _dungeontype);
 
 				//無限ダンジョン
-				if(_DUNGEON_TYPE_CHALLANGE == _dungeontype)
+				if(_DUNGEON_TYPE_CHALLANGE == _dungeontype && _ListCurrentDungeonData[0]._sdDungeon.type == 8001)
 				{
 					//普通のボタン押したとき
 					
@@ -944,7 +947,9 @@ namespace EVVELIA
             if (_automove != string.Empty)
             {
                 // The pending auto-selection is clicked only after the list is fully laid out.
-                ButtonClicked(_automove);
+                string _target = _automove;
+                _automove = string.Empty;
+                ButtonClicked(_target);
             }
 		}
 	}
