@@ -259,11 +259,12 @@ namespace EVVELIA{
                             _timecoin = Time.time;
                             RootController.root.effectController.SetMoveBallEffect(_sprewardicon1.gameObject.transform.position, RootController.root.mainStatus.GetGoldWorldPosition(), "coin", true, OnMoveGoldEffect);
                             break;
-                        // Re-enables header coin updates in case the count-up never finished
-                        // before leaving.
+                        // Re-enables header coin and friendship-point updates in case the count-up
+                        // never finished before leaving.
                         case 99:
                             {
                                 RootController.root.mainStatus.isUpdateCoin = true;
+                                RootController.root.mainStatus.isUpdateOrb = true;
                                 RootController.root.soundController.PlaySE(DefConst.SE.DECIDE_BUTTON);
                                 RootController.root.screenController.SetScreen(SCREEN_ID.REQUESTLIST_SCREEN);
                             }
