@@ -13,7 +13,7 @@ namespace EVVELIA
 
 		private void OnEnable(){
 			_vecTouchScale = new Vector3 (_TOUCH_SCALE, _TOUCH_SCALE, _TOUCH_SCALE);
-			gameObject.transform.localPosition = _vecTouchScale;
+			gameObject.transform.localScale = _vecTouchScale;
 
 			ScaleTouch ();
 		}
