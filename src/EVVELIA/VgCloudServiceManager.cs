@@ -243,7 +243,8 @@ public class VgCloudServiceManager
         {
             _servicestatus = 1;
             Debug.Log( "VgCloudServiceManager.InitializeGooglePlayServices( COMPLETE )" );
-            CallListener("COMPLETE");
+            GooglePlaySavedGamesManager.ActionAvailableGameSavesLoaded += GooglePlayServicesActionAvailableGameSavesLoaded;
+            GooglePlaySavedGamesManager.Instance.LoadAvailableSavedGames();
         }
     }
     

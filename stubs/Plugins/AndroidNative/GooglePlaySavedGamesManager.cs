@@ -17,6 +17,12 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
 		get { return new List<GP_SnapshotMeta>(); }
 	}
 
+	public void LoadAvailableSavedGames()
+	{
+		Debug.Log("GooglePlaySavedGamesManager.LoadAvailableSavedGames: not connected");
+		NativeMessageQueue.Post(() => ActionAvailableGameSavesLoaded?.Invoke(new GooglePlayResult(false)));
+	}
+
 	public void CreateNewSnapshot(string name, string description, Texture2D coverImage, string spanshotData, long playedTime)
 	{
 		Debug.Log("GooglePlaySavedGamesManager.CreateNewSnapshot " + name + ": not connected");
