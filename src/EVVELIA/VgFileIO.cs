@@ -182,7 +182,6 @@ public class VgFileIO
             OutputLog("MoveFile fromFileName = " + fromPath + " toFileName = " + toPath);
             // The copy leaves the source in place, so despite the name this is a copy that
             // replaces the target.
-            File.Delete(toPath);
             File.Copy(fromPath, toPath, true);
         }
     }
