@@ -210,6 +210,7 @@ namespace EVVELIA
 					break;
 					
 				case dd_ListScreen.LIST_TYPE.ITEM:
+				case dd_ListScreen.LIST_TYPE.MATERIAL:
 					dd_DataCommon.root._sdItemData = _itemlList[index].sd;
 
 					// 0|2 equals 2; ITEM shows the detail without a close callback, so nothing on
