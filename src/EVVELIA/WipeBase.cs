@@ -83,7 +83,7 @@ namespace EVVELIA
 							x.gameObject.layer = next;
 						}
 					});
-					c.cullingMask = (0x00000001<<next);
+					if( next < 32 ) c.cullingMask = (0x00000001<<next);
 				}
 			}
 		}
