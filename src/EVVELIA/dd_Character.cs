@@ -739,6 +739,7 @@ namespace EVVELIA
 					AddBlink(_goArenaAtkUp);
 				} else {
 					 _goArenaAtkUp.SetActive(false);
+					RemoveBlink(_goArenaAtkUp);
 				}
 			}			
 		}
@@ -774,6 +775,7 @@ namespace EVVELIA
 					AddBlink(_goArenaPointUp);
 				} else {
 					 _goArenaPointUp.SetActive(false);
+					RemoveBlink(_goArenaPointUp);
 				}
 			}			
 		}
