@@ -146,22 +146,23 @@ namespace EVVELIA
 		}
 
 		/// <summary>
-		/// If sdWeapon.ID is -1, _sdWeapon keeps its previous value. The icon then shows the weapon
-		/// that was set before.
+		/// If sdWeapon.ID is -1, the icon is shown as an empty slot.
 		/// </summary>
 		public void SetWeaponData( staticdata.weapon sdWeapon )
 		{
 			Initialize();
 
 			_notDataFlag = false;
-			if( sdWeapon.ID != -1 )
-			{
-				_sdWeapon = sdWeapon;
-			}
+			_sdWeapon = sdWeapon;
 			_weaponData = new weapon_t();
 			// A fresh weapon_t with id 0 is created here so callers reading GetWeaponData always
 			// get an object.
 			_weaponData.id = 0; // SetStatusData()でのNullReferenceException回避のため0を設定。
+			if( sdWeapon.ID == -1 )
+			{
+				SetEmpty();
+				return;
+			}
 			_textureEquip.mainTexture = VGDownloader.DownloadManager.GetTextureLoader()(_sdWeapon.gra_id,"icon");
 			_textureEquip.alpha = 1.0f;
 			SetJobIcon( _sdWeapon.job );
