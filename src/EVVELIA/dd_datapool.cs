@@ -406,9 +406,9 @@ namespace EVVELIA
 				}
 			}
 
-			// Exp at or past the last row also returns 1 here, unlike the character version, which
-			// returns maxLevel.
-			return 1;
+			// Exp at or past the last row returns the last table level here, unlike the character
+			// version, which returns maxLevel.
+			return sd_expplayer.Length > 0 ? sd_expplayer[sd_expplayer.Length - 1].ID : 1;
 		}
 		
 		
@@ -1018,10 +1018,9 @@ namespace EVVELIA
 			int plusnum = (num / 4);
 			int len = flagData.Length;
 			
-			// Returns false when the character index is at or past Length - 1, so the last
-			// character of flagData is never read; e.g. with Length 3, flags 8 to 11 always report
-			// false.
-			if(len <= plusnum + 1)
+			// Returns false when the character index is at or past Length; e.g. with Length 3,
+			// flags 12 and above always report false.
+			if(len <= plusnum)
 			{
 				return false;
 			}
