@@ -20,14 +20,17 @@ public class VGThreadPumpBehaviour : MonoBehaviour {
 	{
 		if (instance_ == null)
 		{
-			// An instance found in the scene rather than created here never gets
-			// EnsureMyInstances, so its list and lock object stay null and locking on them throws.
+			// An instance found in the scene is used as well; either way its list and lock object
+			// are created by EnsureMyInstances.
 			instance_ = FindObjectOfType(typeof(VGThreadPumpBehaviour)) as VGThreadPumpBehaviour;
 			if (instance_ == null)
 			{
 				var go = new GameObject("[VGThreadPumpBehaviour]");
 				go.hideFlags = HideFlags.NotEditable;
 				instance_ = go.AddComponent<VGThreadPumpBehaviour>();
+			}
+			if (instance_._lockObject == null)
+			{
 				instance_.EnsureMyInstances();
 			}
 		}
@@ -85,16 +88,20 @@ public class VGThreadPumpBehaviour : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Tasks run while the lock is held, so a task that calls AddTask itself re-enters the same
-		// lock on the same thread and adds to the list while it is being enumerated.
+		// Tasks are taken out under the lock and run after it is released, so a task that calls
+		// AddTask queues for the next Update.
+		List<UnityTaskHolder> tasks = null;
 		lock( _lockObject )
 		{
 			if(_taskList != null) {
-				foreach(var task in _taskList)
-				{
-					task.Exec();
-				}
+				tasks = new List<UnityTaskHolder>(_taskList);
 				_taskList.Clear();
+			}
+		}
+		if(tasks != null) {
+			foreach(var task in tasks)
+			{
+				task.Exec();
 			}
 		}
 	}
