@@ -696,10 +696,14 @@ public sealed class jsonrpc_client {
         }
         else if (element_type == typeof(float))
         {
+            if (iijsondata.IsInt) return (float)iijsondata.GetInt();
+            if (iijsondata.IsLong) return (float)iijsondata.GetLong();
             return (float)iijsondata.GetDouble();
         }
         else if (element_type == typeof(double))
         {
+            if (iijsondata.IsInt) return (double)iijsondata.GetInt();
+            if (iijsondata.IsLong) return (double)iijsondata.GetLong();
             return iijsondata.GetDouble();
         }
         else if (element_type == typeof(array_string_int))
