@@ -134,16 +134,19 @@ public class CharacterTests
 		}
 	}
 
-	// The header's sort shows the chosen stat on each cell; a cell opens its detail.
+	// The header's sort shows the chosen stat on each cell; a cell opens its detail. The armory's sort dialog left by
+	// its back button keeps the characters' sort.
 	[Fact]
 	public void CharacterListShowsTheSortAndTheDetail()
 	{
 		using (Session s = new Session()) {
-			string output = s.Run(Town("tap Button_Breaker", "tap Button_List", "tap Button_Sort", "tap Button_Hp", "show", "tap item_001", "show"));
-			string list = Session.Shows(output)[2];
-			foreach (JsonNode c in s.Server.State["chara"].AsArray())
-				Assert.Contains("NumParam: " + (int)c["hp"] + "\n", list);
-			Assert.Contains("Label_NameEng: Mira", Session.LastShow(output));
+			string output = s.Run(Town("tap Button_Breaker", "tap Button_List", "tap Button_Sort", "tap Button_Hp", "show", "tap item_001", "show",
+				"tap MainMenuButton_00", "tap Button_MapToggle", "wait 60", "tap Button_Map_17", "tap Button_LIST", "tap Button_Sort", "tap Button_Back",
+				"tap MainMenuButton_01", "tap Button_List", "show"));
+			foreach (string list in new[] { Session.Shows(output)[2], Session.LastShow(output) })
+				foreach (JsonNode c in s.Server.State["chara"].AsArray())
+					Assert.Contains("NumParam: " + (int)c["hp"] + "\n", list);
+			Assert.Contains("Label_NameEng: Mira", Session.Shows(output)[3]);
 		}
 	}
 

@@ -29,6 +29,9 @@ public class StartTests
 	{
 		using (Session s = new Session())
 		{
+			// The player is at the last row of the player exp table (sd_expplayer 30 at 90000 exp).
+			s.Server.State["pc"]["exp"] = 90000;
+			s.Server.State["pc"]["level"] = 30;
 			string output = s.Run(ToTown);
 			Assert.Contains("screen LOGINBONUS_SCREEN", output);
 			string town = Session.LastShow(output);
@@ -39,7 +42,7 @@ public class StartTests
 			string header = town.Substring(town.IndexOf("root MainStatus"), town.IndexOf("screen MAP_SCREEN") - town.IndexOf("root MainStatus"));
 			Assert.Contains("MainMenuButton_00", header);
 			Assert.Contains("Label_Name: " + (string)pc["name"], header);
-			Assert.Contains("Numbers_Level: " + (int)pc["level"] + "\n", header);
+			Assert.Contains("Numbers_Level: 30\n", header);
 			Assert.Contains("Numbers_Money1: " + ((int)pc["coin"]).ToString("N0", System.Globalization.CultureInfo.InvariantCulture), header);
 			Assert.Single(s.Server.Accounts);
 			// The login bonus of the day went to the presents.
