@@ -262,11 +262,18 @@ public class QuestTests
 			s.Server.State["cleared"] = new JsonObject { ["1011"] = 1 };
 			List<string> start = new List<string>(ToQuests());
 			start.AddRange(new[] { "tap MENU_01", "show", "tap Button_Close", "wait 30", "show" });
+			// Picked by a link (the news page's), once the screen is open, the stage warns the same; once the warning
+			// is closed the screen still takes taps: Back goes to the town.
+			start.AddRange(new[] { "tap Button_Back", "tap Button_Infomation", "link QUEST_SELECT_SCREEN@1@1012", "show", "wait 100", "show",
+				"tap Button_Close", "tap Button_Back", "show" });
 			string output = s.Run(start.ToArray());
 			string warning = output.Substring(output.IndexOf("dialog STAGE_SELECT_USE_ITEM_WARNING_DIALOG"));
 			Assert.Contains("Label_Text: Entering this stage uses Gate Key x3. You do not have enough.\n  Numbers_Base: /99\n  Numbers_Have: 2\n  Numbers_Use: x3", warning);
-			Assert.Contains("screen QUEST_SELECT_SCREEN", Session.LastShow(output));
-			Assert.DoesNotContain("dialog STAGE_SELECT_USE_ITEM_WARNING_DIALOG", Session.LastShow(output));
+			string[] shows = Session.Shows(output);
+			Assert.Contains("screen QUEST_SELECT_SCREEN", shows[3]);
+			Assert.DoesNotContain("dialog STAGE_SELECT_USE_ITEM_WARNING_DIALOG", shows[3]);
+			Assert.Contains("Label_Text: Entering this stage uses Gate Key x3. You do not have enough.", shows[5]);
+			Assert.Contains("screen MAP_SCREEN", shows[6]);
 
 			// With four keys the stage starts, and three of them go.
 			s.Server.State["item"]["7"] = 4;
