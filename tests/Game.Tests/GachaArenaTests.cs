@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// Jobs 26-34 from the start: the seeded player brought to the town, then the summons and the arena by their menu buttons.
+// The summons and the arena, run from the start: the seeded player brought to the town, then both by their menu buttons.
 public class GachaArenaSessionTests
 {
 	// From the town through the bottom menu's summon button (MainMenuButton_04); each summon's draw plays its effect,
