@@ -1,3 +1,5 @@
+using CONSTPARAM;
+
 namespace EVVELIA
 {
 	public class MAGIC
@@ -8,13 +10,13 @@ namespace EVVELIA
 		public enum Element
 		{
 			NONE = 0,
-			FIRE = 1,
-			WATER = 2,
-			EARTH = 3,
-			THUNDER = 4,
-			WIND = 5,
-			LIGHT = 6,
-			DARK = 7,
+			FIRE = DEF_attribution.fire,
+			WATER = DEF_attribution.water,
+			EARTH = DEF_attribution.earth,
+			THUNDER = DEF_attribution.thunder,
+			WIND = DEF_attribution.wind,
+			LIGHT = DEF_attribution.light,
+			DARK = DEF_attribution.dark,
 		}
 	}
 }

@@ -6,7 +6,7 @@ namespace EVVELIA
 	/// </summary>
 	public class TUTORIALPHASE
 	{
-		public const int MISSION		= 2500;
-		public const int MISSIONCOMP	= 2600;
+		public const int MISSION		= TutorialController.PHASE_MISSION_00;
+		public const int MISSIONCOMP	= TutorialController.PHASE_MISSION_01;
 	}
 }

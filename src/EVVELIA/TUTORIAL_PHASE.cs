@@ -6,7 +6,7 @@ namespace EVVELIA
 	/// </summary>
 	public class TUTORIAL_PHASE
 	{
-		public const int DECKEDIT1 = 1900;
-		public const int DECKEDIT2 = 2000;
+		public const int DECKEDIT1 = TutorialController.PHASE_EDIT_PARTY_00;
+		public const int DECKEDIT2 = TutorialController.PHASE_EDIT_PARTY_01;
 	}
 }
