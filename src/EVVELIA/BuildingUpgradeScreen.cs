@@ -63,7 +63,7 @@ namespace EVVELIA
 				staticdata.building_material material = next.material[i];
 				dd_DataPool.ItemData itemdata = dd_DataPool.root.GetItemData(material.id);
 				ItemMixingItem item = NGUITools.AddChild(_parentMaterialPanel, _prefabMaterialItem).GetComponent<ItemMixingItem>();
-				item._texture.mainTexture = (Texture)VGDownloader.DownloadManager.GetTextureLoader()(itemdata.sd.gra_id, "icon");
+				item._texture.mainTexture = VGDownloader.DownloadManager.GetTextureLoader()(itemdata.sd.gra_id, "icon");
 				item.SetNumber(itemdata.num, material.num);
 				if (itemdata.num < material.num)
 				{
