@@ -17,6 +17,8 @@ public class QuestTests
 		public readonly List<string> Commands = new List<string>();
 		public readonly IMaze Maze;
 		public MazeCell At;
+		// The fixed enemies fought on the way: each drops one item of its formation's into the knapsack.
+		public int Fought;
 		int _dir;
 
 		public Walker(JsonNode map)
@@ -72,6 +74,8 @@ public class QuestTests
 				At = way[i];
 				if (At.IsFixedEnemy() || At == Maze.goalCell)
 				{
+					if (At != Maze.goalCell)
+						Fought++;
 					if (At == Maze.goalCell && BossTalks)
 						Commands.AddRange(Talk);
 					Commands.AddRange(At == Maze.goalCell && BossWithSkills ? SkillFight() : At == Maze.goalCell && Watched ? new List<string> { FightMark } : Fight());
@@ -341,6 +345,44 @@ public class QuestTests
 			Assert.Equal(29, (int)s.Server.State["pc"]["real_money_point"]);
 			Assert.Contains("screen MUGEN_RESULT_SCREEN", Session.LastShow(output));
 			Assert.Null(s.Server.State["ongoing"]);
+		}
+	}
+
+	[Fact]
+	public void ABreakthroughBonusThatOverfillsTheKnapsackAsksForADiscardThenShowsTheFloorItReached()
+	{
+		// The third floor is a portal floor: reached for the first time, its two bonuses go into a knapsack that holds
+		// nine things of the ten it may (pc.storage_num_max).
+		using (Session s = new Session()) {
+			s.Server.State["pc"]["progress"] = 1;
+			foreach (JsonNode m in s.Server.State["mission"].AsArray()) m["progress"] = 1;
+			s.Server.State["item"]["20"] = 9;
+			List<string> start = new List<string>(ToQuests());
+			start.AddRange(new[] { "tap Tab_Challenge", "tap MENU_1", "tap BUTTON_FRIEND_0", "tap item_000", "tap item_000", "tap Button_UpX", "tap Button_UpX",
+				"tap Button_Decide", "show", "tap Button_Decide", "tap Button_Start", "wait 100" });
+			string output = s.Run(start.ToArray());
+			Assert.Contains("Numbers_Param: x9", Session.LastShow(output));
+
+			// Each floor down: a potion drunk for each fixed enemy on the way (its drop takes the potion's place), the boss
+			// beaten. On the second the party goes on to the portal floor: its bonuses, the knapsack full, a potion thrown away.
+			for (int floor = 1; floor <= 2; floor++) {
+				Walker w = new Walker(s.Server.State["ongoing"]["map"]) { Watched = true };
+				w.WalkTo(w.Maze.goalCell);
+				List<string> play = new List<string>(Resume);
+				for (int i = 0; i < w.Fought; i++)
+					play.AddRange(new[] { "tap Button_Item", "tap KnapsackRow_0", "wait 30" });
+				play.AddRange(w.Commands);
+				play.AddRange(floor == 1 ? new[] { "wait 200", "tap Button_Next", "wait 60", "tap Button_Close" }
+					: new[] { "wait 100", "tap Button_Close", "tap Button_Next", "wait 100", "tap Button_Ok", "tap Button_Ok", "show", "tap Button_Close",
+						"tap KnapsackRow_0", "wait 100", "show" });
+				output = RunWatched(s, play);
+			}
+			Assert.Contains("Label_Message: Your knapsack is full.", output);
+			// The discard leads to the third floor's result: the floor is not ended again (no second nextFloor, which
+			// would take the run on to the fourth).
+			Assert.Equal(3, (int)s.Server.State["ongoing"]["floor"]);
+			Assert.Contains("Numbers_Result: 3\n", Session.Screen(Session.LastShow(output), "MUGEN_FLOOR_RESULT_SCREEN"));
+			Assert.Equal(2, (int)s.Server.State["endless"]["floor"]);
 		}
 	}
 
