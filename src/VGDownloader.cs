@@ -31,8 +31,8 @@ public class VGDownloader : MonoBehaviour {
                 instance_ = new GameObject("[VGDownloader]") {
                     hideFlags = HideFlags.HideAndDontSave
                 }.AddComponent<VGDownloader>();
-                instance_.EnsureMyInstances();
             }
+            instance_.EnsureMyInstances();
         }
     }
 

@@ -344,12 +344,14 @@ namespace DD
 			switch (param){
 				case "Button_Yes":
 					
-					// If the start cache fails to load, the dialog is closed and the flow stops
-					// here, leaving the mask off.
+					// If the start cache fails to load, the quest can only be given up, as without it.
 					try{
 						DataDungeon.root.LoadStartQuestDataCacheFile();
 					}catch(Exception e){
 						Debug.LogError("OnResumeQuestCheck Load Error = " + e.Message);
+						DataDungeon.root.DeleteAllQuestDataCache();
+						RootController.root.dialogController.SetDialog( DIALOG_ID.DIALOG_COMMON, OnQuestGoingCheck,
+							CDIALOG_ID.DELETE_RESUME_QUEST);
 						break;
 					}
 

@@ -1180,8 +1180,7 @@ namespace DDBattle
 
 		public float GetRES()
 		{
-			// Starts from charData.mag.
-			float p = (float)charData.mag;
+			float p = (float)charData.res;
 			foreach (AffectedSkill afs in this.affectedSkills)
 			{
 				p = ApplyBuff.funcs[afs.invoked.apply_for].RES(p, afs.invoked, sharedRnd);

@@ -382,7 +382,7 @@ namespace EVVELIA
 				_listIndex = _type;
 			}
 
-			_ListCurrentDungeonData = _ListDungeonData[_type];
+			_ListCurrentDungeonData = (_ListDungeonData.Count > 0)? _ListDungeonData[_type]: new List<DungeonDataSet>();
 			int _length = _ListCurrentDungeonData.Count;
 			if(0 >= _length) return;
 
@@ -574,9 +574,9 @@ namespace EVVELIA
 		#region Screen Animation
 		public override void StartMoveList()
 		{
-			if(_centerChild != null)
+			// A tab with no pages (an event tab between events) has nothing to centre on.
+			if(_centerChild != null && _listIndex < _goInfoList.Count)
 			{
-				// Assumes the page list is already built and _listIndex is in range.
 				_centerChild.CenterOn(_goInfoList[_listIndex].transform);
 			}			
 		}

@@ -259,6 +259,35 @@ public class QuestTests
 	}
 
 	[Fact]
+	public void AQuestWhoseSavedStartCannotBeReadIsOfferedToBeGivenUp()
+	{
+		using (Session s = new Session()) {
+			List<string> start = new List<string>(ToQuests());
+			start.AddRange(new[] { "tap MENU_00", "tap Button_Close", "tap BUTTON_FRIEND_1", "tap Button_Start", "wait 100" });
+			s.Run(start.ToArray());
+			// The quest's start, saved on this device, is broken: resuming it asks to give the quest up.
+			File.WriteAllText(Path.Combine(s.DataDir, "persistent", "StartDungeonSave_" + s.Server.State["ongoing"]["battle_result_id"] + ".qusestcache"), "broken");
+			List<string> play = new List<string>(Resume);
+			play.AddRange(new[] { "show", "tap Button_Yes", "wait 100", "show" });
+			string output = s.Run(play.ToArray());
+			Assert.Contains("The quest in progress cannot be resumed.", Session.Shows(output)[1]);
+			Assert.Null(s.Server.State["ongoing"]);
+			// Given up, the start goes on to the news.
+			Assert.Contains("screen INFORMATION_SCREEN", Session.LastShow(output));
+		}
+	}
+
+	// A sorcerer's strike is lessened by the target's resistance, not by its magic.
+	[Fact]
+	public void MagicDamageIsLessenedByTheTargetsResistance()
+	{
+		DDBattle.BattleCharacterParam attacker = new DDBattle.BattleCharacterParam(0) { charData = new btl_char_t { mag = 100, attribute = 1 } };
+		DDBattle.BattleCharacterParam target = new DDBattle.BattleCharacterParam(0) { charData = new btl_char_t { mag = 240, res = 0, attribute = 1 } };
+		// 100 x 0.9, and a tenth of that again.
+		Assert.Equal(99, attacker.GetMagicAttackDamage(target)._damage);
+	}
+
+	[Fact]
 	public void AStageThatTakesKeysWarnsWhileTheyAreShortAndSpendsThemAtItsStart()
 	{
 		// The Mossy Cave's second stage (1012) takes three Gate Keys (item 7); the seeded player holds two.

@@ -57,6 +57,14 @@ public class TownSessionTests
 			Assert.Contains("Button_Banner_00 Button_Banner_01 Button_Banner_02 Button_Left Button_Right", shows[0]);
 			Assert.Contains("screen QUEST_SELECT_SCREEN", shows[1]);
 		}
+		// A banner to the event quests while none is on opens their empty tab; the story tab still lists its stages.
+		using (Session s = new Session())
+		{
+			s.Server.State["banner"][1]["screen_tab"] = 2;
+			string output = s.Run(Town("tap Button_Right", "tap Button_Banner_01", "wait 30", "tap Tab_Normal", "wait 30", "show"));
+			Assert.Contains("the engine logged 0 exceptions", output);
+			Assert.Contains("buttons: Tab_Normal MENU_00", Session.LastShow(output));
+		}
 	}
 
 	[Fact]
