@@ -344,7 +344,7 @@ namespace DD
 			switch (param){
 				case "Button_Yes":
 					
-					// If the start cache fails to load, the quest can only be given up, as without it.
+					// A start cache that fails to load is treated as a missing one: the quest can only be given up.
 					try{
 						DataDungeon.root.LoadStartQuestDataCacheFile();
 					}catch(Exception e){
